@@ -1,0 +1,13 @@
+using System.Data.SqlClient;
+using TunyNet.Common;
+using SpaceBuilder.Components;
+using SpaceBuilder.Bookmarks.Data;
+
+namespace SpaceBuilder.Bookmarks.Components
+{
+	/// <summary>
+	/// Handler for bookmark vote events; receives the affected vote plus shared global event
+	/// arguments.
+	/// </summary>
+	public delegate void BookmarkVoteEventHandler(BookmarkVote bookmarkVote, GlobalEventArgs e);
+}

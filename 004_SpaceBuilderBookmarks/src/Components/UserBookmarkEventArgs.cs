@@ -1,0 +1,13 @@
+using System.Data.SqlClient;
+using TunyNet.Common;
+using SpaceBuilder.Components;
+using SpaceBuilder.Bookmarks.Data;
+
+namespace SpaceBuilder.Bookmarks.Components
+{
+	/// <summary>
+	/// Handler for member bookmark events; receives the affected bookmark plus shared global event
+	/// arguments.
+	/// </summary>
+	public delegate void UserBookmarkEventHandler(UserBookmark userBookmark, GlobalEventArgs e);
+}

@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+
+namespace SpaceBuilder.VCards.Items
+{
+	
+	/// <summary>
+	/// VCard 钥匙（interface）
+	/// </summary>
+	public interface Key
+	{
+		/// <summary>Getter and Setter of the content type</summary>
+		string ContentType
+		{
+			// The content type describes the key data.
+			set;
+			get;
+		}
+		/// <summary>Input stream of the key</summary>
+		
+		System.IO.Stream InputStream
+		{
+			get;
+		}
+		/// <summary>Getter of the data from the uri</summary>
+		sbyte[] DataFromURI
+		{
+			// The bytes fetched from the URI, used when the key is given as a URI.
+			get;
+		}
+		/// <summary>Query if the key data is indicated as a URI</summary>
+		/// <returns> True if the data is indicated as a URI
+		/// </returns>
+		bool IsURI();
+		
+		/// <summary>Gets the uri of the key data</summary>
+		/// <returns> URI or empty string
+		/// </returns>
+		string GetURI();
+		
+		/// <summary>Sets the uri of the key data</summary>
+		/// <param name="uri">uri
+		/// </param>
+		void  SetURI(string uri);
+		
+		/// <summary>Query if the key data is indicated as binary data</summary>
+		/// <returns> True if the data is indicated as binary data
+		/// </returns>
+		bool IsData();
+		
+		/// <summary>Gets the binary data of the key</summary>
+		/// <returns> Binary data or null
+		/// </returns>
+		sbyte[] GetData();
+		
+		/// <summary>Sets the binary data and the external encoding of the key</summary>
+		/// <param name="data">data
+		/// </param>
+		void  SetData(sbyte[] data);
+		
+		/// <summary>Sets the uri</summary>
+		/// <param name="uri">uri
+		/// </param>
+		void  SetData(System.String uri);
+	}
+
+}
