@@ -3,7 +3,6 @@ using TunyNet.Configuration;
 using TunyNet.Caching;
 using TunyNet.Utils;
 
-using SpaceBuilder.Forums.Configuration;
 using SpaceBuilder.Posts.Components;
 using SpaceBuilder.Components;
 

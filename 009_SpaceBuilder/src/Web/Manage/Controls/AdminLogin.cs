@@ -5,10 +5,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
-using TunyNet.Config;
-using TunyNet.Mail;
 using TunyNet.Utils;
-using TunyNet.Web.Controls;
 
 using SpaceBuilder.Components;
 using SpaceBuilder.Controls.Utils;

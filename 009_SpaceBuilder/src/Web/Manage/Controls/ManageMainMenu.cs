@@ -1,10 +1,6 @@
 using System;
 using System.Web.Security;
 using SpaceBuilder.Components;
-using SpaceBuilder.Framework.Client;
-using SpaceBuilder.Framework.Client.AspNet;
-using SpaceBuilder.Framework.Client.Generic;
-using SpaceBuilder.Framework.Client.AspNet.Security.SBAuthorization;
 using SpaceBuilder.Forums.Components;
 using System.Web.UI.WebControls;
 

@@ -1,6 +1,4 @@
 using SpaceBuilder.Components;
-using TunyNet.Web.UI;
-using TunyNet.TunyService;
 
 namespace SpaceBuilder.Web.Manage.Controls
 {

@@ -1,0 +1,86 @@
+using System;
+using System.Data;
+using TunyNet.Caching;
+using TunyNet.Configuration;
+
+namespace SpaceBuilder.Components
+{
+    /// <summary>
+    /// 用户、角色和站点设置的数据提供者
+    /// Abstract data access for users, roles and the site settings.
+    /// </summary>
+    public abstract class CommonDataProvider
+    {
+        #region Instance
+
+        /// <summary>
+        /// 数据提供者在配置文件中的名称
+        /// The provider's name in the configuration file.
+        /// </summary>
+        public static readonly string CommonDataProviderName = "CommonDataProvider";
+
+        private static CommonDataProvider _defaultInstance = null;
+
+        static CommonDataProvider()
+        {
+            CreateDefaultCommonProvider();
+        }
+
+        public static CommonDataProvider Instance()
+        {
+            return _defaultInstance;
+        }
+
+        public static CommonDataProvider Instance(Provider dataProvider)
+        {
+            CommonDataProvider provider = WebCache.Get(dataProvider.Name) as CommonDataProvider;
+            if (provider == null)
+            {
+                provider = DataProviders.Invoke(dataProvider) as CommonDataProvider;
+                WebCache.Max(dataProvider.Name, provider);
+            }
+            return provider;
+        }
+
+        private static void CreateDefaultCommonProvider()
+        {
+            GlobalConfig config = GlobalConfig.GetConfig();
+            Provider commonDataProvider = (Provider)config.Providers[CommonDataProviderName];
+            _defaultInstance = DataProviders.CreateInstance(commonDataProvider) as CommonDataProvider;
+        }
+
+        #endregion
+
+        #region Users
+
+        public abstract User GetUser(string username);
+
+        public abstract User GetUserByEmail(string email);
+
+        public abstract string[] GetUserRoleNames(int userID);
+
+        public static User PopulateUserFromIDataReader(IDataReader reader)
+        {
+            User user = new User();
+            user.UserID = Convert.ToInt32(reader["UserID"]);
+            user.UserName = Convert.ToString(reader["UserName"]);
+            user.Password = Convert.ToString(reader["Password"]);
+            user.PasswordFormat = (UserPasswordFormat)Convert.ToInt32(reader["PasswordFormat"]);
+            user.NickName = Convert.ToString(reader["NickName"]);
+            user.AccountStatus = (UserAccountStatus)Convert.ToInt32(reader["AccountStatus"]);
+            return user;
+        }
+
+        #endregion
+
+        #region Site Settings
+
+        /// <summary>
+        /// 获取站点设置的XML，没有时返回null
+        /// The site settings as XML, or null when none are stored.
+        /// </summary>
+        public abstract string GetSiteSettings(int settingsID);
+
+        #endregion
+    }
+}

@@ -1,0 +1,43 @@
+namespace SpaceBuilder.Components
+{
+    /// <summary>
+    /// 全站通用的链接地址
+    /// The site-wide URLs.
+    /// </summary>
+    public sealed class GlobalUrls : ApplicationUrls
+    {
+        #region Singleton Pattern
+
+        private static readonly GlobalUrls _defaultInstance = new GlobalUrls();
+
+        private GlobalUrls()
+        {
+        }
+
+        public static GlobalUrls Instance()
+        {
+            return _defaultInstance;
+        }
+
+        #endregion
+
+        /// <summary>
+        /// 站点首页
+        /// The site's home page.
+        /// </summary>
+        public string Home
+        {
+            get { return FormatUrl("Home"); }
+        }
+
+        /// <summary>
+        /// 验证码图片
+        /// The verify code image: the code's length, its font size, and whether the image has a
+        /// border and background noise.
+        /// </summary>
+        public string VerifyCodeImage(int length, int fontSize, bool hasBorder, bool hasNoise)
+        {
+            return FormatUrl("VerifyCodeImage", length, fontSize, hasBorder, hasNoise);
+        }
+    }
+}

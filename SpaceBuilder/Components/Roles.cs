@@ -1,0 +1,26 @@
+using System;
+
+namespace SpaceBuilder.Components
+{
+    /// <summary>
+    /// 用户角色
+    /// Users' roles.
+    /// </summary>
+    public static class Roles
+    {
+        /// <summary>
+        /// 系统管理员角色名
+        /// The system administrators' role.
+        /// </summary>
+        public static readonly string SystemAdministrator = "SystemAdministrator";
+
+        /// <summary>
+        /// 获取用户所属角色的名称
+        /// The names of the roles that the user is in.
+        /// </summary>
+        public static string[] GetUserRoleNames(int userID)
+        {
+            return CommonDataProvider.Instance().GetUserRoleNames(userID);
+        }
+    }
+}

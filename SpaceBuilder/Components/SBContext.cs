@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Specialized;
+using System.Web;
+
+namespace SpaceBuilder.Components
+{
+    /// <summary>
+    /// 当前请求的上下文：当前用户、查询字符串等，每个请求创建一次
+    /// The context of the current request (its user, query string and return URL), made once
+    /// per request and kept in HttpContext.Items.
+    /// </summary>
+    public sealed class SBContext
+    {
+        #region 创建 Creation
+
+        private static readonly string ContextKey = "SBContext";
+
+        private HttpContext httpContext;
+        private NameValueCollection queryString;
+
+        private SBContext(HttpContext context)
+        {
+            this.httpContext = context;
+            this.queryString = context.Request.QueryString;
+        }
+
+        /// <summary>
+        /// 当前请求的上下文
+        /// The context of the current request.
+        /// </summary>
+        public static SBContext Current
+        {
+            get
+            {
+                HttpContext context = HttpContext.Current;
+                SBContext sbContext = context.Items[ContextKey] as SBContext;
+                if (sbContext == null)
+                {
+                    sbContext = new SBContext(context);
+                    context.Items[ContextKey] = sbContext;
+                }
+                return sbContext;
+            }
+        }
+
+        #endregion
+
+        #region 属性 Properties
+
+        public HttpContext Context
+        {
+            get { return httpContext; }
+        }
+
+        private User user = null;
+        /// <summary>
+        /// 当前用户：已登录的用户，否则为匿名用户
+        /// The signed-in user, or the anonymous user.
+        /// </summary>
+        public User User
+        {
+            get
+            {
+                if (user == null)
+                {
+                    if (httpContext.Request.IsAuthenticated)
+                        user = Users.FindUserByUsername(httpContext.User.Identity.Name);
+                    if (user == null)
+                        user = new User();
+                }
+                return user;
+            }
+            set { user = value; }
+        }
+
+        public string RawUrl
+        {
+            get { return httpContext.Request.RawUrl; }
+        }
+
+        /// <summary>
+        /// 查询字符串中的 ReturnUrl
+        /// The ReturnUrl of the query string.
+        /// </summary>
+        public string ReturnUrl
+        {
+            get { return queryString["ReturnUrl"]; }
+        }
+
+        #endregion
+
+        #region 查询字符串 Query string
+
+        public string GetStringFromQueryString(string key, string defaultValue)
+        {
+            string value = queryString[key];
+            return value == null ? defaultValue : value;
+        }
+
+        public int GetIntFromQueryString(string key, int defaultValue)
+        {
+            int value;
+            return int.TryParse(queryString[key], out value) ? value : defaultValue;
+        }
+
+        public bool GetBoolFromQueryString(string key, bool defaultValue)
+        {
+            bool value;
+            return bool.TryParse(queryString[key], out value) ? value : defaultValue;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,108 @@
+using System;
+
+namespace SpaceBuilder.Components
+{
+    /// <summary>
+    /// 站点用户；UserID 不大于 0 的是匿名用户
+    /// A user of the site; a UserID of 0 or less is the anonymous user.
+    /// </summary>
+    [Serializable]
+    public class User
+    {
+        #region 属性 Properties
+
+        private int userID = 0;
+        public int UserID
+        {
+            get { return userID; }
+            set { userID = value; }
+        }
+
+        private string userName = string.Empty;
+        public string UserName
+        {
+            get { return userName; }
+            set { userName = value; }
+        }
+
+        private string password = string.Empty;
+        /// <summary>
+        /// 密码（按 PasswordFormat 存储的形式）
+        /// The password, as stored in PasswordFormat.
+        /// </summary>
+        public string Password
+        {
+            get { return password; }
+            set { password = value; }
+        }
+
+        private UserPasswordFormat passwordFormat = UserPasswordFormat.Clear;
+        public UserPasswordFormat PasswordFormat
+        {
+            get { return passwordFormat; }
+            set { passwordFormat = value; }
+        }
+
+        private string nickName = string.Empty;
+        public string NickName
+        {
+            get { return nickName; }
+            set { nickName = value; }
+        }
+
+        /// <summary>
+        /// 显示名：优先采用昵称，没有昵称时用 UserName
+        /// The name shown: the nick name, or the UserName when there is none.
+        /// </summary>
+        public string DisplayName
+        {
+            get { return string.IsNullOrEmpty(nickName) ? userName : nickName; }
+        }
+
+        private UserAccountStatus accountStatus = UserAccountStatus.Normal;
+        public UserAccountStatus AccountStatus
+        {
+            get { return accountStatus; }
+            set { accountStatus = value; }
+        }
+
+        public bool IsAnonymous
+        {
+            get { return userID <= 0; }
+        }
+
+        #endregion
+
+        #region 角色 Roles
+
+        private string[] roleNames = null;
+        private bool IsInRole(string roleName)
+        {
+            if (IsAnonymous)
+                return false;
+            if (roleNames == null)
+                roleNames = Roles.GetUserRoleNames(userID);
+            return Array.Exists(roleNames, r => string.Equals(r, roleName, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// 是否系统管理员
+        /// Whether the user is in the system administrators' role.
+        /// </summary>
+        public bool IsAdministrator
+        {
+            get { return IsInRole(Roles.SystemAdministrator); }
+        }
+
+        /// <summary>
+        /// 是否可以进入后台管理
+        /// Whether the user may enter the administration console.
+        /// </summary>
+        public bool AllowViewControlPanel
+        {
+            get { return IsAdministrator; }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,77 @@
+using System;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace SpaceBuilder.Components
+{
+    /// <summary>
+    /// 用户的业务逻辑
+    /// Finding users and checking their passwords.
+    /// </summary>
+    public static class Users
+    {
+        /// <summary>
+        /// 验证用户名和密码
+        /// Checks a user name and password, and the account's status.
+        /// </summary>
+        public static LoginUserStatus ValidUser(string username, string password)
+        {
+            User user;
+            try
+            {
+                user = CommonDataProvider.Instance().GetUser(username);
+            }
+            catch (Exception)
+            {
+                return LoginUserStatus.SystemException;
+            }
+
+            if (user == null || user.Password != EncodePassword(password, user.PasswordFormat))
+                return LoginUserStatus.Failed;
+
+            switch (user.AccountStatus)
+            {
+                case UserAccountStatus.ApprovalPending:
+                    return LoginUserStatus.IsCreated;
+                case UserAccountStatus.Disapproved:
+                    return LoginUserStatus.IsDeny;
+                case UserAccountStatus.Banned:
+                    return LoginUserStatus.IsBanned;
+                default:
+                    return LoginUserStatus.Success;
+            }
+        }
+
+        /// <summary>
+        /// 按用户名查找用户，找不到时返回null
+        /// The user with this name, or null.
+        /// </summary>
+        public static User FindUserByUsername(string username)
+        {
+            return CommonDataProvider.Instance().GetUser(username);
+        }
+
+        /// <summary>
+        /// 按电子邮件查找用户，找不到时返回null
+        /// The user with this e-mail address, or null.
+        /// </summary>
+        public static User FindUserByEmail(string email)
+        {
+            return CommonDataProvider.Instance().GetUserByEmail(email);
+        }
+
+        /// <summary>
+        /// 把明文密码转换成存储格式
+        /// Turns a clear password into its stored form.
+        /// </summary>
+        public static string EncodePassword(string password, UserPasswordFormat format)
+        {
+            if (format == UserPasswordFormat.HashedFromMembership)
+            {
+                using (SHA1 sha1 = SHA1.Create())
+                    return Convert.ToBase64String(sha1.ComputeHash(Encoding.Unicode.GetBytes(password)));
+            }
+            return password;
+        }
+    }
+}

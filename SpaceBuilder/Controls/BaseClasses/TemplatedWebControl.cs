@@ -1,0 +1,133 @@
+using System;
+using System.IO;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using TunyNet.Utils;
+using SpaceBuilder.Configuration;
+
+namespace SpaceBuilder.Controls.BaseClasses
+{
+    /// <summary>
+    /// 模板化控件的基类：控件的界面是一个皮肤文件(.ascx)，按名称从主题目录加载，
+    /// 子类在 AttachChildControls 中用 FindControl 取得皮肤中的控件
+    /// Base of the templated controls: a control's markup is a skin file (.ascx) loaded by name
+    /// from the theme's folder, and the control looks up the skin's controls with FindControl in
+    /// AttachChildControls.
+    /// </summary>
+    public abstract class TemplatedWebControl : WebControl, INamingContainer
+    {
+        #region 皮肤 Skin
+
+        private string skinName = null;
+        /// <summary>
+        /// 皮肤文件名，为空时使用 "Skin-类名.ascx"
+        /// The skin's file name; when empty, "Skin-" + the class name + ".ascx".
+        /// </summary>
+        public virtual string SkinName
+        {
+            get { return skinName; }
+            set { skinName = value; }
+        }
+
+        /// <summary>
+        /// 主题名称
+        /// The theme's name.
+        /// </summary>
+        protected virtual string ThemeName
+        {
+            get { return SiteSettingsManager.GetSiteSettings().SiteTheme; }
+        }
+
+        /// <summary>
+        /// 皮肤文件相对于主题目录的路径
+        /// The skin's path inside the theme's folder.
+        /// </summary>
+        protected virtual string ExternalSkinFileName
+        {
+            get
+            {
+                string fileName = ValueHelper.IsNullOrEmpty(SkinName) ? "Skin-" + this.GetType().Name + ".ascx" : SkinName;
+                return string.Format("Skins/{0}", fileName);
+            }
+        }
+
+        /// <summary>
+        /// 从当前主题加载皮肤，成功返回true
+        /// Loads the skin from the current theme; true when it was found.
+        /// </summary>
+        protected virtual bool LoadThemedControl()
+        {
+            return LoadSkin(string.Format("~/Themes/{0}/{1}", ThemeName, ExternalSkinFileName));
+        }
+
+        /// <summary>
+        /// 从默认主题加载皮肤，成功返回true
+        /// Loads the skin from the Default theme; true when it was found.
+        /// </summary>
+        protected virtual bool LoadDefaultThemedControl()
+        {
+            return LoadSkin(string.Format("~/Themes/Default/{0}", ExternalSkinFileName));
+        }
+
+        private bool LoadSkin(string path)
+        {
+            if (this.Page == null || !File.Exists(HttpContext.Current.Server.MapPath(path)))
+                return false;
+            Control skin = this.Page.LoadControl(path);
+            skin.ID = "_";
+            this.Controls.Add(skin);
+            return true;
+        }
+
+        /// <summary>
+        /// 取得皮肤中的控件
+        /// Looks up the skin's controls.
+        /// </summary>
+        protected abstract void AttachChildControls();
+
+        #endregion
+
+        #region 控件生命周期 Control life cycle
+
+        public override ControlCollection Controls
+        {
+            get
+            {
+                this.EnsureChildControls();
+                return base.Controls;
+            }
+        }
+
+        protected override void CreateChildControls()
+        {
+            base.Controls.Clear();
+            if (!LoadThemedControl() && !LoadDefaultThemedControl())
+                throw new HttpException(404, "Skin not found: " + ExternalSkinFileName);
+            AttachChildControls();
+        }
+
+        /// <summary>
+        /// 皮肤中的控件位于皮肤这个命名容器之内，所以也在皮肤中查找
+        /// The skin's controls sit inside the skin's own naming container, so it is searched too.
+        /// </summary>
+        public override Control FindControl(string id)
+        {
+            Control control = base.FindControl(id);
+            if (control == null && base.Controls.Count == 1)
+                control = base.Controls[0].FindControl(id);
+            return control;
+        }
+
+        /// <summary>
+        /// 只输出皮肤的内容，不加外层标签
+        /// Renders the skin alone, with no wrapping tag.
+        /// </summary>
+        protected override void Render(HtmlTextWriter writer)
+        {
+            this.RenderContents(writer);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using SpaceBuilder.Components;
+
+namespace SpaceBuilder.SqlProviders
+{
+    /// <summary>
+    /// SQL Server 上的用户、角色和站点设置数据
+    /// Users, roles and the site settings in SQL Server.
+    /// </summary>
+    public sealed class SqlCommonDataProvider : CommonDataProvider
+    {
+        #region Construction
+
+        string databaseOwner = "dbo";
+        string connectionString = null;
+
+        public SqlCommonDataProvider(string databaseOwner, string connectionString)
+        {
+            this.connectionString = connectionString;
+            this.databaseOwner = databaseOwner;
+        }
+
+        private SqlConnection GetSqlConnection()
+        {
+            try { return new SqlConnection(this.connectionString); }
+            catch { throw new SBException(SBExceptionType.ConfigurationError, "SQL Connection String is invalid."); }
+        }
+
+        #endregion
+
+        #region Users
+
+        public override User GetUser(string username)
+        {
+            return GetUser(".wl_User_Get", "@UserName", username);
+        }
+
+        public override User GetUserByEmail(string email)
+        {
+            return GetUser(".wl_User_GetByEmail", "@Email", email);
+        }
+
+        private User GetUser(string procedure, string parameterName, string value)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = new SqlCommand(databaseOwner + procedure, myConnection);
+                myCommand.CommandType = CommandType.StoredProcedure;
+                myCommand.Parameters.Add(parameterName, SqlDbType.NVarChar, 256).Value = value;
+
+                myConnection.Open();
+                using (SqlDataReader reader = myCommand.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    if (reader.Read())
+                        return PopulateUserFromIDataReader(reader);
+                }
+                return null;
+            }
+        }
+
+        public override string[] GetUserRoleNames(int userID)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = new SqlCommand(databaseOwner + ".wl_Roles_GetRoleNamesOfUser", myConnection);
+                myCommand.CommandType = CommandType.StoredProcedure;
+                myCommand.Parameters.Add("@UserID", SqlDbType.Int).Value = userID;
+
+                List<string> roleNames = new List<string>();
+                myConnection.Open();
+                using (SqlDataReader reader = myCommand.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    while (reader.Read())
+                        roleNames.Add(Convert.ToString(reader["RoleName"]));
+                }
+                return roleNames.ToArray();
+            }
+        }
+
+        #endregion
+
+        #region Site Settings
+
+        public override string GetSiteSettings(int settingsID)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = new SqlCommand(databaseOwner + ".wl_SiteSettings_Get", myConnection);
+                myCommand.CommandType = CommandType.StoredProcedure;
+                myCommand.Parameters.Add("@SettingsID", SqlDbType.Int).Value = settingsID;
+
+                myConnection.Open();
+                using (SqlDataReader reader = myCommand.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    if (reader.Read())
+                        return Convert.ToString(reader["SettingsXML"]);
+                }
+                return null;
+            }
+        }
+
+        #endregion
+    }
+}

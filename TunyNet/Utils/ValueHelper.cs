@@ -1,0 +1,20 @@
+using System;
+
+namespace TunyNet.Utils
+{
+    /// <summary>
+    /// 值的辅助方法
+    /// Helpers for plain values.
+    /// </summary>
+    public static class ValueHelper
+    {
+        /// <summary>
+        /// 字符串为null或者去掉空白后为空时返回true
+        /// True when the string is null, empty or only white space.
+        /// </summary>
+        public static bool IsNullOrEmpty(string value)
+        {
+            return value == null || value.Trim().Length == 0;
+        }
+    }
+}

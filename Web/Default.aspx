@@ -1,0 +1,9 @@
+<%@ Page Language="C#" %>
+<!DOCTYPE html>
+<html>
+<head><title><%= SpaceBuilder.Components.Globals.SiteName %></title></head>
+<body>
+<h1><%= SpaceBuilder.Components.Globals.SiteName %></h1>
+<a href="Manage/Login.aspx">后台管理</a>
+</body>
+</html>

@@ -1,0 +1,18 @@
+-- 初始数据：系统管理员 admin（密码 admin888）和普通会员 member（密码 member888），
+-- 密码以 SHA1 哈希保存（PasswordFormat 1 = HashedFromMembership）。
+-- Seed data: the administrator admin (password admin888) and the ordinary member member
+-- (password member888), their passwords kept as SHA1 hashes.
+insert into dbo.wl_Roles (RoleName, Description) values
+    ('SystemAdministrator', '系统管理员')
+on conflict (RoleName) do nothing;
+
+insert into dbo.wl_Users (UserName, Password, PasswordFormat, Email, NickName, AccountStatus)
+select v.* from (values
+    ('admin', '09+9BXmby8wbEJM/3/tffOujDwI=', 1, 'admin@localhost', '管理员', 1),
+    ('member', 'i27CRwEF6qkWRYDG9x/qQ9NBScQ=', 1, 'member@localhost', '会员', 1)
+) v where not exists (select 1 from dbo.wl_Users U where lower(U.UserName) = lower(v.column1));
+
+insert into dbo.wl_UsersInRoles (UserID, RoleID)
+select U.UserID, R.RoleID from dbo.wl_Users U, dbo.wl_Roles R
+where U.UserName = 'admin' and R.RoleName = 'SystemAdministrator'
+on conflict do nothing;

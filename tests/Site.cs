@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+
+namespace SpaceBuilder.Tests
+{
+    /// <summary>
+    /// A browser's part over HTTP against the started site (start.sh): cookies, redirects, and the
+    /// postbacks of Web Forms pages.
+    /// </summary>
+    public class Site
+    {
+        public static readonly string BaseUrl = "http://127.0.0.1:" + File.ReadAllLines(Path.Combine(Root, "site.conf"))
+            .First(l => l.StartsWith("HTTP_PORT=")).Substring("HTTP_PORT=".Length) + "/";
+
+        public static string Root
+        {
+            get { return Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..")); }
+        }
+
+        public readonly CookieContainer Cookies = new CookieContainer();
+        private readonly HttpClient client;
+
+        public Site()
+        {
+            client = new HttpClient(new HttpClientHandler { CookieContainer = Cookies });
+        }
+
+        public HttpStatusCode Status { get; private set; }
+        public Uri Url { get; private set; }
+        public string Html { get; private set; }
+
+        public string Get(string path)
+        {
+            return Send(new HttpRequestMessage(HttpMethod.Get, new Uri(new Uri(BaseUrl), path)));
+        }
+
+        /// <summary>
+        /// Posts the current page's form back: its hidden and text fields, the given values (by the
+        /// end of each field's name) and the button that was pressed.
+        /// </summary>
+        public string PostBack(string button, params string[] values)
+        {
+            Dictionary<string, string> form = new Dictionary<string, string>();
+            foreach (Match m in Regex.Matches(Html, "<input[^>]*>"))
+            {
+                string name = Attribute(m.Value, "name"), type = Attribute(m.Value, "type");
+                if (name != null && (type == "hidden" || type == "text" || type == "password"))
+                    form[name] = WebUtility.HtmlDecode(Attribute(m.Value, "value") ?? "");
+            }
+            for (int i = 0; i < values.Length; i += 2)
+                form[FieldName(values[i])] = values[i + 1];
+            string buttonName = FieldName(button);
+            form[buttonName] = "";
+            string action = WebUtility.HtmlDecode(Regex.Match(Html, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value);
+            HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, new Uri(Url, action));
+            request.Content = new FormUrlEncodedContent(form);
+            return Send(request);
+        }
+
+        /// <summary>The full name of the page's field whose name ends with $id.</summary>
+        public string FieldName(string id)
+        {
+            Match m = Regex.Match(Html, "name=\"([^\"]*\\$" + Regex.Escape(id) + ")\"");
+            Assert(m.Success, "no field " + id);
+            return m.Groups[1].Value;
+        }
+
+        public string Cookie(string name)
+        {
+            Cookie cookie = Cookies.GetCookies(new Uri(BaseUrl))[name];
+            return cookie == null ? null : cookie.Value;
+        }
+
+        /// <summary>Signs in through the console's sign-in page, reading the verify code's cookie.</summary>
+        public string SignIn(string userName, string password)
+        {
+            Get("Manage/Login.aspx");
+            string image = WebUtility.HtmlDecode(Regex.Match(Html, "<img[^>]*src=\"([^\"]*VerifyCodeImage[^\"]*)\"").Groups[1].Value);
+            Send(new HttpRequestMessage(HttpMethod.Get, new Uri(Url, image)));
+            string code = Cookie("VerifyCode");
+            Get("Manage/Login.aspx");
+            return PostBack("LoginButton", "Username", userName, "Password", password, "VerifyCode", code);
+        }
+
+        private string Send(HttpRequestMessage request)
+        {
+            HttpResponseMessage response = client.SendAsync(request).Result;
+            Status = response.StatusCode;
+            Url = response.RequestMessage.RequestUri;
+            Html = response.Content.ReadAsStringAsync().Result;
+            return Html;
+        }
+
+        private static string Attribute(string tag, string name)
+        {
+            Match m = Regex.Match(tag, "\\s" + name + "=\"([^\"]*)\"");
+            return m.Success ? m.Groups[1].Value : null;
+        }
+
+        private static void Assert(bool condition, string message)
+        {
+            if (!condition)
+                throw new InvalidOperationException(message);
+        }
+    }
+}
