@@ -54,7 +54,7 @@ namespace SpaceBuilder.Components
             Dictionary<string, string> urls = WebCache.Get(CacheKey) as Dictionary<string, string>;
             if (urls == null)
             {
-                string file = Path.Combine(HttpRuntime.AppDomainAppPath, "SiteUrls.config");
+                string file = Path.Combine(GlobalConfig.ConfigFolder, "SiteUrls.config");
                 XmlDocument doc = new XmlDocument();
                 doc.Load(file);
                 urls = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using TunyNet.Caching;
 using TunyNet.Configuration;
+using TunyNet.Serialization;
 
 namespace SpaceBuilder.Components
 {
@@ -69,6 +70,22 @@ namespace SpaceBuilder.Components
             user.NickName = Convert.ToString(reader["NickName"]);
             user.AccountStatus = (UserAccountStatus)Convert.ToInt32(reader["AccountStatus"]);
             return user;
+        }
+
+        #endregion
+
+        #region Extended attributes
+
+        /// <summary>
+        /// 从数据行的 PropertyNames 和 PropertyValues 列读取扩展属性
+        /// Reads the extended attributes from a row's PropertyNames and PropertyValues columns.
+        /// </summary>
+        public static SerializerData PopulateSerializerDataFromIDataReader(IDataReader reader)
+        {
+            SerializerData data = new SerializerData();
+            data.Keys = reader["PropertyNames"] as string;
+            data.Values = reader["PropertyValues"] as string;
+            return data;
         }
 
         #endregion

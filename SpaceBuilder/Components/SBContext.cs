@@ -15,24 +15,33 @@ namespace SpaceBuilder.Components
 
         private static readonly string ContextKey = "SBContext";
 
+        [ThreadStatic]
+        private static SBContext nonWebContext;
+
         private HttpContext httpContext;
         private NameValueCollection queryString;
 
         private SBContext(HttpContext context)
         {
             this.httpContext = context;
-            this.queryString = context.Request.QueryString;
+            this.queryString = context == null ? new NameValueCollection() : context.Request.QueryString;
         }
 
         /// <summary>
-        /// 当前请求的上下文
-        /// The context of the current request.
+        /// 当前请求的上下文；不在请求中运行时（任务、测试）每个线程一个
+        /// The context of the current request; outside a request (tasks, tests) one per thread.
         /// </summary>
         public static SBContext Current
         {
             get
             {
                 HttpContext context = HttpContext.Current;
+                if (context == null)
+                {
+                    if (nonWebContext == null)
+                        nonWebContext = new SBContext(null);
+                    return nonWebContext;
+                }
                 SBContext sbContext = context.Items[ContextKey] as SBContext;
                 if (sbContext == null)
                 {
@@ -41,6 +50,15 @@ namespace SpaceBuilder.Components
                 }
                 return sbContext;
             }
+        }
+
+        /// <summary>
+        /// 是否在网页请求中
+        /// Whether the code runs for a web request.
+        /// </summary>
+        public bool IsWebRequest
+        {
+            get { return httpContext != null; }
         }
 
         #endregion
@@ -63,7 +81,7 @@ namespace SpaceBuilder.Components
             {
                 if (user == null)
                 {
-                    if (httpContext.Request.IsAuthenticated)
+                    if (IsWebRequest && httpContext.Request.IsAuthenticated)
                         user = Users.FindUserByUsername(httpContext.User.Identity.Name);
                     if (user == null)
                         user = new User();
@@ -75,7 +93,7 @@ namespace SpaceBuilder.Components
 
         public string RawUrl
         {
-            get { return httpContext.Request.RawUrl; }
+            get { return IsWebRequest ? httpContext.Request.RawUrl : string.Empty; }
         }
 
         /// <summary>

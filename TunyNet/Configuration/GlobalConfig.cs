@@ -20,12 +20,22 @@ namespace TunyNet.Configuration
         private static readonly string CacheKey = "TunyNet-GlobalConfig";
 
         /// <summary>
+        /// 配置文件所在的目录：站点根目录，不在站点中运行时（任务、测试）为程序目录
+        /// The folder of the configuration files: the site's root, or the program's folder when
+        /// the code runs outside the site (tasks, tests).
+        /// </summary>
+        public static string ConfigFolder
+        {
+            get { return HttpRuntime.AppDomainAppPath ?? AppDomain.CurrentDomain.BaseDirectory; }
+        }
+
+        /// <summary>
         /// 配置文件的物理路径
         /// The configuration file's physical path.
         /// </summary>
         public static string ConfigFilePath
         {
-            get { return Path.Combine(HttpRuntime.AppDomainAppPath, "TunyNet.config"); }
+            get { return Path.Combine(ConfigFolder, "TunyNet.config"); }
         }
 
         public static GlobalConfig GetConfig()
