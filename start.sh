@@ -51,6 +51,12 @@ nohup dotnet stubs/SqlServer/bin/SqlServer.dll --port "$SQLSERVER_PORT" \
     > "$RUN/sqlserver.log" 2>&1 & echo $! > "$RUN/sqlserver.pid"
 wait_port "$SQLSERVER_PORT" "The SQL Server stand-in"
 
+# The stand-in for the weblog update services that publishing pings (stubs/PingReceiver)
+PING_PORT=$(sed -n 's/.*<add url="http:\/\/127\.0\.0\.1:\([0-9]*\)\/RPC2".*/\1/p' Web/TunyNet.config)
+nohup python3 stubs/PingReceiver/ping_receiver.py "$PING_PORT" "$RUN/pings.log" \
+    > "$RUN/pingreceiver.log" 2>&1 & echo $! > "$RUN/pingreceiver.pid"
+wait_port "$PING_PORT" "The ping receiver"
+
 # The web application under Mono's FastCGI server
 nohup fastcgi-mono-server4 --applications=/:"$ROOT/Web" --socket=tcp:127.0.0.1:"$FASTCGI_PORT" \
     > "$RUN/fastcgi.log" 2>&1 & echo $! > "$RUN/fastcgi.pid"

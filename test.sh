@@ -1,6 +1,7 @@
 #!/bin/bash
 # Builds everything, starts the site (start.sh) and runs the tests against it under Mono.
 set -e
+export MONO_IOMAP=all
 cd "$(dirname "$0")"
 ./build.sh
 ./start.sh

@@ -8,6 +8,7 @@ create table if not exists dbo.wl_Users (
     PasswordFormat  int not null default 0,
     Email           varchar(256) not null default '',
     NickName        varchar(64) not null default '',
+    UserType        int not null default 1,
     AccountStatus   int not null default 1,
     DateCreated     timestamp not null default now()
 );
@@ -42,11 +43,24 @@ returns setof dbo.wl_Users language sql stable as $$
     select * from dbo.wl_Users where lower(Email) = lower(p_email) order by UserID limit 1;
 $$;
 
--- wl_Roles_GetRoleNamesOfUser: the names of the user's roles
+-- wl_Roles_GetRoleNamesOfUser: the names of the user's roles; everyone, the anonymous user too,
+-- is in Everyone, and every user of the table in RegisteredUsers
 create or replace function dbo.wl_roles_getrolenamesofuser(p_userid int)
 returns table (RoleName varchar) language sql stable as $$
     select R.RoleName from dbo.wl_Roles R join dbo.wl_UsersInRoles UR on UR.RoleID = R.RoleID
-    where UR.UserID = p_userid order by R.RoleName;
+    where UR.UserID = p_userid
+    union select 'Everyone'
+    union select 'RegisteredUsers' where exists (select 1 from dbo.wl_Users where UserID = p_userid)
+    order by 1;
+$$;
+
+-- wl_User_Create: adds a user
+create or replace function dbo.wl_user_create(p_username text, p_password text, p_passwordformat int, p_email text,
+    p_nickname text, p_usertype int, p_accountstatus int, out p_userid int)
+language sql as $$
+    insert into dbo.wl_Users (UserName, Password, PasswordFormat, Email, NickName, UserType, AccountStatus)
+    values (p_username, p_password, p_passwordformat, coalesce(p_email, ''), coalesce(p_nickname, ''), p_usertype, p_accountstatus)
+    returning UserID;
 $$;
 
 -- wl_SiteSettings_Get: the site settings as XML

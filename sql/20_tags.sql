@@ -23,6 +23,12 @@ returns setof dbo.wl_UserTags language sql stable as $$
     select * from dbo.wl_UserTags where UserID = p_userid and TagType = p_tagtype order by TagName;
 $$;
 
+-- wl_UserTag_Create: creates a user's tag
+create or replace function dbo.wl_usertag_create(p_userid int, p_tagname text, p_tagtype int, out p_tagid int)
+language sql as $$
+    insert into dbo.wl_UserTags (UserID, TagName, TagType) values (p_userid, p_tagname, p_tagtype) returning TagID;
+$$;
+
 -- wl_ItemsInUserTags_Paste: puts the tags (a comma separated list of TagIDs) on the item
 create or replace function dbo.wl_itemsinusertags_paste(p_itemid int, p_tagids text)
 returns void language sql as $$

@@ -3,7 +3,9 @@
 -- Seed data: the administrator admin (password admin888) and the ordinary member member
 -- (password member888), their passwords kept as SHA1 hashes.
 insert into dbo.wl_Roles (RoleName, Description) values
-    ('SystemAdministrator', '系统管理员')
+    ('SystemAdministrator', '系统管理员'),
+    ('Everyone', '所有人'),
+    ('RegisteredUsers', '注册用户')
 on conflict (RoleName) do nothing;
 
 insert into dbo.wl_Users (UserName, Password, PasswordFormat, Email, NickName, AccountStatus)
@@ -15,4 +17,11 @@ select v.* from (values
 insert into dbo.wl_UsersInRoles (UserID, RoleID)
 select U.UserID, R.RoleID from dbo.wl_Users U, dbo.wl_Roles R
 where U.UserName = 'admin' and R.RoleName = 'SystemAdministrator'
+on conflict do nothing;
+
+-- 博客的默认权限：所有人可以浏览和评论（发表文章是博客所有者的权限）
+-- Weblogs' default permissions (ApplicationType 1): everyone may view and comment; posting is
+-- the owner's. View = 1, Reply = 2048.
+insert into dbo.wl_SectionPermissions (SectionID, ApplicationType, RoleID, AllowMask, DenyMask)
+select 0, 1, R.RoleID, 1 | 2048, 0 from dbo.wl_Roles R where R.RoleName = 'Everyone'
 on conflict do nothing;

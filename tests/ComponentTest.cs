@@ -1,5 +1,7 @@
 using System;
+using System.Configuration;
 using System.IO;
+using System.Reflection;
 using SpaceBuilder.Components;
 
 namespace SpaceBuilder.Tests
@@ -7,13 +9,17 @@ namespace SpaceBuilder.Tests
     /// <summary>
     /// Base of the tests that call the site's components directly, with the real providers and
     /// the started stand-in behind them. Under Mono the runner does not load the test assembly's
-    /// configuration file (a copy of Web.config), so it is pointed at before first use.
+    /// configuration file (a copy of Web.config), so it is pointed at and read anew.
     /// </summary>
     public abstract class ComponentTest
     {
         static ComponentTest()
         {
+            // the web runtime, once started, puts its own configuration system in place
+            System.Web.HttpRuntime.Cache.Get(string.Empty);
             AppDomain.CurrentDomain.SetData("APP_CONFIG_FILE", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Tests.dll.config"));
+            FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
+            configSystem.SetValue(null, Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
         }
 
         /// <summary>Acts as the signed-in user of this thread's context.</summary>

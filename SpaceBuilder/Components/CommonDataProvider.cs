@@ -54,6 +54,12 @@ namespace SpaceBuilder.Components
 
         #region Users
 
+        /// <summary>
+        /// 添加用户，返回新的 UserID
+        /// Adds a user, whose password is already in its stored form, and returns the new UserID.
+        /// </summary>
+        public abstract int CreateUser(User user);
+
         public abstract User GetUser(string username);
 
         public abstract User GetUserByEmail(string email);
@@ -67,7 +73,9 @@ namespace SpaceBuilder.Components
             user.UserName = Convert.ToString(reader["UserName"]);
             user.Password = Convert.ToString(reader["Password"]);
             user.PasswordFormat = (UserPasswordFormat)Convert.ToInt32(reader["PasswordFormat"]);
+            user.Email = Convert.ToString(reader["Email"]);
             user.NickName = Convert.ToString(reader["NickName"]);
+            user.UserType = (UserType)Convert.ToInt32(reader["UserType"]);
             user.AccountStatus = (UserAccountStatus)Convert.ToInt32(reader["AccountStatus"]);
             return user;
         }

@@ -31,6 +31,15 @@ namespace SpaceBuilder.Components
         }
 
         /// <summary>
+        /// 文件类型图标
+        /// The icon of a file type.
+        /// </summary>
+        public string FileTypeIcon(FileThumbnailSize size, string extension)
+        {
+            return FormatUrl("FileTypeIcon", size, extension);
+        }
+
+        /// <summary>
         /// 验证码图片
         /// The verify code image: the code's length, its font size, and whether the image has a
         /// border and background noise.

@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Web;
+using TunyNet.Utils;
 using SpaceBuilder.Configuration;
 
 namespace SpaceBuilder.Components
@@ -29,6 +31,17 @@ namespace SpaceBuilder.Components
         public static string SiteName
         {
             get { return SiteSettingsManager.GetSiteSettings().SiteName; }
+        }
+
+        /// <summary>
+        /// 附件的文件类型图标，按扩展名
+        /// The file type icon of an attachment, by its extension; fullPath adds scheme and host.
+        /// </summary>
+        public static string GetPreviewImageUrl(string fileName, FileThumbnailSize size, bool fullPath)
+        {
+            string extension = Path.GetExtension(fileName ?? string.Empty).TrimStart('.').ToLower();
+            string url = GlobalUrls.Instance().FileTypeIcon(size, extension.Length == 0 ? "unknown" : extension);
+            return fullPath ? WebUtils.FullPath(url) : url;
         }
 
         /// <summary>

@@ -15,6 +15,12 @@ namespace SpaceBuilder.Components
         public static readonly string SystemAdministrator = "SystemAdministrator";
 
         /// <summary>
+        /// 博客管理员角色名
+        /// The weblog administrators' role.
+        /// </summary>
+        public static readonly string BlogAdministrator = "BlogAdministrator";
+
+        /// <summary>
         /// 获取用户所属角色的名称
         /// The names of the roles that the user is in.
         /// </summary>

@@ -97,6 +97,26 @@ namespace SpaceBuilder.Components
         }
 
         /// <summary>
+        /// 当前请求的协议、主机和端口，例如 "http://127.0.0.1:8086"；不在请求中时为空
+        /// The scheme, host and port of the request, such as "http://127.0.0.1:8086"; empty
+        /// outside a request.
+        /// </summary>
+        public string HostPath
+        {
+            get { return IsWebRequest ? httpContext.Request.Url.GetLeftPart(UriPartial.Authority) : string.Empty; }
+        }
+
+        /// <summary>
+        /// 查询字符串中的 ApplicationKey：当前访问的版块（例如博客所有者的用户名）
+        /// The ApplicationKey of the query string: the section asked for, such as a weblog
+        /// owner's user name.
+        /// </summary>
+        public string ApplicationKey
+        {
+            get { return queryString["ApplicationKey"]; }
+        }
+
+        /// <summary>
         /// 查询字符串中的 ReturnUrl
         /// The ReturnUrl of the query string.
         /// </summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 
 namespace SpaceBuilder.Components
 {
@@ -29,6 +30,15 @@ namespace SpaceBuilder.Components
         public SBExceptionType ExceptionType
         {
             get { return exceptionType; }
+        }
+
+        /// <summary>
+        /// 记录异常（写入跟踪日志）
+        /// Logs the exception to the trace log.
+        /// </summary>
+        public void Log()
+        {
+            Trace.TraceError("{0}: {1}", exceptionType, this);
         }
     }
 }

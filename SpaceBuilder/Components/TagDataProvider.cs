@@ -36,6 +36,8 @@ namespace SpaceBuilder.Components
 
         public abstract List<UserTag> GetUserTags(int userID, TagType tagType);
 
+        public abstract int CreateUserTag(UserTag tag);
+
         /// <summary>
         /// 给内容加上标签
         /// Puts the tags on the item.
@@ -52,6 +54,11 @@ namespace SpaceBuilder.Components
         /// 从数据行读取标签；isComplete 为 false 时只读 TagID 和 TagName
         /// Reads a tag from a row; with isComplete false only TagID and TagName are read.
         /// </summary>
+        public static UserTag PopulateUserTagFromIDataReader(IDataReader reader)
+        {
+            return PopulateUserTagFromIDataReader(reader, true);
+        }
+
         public static UserTag PopulateUserTagFromIDataReader(IDataReader reader, bool isComplete)
         {
             UserTag tag = new UserTag();

@@ -32,6 +32,17 @@ namespace SpaceBuilder.Components
         }
 
         /// <summary>
+        /// 创建用户标签，返回新的 TagID
+        /// Creates a user's tag and returns its TagID.
+        /// </summary>
+        public static int CreateUserTag(UserTag tag)
+        {
+            tag.TagID = TagDataProvider.Instance().CreateUserTag(tag);
+            WebCache.Remove(string.Format(UserTagsCacheKey, tag.UserID, (int)tag.TagType));
+            return tag.TagID;
+        }
+
+        /// <summary>
         /// 给内容加上标签
         /// Puts the tags on the item.
         /// </summary>

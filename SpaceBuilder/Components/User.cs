@@ -43,6 +43,24 @@ namespace SpaceBuilder.Components
             set { passwordFormat = value; }
         }
 
+        private string email = string.Empty;
+        /// <summary>
+        /// 登录用的电子邮件地址
+        /// The e-mail address the user signs in with.
+        /// </summary>
+        public string Email
+        {
+            get { return email; }
+            set { email = value; }
+        }
+
+        private UserType userType = UserType.Person;
+        public UserType UserType
+        {
+            get { return userType; }
+            set { userType = value; }
+        }
+
         private string nickName = string.Empty;
         public string NickName
         {
@@ -95,12 +113,21 @@ namespace SpaceBuilder.Components
         }
 
         /// <summary>
+        /// 是否博客管理员（系统管理员也是）
+        /// Whether the user administers the weblogs; system administrators do.
+        /// </summary>
+        public bool IsBlogAdministrator
+        {
+            get { return IsAdministrator || IsInRole(Roles.BlogAdministrator); }
+        }
+
+        /// <summary>
         /// 是否可以进入后台管理
         /// Whether the user may enter the administration console.
         /// </summary>
         public bool AllowViewControlPanel
         {
-            get { return IsAdministrator; }
+            get { return IsAdministrator || IsBlogAdministrator; }
         }
 
         #endregion

@@ -1,6 +1,7 @@
 using System;
 using System.Security.Cryptography;
 using System.Text;
+using SpaceBuilder.Configuration;
 
 namespace SpaceBuilder.Components
 {
@@ -40,6 +41,20 @@ namespace SpaceBuilder.Components
                 default:
                     return LoginUserStatus.Success;
             }
+        }
+
+        /// <summary>
+        /// 添加用户：密码按站点设置的格式保存，之后触发全局的用户创建事件
+        /// Adds a user, with user.Password in clear; the password is stored in the site's format,
+        /// then the global modules hear of the new user.
+        /// </summary>
+        public static User Create(User user)
+        {
+            user.PasswordFormat = SiteSettingsManager.GetSiteSettings().UserPasswordFormat;
+            user.Password = EncodePassword(user.Password, user.PasswordFormat);
+            user.UserID = CommonDataProvider.Instance().CreateUser(user);
+            GlobalEvents.AfterUserChange(user, ObjectState.Create);
+            return user;
         }
 
         /// <summary>

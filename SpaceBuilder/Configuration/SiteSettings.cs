@@ -1,5 +1,6 @@
 using System;
 using System.Xml.Serialization;
+using SpaceBuilder.Components;
 
 namespace SpaceBuilder.Configuration
 {
@@ -50,6 +51,39 @@ namespace SpaceBuilder.Configuration
         {
             get { return manageTheme; }
             set { manageTheme = value; }
+        }
+
+        private UserPasswordFormat userPasswordFormat = UserPasswordFormat.HashedFromMembership;
+        /// <summary>
+        /// 新密码的保存格式
+        /// How new passwords are stored.
+        /// </summary>
+        public UserPasswordFormat UserPasswordFormat
+        {
+            get { return userPasswordFormat; }
+            set { userPasswordFormat = value; }
+        }
+
+        private bool enableAnonymousUserPosting = false;
+        /// <summary>
+        /// 是否允许匿名用户发帖和评论
+        /// Whether anonymous users may post and comment.
+        /// </summary>
+        public bool EnableAnonymousUserPosting
+        {
+            get { return enableAnonymousUserPosting; }
+            set { enableAnonymousUserPosting = value; }
+        }
+
+        private bool enableTrackPostsByIP = true;
+        /// <summary>
+        /// 是否记录发帖人的IP地址
+        /// Whether the IP address of who posts is recorded.
+        /// </summary>
+        public bool EnableTrackPostsByIP
+        {
+            get { return enableTrackPostsByIP; }
+            set { enableTrackPostsByIP = value; }
         }
 
         private bool enableBannedUsersToLogin = false;

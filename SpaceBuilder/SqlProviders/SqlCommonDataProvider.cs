@@ -33,6 +33,27 @@ namespace SpaceBuilder.SqlProviders
 
         #region Users
 
+        public override int CreateUser(User user)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = new SqlCommand(databaseOwner + ".wl_User_Create", myConnection);
+                myCommand.CommandType = CommandType.StoredProcedure;
+                myCommand.Parameters.Add("@UserID", SqlDbType.Int).Direction = ParameterDirection.Output;
+                myCommand.Parameters.Add("@UserName", SqlDbType.NVarChar, 64).Value = user.UserName;
+                myCommand.Parameters.Add("@Password", SqlDbType.NVarChar, 256).Value = user.Password;
+                myCommand.Parameters.Add("@PasswordFormat", SqlDbType.Int).Value = (int)user.PasswordFormat;
+                myCommand.Parameters.Add("@Email", SqlDbType.NVarChar, 256).Value = user.Email;
+                myCommand.Parameters.Add("@NickName", SqlDbType.NVarChar, 64).Value = user.NickName;
+                myCommand.Parameters.Add("@UserType", SqlDbType.Int).Value = (int)user.UserType;
+                myCommand.Parameters.Add("@AccountStatus", SqlDbType.Int).Value = (int)user.AccountStatus;
+
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+                return Convert.ToInt32(myCommand.Parameters["@UserID"].Value);
+            }
+        }
+
         public override User GetUser(string username)
         {
             return GetUser(".wl_User_Get", "@UserName", username);

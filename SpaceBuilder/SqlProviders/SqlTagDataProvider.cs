@@ -53,6 +53,22 @@ namespace SpaceBuilder.SqlProviders
             }
         }
 
+        public override int CreateUserTag(UserTag tag)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = new SqlCommand(databaseOwner + ".wl_UserTag_Create", myConnection);
+                myCommand.CommandType = CommandType.StoredProcedure;
+                myCommand.Parameters.Add("@TagID", SqlDbType.Int).Direction = ParameterDirection.Output;
+                myCommand.Parameters.Add("@UserID", SqlDbType.Int).Value = tag.UserID;
+                myCommand.Parameters.Add("@TagName", SqlDbType.NVarChar, 64).Value = tag.TagName;
+                myCommand.Parameters.Add("@TagType", SqlDbType.Int).Value = (int)tag.TagType;
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+                return Convert.ToInt32(myCommand.Parameters["@TagID"].Value);
+            }
+        }
+
         public override void PasteUserTag(int itemID, int[] tagIDs)
         {
             using (SqlConnection myConnection = GetSqlConnection())

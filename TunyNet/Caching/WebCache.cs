@@ -37,8 +37,13 @@ namespace TunyNet.Caching
 
         public static void Insert(string key, object obj, int seconds, CacheItemPriority priority)
         {
+            Insert(key, obj, null, seconds, priority);
+        }
+
+        public static void Insert(string key, object obj, CacheDependency dependency, int seconds, CacheItemPriority priority)
+        {
             if (obj != null)
-                cache.Insert(key, obj, null, DateTime.Now.AddSeconds(seconds), Cache.NoSlidingExpiration, priority, null);
+                cache.Insert(key, obj, dependency, DateTime.Now.AddSeconds(seconds), Cache.NoSlidingExpiration, priority, null);
         }
 
         /// <summary>

@@ -16,5 +16,30 @@ namespace TunyNet.Utils
         {
             return value == null || value.Trim().Length == 0;
         }
+
+        private static readonly DateTime SqlMinDate = new DateTime(1753, 1, 1);
+        private static readonly DateTime SqlMaxDate = new DateTime(9999, 12, 31, 23, 59, 59);
+
+        /// <summary>
+        /// 限制在 SQL Server datetime 的范围内（1753-01-01 到 9999-12-31）
+        /// The date kept inside SQL Server's datetime range, 1753-01-01 to 9999-12-31.
+        /// </summary>
+        public static DateTime GetSafeSqlDateTime(DateTime date)
+        {
+            if (date < SqlMinDate)
+                return SqlMinDate;
+            if (date > SqlMaxDate)
+                return SqlMaxDate;
+            return date;
+        }
+
+        /// <summary>
+        /// 用于SQL的整数：负数为0
+        /// An integer for SQL text: never negative.
+        /// </summary>
+        public static int GetSafeSqlInt(int value)
+        {
+            return value < 0 ? 0 : value;
+        }
     }
 }

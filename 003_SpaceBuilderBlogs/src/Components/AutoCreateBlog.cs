@@ -14,7 +14,7 @@ namespace SpaceBuilder.Blogs.Components {
 		/// switched on in the weblog configuration.
 		/// </summary>
 		void pa_PostUserUpdate(User user, GlobalEventArgs e) {
-			if (user != null && user.UserType == UserType.User && e.State == ObjectState.Create) {
+			if (user != null && user.UserType == UserType.Person && e.State == ObjectState.Create) {
 				WeblogConfiguration bc = WeblogConfiguration.Instance();
 				if (bc.EnableAutoCreate) {
 					Weblog w = new Weblog();

@@ -4,7 +4,7 @@ using System.Xml.Serialization;
 using SpaceBuilder.Posts.Components;
 using SpaceBuilder.Blogs.Configuration;
 using SpaceBuilder.Components;
-using MiroVel.Utils;
+using TunyNet.Utils;
 
 namespace SpaceBuilder.Blogs.Components {
 	public class BlogCommentQuery {

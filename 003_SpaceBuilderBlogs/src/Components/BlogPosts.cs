@@ -10,7 +10,6 @@ using TunyNet.Utils;
 using TunyNet.Caching;
 using TunyNet.Data;
 using TunyNet.Data.Utils;
-using TunyNet.Exceptions;
 using SpaceBuilder.Components;
 using SpaceBuilder.Configuration;
 using SpaceBuilder.Utils;

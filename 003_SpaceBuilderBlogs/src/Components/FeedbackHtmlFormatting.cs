@@ -2,7 +2,7 @@ using System.Xml;
 
 using SpaceBuilder.Components;
 using SpaceBuilder.Posts.Components;
-using MiroVel.Utils;
+using TunyNet.Utils;
 
 namespace SpaceBuilder.Blogs.Components {
 	public class FeedbackHtmlFormatting : IPostModule {

@@ -4,7 +4,7 @@ using SpaceBuilder.Components;
 using SpaceBuilder.Blogs.Configuration;
 using SpaceBuilder.Blogs.Providers;
 using SpaceBuilder.Posts.Components;
-using MiroVel.Utils;
+using TunyNet.Utils;
 
 namespace SpaceBuilder.Blogs.Components {
 	public class PostandArticleHtmlScrubbing : IPostModule {

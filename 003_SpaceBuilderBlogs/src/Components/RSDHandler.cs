@@ -2,11 +2,11 @@ using System.Web;
 using System.Xml;
 
 using SpaceBuilder.Blogs.Configuration;
-using MiroVel.Utils;
+using TunyNet.Utils;
 using SpaceBuilder.Posts.Components;
 using SpaceBuilder.Components;
 using SpaceBuilder.Blogs.Components;
-using MiroVel.Caching;
+using TunyNet.Caching;
 
 namespace SpaceBuilder.Blogs.Components {
 	public class RSDHandler : IHttpHandler {

@@ -2,7 +2,7 @@ using SpaceBuilder.Components;
 using SpaceBuilder.Posts.Components;
 using SpaceBuilder.Posts.Permissions;
 using SpaceBuilder.Configuration;
-using MiroVel.Common;
+using TunyNet.Common;
 
 namespace SpaceBuilder.Blogs.Components {
 	public class WeblogPermission : PermissionBase {

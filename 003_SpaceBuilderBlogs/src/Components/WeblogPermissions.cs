@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using MiroVel.Caching;
+using TunyNet.Caching;
 using SpaceBuilder.Blogs.Providers;
 using SpaceBuilder.Posts.Components;
 using SpaceBuilder.Posts.Permissions;

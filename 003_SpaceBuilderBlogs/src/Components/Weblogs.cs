@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 
-using MiroVel.Common;
-using MiroVel.Data.Utils;
-using MiroVel.Caching;
+using TunyNet.Common;
+using TunyNet.Data.Utils;
+using TunyNet.Caching;
 using SpaceBuilder.Components;
 using SpaceBuilder.Blogs.Configuration;
 using SpaceBuilder.Posts.Components;

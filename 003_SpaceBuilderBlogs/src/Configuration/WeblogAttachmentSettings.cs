@@ -2,7 +2,7 @@ using System;
 using System.Configuration;
 using System.Xml.Serialization;
 
-using MiroVel.Utils;
+using TunyNet.Utils;
 using SpaceBuilder.Configuration;
 using SpaceBuilder.Components;
 using SpaceBuilder.Posts.Components;

@@ -6,7 +6,6 @@ using System.Web.Caching;
 using System.Data.SqlTypes;
 using TunyNet.Common;
 using TunyNet.Utils;
-using TunyNet.Collections;
 using TunyNet.Caching;
 using TunyNet.Data;
 using TunyNet.Configuration;

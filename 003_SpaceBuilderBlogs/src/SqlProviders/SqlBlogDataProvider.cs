@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Text;
-using SpaceBuilder.Common;
 using SpaceBuilder.Components;
 using SpaceBuilder.Blogs.Components;
 using SpaceBuilder.Blogs.Providers;

@@ -1,0 +1,44 @@
+using SpaceBuilder.Components;
+
+namespace SpaceBuilder.Blogs.Components
+{
+    /// <summary>
+    /// 博客的链接地址
+    /// The weblogs' URLs.
+    /// </summary>
+    public sealed class BlogUrls : ApplicationUrls
+    {
+        #region Singleton Pattern
+
+        private static readonly BlogUrls _defaultInstance = new BlogUrls();
+
+        private BlogUrls()
+        {
+        }
+
+        public static BlogUrls Instance()
+        {
+            return _defaultInstance;
+        }
+
+        #endregion
+
+        /// <summary>
+        /// 博客的 MetaWeblog API 地址
+        /// The weblog's MetaWeblog API address.
+        /// </summary>
+        public string MetaBlog(string applicationKey)
+        {
+            return FormatUrl("Blog_MetaBlog", applicationKey);
+        }
+
+        /// <summary>
+        /// 下载文章的附件
+        /// Downloads an article's attachment.
+        /// </summary>
+        public string DownloadPostAttachment(string applicationKey, int attachmentID)
+        {
+            return FormatUrl("Blog_DownloadPostAttachment", applicationKey, attachmentID);
+        }
+    }
+}

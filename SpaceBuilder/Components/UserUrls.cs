@@ -1,0 +1,33 @@
+namespace SpaceBuilder.Components
+{
+    /// <summary>
+    /// 用户空间的链接地址
+    /// The URLs of users' own spaces.
+    /// </summary>
+    public sealed class UserUrls : ApplicationUrls
+    {
+        #region Singleton Pattern
+
+        private static readonly UserUrls _defaultInstance = new UserUrls();
+
+        private UserUrls()
+        {
+        }
+
+        public static UserUrls Instance()
+        {
+            return _defaultInstance;
+        }
+
+        #endregion
+
+        /// <summary>
+        /// 用户博客的首页
+        /// The home page of the user's weblog.
+        /// </summary>
+        public string BlogHome(string applicationKey)
+        {
+            return FormatUrl("User_BlogHome", applicationKey);
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+using SpaceBuilder.Components;
+
+namespace SpaceBuilder.Posts.Components
+{
+    /// <summary>
+    /// 触发帖子、版块和附件的事件
+    /// Raises the events of posts, sections and attachments to the post modules.
+    /// </summary>
+    public static class PostEvents
+    {
+        public static void PrePostChange(Post post, ObjectState state, ApplicationType applicationType)
+        {
+            PostEventManager.Instance().ExecutePrePostChange(post, state, applicationType);
+        }
+
+        public static void BeforePostChange(Post post, ObjectState state, ApplicationType applicationType)
+        {
+            PostEventManager.Instance().ExecuteBeforePostChange(post, state, applicationType);
+        }
+
+        public static void AfterPostChange(Post post, ObjectState state, ApplicationType applicationType)
+        {
+            PostEventManager.Instance().ExecuteAfterPostChange(post, state, applicationType);
+        }
+
+        public static void BeforeSectionChange(Section section, ObjectState state, ApplicationType applicationType)
+        {
+            PostEventManager.Instance().ExecuteSectionChange(true, section, state, applicationType);
+        }
+
+        public static void AfterSectionChange(Section section, ObjectState state, ApplicationType applicationType)
+        {
+            PostEventManager.Instance().ExecuteSectionChange(false, section, state, applicationType);
+        }
+
+        public static void BeforeAttachmentChange(PostAttachment attachment, ObjectState state, ApplicationType applicationType)
+        {
+            PostEventManager.Instance().ExecuteAttachmentChange(true, attachment, state, applicationType);
+        }
+
+        public static void AfterAttachmentChange(PostAttachment attachment, ObjectState state, ApplicationType applicationType)
+        {
+            PostEventManager.Instance().ExecuteAttachmentChange(false, attachment, state, applicationType);
+        }
+    }
+}

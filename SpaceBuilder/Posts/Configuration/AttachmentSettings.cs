@@ -1,0 +1,185 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Web;
+using System.Xml.Serialization;
+using TunyNet.Configuration;
+using SpaceBuilder.Components;
+using SpaceBuilder.Posts.Components;
+
+namespace SpaceBuilder.Posts.Configuration
+{
+    /// <summary>
+    /// 附件设置：附件保存在哪里、允许的扩展名和大小，由应用的配置节中的 AttachmentSettings 元素给出
+    /// Attachment settings of an application (where attachments are stored, which extensions and
+    /// sizes are allowed), read from the AttachmentSettings element of its configuration section.
+    /// </summary>
+    [Serializable]
+    public abstract class AttachmentSettings
+    {
+        #region 设置 Settings
+
+        private bool enableDataStoreStorage = true;
+        [XmlAttribute("enableDataStoreStorage")]
+        public bool EnableDataStoreStorage
+        {
+            get { return enableDataStoreStorage; }
+            set { enableDataStoreStorage = value; }
+        }
+
+        private bool enableFileSystemStorage = false;
+        [XmlAttribute("enableFileSystemStorage")]
+        public bool EnableFileSystemStorage
+        {
+            get { return enableFileSystemStorage; }
+            set { enableFileSystemStorage = value; }
+        }
+
+        private bool enableDirectLinks = false;
+        /// <summary>
+        /// 磁盘上的文件是否保留原扩展名，可以直接链接
+        /// Whether files on disk keep their extension, so they can be linked directly.
+        /// </summary>
+        [XmlAttribute("enableDirectLinks")]
+        public bool EnableDirectLinks
+        {
+            get { return enableDirectLinks; }
+            set { enableDirectLinks = value; }
+        }
+
+        private string fileSystemStorageLocation = "~/Uploads";
+        [XmlAttribute("fileSystemStorageLocation")]
+        public string FileSystemStorageLocation
+        {
+            get { return fileSystemStorageLocation; }
+            set { fileSystemStorageLocation = value; }
+        }
+
+        private string extensions = "all";
+        /// <summary>
+        /// 允许的扩展名，以逗号分隔，"all" 为全部
+        /// The allowed extensions, comma separated; "all" allows every one.
+        /// </summary>
+        [XmlAttribute("extensions")]
+        public string Extensions
+        {
+            get { return extensions; }
+            set { extensions = value; }
+        }
+
+        private int maxAttachmentSize = 1024;
+        /// <summary>
+        /// 附件的最大尺寸（KB）
+        /// The largest attachment, in KB.
+        /// </summary>
+        [XmlAttribute("maxAttachmentSize")]
+        public int MaxAttachmentSize
+        {
+            get { return maxAttachmentSize; }
+            set { maxAttachmentSize = value; }
+        }
+
+        public abstract ApplicationType ApplicationType { get; }
+
+        #endregion
+
+        #region 文件名 File names
+
+        /// <summary>
+        /// 不能直接链接时的文件名：版块ID\帖子ID.文件名.attachment
+        /// The file name when files are not linked directly: sectionID\postID.name.attachment.
+        /// </summary>
+        protected virtual string HiddenFileNamePattern
+        {
+            get { return "{0}\\{1}.{2}.attachment"; }
+        }
+
+        protected virtual string DirectFileNamePattern
+        {
+            get { return "{0}\\{1}.{2}"; }
+        }
+
+        protected virtual string HttpDirectFileNamePattern
+        {
+            get { return "{0}/{1}.{2}"; }
+        }
+
+        /// <summary>
+        /// 附件在存储目录中的文件名
+        /// The attachment's file name inside the storage folder.
+        /// </summary>
+        protected virtual string GetFileName(PostAttachmentMetaData pam)
+        {
+            string pattern = EnableDirectLinks ? DirectFileNamePattern : HiddenFileNamePattern;
+            return string.Format(pattern, pam.SectionID, pam.PostID, Encode(pam.FileName));
+        }
+
+        /// <summary>
+        /// 文件名中不能用于磁盘文件名的字符换成下划线
+        /// Replaces the characters that a file name on disk can't hold with underscores.
+        /// </summary>
+        public static string Encode(string fileName)
+        {
+            StringBuilder encoded = new StringBuilder(fileName ?? string.Empty);
+            foreach (char c in Path.GetInvalidFileNameChars())
+                encoded.Replace(c, '_');
+            return encoded.Replace('\\', '_').Replace('/', '_').ToString();
+        }
+
+        /// <summary>
+        /// 存储目录的物理路径，以目录分隔符结尾
+        /// The storage folder's physical path, ending with a separator.
+        /// </summary>
+        public string CalculateFileSystemStorageLocation()
+        {
+            string location = FileSystemStorageLocation;
+            if (location.StartsWith("~/"))
+                location = Path.Combine(GlobalConfig.ConfigFolder, location.Substring(2));
+            return location.TrimEnd('/', '\\') + Path.DirectorySeparatorChar;
+        }
+
+        #endregion
+
+        #region 磁盘存储 Storage on disk
+
+        /// <summary>
+        /// 把附件内容保存到磁盘
+        /// Writes the attachment's content to disk.
+        /// </summary>
+        public virtual void SaveAttachmentToDisk(PostAttachment pa, int sectionID, int postID)
+        {
+            pa.SectionID = sectionID;
+            pa.PostID = postID;
+            string path = CalculateFileSystemStorageLocation() + GetFileName(pa);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllBytes(path, pa.Content ?? new byte[0]);
+        }
+
+        /// <summary>
+        /// 删除磁盘上帖子的附件
+        /// Deletes the post's attachments on disk.
+        /// </summary>
+        public virtual void DeletePostFromDisk(Post post)
+        {
+            string folder = CalculateFileSystemStorageLocation() + post.SectionID;
+            if (Directory.Exists(folder))
+            {
+                foreach (string file in Directory.GetFiles(folder, post.PostID + ".*"))
+                    File.Delete(file);
+            }
+        }
+
+        /// <summary>
+        /// 删除磁盘上版块的全部附件
+        /// Deletes all the section's attachments on disk.
+        /// </summary>
+        public virtual void DeleteSectionFromDisk(int sectionID)
+        {
+            string folder = CalculateFileSystemStorageLocation() + sectionID;
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
+        }
+
+        #endregion
+    }
+}

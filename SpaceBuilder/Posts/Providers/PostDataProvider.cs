@@ -1,0 +1,70 @@
+using System;
+using System.Data;
+using TunyNet.Caching;
+using TunyNet.Configuration;
+using SpaceBuilder.Components;
+using SpaceBuilder.Posts.Components;
+using SpaceBuilder.Posts.Permissions;
+
+namespace SpaceBuilder.Posts.Providers
+{
+    /// <summary>
+    /// 各应用共用的帖子数据：附件和版块权限
+    /// Abstract data access shared by the post applications: attachments and section permissions.
+    /// </summary>
+    public abstract class PostDataProvider
+    {
+        #region Instance
+
+        public static readonly string PostDataProviderName = "PostDataProvider";
+
+        private static PostDataProvider _defaultInstance = null;
+
+        static PostDataProvider()
+        {
+            GlobalConfig config = GlobalConfig.GetConfig();
+            Provider postDataProvider = (Provider)config.Providers[PostDataProviderName];
+            _defaultInstance = DataProviders.CreateInstance(postDataProvider) as PostDataProvider;
+        }
+
+        public static PostDataProvider Instance()
+        {
+            return _defaultInstance;
+        }
+
+        #endregion
+
+        #region Attachments
+
+        /// <summary>
+        /// 保存附件，返回附件ID
+        /// Stores an attachment and returns its ID.
+        /// </summary>
+        public abstract int AddAttachment(PostAttachment attachment, ApplicationType applicationType);
+
+        /// <summary>
+        /// 删除帖子的全部附件
+        /// Deletes all the post's attachments.
+        /// </summary>
+        public abstract void DeleteAttachments(int postID, ApplicationType applicationType);
+
+        #endregion
+
+        #region Permissions
+
+        /// <summary>
+        /// 从数据行读取一个角色的权限
+        /// Reads a role's permission from a row: SectionID, RoleID, RoleName, AllowMask, DenyMask.
+        /// </summary>
+        public static void PopulatePermissionFromIDataReader(PermissionBase permission, IDataReader reader)
+        {
+            permission.SectionID = Convert.ToInt32(reader["SectionID"]);
+            permission.RoleID = Convert.ToInt32(reader["RoleID"]);
+            permission.RoleName = Convert.ToString(reader["RoleName"]);
+            permission.AllowMask = (Permission)Convert.ToInt64(reader["AllowMask"]);
+            permission.DenyMask = (Permission)Convert.ToInt64(reader["DenyMask"]);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,79 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using SpaceBuilder.Components;
+using SpaceBuilder.Posts.Components;
+using SpaceBuilder.Posts.Providers;
+
+namespace SpaceBuilder.Posts.SqlProviders
+{
+    /// <summary>
+    /// SQL Server 上各应用共用的帖子数据
+    /// The shared post data in SQL Server.
+    /// </summary>
+    public sealed class SqlPostDataProvider : PostDataProvider
+    {
+        #region Construction
+
+        string databaseOwner = "dbo";
+        string connectionString = null;
+
+        public SqlPostDataProvider(string databaseOwner, string connectionString)
+        {
+            this.connectionString = connectionString;
+            this.databaseOwner = databaseOwner;
+        }
+
+        private SqlConnection GetSqlConnection()
+        {
+            try { return new SqlConnection(this.connectionString); }
+            catch { throw new SBException(SBExceptionType.ConfigurationError, "SQL Connection String is invalid."); }
+        }
+
+        #endregion
+
+        #region Attachments
+
+        public override int AddAttachment(PostAttachment attachment, ApplicationType applicationType)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = new SqlCommand(databaseOwner + ".wl_PostAttachment_Add", myConnection);
+                myCommand.CommandType = CommandType.StoredProcedure;
+                myCommand.Parameters.Add("@AttachmentID", SqlDbType.Int).Direction = ParameterDirection.Output;
+                myCommand.Parameters.Add("@PostID", SqlDbType.Int).Value = attachment.PostID;
+                myCommand.Parameters.Add("@SectionID", SqlDbType.Int).Value = attachment.SectionID;
+                myCommand.Parameters.Add("@UserID", SqlDbType.Int).Value = attachment.UserID;
+                myCommand.Parameters.Add("@ApplicationType", SqlDbType.TinyInt).Value = (int)applicationType;
+                myCommand.Parameters.Add("@FileName", SqlDbType.NVarChar, 256).Value = attachment.FileName;
+                myCommand.Parameters.Add("@FriendlyFileName", SqlDbType.NVarChar, 256).Value = attachment.FriendlyFileName;
+                myCommand.Parameters.Add("@ContentType", SqlDbType.NVarChar, 64).Value = attachment.ContentType;
+                myCommand.Parameters.Add("@ContentSize", SqlDbType.Int).Value = attachment.Length;
+                myCommand.Parameters.Add("@Width", SqlDbType.Int).Value = attachment.Width;
+                myCommand.Parameters.Add("@Height", SqlDbType.Int).Value = attachment.Height;
+                myCommand.Parameters.Add("@IsRemote", SqlDbType.Bit).Value = attachment.IsRemote;
+                myCommand.Parameters.Add("@Content", SqlDbType.VarBinary, -1).Value = (object)attachment.Content ?? DBNull.Value;
+
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+                return Convert.ToInt32(myCommand.Parameters["@AttachmentID"].Value);
+            }
+        }
+
+        public override void DeleteAttachments(int postID, ApplicationType applicationType)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = new SqlCommand(databaseOwner + ".wl_PostAttachments_Delete", myConnection);
+                myCommand.CommandType = CommandType.StoredProcedure;
+                myCommand.Parameters.Add("@PostID", SqlDbType.Int).Value = postID;
+                myCommand.Parameters.Add("@ApplicationType", SqlDbType.TinyInt).Value = (int)applicationType;
+
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using System.Web;
+
+namespace TunyNet.Utils
+{
+    /// <summary>
+    /// 网页相关的辅助方法
+    /// Web helpers.
+    /// </summary>
+    public static class WebUtils
+    {
+        public static string HtmlEncode(string text)
+        {
+            return HttpUtility.HtmlEncode(text);
+        }
+
+        /// <summary>
+        /// 站点内地址的完整形式（含协议和主机），不在请求中时原样返回
+        /// A site address in full, with scheme and host; as given outside a request.
+        /// </summary>
+        public static string FullPath(string local)
+        {
+            HttpContext context = HttpContext.Current;
+            if (context == null || local == null || local.StartsWith("http://") || local.StartsWith("https://"))
+                return local;
+            return context.Request.Url.GetLeftPart(UriPartial.Authority) + local;
+        }
+    }
+}
