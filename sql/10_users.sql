@@ -63,6 +63,12 @@ language sql as $$
     returning UserID;
 $$;
 
+-- wl_SiteSettings_Save: stores the site settings as XML
+create or replace function dbo.wl_sitesettings_save(p_settingsid int, p_settingsxml text) returns void language sql as $$
+    insert into dbo.wl_SiteSettings (SettingsID, SettingsXML) values (p_settingsid, p_settingsxml)
+    on conflict (SettingsID) do update set SettingsXML = excluded.SettingsXML;
+$$;
+
 -- wl_SiteSettings_Get: the site settings as XML
 create or replace function dbo.wl_sitesettings_get(p_settingsid int)
 returns table (SettingsXML text) language sql stable as $$

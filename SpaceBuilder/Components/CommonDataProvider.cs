@@ -106,6 +106,8 @@ namespace SpaceBuilder.Components
         /// </summary>
         public abstract string GetSiteSettings(int settingsID);
 
+        public abstract void SaveSiteSettings(int settingsID, string settingsXml);
+
         #endregion
     }
 }

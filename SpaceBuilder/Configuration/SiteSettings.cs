@@ -1,6 +1,9 @@
 using System;
 using System.Xml.Serialization;
+using System.IO;
+using TunyNet.Configuration;
 using SpaceBuilder.Components;
+using SpaceBuilder.Utils;
 
 namespace SpaceBuilder.Configuration
 {
@@ -85,6 +88,116 @@ namespace SpaceBuilder.Configuration
             get { return enableTrackPostsByIP; }
             set { enableTrackPostsByIP = value; }
         }
+
+        #region 水印 Watermarks
+
+        private WatermarkType watermarkType = WatermarkType.None;
+        public WatermarkType WatermarkType
+        {
+            get { return watermarkType; }
+            set { watermarkType = value; }
+        }
+
+        private string watermarkText = string.Empty;
+        public string WatermarkText
+        {
+            get { return watermarkText; }
+            set { watermarkText = value; }
+        }
+
+        private string watermarkImageName = "watermark.png";
+        /// <summary>
+        /// 水印图像的文件名，图像放在 Utility/Watermark 目录中
+        /// The watermark image's file name, in the Utility/Watermark folder.
+        /// </summary>
+        public string WatermarkImageName
+        {
+            get { return watermarkImageName; }
+            set { watermarkImageName = value; }
+        }
+
+        [XmlIgnore]
+        public string WatermarkImagePhysicalPath
+        {
+            get { return Path.Combine(GlobalConfig.ConfigFolder, "Utility", "Watermark", watermarkImageName); }
+        }
+
+        private WatermarkPosition watermarkPosition = WatermarkPosition.RightBottom;
+        public WatermarkPosition WatermarkPosition
+        {
+            get { return watermarkPosition; }
+            set { watermarkPosition = value; }
+        }
+
+        private float watermarkAlpha = 0.6f;
+        /// <summary>
+        /// 水印的不透明度（0 到 1）
+        /// The watermark's opacity, 0 to 1.
+        /// </summary>
+        public float WatermarkAlpha
+        {
+            get { return watermarkAlpha; }
+            set { watermarkAlpha = value; }
+        }
+
+        private int watermarkQuality = 85;
+        /// <summary>
+        /// 加水印后 JPEG 的质量（0 到 100）
+        /// The JPEG quality after the watermark, 0 to 100.
+        /// </summary>
+        public int WatermarkQuality
+        {
+            get { return watermarkQuality; }
+            set { watermarkQuality = value; }
+        }
+
+        private int watermarkMinWidth = 300;
+        /// <summary>
+        /// 宽度大于此值的图片才加水印
+        /// Only images wider than this get a watermark.
+        /// </summary>
+        public int WatermarkMinWidth
+        {
+            get { return watermarkMinWidth; }
+            set { watermarkMinWidth = value; }
+        }
+
+        private int watermarkMinHeight = 300;
+        public int WatermarkMinHeight
+        {
+            get { return watermarkMinHeight; }
+            set { watermarkMinHeight = value; }
+        }
+
+        private bool enableWatermarkForForumAttachment = true;
+        public bool EnableWatermarkForForumAttachment
+        {
+            get { return enableWatermarkForForumAttachment; }
+            set { enableWatermarkForForumAttachment = value; }
+        }
+
+        private bool enableWatermarkForBlogAttachment = true;
+        public bool EnableWatermarkForBlogAttachment
+        {
+            get { return enableWatermarkForBlogAttachment; }
+            set { enableWatermarkForBlogAttachment = value; }
+        }
+
+        private bool enableWatermarkForGallery = true;
+        public bool EnableWatermarkForGallery
+        {
+            get { return enableWatermarkForGallery; }
+            set { enableWatermarkForGallery = value; }
+        }
+
+        private bool enableWatermarkForEventPhoto = true;
+        public bool EnableWatermarkForEventPhoto
+        {
+            get { return enableWatermarkForEventPhoto; }
+            set { enableWatermarkForEventPhoto = value; }
+        }
+
+        #endregion
 
         private bool enableBannedUsersToLogin = false;
         /// <summary>

@@ -35,5 +35,17 @@ namespace SpaceBuilder.Configuration
             }
             return settings;
         }
+
+        /// <summary>
+        /// 保存站点设置
+        /// Stores the site settings.
+        /// </summary>
+        public static void Save(SiteSettings settings)
+        {
+            StringWriter xml = new StringWriter();
+            new XmlSerializer(typeof(SiteSettings)).Serialize(xml, settings);
+            CommonDataProvider.Instance().SaveSiteSettings(settings.SettingsID, xml.ToString());
+            WebCache.Remove(string.Format(CacheKey, settings.SettingsID));
+        }
     }
 }

@@ -123,6 +123,19 @@ namespace SpaceBuilder.SqlProviders
             }
         }
 
+        public override void SaveSiteSettings(int settingsID, string settingsXml)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = new SqlCommand(databaseOwner + ".wl_SiteSettings_Save", myConnection);
+                myCommand.CommandType = CommandType.StoredProcedure;
+                myCommand.Parameters.Add("@SettingsID", SqlDbType.Int).Value = settingsID;
+                myCommand.Parameters.Add("@SettingsXML", SqlDbType.NText).Value = settingsXml;
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+            }
+        }
+
         #endregion
     }
 }

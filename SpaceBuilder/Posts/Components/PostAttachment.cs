@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 
 namespace SpaceBuilder.Posts.Components
 {
@@ -9,8 +10,8 @@ namespace SpaceBuilder.Posts.Components
     [Serializable]
     public class PostAttachment : PostAttachmentMetaData
     {
-        private byte[] content = null;
-        public byte[] Content
+        private Stream content = null;
+        public Stream Content
         {
             get { return content; }
             set { content = value; }

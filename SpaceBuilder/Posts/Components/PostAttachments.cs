@@ -17,7 +17,7 @@ namespace SpaceBuilder.Posts.Components
         public static void Add(PostAttachment attachment, ApplicationType applicationType)
         {
             PostEvents.BeforeAttachmentChange(attachment, ObjectState.Create, applicationType);
-            attachment.AttachmentID = PostDataProvider.Instance().AddAttachment(attachment, applicationType);
+            attachment.AttachmentID = PostDataProvider.Instance().AddPostAttachment(attachment, applicationType);
             PostEvents.AfterAttachmentChange(attachment, ObjectState.Create, applicationType);
         }
 

@@ -152,7 +152,14 @@ namespace SpaceBuilder.Posts.Configuration
             pa.PostID = postID;
             string path = CalculateFileSystemStorageLocation() + GetFileName(pa);
             Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllBytes(path, pa.Content ?? new byte[0]);
+            using (FileStream file = File.Create(path))
+            {
+                if (pa.Content != null)
+                {
+                    pa.Content.Position = 0;
+                    pa.Content.CopyTo(file);
+                }
+            }
         }
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace SpaceBuilder.Posts.Providers
         /// 保存附件，返回附件ID
         /// Stores an attachment and returns its ID.
         /// </summary>
-        public abstract int AddAttachment(PostAttachment attachment, ApplicationType applicationType);
+        public abstract int AddPostAttachment(PostAttachment attachment, ApplicationType applicationType);
 
         /// <summary>
         /// 删除帖子的全部附件

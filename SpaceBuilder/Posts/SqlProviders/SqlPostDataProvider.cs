@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.IO;
 using SpaceBuilder.Components;
 using SpaceBuilder.Posts.Components;
 using SpaceBuilder.Posts.Providers;
@@ -34,7 +35,7 @@ namespace SpaceBuilder.Posts.SqlProviders
 
         #region Attachments
 
-        public override int AddAttachment(PostAttachment attachment, ApplicationType applicationType)
+        public override int AddPostAttachment(PostAttachment attachment, ApplicationType applicationType)
         {
             using (SqlConnection myConnection = GetSqlConnection())
             {
@@ -52,7 +53,15 @@ namespace SpaceBuilder.Posts.SqlProviders
                 myCommand.Parameters.Add("@Width", SqlDbType.Int).Value = attachment.Width;
                 myCommand.Parameters.Add("@Height", SqlDbType.Int).Value = attachment.Height;
                 myCommand.Parameters.Add("@IsRemote", SqlDbType.Bit).Value = attachment.IsRemote;
-                myCommand.Parameters.Add("@Content", SqlDbType.VarBinary, -1).Value = (object)attachment.Content ?? DBNull.Value;
+                object content = DBNull.Value;
+                if (attachment.Content != null)
+                {
+                    MemoryStream bytes = new MemoryStream();
+                    attachment.Content.Position = 0;
+                    attachment.Content.CopyTo(bytes);
+                    content = bytes.ToArray();
+                }
+                myCommand.Parameters.Add("@Content", SqlDbType.VarBinary, -1).Value = content;
 
                 myConnection.Open();
                 myCommand.ExecuteNonQuery();
