@@ -28,6 +28,22 @@ namespace SpaceBuilder.Controls.Utils
             set { ViewState["MessageType"] = value; }
         }
 
+        /// <summary>
+        /// 显示消息后是否转到 RedirectUrl
+        /// Whether the browser goes on to RedirectUrl after the message is shown.
+        /// </summary>
+        public bool EnableRedirect
+        {
+            get { object o = ViewState["EnableRedirect"]; return o != null && (bool)o; }
+            set { ViewState["EnableRedirect"] = value; }
+        }
+
+        public string RedirectUrl
+        {
+            get { return ViewState["RedirectUrl"] as string ?? string.Empty; }
+            set { ViewState["RedirectUrl"] = value; }
+        }
+
         protected override HtmlTextWriterTag TagKey
         {
             get { return HtmlTextWriterTag.Div; }
@@ -42,6 +58,9 @@ namespace SpaceBuilder.Controls.Utils
         protected override void RenderContents(HtmlTextWriter writer)
         {
             writer.WriteEncodedText(Text);
+            if (EnableRedirect && RedirectUrl.Length > 0)
+                writer.Write("<script type=\"text/javascript\">setTimeout(function () {{ window.location.href = {0}; }}, 2000);</script>",
+                    HttpUtility.JavaScriptStringEncode(ResolveUrl(RedirectUrl), true));
         }
     }
 }

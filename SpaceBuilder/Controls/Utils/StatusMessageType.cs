@@ -7,6 +7,10 @@ namespace SpaceBuilder.Controls.Utils
     public enum StatusMessageType
     {
         Success,
-        Error
+        Error,
+        Warning,
+        Information,
+        Hint,
+        Guidance
     }
 }
