@@ -16,3 +16,13 @@ insert into dbo.wl_UsersInRoles (UserID, RoleID)
 select U.UserID, R.RoleID from dbo.wl_Users U, dbo.wl_Roles R
 where U.UserName = 'admin' and R.RoleName = 'SystemAdministrator'
 on conflict do nothing;
+
+-- 地区（编号按 GB/T 2260 行政区划代码）
+-- Areas, numbered by the GB/T 2260 administrative division codes.
+insert into dbo.wl_Areas (AreaID, ParentID, Name, DisplayOrder) values
+    (110000, 0, '北京市', 1),
+    (310000, 0, '上海市', 2),
+    (440000, 0, '广东省', 3),
+    (440100, 440000, '广州市', 1),
+    (440300, 440000, '深圳市', 2)
+on conflict (AreaID) do nothing;

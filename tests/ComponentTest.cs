@@ -1,5 +1,8 @@
 using System;
+using System.Configuration;
 using System.IO;
+using System.Reflection;
+using System.Web;
 using SpaceBuilder.Components;
 
 namespace SpaceBuilder.Tests
@@ -13,7 +16,23 @@ namespace SpaceBuilder.Tests
     {
         static ComponentTest()
         {
-            AppDomain.CurrentDomain.SetData("APP_CONFIG_FILE", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Tests.dll.config"));
+            string configFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Tests.dll.config");
+            AppDomain.CurrentDomain.SetData("APP_CONFIG_FILE", configFile);
+            // Mono reads the file named in the domain's own setup, which SetData does not change, and
+            // keeps the configuration that the runner has loaded already; System.Web, once started,
+            // puts its own configuration in place. Point the setup at the file, let the
+            // configuration be loaded again, and keep it after System.Web has started.
+            PropertyInfo setup = typeof(AppDomain).GetProperty("SetupInformationNoCopy", BindingFlags.NonPublic | BindingFlags.Instance);
+            FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
+            object system = configSystem?.GetValue(null);
+            FieldInfo loaded = system?.GetType().GetField("cfg", BindingFlags.NonPublic | BindingFlags.Instance);
+            if (setup != null && loaded != null)
+            {
+                ((AppDomainSetup)setup.GetValue(AppDomain.CurrentDomain)).ConfigurationFile = configFile;
+                loaded.SetValue(system, null);
+                HttpRuntime.Cache.Get(string.Empty);
+                configSystem.SetValue(null, system);
+            }
         }
 
         /// <summary>Acts as the signed-in user of this thread's context.</summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using TunyNet.Caching;
 using TunyNet.Configuration;
@@ -62,7 +63,15 @@ namespace SpaceBuilder.Components
 
         public static User PopulateUserFromIDataReader(IDataReader reader)
         {
-            User user = new User();
+            return PopulateUserFromIDataReader(reader, new User());
+        }
+
+        /// <summary>
+        /// 把数据行中用户的列读入给定的用户对象（如 PersonUser）
+        /// Reads a row's user columns into the given user (a PersonUser, say).
+        /// </summary>
+        public static User PopulateUserFromIDataReader(IDataReader reader, User user)
+        {
             user.UserID = Convert.ToInt32(reader["UserID"]);
             user.UserName = Convert.ToString(reader["UserName"]);
             user.Password = Convert.ToString(reader["Password"]);
@@ -97,6 +106,41 @@ namespace SpaceBuilder.Components
         /// The site settings as XML, or null when none are stored.
         /// </summary>
         public abstract string GetSiteSettings(int settingsID);
+
+        #endregion
+
+        #region Areas
+
+        /// <summary>
+        /// 全部地区
+        /// All areas.
+        /// </summary>
+        public abstract List<Area> GetAreas();
+
+        public static Area PopulateAreaFromIDataReader(IDataReader reader)
+        {
+            Area area = new Area();
+            area.AreaID = Convert.ToInt32(reader["AreaID"]);
+            area.ParentID = Convert.ToInt32(reader["ParentID"]);
+            area.Name = Convert.ToString(reader["Name"]);
+            return area;
+        }
+
+        #endregion
+
+        #region Extended attributes in named columns
+
+        /// <summary>
+        /// 从指定名称的两列读取扩展属性（联表查询时列名带前缀）
+        /// Reads the extended attributes from the two named columns (prefixed in joined rows).
+        /// </summary>
+        public static SerializerData PopulateSerializerDataFromIDataReader(IDataReader reader, string keysColumn, string valuesColumn)
+        {
+            SerializerData data = new SerializerData();
+            data.Keys = reader[keysColumn] as string;
+            data.Values = reader[valuesColumn] as string;
+            return data;
+        }
 
         #endregion
     }

@@ -14,8 +14,8 @@ namespace SpaceBuilder.Components
         MyPosts = 22,
         /// <summary>文件 Files</summary>
         FileGallery = 31,
-        /// <summary>书签 Bookmarks</summary>
-        Bookmark = 41,
+        /// <summary>书签（书签提供者的SQL按 13 查找） Bookmarks (13 in the bookmark provider's SQL)</summary>
+        Bookmark = 13,
         /// <summary>通讯录 Contacts</summary>
         AddressList = 51
     }

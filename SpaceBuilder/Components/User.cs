@@ -104,5 +104,66 @@ namespace SpaceBuilder.Components
         }
 
         #endregion
+
+        #region 用户类型和联系方式 User type and contact details
+
+        private UserType userType = UserType.User;
+        /// <summary>
+        /// 用户类型；个人用户是 PersonUser，企业用户是 CompanyUser
+        /// The kind of user: a PersonUser is Person, a CompanyUser is Company.
+        /// </summary>
+        public UserType UserType
+        {
+            get { return userType; }
+            set { userType = value; }
+        }
+
+        private string publicEmail = string.Empty;
+        /// <summary>
+        /// 公开的电子邮件
+        /// The e-mail address shown to others.
+        /// </summary>
+        public string PublicEmail
+        {
+            get { return publicEmail; }
+            set { publicEmail = value; }
+        }
+
+        private string mobile = string.Empty;
+        public string Mobile
+        {
+            get { return mobile; }
+            set { mobile = value; }
+        }
+
+        private string msnIM = string.Empty;
+        public string MsnIM
+        {
+            get { return msnIM; }
+            set { msnIM = value; }
+        }
+
+        private string yahooIM = string.Empty;
+        public string YahooIM
+        {
+            get { return yahooIM; }
+            set { yahooIM = value; }
+        }
+
+        private string qqIM = string.Empty;
+        public string QQIM
+        {
+            get { return qqIM; }
+            set { qqIM = value; }
+        }
+
+        private string skypeIM = string.Empty;
+        public string SkypeIM
+        {
+            get { return skypeIM; }
+            set { skypeIM = value; }
+        }
+
+        #endregion
     }
 }

@@ -103,5 +103,27 @@ namespace SpaceBuilder.SqlProviders
         }
 
         #endregion
+
+        #region Areas
+
+        public override List<Area> GetAreas()
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = new SqlCommand(databaseOwner + ".wl_Areas_GetAll", myConnection);
+                myCommand.CommandType = CommandType.StoredProcedure;
+
+                List<Area> areas = new List<Area>();
+                myConnection.Open();
+                using (SqlDataReader reader = myCommand.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    while (reader.Read())
+                        areas.Add(PopulateAreaFromIDataReader(reader));
+                }
+                return areas;
+            }
+        }
+
+        #endregion
     }
 }

@@ -84,5 +84,15 @@ namespace TunyNet.Caching
             foreach (string key in keys)
                 cache.Remove(key);
         }
+
+        /// <summary>
+        /// 缓存到依赖项改变为止，不会因内存不足被移除
+        /// Keeps the object until the dependency changes; it is never removed to free memory.
+        /// </summary>
+        public static void Max(string key, object obj, CacheDependency dependency)
+        {
+            if (obj != null)
+                cache.Insert(key, obj, dependency, Cache.NoAbsoluteExpiration, Cache.NoSlidingExpiration, CacheItemPriority.NotRemovable, null);
+        }
     }
 }

@@ -17,7 +17,7 @@ namespace TunyNet.Configuration
     {
         #region 静态方法
 
-        private static readonly string CacheKey = "TunyNet-GlobalConfig";
+        public static readonly string CacheKey = "TunyNet-GlobalConfig";
 
         /// <summary>
         /// 配置文件所在的目录：站点根目录，不在站点中运行时（任务、测试）为程序目录

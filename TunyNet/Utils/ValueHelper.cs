@@ -16,5 +16,14 @@ namespace TunyNet.Utils
         {
             return value == null || value.Trim().Length == 0;
         }
+
+        /// <summary>
+        /// 把数值限制在数据库 int 的范围内
+        /// The value kept within the database's int range.
+        /// </summary>
+        public static int GetSafeSqlInt(long value)
+        {
+            return (int)Math.Max(int.MinValue, Math.Min(int.MaxValue, value));
+        }
     }
 }

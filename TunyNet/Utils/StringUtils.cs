@@ -1,0 +1,24 @@
+using System;
+using System.Text.RegularExpressions;
+
+namespace TunyNet.Utils
+{
+    /// <summary>
+    /// 字符串的辅助方法
+    /// Helpers for strings.
+    /// </summary>
+    public static class StringUtils
+    {
+        /// <summary>
+        /// 去掉可能用于SQL注入的语句分隔符和注释符号（; -- /* */）；null 返回空字符串
+        /// Takes out what could end or comment out SQL text (; -- /* */); null gives an empty
+        /// string. Callers still double the quotes of values they put in SQL literals.
+        /// </summary>
+        public static string StripSQLInjection(string text)
+        {
+            if (text == null)
+                return string.Empty;
+            return Regex.Replace(text, @";|--|/\*|\*/", string.Empty);
+        }
+    }
+}
