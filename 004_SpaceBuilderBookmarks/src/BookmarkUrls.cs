@@ -3,7 +3,7 @@ using TunyNet.Caching;
 using TunyNet.Configuration;
 using TunyNet.Utils;
 
-using SpaceBuilder.Configuration;
+using SpaceBuilder.Components;
 
 namespace SpaceBuilder.Bookmarks
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using TunyNet.Utils;
-using TunyNet.Validation.Validators;
 
 using SpaceBuilder.Components;
 

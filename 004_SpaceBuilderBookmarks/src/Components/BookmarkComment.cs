@@ -1,7 +1,6 @@
 using System;
 
 using TunyNet.Utils;
-using TunyNet.Validation.Validators;
 
 namespace SpaceBuilder.Bookmarks.Components
 {

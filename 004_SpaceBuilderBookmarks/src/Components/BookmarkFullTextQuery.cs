@@ -2,7 +2,6 @@ using System;
 using System.Text;
 
 using TunyNet.Utils;
-using TunyNet.Utils.Xml;
 
 using SpaceBuilder.Components;
 

@@ -1,7 +1,6 @@
 using System.Data.SqlClient;
 using TunyNet.Common;
 using SpaceBuilder.Components;
-using SpaceBuilder.Bookmarks.Data;
 
 namespace SpaceBuilder.Bookmarks.Components
 {

@@ -305,7 +305,7 @@ namespace SpaceBuilder.Bookmarks.SqlProviders
                 // The second result set holds this user's own tags for the bookmark. They are
                 // added without de-duplication. The Tags list is created if the populated object
                 // has none.
-                if (includeTags)
+                if (includeTags && userBookmark != null) // mended: a missing user bookmark gave a NullReferenceException here
                 {
                     reader.NextResult();
                     if (userBookmark.Tags == null)
@@ -407,7 +407,7 @@ namespace SpaceBuilder.Bookmarks.SqlProviders
                 }
                 // Ascending is the default. Only DESC appends a direction, so any other SortOrder
                 // value sorts ascending.
-                if (query.SortOrder == SpaceBuilder.Components.SortOrder.DESC)
+                if (query.SortOrder == SpaceBuilder.Components.SortOrder.Descending)
                     sb5.Append(" desc ");
 
                 sb1.Append(sb2.ToString());
@@ -528,7 +528,7 @@ namespace SpaceBuilder.Bookmarks.SqlProviders
                         sb5.Append(" B.Rate ");
                         break;
                 }
-                if (query.SortOrder == SpaceBuilder.Components.SortOrder.DESC)
+                if (query.SortOrder == SpaceBuilder.Components.SortOrder.Descending)
                     sb5.Append(" desc ");
 
                 sb1.Append(sb2.ToString());
@@ -628,7 +628,7 @@ namespace SpaceBuilder.Bookmarks.SqlProviders
                         sb5.Append(" C.CreateDate ");
                         break;
                 }
-                if (query.SortOrder == SpaceBuilder.Components.SortOrder.DESC)
+                if (query.SortOrder == SpaceBuilder.Components.SortOrder.Descending)
                     sb5.Append(" desc ");
 
                 sb1.Append(sb2.ToString());
@@ -688,7 +688,7 @@ namespace SpaceBuilder.Bookmarks.SqlProviders
                 // The VoteType value is cast to int and compared with the IsBacker bit. This
                 // relies on the non-All members mapping to 0 and 1.
                 if (query.VoteType != VoteType.All)
-                    sb4.AppendFormat(" and V.IsBacker = {0} ", (int)query.VoteType);
+                    sb4.AppendFormat(" and V.IsBacker = {0} ", query.VoteType == VoteType.Backer ? 1 : 0); // mended: Dissenter is 2, which matched no vote
 
                 StringBuilder sb5 = new StringBuilder(" ORDER BY ");
                 // Votes are ordered by CreateDate whatever SortBy holds.
@@ -698,7 +698,7 @@ namespace SpaceBuilder.Bookmarks.SqlProviders
                         sb5.Append(" V.CreateDate ");
                         break;
                 }
-                if (query.SortOrder == SpaceBuilder.Components.SortOrder.DESC)
+                if (query.SortOrder == SpaceBuilder.Components.SortOrder.Descending)
                     sb5.Append(" desc ");
 
                 sb1.Append(sb2.ToString());
