@@ -16,7 +16,7 @@ namespace SpaceBuilder.Contacts
 		//联系人对象
 		private Contact			  vContact;
 			//通讯对象
-			private Communications		vCOMM;
+			private SpaceBuilder.VCards.Items.Communications		vCOMM;
 				//电话号码
 				private PhoneNumber vHomeNumber;
 				/// <summary>
@@ -491,7 +491,7 @@ namespace SpaceBuilder.Contacts
 		{
 			if(vCOMM == null)
 			{
-				vCOMM = new Communications();
+				vCOMM = new SpaceBuilder.VCards.Items.Communications();
 				vContact.Communications = vCOMM;
 			}
 		}

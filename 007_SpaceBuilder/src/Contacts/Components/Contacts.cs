@@ -3,10 +3,9 @@ namespace SpaceBuilder.Contacts.Components
     using System;
     using System.Text;
 
-    using MiroVel;
-    using MiroVel.Caching;
-    using MiroVel.Utils;
-    using MiroVel.Common;
+    using TunyNet.Caching;
+    using TunyNet.Utils;
+    using TunyNet.Common;
 
     using SpaceBuilder.Configuration;
     using SpaceBuilder.VCards.Items;
@@ -260,7 +259,7 @@ namespace SpaceBuilder.Contacts.Components
                 contact.Nickname = vCard.Nickname;
                 // Birthday is stored as a short date string, so its format follows the server's
                 // current culture.
-                contact.Birthday = vCard.Birthday.ToShortDateString();
+                contact.Birthday = vCard.Birthday == DateTime.MinValue ? string.Empty : vCard.Birthday.ToShortDateString(); // mended: a card without a birthday stored 0001-01-01
                 contact.PersonEmail = vCard.PersonEmail;
                 contact.Mobile = vCard.Mobile;
                 contact.HomeTel = vCard.HomeTel;
@@ -279,8 +278,7 @@ namespace SpaceBuilder.Contacts.Components
                 contact.Remark = vCard.Remark;
 
                 contact.Source = ContactSource.ImportFromVCard;
-                // CreateContact runs the same storage conversion again on this instance.
-                contact = ConvertContactForStorage(contact);
+                // Mended: the storage conversion ran here and again in CreateContact, encoding the text twice.
 
                 CreateContact(contact);
             }

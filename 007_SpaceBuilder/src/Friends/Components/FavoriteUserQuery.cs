@@ -12,7 +12,7 @@ namespace SpaceBuilder.Friends.Components
 
         public SortFavoriteUsersBy SortBy = SortFavoriteUsersBy.CreateDate;
 
-		public SortOrder SortOrder = SortOrder.Desc;
+		public SortOrder SortOrder = SortOrder.Descending;
 
         public bool IncludeTags = false;
 		

@@ -47,10 +47,10 @@ namespace SpaceBuilder.VCards.IO
 				// With no type given, the address defaults to INTERNET.
 				ea.EmailAddressType = VCardToken.TYPE_INTERNET;
 			}
-			Communications comm = ct.Communications;
+			SpaceBuilder.VCards.Items.Communications comm = ct.Communications;
 			if (comm == null)
 			{
-				comm = new Communications();
+				comm = new SpaceBuilder.VCards.Items.Communications();
 				ct.Communications = comm;
 			}
 			comm.AddEmailAddress(ea);
@@ -72,7 +72,7 @@ namespace SpaceBuilder.VCards.IO
 			{
 				return new VCardItem[0];
 			}
-			Communications comm = ct.Communications;
+			SpaceBuilder.VCards.Items.Communications comm = ct.Communications;
 			// The array has one slot for each address, and its index matches the list position.
 			VCardItem[] vis = new VCardItem[comm.EmailAddressCount];
 			for (int i = 0; i < comm.EmailAddresses.Count; i++)
