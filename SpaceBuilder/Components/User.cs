@@ -131,5 +131,55 @@ namespace SpaceBuilder.Components
         }
 
         #endregion
+
+        #region 联系方式 Contact details
+
+        private string publicEmail = string.Empty;
+        /// <summary>
+        /// 公开的电子邮件
+        /// The e-mail address shown to others.
+        /// </summary>
+        public string PublicEmail
+        {
+            get { return publicEmail; }
+            set { publicEmail = value; }
+        }
+
+        private string mobile = string.Empty;
+        public string Mobile
+        {
+            get { return mobile; }
+            set { mobile = value; }
+        }
+
+        private string msnIM = string.Empty;
+        public string MsnIM
+        {
+            get { return msnIM; }
+            set { msnIM = value; }
+        }
+
+        private string yahooIM = string.Empty;
+        public string YahooIM
+        {
+            get { return yahooIM; }
+            set { yahooIM = value; }
+        }
+
+        private string qqIM = string.Empty;
+        public string QQIM
+        {
+            get { return qqIM; }
+            set { qqIM = value; }
+        }
+
+        private string skypeIM = string.Empty;
+        public string SkypeIM
+        {
+            get { return skypeIM; }
+            set { skypeIM = value; }
+        }
+
+        #endregion
     }
 }

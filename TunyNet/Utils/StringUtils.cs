@@ -5,22 +5,20 @@ namespace TunyNet.Utils
 {
     /// <summary>
     /// 字符串的辅助方法
-    /// String helpers.
+    /// Helpers for strings.
     /// </summary>
     public static class StringUtils
     {
-        private static readonly Regex sqlInjection = new Regex(@"('|--|;|/\*|\*/|\b(exec|execute|insert|delete|update|drop|alter|create|truncate|union|select)\b)", RegexOptions.IgnoreCase | RegexOptions.Compiled);
-
         /// <summary>
-        /// 去掉可以拼成SQL语句的字符和关键字（用于拼进查询的关键词）
-        /// Strips what could turn a keyword that goes into a query into SQL: quotes, comments,
-        /// statement separators and statement keywords.
+        /// 去掉可能用于SQL注入的语句分隔符和注释符号（; -- /* */）；null 返回空字符串
+        /// Takes out what could end or comment out SQL text (; -- /* */); null gives an empty
+        /// string. Callers still double the quotes of values they put in SQL literals.
         /// </summary>
         public static string StripSQLInjection(string text)
         {
-            if (string.IsNullOrEmpty(text))
-                return text;
-            return sqlInjection.Replace(text, string.Empty).Trim();
+            if (text == null)
+                return string.Empty;
+            return Regex.Replace(text, @";|--|/\*|\*/", string.Empty);
         }
     }
 }

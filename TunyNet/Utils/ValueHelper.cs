@@ -34,12 +34,12 @@ namespace TunyNet.Utils
         }
 
         /// <summary>
-        /// 用于SQL的整数：负数为0
-        /// An integer for SQL text: never negative.
+        /// 把数值限制在数据库 int 的范围内
+        /// The value kept within the database's int range.
         /// </summary>
-        public static int GetSafeSqlInt(int value)
+        public static int GetSafeSqlInt(long value)
         {
-            return value < 0 ? 0 : value;
+            return (int)Math.Max(int.MinValue, Math.Min(int.MaxValue, value));
         }
     }
 }
