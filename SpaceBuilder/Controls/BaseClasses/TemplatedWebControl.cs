@@ -39,17 +39,22 @@ namespace SpaceBuilder.Controls.BaseClasses
             get { return SiteSettingsManager.GetSiteSettings().SiteTheme; }
         }
 
+        private string externalSkinFileName = null;
         /// <summary>
-        /// 皮肤文件相对于主题目录的路径
-        /// The skin's path inside the theme's folder.
+        /// 皮肤文件在主题的 Skins 目录中的路径，例如 "News/Skin-NewsShow.ascx"；
+        /// 没有设置时为 SkinName，再没有时为 "Skin-类名.ascx"
+        /// The skin's path in the theme's Skins folder, such as "News/Skin-NewsShow.ascx"; when
+        /// not set, SkinName, else "Skin-" + the class name + ".ascx".
         /// </summary>
         protected virtual string ExternalSkinFileName
         {
             get
             {
-                string fileName = ValueHelper.IsNullOrEmpty(SkinName) ? "Skin-" + this.GetType().Name + ".ascx" : SkinName;
-                return string.Format("Skins/{0}", fileName);
+                if (externalSkinFileName != null)
+                    return externalSkinFileName;
+                return ValueHelper.IsNullOrEmpty(SkinName) ? "Skin-" + this.GetType().Name + ".ascx" : SkinName;
             }
+            set { externalSkinFileName = value; }
         }
 
         /// <summary>
@@ -58,7 +63,7 @@ namespace SpaceBuilder.Controls.BaseClasses
         /// </summary>
         protected virtual bool LoadThemedControl()
         {
-            return LoadSkin(string.Format("~/Themes/{0}/{1}", ThemeName, ExternalSkinFileName));
+            return LoadSkin(string.Format("~/Themes/{0}/Skins/{1}", ThemeName, ExternalSkinFileName));
         }
 
         /// <summary>
@@ -67,7 +72,7 @@ namespace SpaceBuilder.Controls.BaseClasses
         /// </summary>
         protected virtual bool LoadDefaultThemedControl()
         {
-            return LoadSkin(string.Format("~/Themes/Default/{0}", ExternalSkinFileName));
+            return LoadSkin(string.Format("~/Themes/Default/Skins/{0}", ExternalSkinFileName));
         }
 
         private bool LoadSkin(string path)
