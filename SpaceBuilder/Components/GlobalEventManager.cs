@@ -1,8 +1,5 @@
 using System;
-using System.Web.Caching;
 using System.Xml;
-using TunyNet.Caching;
-using TunyNet.Configuration;
 
 namespace SpaceBuilder.Components
 {
@@ -27,26 +24,9 @@ namespace SpaceBuilder.Components
     /// </summary>
     public class GlobalEventManager
     {
-        private static readonly string CacheKey = "GlobalEventManager";
-        private static readonly object sync = new object();
-
         internal static GlobalEventManager Instance()
         {
-            GlobalEventManager manager = WebCache.Get(CacheKey) as GlobalEventManager;
-            if (manager == null)
-            {
-                lock (sync)
-                {
-                    manager = WebCache.Get(CacheKey) as GlobalEventManager;
-                    if (manager == null)
-                    {
-                        manager = new GlobalEventManager();
-                        ModuleConfiguration.Load<IGlobalModule>("TunyNet/SpaceBuilder/GlobalModules", (module, node) => module.Init(manager, node));
-                        WebCache.Insert(CacheKey, manager, new CacheDependency(GlobalConfig.ConfigFilePath));
-                    }
-                }
-            }
-            return manager;
+            return ModuleConfiguration.GetManager<GlobalEventManager, IGlobalModule>("TunyNet/SpaceBuilder/GlobalModules", (module, manager, node) => module.Init(manager, node));
         }
 
         /// <summary>

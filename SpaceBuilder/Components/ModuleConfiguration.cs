@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Web.Caching;
 using System.Xml;
+using TunyNet.Caching;
 using TunyNet.Configuration;
 
 namespace SpaceBuilder.Components
@@ -12,6 +14,35 @@ namespace SpaceBuilder.Components
     /// </summary>
     internal static class ModuleConfiguration
     {
+        private static readonly object sync = new object();
+
+        /// <summary>
+        /// 事件管理器：第一次使用时创建并加载配置节中的模块，缓存到配置文件改变为止
+        /// An event manager: made and given the modules of its configuration section on first
+        /// use, and kept until the configuration file changes.
+        /// </summary>
+        public static TManager GetManager<TManager, TModule>(string sectionPath, Action<TModule, TManager, XmlNode> init)
+            where TManager : class, new() where TModule : class
+        {
+            string cacheKey = typeof(TManager).FullName;
+            TManager manager = WebCache.Get(cacheKey) as TManager;
+            if (manager == null)
+            {
+                lock (sync)
+                {
+                    manager = WebCache.Get(cacheKey) as TManager;
+                    if (manager == null)
+                    {
+                        TManager created = new TManager();
+                        Load<TModule>(sectionPath, (module, node) => init(module, created, node));
+                        WebCache.Insert(cacheKey, created, new CacheDependency(GlobalConfig.ConfigFilePath));
+                        manager = created;
+                    }
+                }
+            }
+            return manager;
+        }
+
         public static void Load<T>(string sectionPath, Action<T, XmlNode> init) where T : class
         {
             XmlNode section = GlobalConfig.GetConfig().GetConfigSection(sectionPath);

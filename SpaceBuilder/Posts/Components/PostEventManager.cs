@@ -1,8 +1,5 @@
 using System;
-using System.Web.Caching;
 using System.Xml;
-using TunyNet.Caching;
-using TunyNet.Configuration;
 using SpaceBuilder.Components;
 
 namespace SpaceBuilder.Posts.Components
@@ -40,26 +37,9 @@ namespace SpaceBuilder.Posts.Components
     /// </summary>
     public class PostEventManager
     {
-        private static readonly string CacheKey = "PostEventManager";
-        private static readonly object sync = new object();
-
         internal static PostEventManager Instance()
         {
-            PostEventManager manager = WebCache.Get(CacheKey) as PostEventManager;
-            if (manager == null)
-            {
-                lock (sync)
-                {
-                    manager = WebCache.Get(CacheKey) as PostEventManager;
-                    if (manager == null)
-                    {
-                        manager = new PostEventManager();
-                        ModuleConfiguration.Load<IPostModule>("TunyNet/SpaceBuilder/PostModules", (module, node) => module.Init(manager, node));
-                        WebCache.Insert(CacheKey, manager, new CacheDependency(GlobalConfig.ConfigFilePath));
-                    }
-                }
-            }
-            return manager;
+            return ModuleConfiguration.GetManager<PostEventManager, IPostModule>("TunyNet/SpaceBuilder/PostModules", (module, manager, node) => module.Init(manager, node));
         }
 
         #region 事件 Events
