@@ -25,5 +25,14 @@ namespace TunyNet.Utils
                 return local;
             return context.Request.Url.GetLeftPart(UriPartial.Authority) + local;
         }
+
+        /// <summary>
+        /// 编码后用于地址中（UTF-8）
+        /// Encodes text, as UTF-8, for use in a URL.
+        /// </summary>
+        public static string UrlEncode(string text)
+        {
+            return HttpUtility.UrlEncode(text);
+        }
     }
 }
