@@ -74,3 +74,9 @@ create or replace function dbo.wl_sitesettings_get(p_settingsid int)
 returns table (SettingsXML text) language sql stable as $$
     select S.SettingsXML from dbo.wl_SiteSettings S where S.SettingsID = p_settingsid;
 $$;
+
+-- wl_Roles_Get: all the roles
+create or replace function dbo.wl_roles_get()
+returns setof dbo.wl_Roles language sql stable as $$
+    select * from dbo.wl_Roles order by RoleID;
+$$;

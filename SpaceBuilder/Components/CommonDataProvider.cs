@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using TunyNet.Caching;
 using TunyNet.Configuration;
@@ -65,6 +66,12 @@ namespace SpaceBuilder.Components
         public abstract User GetUserByEmail(string email);
 
         public abstract string[] GetUserRoleNames(int userID);
+
+        /// <summary>
+        /// 全部角色
+        /// All the roles.
+        /// </summary>
+        public abstract List<Role> GetRoles();
 
         public static User PopulateUserFromIDataReader(IDataReader reader)
         {

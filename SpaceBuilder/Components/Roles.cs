@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using TunyNet.Caching;
 
 namespace SpaceBuilder.Components
 {
@@ -27,6 +29,42 @@ namespace SpaceBuilder.Components
         public static string[] GetUserRoleNames(int userID)
         {
             return CommonDataProvider.Instance().GetUserRoleNames(userID);
+        }
+
+        /// <summary>
+        /// 文件库管理员角色名
+        /// The file galleries' administrators' role.
+        /// </summary>
+        public static readonly string FileAdministrator = "FileAdministrator";
+
+        /// <summary>
+        /// 相册管理员角色名
+        /// The photo galleries' administrators' role.
+        /// </summary>
+        public static readonly string GalleryAdministrator = "GalleryAdministrator";
+
+        /// <summary>
+        /// 全部角色（缓存5分钟）
+        /// All the roles, cached for five minutes.
+        /// </summary>
+        public static List<Role> GetRoles()
+        {
+            List<Role> roles = WebCache.Get("Roles") as List<Role>;
+            if (roles == null)
+            {
+                roles = CommonDataProvider.Instance().GetRoles();
+                WebCache.Insert("Roles", roles, WebCache.MinuteFactor * 5);
+            }
+            return roles;
+        }
+
+        /// <summary>
+        /// 按ID获取角色，没有时返回null
+        /// The role with this ID, or null.
+        /// </summary>
+        public static Role GetRole(int roleID)
+        {
+            return GetRoles().Find(r => r.RoleID == roleID);
         }
     }
 }

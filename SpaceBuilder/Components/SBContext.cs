@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Specialized;
 using System.Web;
 
@@ -145,6 +146,36 @@ namespace SpaceBuilder.Components
         {
             bool value;
             return bool.TryParse(queryString[key], out value) ? value : defaultValue;
+        }
+
+        #endregion
+
+        #region 文件库和相册用到的成员 Members the file and photo galleries use
+
+        private Hashtable items = null;
+        /// <summary>
+        /// 只在本次请求中保存的数据；不在请求中时属于本线程的上下文
+        /// Data kept for this request only; outside a request, for this thread's context.
+        /// </summary>
+        public IDictionary Items
+        {
+            get
+            {
+                if (IsWebRequest)
+                    return httpContext.Items;
+                if (items == null)
+                    items = new Hashtable();
+                return items;
+            }
+        }
+
+        /// <summary>
+        /// 站点中的虚拟路径对应的物理路径
+        /// The physical path of a virtual path of the site.
+        /// </summary>
+        public string MapPath(string path)
+        {
+            return httpContext.Server.MapPath(path);
         }
 
         #endregion

@@ -130,6 +130,24 @@ namespace SpaceBuilder.Components
             get { return IsAdministrator || IsBlogAdministrator; }
         }
 
+        /// <summary>
+        /// 是否文件库管理员（系统管理员也是）
+        /// Whether the user administers the file galleries; system administrators do.
+        /// </summary>
+        public bool IsFileAdministrator
+        {
+            get { return IsAdministrator || IsInRole(Roles.FileAdministrator); }
+        }
+
+        /// <summary>
+        /// 是否相册管理员（系统管理员也是）
+        /// Whether the user administers the photo galleries; system administrators do.
+        /// </summary>
+        public bool IsGalleryAdministrator
+        {
+            get { return IsAdministrator || IsInRole(Roles.GalleryAdministrator); }
+        }
+
         #endregion
     }
 }

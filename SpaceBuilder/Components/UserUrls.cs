@@ -29,5 +29,14 @@ namespace SpaceBuilder.Components
         {
             return FormatUrl("User_BlogHome", applicationKey);
         }
+
+        /// <summary>
+        /// 用户相册的首页
+        /// The home page of the user's photo gallery.
+        /// </summary>
+        public string ViewGallery(string applicationKey)
+        {
+            return FormatUrl("User_ViewGallery", applicationKey);
+        }
     }
 }

@@ -101,6 +101,30 @@ namespace SpaceBuilder.SqlProviders
             }
         }
 
+        public override List<Role> GetRoles()
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = new SqlCommand(databaseOwner + ".wl_Roles_Get", myConnection);
+                myCommand.CommandType = CommandType.StoredProcedure;
+
+                List<Role> roles = new List<Role>();
+                myConnection.Open();
+                using (SqlDataReader reader = myCommand.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    while (reader.Read())
+                    {
+                        Role role = new Role();
+                        role.RoleID = Convert.ToInt32(reader["RoleID"]);
+                        role.RoleName = Convert.ToString(reader["RoleName"]);
+                        role.Description = Convert.ToString(reader["Description"]);
+                        roles.Add(role);
+                    }
+                }
+                return roles;
+            }
+        }
+
         #endregion
 
         #region Site Settings

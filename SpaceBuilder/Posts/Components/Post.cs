@@ -1,4 +1,5 @@
 using System;
+using System.Data.Common;
 using TunyNet.Common;
 using SpaceBuilder.Components;
 
@@ -117,6 +118,70 @@ namespace SpaceBuilder.Posts.Components
         /// The section of the post.
         /// </summary>
         public abstract Section Section { get; }
+
+        #endregion
+
+        #region 文件库和相册用到的成员 Members the file and photo galleries use
+
+        protected Post()
+        {
+        }
+
+        /// <summary>
+        /// 从数据行读取帖子的公共列
+        /// Reads the columns that all posts have from a row.
+        /// </summary>
+        protected Post(DbDataReader reader)
+        {
+            PostID = Convert.ToInt32(reader["PostID"]);
+            ThreadID = Convert.ToInt32(reader["ThreadID"]);
+            ParentID = Convert.ToInt32(reader["ParentID"]);
+            SectionID = Convert.ToInt32(reader["SectionID"]);
+            UserID = Convert.ToInt32(reader["UserID"]);
+            Author = Convert.ToString(reader["Author"]);
+            Subject = Convert.ToString(reader["Subject"]);
+            Body = Convert.ToString(reader["Body"]);
+            PostDate = Convert.ToDateTime(reader["PostDate"]);
+            IsApproved = Convert.ToBoolean(reader["IsApproved"]);
+            UserHostAddress = Convert.ToString(reader["UserHostAddress"]);
+            SetSerializerData(CommonDataProvider.PopulateSerializerDataFromIDataReader(reader));
+        }
+
+        private User user = null;
+        /// <summary>
+        /// 发帖的用户（由调用者设置）
+        /// The user who posts, as the caller sets it.
+        /// </summary>
+        public User User
+        {
+            get { return user; }
+            set { user = value; }
+        }
+
+        private PostContentType postType = PostContentType.Normal;
+        public PostContentType PostType
+        {
+            get { return postType; }
+            set { postType = value; }
+        }
+
+        private int width = 0;
+        /// <summary>
+        /// 帖子所带图片的宽度
+        /// The width of the post's image.
+        /// </summary>
+        public virtual int Width
+        {
+            get { return width; }
+            set { width = value; }
+        }
+
+        private int height = 0;
+        public virtual int Height
+        {
+            get { return height; }
+            set { height = value; }
+        }
 
         #endregion
     }

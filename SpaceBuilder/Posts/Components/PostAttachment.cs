@@ -16,5 +16,32 @@ namespace SpaceBuilder.Posts.Components
             get { return content; }
             set { content = value; }
         }
+
+        public PostAttachment()
+        {
+        }
+
+        /// <summary>
+        /// 复制附件的描述，源对象是 PostAttachment 时也复制内容
+        /// Copies an attachment's description, and its content when the source has one.
+        /// </summary>
+        public PostAttachment(PostAttachmentMetaData metaData)
+        {
+            AttachmentID = metaData.AttachmentID;
+            PostID = metaData.PostID;
+            SectionID = metaData.SectionID;
+            UserID = metaData.UserID;
+            FileName = metaData.FileName;
+            FriendlyFileName = metaData.FriendlyFileName;
+            ContentType = metaData.ContentType;
+            Length = metaData.Length;
+            Width = metaData.Width;
+            Height = metaData.Height;
+            IsRemote = metaData.IsRemote;
+            AttachmentGuid = metaData.AttachmentGuid;
+            PostAttachment attachment = metaData as PostAttachment;
+            if (attachment != null)
+                Content = attachment.Content;
+        }
     }
 }

@@ -58,8 +58,8 @@ namespace SpaceBuilder.Posts.Components
             set { contentType = value; }
         }
 
-        private int length = 0;
-        public int Length
+        private long length = 0;
+        public long Length
         {
             get { return length; }
             set { length = value; }
@@ -93,6 +93,18 @@ namespace SpaceBuilder.Posts.Components
         public bool IsImage
         {
             get { return contentType != null && contentType.StartsWith("image", StringComparison.OrdinalIgnoreCase); }
+        }
+
+        private Guid attachmentGuid = Guid.Empty;
+        /// <summary>
+        /// 临时附件（上传后还不属于帖子）的标识，其他附件为 Guid.Empty
+        /// What identifies a temporary attachment, uploaded and not yet a post's; Guid.Empty for
+        /// the others.
+        /// </summary>
+        public Guid AttachmentGuid
+        {
+            get { return attachmentGuid; }
+            set { attachmentGuid = value; }
         }
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using TunyNet.Caching;
 using SpaceBuilder.Components;
 using SpaceBuilder.Posts.Providers;
 
@@ -10,6 +12,8 @@ namespace SpaceBuilder.Posts.Components
     /// </summary>
     public static class PostAttachments
     {
+        private static readonly string MetaDatasCacheKey = "PostAttachments::ApplicationType:{0}-PostID:{1}";
+
         /// <summary>
         /// 保存附件（内容存入数据库），附件ID写回对象
         /// Stores an attachment, its content in the database, and sets its new ID on it.
@@ -18,6 +22,7 @@ namespace SpaceBuilder.Posts.Components
         {
             PostEvents.BeforeAttachmentChange(attachment, ObjectState.Create, applicationType);
             attachment.AttachmentID = PostDataProvider.Instance().AddPostAttachment(attachment, applicationType);
+            WebCache.Remove(string.Format(MetaDatasCacheKey, (int)applicationType, attachment.PostID));
             PostEvents.AfterAttachmentChange(attachment, ObjectState.Create, applicationType);
         }
 
@@ -28,6 +33,78 @@ namespace SpaceBuilder.Posts.Components
         public static void Deletes(int postID, ApplicationType applicationType)
         {
             PostDataProvider.Instance().DeleteAttachments(postID, applicationType);
+            WebCache.Remove(string.Format(MetaDatasCacheKey, (int)applicationType, postID));
         }
+
+        #region 文件库和相册用到的方法 Methods the file and photo galleries use
+
+        /// <summary>
+        /// 保存上传的临时附件（还不属于帖子，内容存入数据库），返回标识它的 Guid
+        /// Stores an uploaded attachment that belongs to no post yet, its content in the database,
+        /// and returns the Guid that identifies it.
+        /// </summary>
+        public static Guid AddTemporary(PostAttachment attachment, ApplicationType applicationType)
+        {
+            attachment.PostID = 0;
+            attachment.AttachmentGuid = Guid.NewGuid();
+            attachment.AttachmentID = PostDataProvider.Instance().AddPostAttachment(attachment, applicationType);
+            return attachment.AttachmentGuid;
+        }
+
+        /// <summary>
+        /// 临时附件转为帖子的附件；friendlyFileName 不为空时作为附件的显示名；deleteContent
+        /// 为true时（附件存在磁盘上）删除数据库中的内容。返回附件连同内容，找不到时返回null
+        /// Makes a temporary attachment the post's; a friendlyFileName that is not empty becomes
+        /// its shown name; with deleteContent (the attachment is kept on disk) its content is
+        /// dropped from the database. Returns the attachment with its content, or null when there
+        /// is none.
+        /// </summary>
+        public static PostAttachment ToggleTemporary(ApplicationType applicationType, Guid attachmentGuid, string friendlyFileName, bool deleteContent, int postID)
+        {
+            PostAttachment attachment = PostDataProvider.Instance().ToggleTemporaryPostAttachment(applicationType, attachmentGuid, friendlyFileName, deleteContent, postID);
+            WebCache.Remove(string.Format(MetaDatasCacheKey, (int)applicationType, postID));
+            return attachment;
+        }
+
+        /// <summary>
+        /// 帖子的附件描述（不含内容），按附件ID排列
+        /// The descriptions (without content) of the post's attachments, in the order of their IDs.
+        /// </summary>
+        public static List<PostAttachment> GetPostAttachtmentMetaDatas(int postID, ApplicationType applicationType)
+        {
+            return GetPostAttachtmentMetaDatas(postID, applicationType, true, false);
+        }
+
+        /// <summary>
+        /// 帖子的附件描述；cacheable 时缓存，flush 时重新读取
+        /// The descriptions of the post's attachments; cacheable keeps them in the cache, flush
+        /// reads them anew.
+        /// </summary>
+        public static List<PostAttachment> GetPostAttachtmentMetaDatas(int postID, ApplicationType applicationType, bool cacheable, bool flush)
+        {
+            string key = string.Format(MetaDatasCacheKey, (int)applicationType, postID);
+            List<PostAttachment> attachments = flush ? null : WebCache.Get(key) as List<PostAttachment>;
+            if (attachments == null)
+            {
+                attachments = PostDataProvider.Instance().GetPostAttachments(postID, applicationType);
+                if (cacheable)
+                    WebCache.Insert(key, attachments, WebCache.MinuteFactor * 5);
+                else
+                    WebCache.Remove(key);
+            }
+            return attachments;
+        }
+
+        /// <summary>
+        /// 帖子的第一个附件的描述，没有附件时为null
+        /// The description of the post's first attachment, or null when it has none.
+        /// </summary>
+        public static PostAttachment GetPostAttachtment(int postID, ApplicationType applicationType)
+        {
+            List<PostAttachment> attachments = GetPostAttachtmentMetaDatas(postID, applicationType);
+            return attachments.Count > 0 ? attachments[0] : null;
+        }
+
+        #endregion
     }
 }

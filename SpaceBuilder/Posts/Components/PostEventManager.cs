@@ -20,10 +20,11 @@ namespace SpaceBuilder.Posts.Components
     public delegate void SBSectionEventHandler(Section section, GlobalEventArgs e);
 
     /// <summary>
-    /// 附件变化事件的处理方法
-    /// Handles a change of a post attachment.
+    /// 附件变化事件的处理方法：附件所属的帖子（可以为null）和附件
+    /// Handles a change of a post attachment: the post it belongs to (may be null) and the
+    /// attachment.
     /// </summary>
-    public delegate void SBPostAttachmentEventHandler(PostAttachment attachment, GlobalEventArgs e);
+    public delegate void SBPostAttachmentEventHandler(Post post, PostAttachment attachment, GlobalEventArgs e);
 
     /// <summary>
     /// 帖子模块：在 TunyNet.config 的 TunyNet/SpaceBuilder/PostModules 中注册
@@ -122,11 +123,11 @@ namespace SpaceBuilder.Posts.Components
                 handler(section, new GlobalEventArgs(state, applicationType));
         }
 
-        internal void ExecuteAttachmentChange(bool before, PostAttachment attachment, ObjectState state, ApplicationType applicationType)
+        internal void ExecuteAttachmentChange(bool before, Post post, PostAttachment attachment, ObjectState state, ApplicationType applicationType)
         {
             SBPostAttachmentEventHandler handler = before ? BeforAttachmentChange : AfterAttachmentChange;
             if (handler != null)
-                handler(attachment, new GlobalEventArgs(state, applicationType));
+                handler(post, attachment, new GlobalEventArgs(state, applicationType));
         }
 
         #endregion

@@ -36,12 +36,26 @@ namespace SpaceBuilder.Posts.Components
 
         public static void BeforeAttachmentChange(PostAttachment attachment, ObjectState state, ApplicationType applicationType)
         {
-            PostEventManager.Instance().ExecuteAttachmentChange(true, attachment, state, applicationType);
+            BeforeAttachmentChange(null, attachment, state, applicationType);
         }
 
         public static void AfterAttachmentChange(PostAttachment attachment, ObjectState state, ApplicationType applicationType)
         {
-            PostEventManager.Instance().ExecuteAttachmentChange(false, attachment, state, applicationType);
+            AfterAttachmentChange(null, attachment, state, applicationType);
+        }
+
+        /// <summary>
+        /// 附件保存之前，附件所属的帖子已知
+        /// Before an attachment of the given post is saved.
+        /// </summary>
+        public static void BeforeAttachmentChange(Post post, PostAttachment attachment, ObjectState state, ApplicationType applicationType)
+        {
+            PostEventManager.Instance().ExecuteAttachmentChange(true, post, attachment, state, applicationType);
+        }
+
+        public static void AfterAttachmentChange(Post post, PostAttachment attachment, ObjectState state, ApplicationType applicationType)
+        {
+            PostEventManager.Instance().ExecuteAttachmentChange(false, post, attachment, state, applicationType);
         }
     }
 }

@@ -6,6 +6,7 @@ using System.Xml.Serialization;
 using TunyNet.Configuration;
 using SpaceBuilder.Components;
 using SpaceBuilder.Posts.Components;
+using SpaceBuilder.Posts.Providers;
 
 namespace SpaceBuilder.Posts.Configuration
 {
@@ -105,13 +106,14 @@ namespace SpaceBuilder.Posts.Configuration
         }
 
         /// <summary>
-        /// 附件在存储目录中的文件名
-        /// The attachment's file name inside the storage folder.
+        /// 附件在磁盘上的完整路径（存储目录加上按模式生成的文件名）；相册按图片改写它
+        /// The attachment's full path on disk: the storage folder and the name the pattern makes.
+        /// The photo galleries override it by picture.
         /// </summary>
         protected virtual string GetFileName(PostAttachmentMetaData pam)
         {
             string pattern = EnableDirectLinks ? DirectFileNamePattern : HiddenFileNamePattern;
-            return string.Format(pattern, pam.SectionID, pam.PostID, Encode(pam.FileName));
+            return CalculateFileSystemStorageLocation() + string.Format(pattern, pam.SectionID, pam.PostID, Encode(pam.FileName));
         }
 
         /// <summary>
@@ -150,7 +152,7 @@ namespace SpaceBuilder.Posts.Configuration
         {
             pa.SectionID = sectionID;
             pa.PostID = postID;
-            string path = CalculateFileSystemStorageLocation() + GetFileName(pa);
+            string path = GetFileName(pa);
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             using (FileStream file = File.Create(path))
             {
@@ -185,6 +187,50 @@ namespace SpaceBuilder.Posts.Configuration
             string folder = CalculateFileSystemStorageLocation() + sectionID;
             if (Directory.Exists(folder))
                 Directory.Delete(folder, true);
+        }
+
+        #endregion
+
+        #region 文件库和相册用到的成员 Members the file and photo galleries use
+
+        /// <summary>
+        /// 存储目录的虚拟路径（以 "~/" 开头）
+        /// The storage folder's virtual path, starting with "~/".
+        /// </summary>
+        public string VirtualPath
+        {
+            get { return FileSystemStorageLocation; }
+        }
+
+        /// <summary>
+        /// 删除磁盘上的一个附件
+        /// Deletes one attachment on disk.
+        /// </summary>
+        public virtual void DeleteAttachmentFromDisk(PostAttachmentMetaData pam)
+        {
+            string path = GetFileName(pam);
+            if (File.Exists(path))
+                File.Delete(path);
+        }
+
+        /// <summary>
+        /// 附件连同内容：内容从磁盘读取，磁盘上没有时从数据库读取
+        /// The attachment with its content, read from disk, or from the database when it is not
+        /// on disk.
+        /// </summary>
+        public virtual PostAttachment GetAttachment(PostAttachmentMetaData pam)
+        {
+            PostAttachment attachment = new PostAttachment(pam);
+            string path = EnableFileSystemStorage ? GetFileName(pam) : null;
+            if (path != null && File.Exists(path))
+                attachment.Content = new MemoryStream(File.ReadAllBytes(path));
+            else
+            {
+                PostAttachment stored = PostDataProvider.Instance().GetPostAttachment(pam.AttachmentID);
+                if (stored != null)
+                    attachment.Content = stored.Content;
+            }
+            return attachment;
         }
 
         #endregion

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.IO;
@@ -62,6 +63,8 @@ namespace SpaceBuilder.Posts.SqlProviders
                     content = bytes.ToArray();
                 }
                 myCommand.Parameters.Add("@Content", SqlDbType.VarBinary, -1).Value = content;
+                if (attachment.AttachmentGuid != Guid.Empty)
+                    myCommand.Parameters.Add("@AttachmentGuid", SqlDbType.UniqueIdentifier).Value = attachment.AttachmentGuid;
 
                 myConnection.Open();
                 myCommand.ExecuteNonQuery();
@@ -80,6 +83,105 @@ namespace SpaceBuilder.Posts.SqlProviders
 
                 myConnection.Open();
                 myCommand.ExecuteNonQuery();
+            }
+        }
+
+        public override PostAttachment ToggleTemporaryPostAttachment(ApplicationType applicationType, Guid attachmentGuid, string friendlyFileName, bool deleteContent, int postID)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = new SqlCommand(databaseOwner + ".wl_PostAttachment_ToggleTemporary", myConnection);
+                myCommand.CommandType = CommandType.StoredProcedure;
+                myCommand.Parameters.Add("@ApplicationType", SqlDbType.TinyInt).Value = (int)applicationType;
+                myCommand.Parameters.Add("@AttachmentGuid", SqlDbType.UniqueIdentifier).Value = attachmentGuid;
+                myCommand.Parameters.Add("@FriendlyFileName", SqlDbType.NVarChar, 256).Value = (object)friendlyFileName ?? DBNull.Value;
+                myCommand.Parameters.Add("@DeleteContent", SqlDbType.Bit).Value = deleteContent;
+                myCommand.Parameters.Add("@PostID", SqlDbType.Int).Value = postID;
+
+                myConnection.Open();
+                using (SqlDataReader reader = myCommand.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    return reader.Read() ? PopulatePostAttachmentFromIDataReader(reader) : null;
+                }
+            }
+        }
+
+        public override List<PostAttachment> GetPostAttachments(int postID, ApplicationType applicationType)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = new SqlCommand(databaseOwner + ".wl_PostAttachments_Get", myConnection);
+                myCommand.CommandType = CommandType.StoredProcedure;
+                myCommand.Parameters.Add("@PostID", SqlDbType.Int).Value = postID;
+                myCommand.Parameters.Add("@ApplicationType", SqlDbType.TinyInt).Value = (int)applicationType;
+
+                List<PostAttachment> attachments = new List<PostAttachment>();
+                myConnection.Open();
+                using (SqlDataReader reader = myCommand.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    while (reader.Read())
+                        attachments.Add(PopulatePostAttachmentFromIDataReader(reader));
+                }
+                return attachments;
+            }
+        }
+
+        public override PostAttachment GetPostAttachment(int attachmentID)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = new SqlCommand(databaseOwner + ".wl_PostAttachment_Get", myConnection);
+                myCommand.CommandType = CommandType.StoredProcedure;
+                myCommand.Parameters.Add("@AttachmentID", SqlDbType.Int).Value = attachmentID;
+
+                myConnection.Open();
+                using (SqlDataReader reader = myCommand.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    return reader.Read() ? PopulatePostAttachmentFromIDataReader(reader) : null;
+                }
+            }
+        }
+
+        #endregion
+
+        #region Categories
+
+        public override int CreatePostCategory(PostCategory category)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = new SqlCommand(databaseOwner + ".wl_PostCategory_Create", myConnection);
+                myCommand.CommandType = CommandType.StoredProcedure;
+                myCommand.Parameters.Add("@CategoryID", SqlDbType.Int).Direction = ParameterDirection.Output;
+                myCommand.Parameters.Add("@SectionID", SqlDbType.Int).Value = category.SectionID;
+                myCommand.Parameters.Add("@ApplicationType", SqlDbType.TinyInt).Value = (int)category.ApplicationType;
+                myCommand.Parameters.Add("@CategoryName", SqlDbType.NVarChar, 256).Value = category.CategoryName;
+                myCommand.Parameters.Add("@Description", SqlDbType.NVarChar, 1000).Value = category.Description;
+                myCommand.Parameters.Add("@ParentID", SqlDbType.Int).Value = category.ParentID;
+                myCommand.Parameters.Add("@IsEnabled", SqlDbType.Bit).Value = category.IsEnabled;
+                myCommand.Parameters.Add("@FeaturedPostID", SqlDbType.Int).Value = category.FeaturedPostID;
+
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+                return Convert.ToInt32(myCommand.Parameters["@CategoryID"].Value);
+            }
+        }
+
+        public override PostCategory GetPostCategory(ApplicationType applicationType, string categoryName, int sectionID)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = new SqlCommand(databaseOwner + ".wl_PostCategory_Get", myConnection);
+                myCommand.CommandType = CommandType.StoredProcedure;
+                myCommand.Parameters.Add("@ApplicationType", SqlDbType.TinyInt).Value = (int)applicationType;
+                myCommand.Parameters.Add("@CategoryName", SqlDbType.NVarChar, 256).Value = categoryName;
+                myCommand.Parameters.Add("@SectionID", SqlDbType.Int).Value = sectionID;
+
+                myConnection.Open();
+                using (SqlDataReader reader = myCommand.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    return reader.Read() ? PopulatePostCategoryDataFromIDataRecord(reader, applicationType) : null;
+                }
             }
         }
 
