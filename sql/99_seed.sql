@@ -25,3 +25,10 @@ on conflict do nothing;
 insert into dbo.wl_SectionPermissions (SectionID, ApplicationType, RoleID, AllowMask, DenyMask)
 select 0, 1, R.RoleID, 1 | 2048, 0 from dbo.wl_Roles R where R.RoleName = 'Everyone'
 on conflict do nothing;
+
+-- 文件库的默认权限：所有人可以浏览、下载和评论（上传是文件夹所有者的权限）
+-- File galleries' default permissions (ApplicationType 34, FileManager): everyone may view,
+-- download and comment; uploading is the owner's. View = 1, Download = 128, Reply = 2048.
+insert into dbo.wl_SectionPermissions (SectionID, ApplicationType, RoleID, AllowMask, DenyMask)
+select 0, 34, R.RoleID, 1 | 128 | 2048, 0 from dbo.wl_Roles R where R.RoleName = 'Everyone'
+on conflict do nothing;

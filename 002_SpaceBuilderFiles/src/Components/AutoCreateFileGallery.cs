@@ -28,7 +28,7 @@ namespace SpaceBuilder.Files.Components
         {
             // Only regular members get an area, and only when they are first created, not on later
             // updates.
-            if (user != null && user.UserType == UserType.User && e.State == ObjectState.Create)
+            if (user != null && user.UserType == UserType.Person && e.State == ObjectState.Create)
             {
                 FileSectionConfiguration config = FileSectionConfiguration.Instance();
                 if (config.EnableAutoCreate)

@@ -11,7 +11,6 @@ using SpaceBuilder.Files.Configuration;
 using SpaceBuilder.Files.Providers;
 using TunyNet.Caching;
 using TunyNet.Common;
-using TunyNet.Exceptions;
 using TunyNet.Serialization;
 using TunyNet.Data.Utils;
 using TunyNet.Utils;

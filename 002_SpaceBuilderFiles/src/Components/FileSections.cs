@@ -7,7 +7,6 @@ using TunyNet.Data.Utils;
 using SpaceBuilder.Configuration;
 using SpaceBuilder.Components;
 using SpaceBuilder.Posts.Components;
-using SpaceBuilder.Posts.Utility;
 using SpaceBuilder.Posts.Providers;
 using SpaceBuilder.Posts.Configuration;
 using SpaceBuilder.Files.Configuration;

@@ -6,7 +6,6 @@ using System.Data;
 
 using SpaceBuilder.Components;
 using SpaceBuilder.Posts.Components;
-using SpaceBuilder.Posts.Events;
 using SpaceBuilder.Posts.Permissions;
 
 using TunyNet.Utils;

@@ -5,16 +5,15 @@ namespace SpaceBuilder.Files.SqlProviders
     using System.Text;
     using System.Data;
     using System.Data.SqlClient;
-    using MiroVel.Utils;
-    using MiroVel.Common;
-    using MiroVel.Serialization;
-    using MiroVel.Data.Utils;
+    using SortOrder = SpaceBuilder.Components.SortOrder; // System.Data.SqlClient has a SortOrder too since .NET 4.5
+    using TunyNet.Utils;
+    using TunyNet.Common;
+    using TunyNet.Serialization;
+    using TunyNet.Data.Utils;
     using SpaceBuilder.Components;
     using SpaceBuilder.Posts.Components;
     using SpaceBuilder.Posts.Permissions;
-    using SpaceBuilder.ApplicationExtensions;
     using SpaceBuilder.Posts.Providers;
-    using SpaceBuilder.ApplicationExtensions.Search;
     using SpaceBuilder.Files.Components;
     using SpaceBuilder.Files.Providers;
 
@@ -735,7 +734,8 @@ namespace SpaceBuilder.Files.SqlProviders
                 sqlFrom.AppendFormat(" join {0}.wl_ItemsInUserTags Item on Item.ItemID = P.PostID inner join {0}.wl_UserTags Tag on Item.TagID = Tag.TagID ", databaseOwner);
                 // Doubling single quotes keeps the tag name inside the string literal, so O'Brien
                 // becomes 'O''Brien'.
-                sqlWhere.AppendFormat(" and P.ParentID = 0 and Tag.TagName = '{0}' and Tag.TagType = {1} ", query.TagName.Replace("'", "''"), 21);
+                // Mended: 21 is the photo galleries' tag type; files are tagged with TagType.FileGallery.
+                sqlWhere.AppendFormat(" and P.ParentID = 0 and Tag.TagName = '{0}' and Tag.TagType = {1} ", query.TagName.Replace("'", "''"), (int)TagType.FileGallery);
             }
             
             // This must be a left join. An inner join would drop exactly the threads with no
@@ -763,8 +763,9 @@ namespace SpaceBuilder.Files.SqlProviders
             switch (query.SortBy)
             {
                 case FileThreadsSortBy.Subject:
-                    sqlOrderby.Append(" T.RatingSum ");
-                    groupField = "T.RatingSum"; break;
+                    // Mended: sorting by subject sorted by rating.
+                    sqlOrderby.Append(" P.Subject ");
+                    groupField = "P.Subject"; break;
                 case FileThreadsSortBy.Author:
                     sqlOrderby.Append(" T.Author ");
                     groupField = "T.Author"; break;
