@@ -32,3 +32,10 @@ on conflict do nothing;
 insert into dbo.wl_SectionPermissions (SectionID, ApplicationType, RoleID, AllowMask, DenyMask)
 select 0, 34, R.RoleID, 1 | 128 | 2048, 0 from dbo.wl_Roles R where R.RoleName = 'Everyone'
 on conflict do nothing;
+
+-- 相册的默认权限：所有人可以浏览和评论（上传是相册所有者的权限）
+-- Photo galleries' default permissions (ApplicationType 21): everyone may view and comment;
+-- uploading is the owner's. View = 1, Reply = 2048.
+insert into dbo.wl_SectionPermissions (SectionID, ApplicationType, RoleID, AllowMask, DenyMask)
+select 0, 21, R.RoleID, 1 | 2048, 0 from dbo.wl_Roles R where R.RoleName = 'Everyone'
+on conflict do nothing;

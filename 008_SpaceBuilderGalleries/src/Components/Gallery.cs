@@ -334,7 +334,7 @@ namespace SpaceBuilder.Galleries.Components
                 if (fromat != string.Empty)
                     return (SortOrder)Enum.Parse(typeof(SortOrder), fromat);
                 else
-                    return SortOrder.Descending;
+                    return SpaceBuilder.Components.SortOrder.Descending;
             }
             set { SetExtendedAttribute("ThreadSortOrder", value.ToString()); }
         }

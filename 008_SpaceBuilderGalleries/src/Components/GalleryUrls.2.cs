@@ -2,14 +2,12 @@ using System;
 using System.Web;
 using System.IO;
 using System.Collections.Generic;
-using TunyNet.Framework;
 using TunyNet.Utils;
 using SpaceBuilder.Configuration;
 using SpaceBuilder.Components;
 using SpaceBuilder.Posts.Components;
 using SpaceBuilder.Posts.Configuration;
 using SpaceBuilder.Posts.Permissions;
-using SpaceBuilder.Posts.Utils;
 using SpaceBuilder.Galleries;
 using SpaceBuilder.Galleries.Configuration;
 
@@ -34,7 +32,7 @@ namespace SpaceBuilder.Galleries.Components
 		{
 			// Only human accounts at the moment of creation get a gallery; updates and non-human
 			// users are ignored.
-			if (user != null && user.UserType == UserType.Human && e.State == ObjectState.Create)
+			if (user != null && user.UserType == UserType.Person && e.State == ObjectState.Create)
 			{
 				GalleryConfiguration config = GalleryConfiguration.Instance();
 				if (config.AutoCreateGallery)
@@ -753,6 +751,8 @@ namespace SpaceBuilder.Galleries.Components
 
 
 
+					// Mended: libgdiplus saves to the path as given, so a Windows separator is turned into this system's.
+					filename = filename.Replace('\\', Path.DirectorySeparatorChar);
 					FileInfo fi = new FileInfo(filename);
 					// Section folders are made when first needed.
 					if (!fi.Directory.Exists)

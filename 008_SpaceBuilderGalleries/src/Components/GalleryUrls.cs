@@ -1,4 +1,4 @@
-using TunyNet.Components;
+using SpaceBuilder.Components;
 using TunyNet.Configuration;
 using TunyNet.Utils;
 using TunyNet.Caching;
@@ -145,7 +145,8 @@ namespace SpaceBuilder.Galleries.Components
 				case PictureBrowseType.Thumbnail:
 					// The Thumbnail case uses a route name that differs from the gallery_ pattern
 					// of the Details and Slideshow routes beside it.
-					return base.FormatUrl("UserDomain_ShowBlogPostByTagName", applicationKey, WebUtils.UrlEncode(tagName));
+					// Mended: the weblog's URL "UserDomain_ShowBlogPostByTagName" was named here.
+					return base.FormatUrl("gallery_ViewTag", applicationKey, WebUtils.UrlEncode(tagName));
 				case PictureBrowseType.Details:
 					return base.FormatUrl("gallery_ViewTag_Details", applicationKey, WebUtils.UrlEncode(tagName));
 				case PictureBrowseType.Slideshow:

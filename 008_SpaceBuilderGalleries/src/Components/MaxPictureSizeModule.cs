@@ -65,9 +65,11 @@ namespace SpaceBuilder.Galleries.Components
                             
                             // The picture's recorded size and length are copied from the scaled
                             // attachment so they match the stored file.
-                            picture.Attachment.Width = attachment.Width;
-                            picture.Attachment.Height = attachment.Height;
-                            picture.Attachment.Length = attachment.Length;
+                            // Mended: attachment is picture.Attachment itself, so copying from it
+                            // kept the original size; the scaled size is in settings and the stream.
+                            picture.Attachment.Width = settings.Width;
+                            picture.Attachment.Height = settings.Height;
+                            picture.Attachment.Length = attachment.Content.Length;
                         }
                     }
                 }

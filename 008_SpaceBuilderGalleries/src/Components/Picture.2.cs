@@ -3,17 +3,12 @@ using System.Collections.Generic;
 using SpaceBuilder.Posts.Components;
 using SpaceBuilder.Components;
 using TunyNet.Utils;
-using TunyNet.Threading;
 using SpaceBuilder.Galleries.Configuration;
-using SpaceBuilder.Galleries.Data;
 using TunyNet.Caching;
-using TunyNet.Utils.FileSystem;
 using System.Web;
 using TunyNet.ImageMetadata;
-using SpaceBuilder.Galleries.Metadata;
 using System.Xml.XPath;
 using System.Xml.Serialization;
-using SpaceBuilder.Counters;
 
 namespace SpaceBuilder.Galleries.Components
 {
@@ -21,26 +16,13 @@ namespace SpaceBuilder.Galleries.Components
     /// Gallery item. Size and the per-item settings are stored as extended attributes; the rating,
     /// thread and counter values are plain fields.
     /// </summary>
-    public class Picture : Post, IThread
+    public partial class Picture : Post, IThread
     {
         private bool isPublic = true;
         public bool IsPublic
         {
             get { return isPublic; }
             set { isPublic = value; }
-        }
-
-        public int Width
-        {
-            // A missing or unparsable value reads as 0.
-            get { return GetInt("Width", 0); }
-            set { SetExtendedAttribute("Width", value.ToString()); }
-        }
-
-        public int Height
-        {
-            get { return GetInt("Height", 0); }
-            set { SetExtendedAttribute("Height", value.ToString()); }
         }
 
         public string ContentType

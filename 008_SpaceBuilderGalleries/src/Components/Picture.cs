@@ -8,7 +8,7 @@ namespace SpaceBuilder.Galleries.Components
     /// <summary>
 	/// Represents a picture
 	/// </summary>
-	public class Picture : SpaceBuilder.Posts.Components.Post
+	public partial class Picture : SpaceBuilder.Posts.Components.Post
 	{
 		
 		public Picture() : base()

@@ -4,10 +4,8 @@ using System.Collections.Generic;
 using System.IO;
 
 using TunyNet.Utils;
-using TunyNet.Utils.HtmlControls;
 using TunyNet.Common;
 using TunyNet.Caching;
-using TunyNet.Logger;
 
 using SpaceBuilder.Components;
 using SpaceBuilder.Posts.Components;
@@ -22,7 +20,6 @@ using TunyNet.Data.Utils;
 
 using TunyNet.ImageMetadata;
 using TunyNet.ImageMetadata.Imaging.Jpeg;
-using SpaceBuilder.Posts.Components.Templates;
 
 namespace SpaceBuilder.Galleries.Components
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
+using SortOrder = SpaceBuilder.Components.SortOrder; // System.Data.SqlClient has a SortOrder too since .NET 4.5
 using System.Text;
 using SpaceBuilder.Components;
 using SpaceBuilder.Galleries.Components;
