@@ -35,3 +35,17 @@ insert into dbo.wl_Areas (AreaID, ParentID, Name, DisplayOrder) values
     (440100, 440000, '广州市', 1),
     (440300, 440000, '深圳市', 2)
 on conflict (AreaID) do nothing;
+
+-- 文件库的默认权限：所有人可以浏览、下载和评论（上传是文件夹所有者的权限）
+-- File galleries' default permissions (ApplicationType 34, FileManager): everyone may view,
+-- download and comment; uploading is the owner's. View = 1, Download = 128, Reply = 2048.
+insert into dbo.wl_SectionPermissions (SectionID, ApplicationType, RoleID, AllowMask, DenyMask)
+select 0, 34, R.RoleID, 1 | 128 | 2048, 0 from dbo.wl_Roles R where R.RoleName = 'Everyone'
+on conflict do nothing;
+
+-- 相册的默认权限：所有人可以浏览和评论（上传是相册所有者的权限）
+-- Photo galleries' default permissions (ApplicationType 21): everyone may view and comment;
+-- uploading is the owner's. View = 1, Reply = 2048.
+insert into dbo.wl_SectionPermissions (SectionID, ApplicationType, RoleID, AllowMask, DenyMask)
+select 0, 21, R.RoleID, 1 | 2048, 0 from dbo.wl_Roles R where R.RoleName = 'Everyone'
+on conflict do nothing;

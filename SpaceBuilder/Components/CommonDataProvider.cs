@@ -68,6 +68,12 @@ namespace SpaceBuilder.Components
         public abstract string[] GetUserRoleNames(int userID);
 
         /// <summary>
+        /// 全部角色
+        /// All the roles.
+        /// </summary>
+        public abstract List<Role> GetRoles();
+
+        /// <summary>
         /// 从数据行读取用户：个人用户为 PersonUser，企业用户为 CompanyUser
         /// Reads a user from a row: a PersonUser for a person, a CompanyUser for a company.
         /// </summary>

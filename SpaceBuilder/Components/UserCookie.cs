@@ -4,19 +4,22 @@ using System.Web;
 namespace SpaceBuilder.Components
 {
     /// <summary>
-    /// 保存用户界面选择（如列表的显示方式）的Cookie，每个用户一个；不在请求中时为空
+    /// 保存用户界面选择（如列表的显示方式）的Cookie，每个用户一个；不在请求中时只保存在对象里
     /// The cookie that keeps a user's choices in the pages (how lists are shown), one per user;
-    /// outside a request it is empty.
+    /// outside a request they are kept in the object only.
     /// </summary>
     public class UserCookie
     {
         protected HttpCookie userCookie;
+        protected User user;
 
         public UserCookie(User user)
         {
-            string name = "SpaceBuilder-UserCookie-" + user.UserID;
+            this.user = user;
+            string name = "SpaceBuilder-UserCookie-" + (user == null ? 0 : user.UserID);
             HttpContext context = HttpContext.Current;
-            userCookie = context == null ? null : context.Request.Cookies[name];
+            if (context != null)
+                userCookie = context.Request.Cookies[name];
             if (userCookie == null)
                 userCookie = new HttpCookie(name);
         }
@@ -28,6 +31,19 @@ namespace SpaceBuilder.Components
         public string GetFriendsViewSetting()
         {
             return userCookie["FriendsViewSetting"] ?? string.Empty;
+        }
+
+        /// <summary>
+        /// 把 Cookie 写入响应，保存一年
+        /// Writes the cookie to the response, to be kept for a year.
+        /// </summary>
+        protected void WriteCookie()
+        {
+            HttpContext context = HttpContext.Current;
+            if (context == null)
+                return;
+            userCookie.Expires = DateTime.Now.AddYears(1);
+            context.Response.Cookies.Set(userCookie);
         }
     }
 }
