@@ -13,6 +13,9 @@ create table if not exists dbo.wl_Users (
     DateCreated     timestamp not null default now()
 );
 create unique index if not exists ix_wl_Users_UserName on dbo.wl_Users (lower(UserName));
+-- 小写的用户名（论坛提供者给出的SQL按它查找版主）
+-- The user name in lower case, by which the forums' given SQL finds moderators.
+alter table dbo.wl_Users add column if not exists LoweredUserName varchar(64) generated always as (lower(UserName)) stored;
 
 create table if not exists dbo.wl_Roles (
     RoleID      serial primary key,
@@ -73,4 +76,10 @@ $$;
 create or replace function dbo.wl_sitesettings_get(p_settingsid int)
 returns table (SettingsXML text) language sql stable as $$
     select S.SettingsXML from dbo.wl_SiteSettings S where S.SettingsID = p_settingsid;
+$$;
+
+-- wl_User_GetByUserID: the user with this ID
+create or replace function dbo.wl_user_getbyuserid(p_userid int)
+returns setof dbo.wl_Users language sql stable as $$
+    select * from dbo.wl_Users where UserID = p_userid;
 $$;

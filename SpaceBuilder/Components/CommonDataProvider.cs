@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using TunyNet.Caching;
 using TunyNet.Configuration;
@@ -107,6 +108,39 @@ namespace SpaceBuilder.Components
         public abstract string GetSiteSettings(int settingsID);
 
         public abstract void SaveSiteSettings(int settingsID, string settingsXml);
+
+        #endregion
+
+        #region Users by ID and areas
+
+        /// <summary>
+        /// 按ID获取用户，没有时返回null
+        /// The user with this ID, or null.
+        /// </summary>
+        public abstract User GetUser(int userID);
+
+        /// <summary>
+        /// 全部地区及其统计，按树的顺序
+        /// All the areas with their statistics, in tree order.
+        /// </summary>
+        public abstract List<AreaStatistics> GetAreas();
+
+        public abstract void DeleteArea(int areaID);
+
+        public static AreaStatistics PopulateAreaStatisticsFromIDataReader(IDataReader reader)
+        {
+            AreaStatistics area = new AreaStatistics();
+            area.AreaID = Convert.ToInt32(reader["AreaID"]);
+            area.ParentID = Convert.ToInt32(reader["ParentID"]);
+            area.Name = Convert.ToString(reader["Name"]);
+            area.Depth = Convert.ToInt32(reader["Depth"]);
+            area.DisplayOrder = Convert.ToInt32(reader["DisplayOrder"]);
+            area.ChildCount = Convert.ToInt32(reader["ChildCount"]);
+            area.CumulateClubCount = Convert.ToInt32(reader["CumulateClubCount"]);
+            area.CumulatePublishedEventCount = Convert.ToInt32(reader["CumulatePublishedEventCount"]);
+            area.CumulateFinishedEventCount = Convert.ToInt32(reader["CumulateFinishedEventCount"]);
+            return area;
+        }
 
         #endregion
     }

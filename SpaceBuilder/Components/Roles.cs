@@ -21,6 +21,15 @@ namespace SpaceBuilder.Components
         public static readonly string BlogAdministrator = "BlogAdministrator";
 
         /// <summary>
+        /// 论坛、圈子、活动和新闻管理员的角色名
+        /// The roles of the forum, club, event and news administrators.
+        /// </summary>
+        public static readonly string ForumAdministrator = "ForumAdministrator";
+        public static readonly string ClubAdministrator = "ClubAdministrator";
+        public static readonly string EventAdministrator = "EventAdministrator";
+        public static readonly string NewsAdministrator = "NewsAdministrator";
+
+        /// <summary>
         /// 获取用户所属角色的名称
         /// The names of the roles that the user is in.
         /// </summary>

@@ -131,5 +131,45 @@ namespace SpaceBuilder.Components
         }
 
         #endregion
+
+        #region 应用管理员 Application administrators
+
+        /// <summary>
+        /// 是否论坛管理员（系统管理员也是）
+        /// Whether the user administers the forums; system administrators do.
+        /// </summary>
+        public bool IsForumAdministrator
+        {
+            get { return IsAdministrator || IsInRole(Roles.ForumAdministrator); }
+        }
+
+        /// <summary>
+        /// 是否圈子管理员（系统管理员也是）
+        /// Whether the user administers the clubs; system administrators do.
+        /// </summary>
+        public bool IsClubAdministrator
+        {
+            get { return IsAdministrator || IsInRole(Roles.ClubAdministrator); }
+        }
+
+        /// <summary>
+        /// 是否活动管理员（系统管理员也是）
+        /// Whether the user administers the events; system administrators do.
+        /// </summary>
+        public bool IsEventAdministrator
+        {
+            get { return IsAdministrator || IsInRole(Roles.EventAdministrator); }
+        }
+
+        /// <summary>
+        /// 是否新闻管理员（系统管理员也是）
+        /// Whether the user administers the site news; system administrators do.
+        /// </summary>
+        public bool IsNewsAdministrator
+        {
+            get { return IsAdministrator || IsInRole(Roles.NewsAdministrator); }
+        }
+
+        #endregion
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Security.Cryptography;
 using System.Text;
+using TunyNet.Caching;
 using SpaceBuilder.Configuration;
 
 namespace SpaceBuilder.Components
@@ -87,6 +88,23 @@ namespace SpaceBuilder.Components
                     return Convert.ToBase64String(sha1.ComputeHash(Encoding.Unicode.GetBytes(password)));
             }
             return password;
+        }
+
+        /// <summary>
+        /// 按ID获取用户，找不到时返回null；cacheable 时缓存一分钟
+        /// The user with this ID, or null; with cacheable it is cached for a minute.
+        /// </summary>
+        public static User GetUser(int userID, bool cacheable)
+        {
+            string cacheKey = "User:" + userID;
+            User user = cacheable ? WebCache.Get(cacheKey) as User : null;
+            if (user == null)
+            {
+                user = CommonDataProvider.Instance().GetUser(userID);
+                if (cacheable)
+                    WebCache.Insert(cacheKey, user, WebCache.MinuteFactor);
+            }
+            return user;
         }
     }
 }

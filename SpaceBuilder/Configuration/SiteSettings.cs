@@ -209,5 +209,16 @@ namespace SpaceBuilder.Configuration
             get { return enableBannedUsersToLogin; }
             set { enableBannedUsersToLogin = value; }
         }
+
+        private bool enableCensorship = true;
+        /// <summary>
+        /// 是否过滤帖子中的敏感词
+        /// Whether censored words are replaced in posts.
+        /// </summary>
+        public bool EnableCensorship
+        {
+            get { return enableCensorship; }
+            set { enableCensorship = value; }
+        }
     }
 }

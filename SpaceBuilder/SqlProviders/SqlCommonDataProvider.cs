@@ -137,5 +137,57 @@ namespace SpaceBuilder.SqlProviders
         }
 
         #endregion
+
+        #region Users by ID and areas
+
+        public override User GetUser(int userID)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = new SqlCommand(databaseOwner + ".wl_User_GetByUserID", myConnection);
+                myCommand.CommandType = CommandType.StoredProcedure;
+                myCommand.Parameters.Add("@UserID", SqlDbType.Int).Value = userID;
+
+                myConnection.Open();
+                using (SqlDataReader reader = myCommand.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    if (reader.Read())
+                        return PopulateUserFromIDataReader(reader);
+                }
+                return null;
+            }
+        }
+
+        public override List<AreaStatistics> GetAreas()
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = new SqlCommand(databaseOwner + ".wl_Areas_Get", myConnection);
+                myCommand.CommandType = CommandType.StoredProcedure;
+
+                List<AreaStatistics> areas = new List<AreaStatistics>();
+                myConnection.Open();
+                using (SqlDataReader reader = myCommand.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    while (reader.Read())
+                        areas.Add(PopulateAreaStatisticsFromIDataReader(reader));
+                }
+                return areas;
+            }
+        }
+
+        public override void DeleteArea(int areaID)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = new SqlCommand(databaseOwner + ".wl_Area_Delete", myConnection);
+                myCommand.CommandType = CommandType.StoredProcedure;
+                myCommand.Parameters.Add("@AreaID", SqlDbType.Int).Value = areaID;
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+            }
+        }
+
+        #endregion
     }
 }

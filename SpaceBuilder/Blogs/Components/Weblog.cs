@@ -121,6 +121,7 @@ namespace SpaceBuilder.Blogs.Components
                     permissionSet = WeblogPermissions.GetPermissions(SectionID);
                 return permissionSet;
             }
+            set { permissionSet = value; }
         }
 
         /// <summary>

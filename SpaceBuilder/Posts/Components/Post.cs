@@ -119,5 +119,16 @@ namespace SpaceBuilder.Posts.Components
         public abstract Section Section { get; }
 
         #endregion
+
+        private PostContentType postType = PostContentType.Normal;
+        /// <summary>
+        /// 正文的格式：普通文本或HTML
+        /// The body's format: plain text or HTML.
+        /// </summary>
+        public PostContentType PostType
+        {
+            get { return postType; }
+            set { postType = value; }
+        }
     }
 }

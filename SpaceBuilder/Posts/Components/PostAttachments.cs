@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using SpaceBuilder.Components;
 using SpaceBuilder.Posts.Providers;
 
@@ -29,5 +30,37 @@ namespace SpaceBuilder.Posts.Components
         {
             PostDataProvider.Instance().DeleteAttachments(postID, applicationType);
         }
+
+        #region 临时附件和读取 Temporary attachments and reading
+
+        /// <summary>
+        /// 帖子的全部附件（含内容）
+        /// All the post's attachments, with their content.
+        /// </summary>
+        public static List<PostAttachment> GetPostAttachtments(int postID, ApplicationType applicationType)
+        {
+            return PostDataProvider.Instance().GetPostAttachments(postID, applicationType);
+        }
+
+        /// <summary>
+        /// 用户在版块中上传、尚未归入帖子的临时附件
+        /// The user's temporary attachments in the section, not yet bound to a post.
+        /// </summary>
+        public static List<TempPostAttachment> GetTemporaryPostAttachments(int sectionID, int userID)
+        {
+            return PostDataProvider.Instance().GetTemporaryPostAttachments(sectionID, userID);
+        }
+
+        /// <summary>
+        /// 把用户在版块中的临时附件归入帖子，返回它们（带新的附件ID）；removeContent 时不在数据库中保留内容
+        /// Binds the user's temporary attachments in the section to the post and returns them with
+        /// their new IDs; with removeContent their content is not kept in the database.
+        /// </summary>
+        public static List<TempPostAttachment> ToggleTemporarys(ApplicationType applicationType, int sectionID, int postID, int userID, bool removeContent)
+        {
+            return PostDataProvider.Instance().ToggleTemporaryPostAttachments(applicationType, sectionID, postID, userID, removeContent);
+        }
+
+        #endregion
     }
 }

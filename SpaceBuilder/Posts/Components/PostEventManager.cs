@@ -130,5 +130,20 @@ namespace SpaceBuilder.Posts.Components
         }
 
         #endregion
+
+        #region 精华 Essential
+
+        /// <summary>
+        /// 主题被设为精华之后
+        /// After a thread was made essential.
+        /// </summary>
+        public event SBPostEventHandler PostSetEssential;
+
+        internal void ExecuteSetEssential(Post post, ApplicationType applicationType)
+        {
+            Execute(PostSetEssential, post, ObjectState.Update, applicationType);
+        }
+
+        #endregion
     }
 }

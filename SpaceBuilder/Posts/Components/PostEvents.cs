@@ -43,5 +43,14 @@ namespace SpaceBuilder.Posts.Components
         {
             PostEventManager.Instance().ExecuteAttachmentChange(false, attachment, state, applicationType);
         }
+
+        /// <summary>
+        /// 主题被设为精华
+        /// A thread was made essential.
+        /// </summary>
+        public static void SetEssential(Post post, ApplicationType applicationType)
+        {
+            PostEventManager.Instance().ExecuteSetEssential(post, applicationType);
+        }
     }
 }

@@ -108,7 +108,7 @@ namespace SpaceBuilder.Posts.Components
         /// 各角色的权限，按小写的角色名索引
         /// Each role's permission, by lower-case role name.
         /// </summary>
-        public abstract Dictionary<string, PermissionBase> PermissionSet { get; }
+        public abstract Dictionary<string, PermissionBase> PermissionSet { get; set; }
 
         /// <summary>
         /// 用户在版块中的权限
@@ -119,6 +119,81 @@ namespace SpaceBuilder.Posts.Components
         public abstract AccessCheckDelegate AccessCheck { get; }
 
         public abstract ValidatePermissionsDelegate ValidatePermissions { get; }
+
+        #endregion
+
+        #region 树和统计 Tree and statistics
+
+        private int parentID = 0;
+        /// <summary>
+        /// 父版块的ID，顶级版块为0
+        /// The parent section's ID; 0 for a top-level section.
+        /// </summary>
+        public int ParentID
+        {
+            get { return parentID; }
+            set { parentID = value; }
+        }
+
+        private int clubID = 0;
+        /// <summary>
+        /// 所属圈子（版块组）的ID，不属于圈子时为0
+        /// The club (forum group) the section belongs to; 0 for none.
+        /// </summary>
+        public int ClubID
+        {
+            get { return clubID; }
+            set { clubID = value; }
+        }
+
+        private int groupID = 0;
+        public int GroupID
+        {
+            get { return groupID; }
+            set { groupID = value; }
+        }
+
+        private int sortOrder = 0;
+        public int SortOrder
+        {
+            get { return sortOrder; }
+            set { sortOrder = value; }
+        }
+
+        private int mostRecentThreadID = 0;
+        public int MostRecentThreadID
+        {
+            get { return mostRecentThreadID; }
+            set { mostRecentThreadID = value; }
+        }
+
+        private int mostRecentPostID = 0;
+        public int MostRecentPostID
+        {
+            get { return mostRecentPostID; }
+            set { mostRecentPostID = value; }
+        }
+
+        private string mostRecentPostSubject = string.Empty;
+        public string MostRecentPostSubject
+        {
+            get { return mostRecentPostSubject; }
+            set { mostRecentPostSubject = value; }
+        }
+
+        private string mostRecentPostAuthor = string.Empty;
+        public string MostRecentPostAuthor
+        {
+            get { return mostRecentPostAuthor; }
+            set { mostRecentPostAuthor = value; }
+        }
+
+        private int mostRecentPostAuthorID = 0;
+        public int MostRecentPostAuthorID
+        {
+            get { return mostRecentPostAuthorID; }
+            set { mostRecentPostAuthorID = value; }
+        }
 
         #endregion
     }

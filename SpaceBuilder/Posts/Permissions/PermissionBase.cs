@@ -113,5 +113,25 @@ namespace SpaceBuilder.Posts.Permissions
         }
 
         #endregion
+
+        #region 构造 Construction
+
+        protected PermissionBase()
+        {
+        }
+
+        /// <summary>
+        /// 某个角色的权限
+        /// A role's permission, with its allow and deny masks.
+        /// </summary>
+        protected PermissionBase(int roleID, string roleName, Permission allow, Permission deny, bool impliedPermissions)
+        {
+            this.roleID = roleID;
+            this.roleName = roleName;
+            this.allowMask = allow;
+            this.denyMask = deny;
+        }
+
+        #endregion
     }
 }

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using TunyNet.Caching;
 using TunyNet.Configuration;
 using SpaceBuilder.Components;
@@ -63,6 +65,45 @@ namespace SpaceBuilder.Posts.Providers
             permission.RoleName = Convert.ToString(reader["RoleName"]);
             permission.AllowMask = (Permission)Convert.ToInt64(reader["AllowMask"]);
             permission.DenyMask = (Permission)Convert.ToInt64(reader["DenyMask"]);
+        }
+
+        #endregion
+
+        #region Attachments of posts and temporary attachments
+
+        /// <summary>
+        /// 帖子的全部附件
+        /// All the post's attachments.
+        /// </summary>
+        public abstract List<PostAttachment> GetPostAttachments(int postID, ApplicationType applicationType);
+
+        public abstract List<TempPostAttachment> GetTemporaryPostAttachments(int sectionID, int userID);
+
+        /// <summary>
+        /// 把临时附件归入帖子，返回它们
+        /// Binds the temporary attachments to the post and returns them.
+        /// </summary>
+        public abstract List<TempPostAttachment> ToggleTemporaryPostAttachments(ApplicationType applicationType, int sectionID, int postID, int userID, bool removeContent);
+
+        /// <summary>
+        /// 从数据行读取附件：AttachmentID, PostID, SectionID, UserID, FileName, FriendlyFileName, ContentType, ContentSize, Width, Height, IsRemote, Content
+        /// Reads an attachment from a row.
+        /// </summary>
+        public static void PopulatePostAttachmentFromIDataReader(PostAttachment attachment, IDataReader reader)
+        {
+            attachment.AttachmentID = Convert.ToInt32(reader["AttachmentID"]);
+            attachment.PostID = Convert.ToInt32(reader["PostID"]);
+            attachment.SectionID = Convert.ToInt32(reader["SectionID"]);
+            attachment.UserID = Convert.ToInt32(reader["UserID"]);
+            attachment.FileName = Convert.ToString(reader["FileName"]);
+            attachment.FriendlyFileName = Convert.ToString(reader["FriendlyFileName"]);
+            attachment.ContentType = Convert.ToString(reader["ContentType"]);
+            attachment.Length = Convert.ToInt32(reader["ContentSize"]);
+            attachment.Width = Convert.ToInt32(reader["Width"]);
+            attachment.Height = Convert.ToInt32(reader["Height"]);
+            attachment.IsRemote = Convert.ToBoolean(reader["IsRemote"]);
+            if (reader["Content"] != DBNull.Value)
+                attachment.Content = new MemoryStream((byte[])reader["Content"]);
         }
 
         #endregion

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.IO;
@@ -81,6 +82,78 @@ namespace SpaceBuilder.Posts.SqlProviders
                 myConnection.Open();
                 myCommand.ExecuteNonQuery();
             }
+        }
+
+        #endregion
+
+        #region Attachments of posts and temporary attachments
+
+        public override List<PostAttachment> GetPostAttachments(int postID, ApplicationType applicationType)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = new SqlCommand(databaseOwner + ".wl_PostAttachments_Get", myConnection);
+                myCommand.CommandType = CommandType.StoredProcedure;
+                myCommand.Parameters.Add("@PostID", SqlDbType.Int).Value = postID;
+                myCommand.Parameters.Add("@ApplicationType", SqlDbType.TinyInt).Value = (int)applicationType;
+
+                List<PostAttachment> attachments = new List<PostAttachment>();
+                myConnection.Open();
+                using (SqlDataReader reader = myCommand.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    while (reader.Read())
+                    {
+                        PostAttachment attachment = new PostAttachment();
+                        PopulatePostAttachmentFromIDataReader(attachment, reader);
+                        attachments.Add(attachment);
+                    }
+                }
+                return attachments;
+            }
+        }
+
+        public override List<TempPostAttachment> GetTemporaryPostAttachments(int sectionID, int userID)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = new SqlCommand(databaseOwner + ".wl_PostAttachments_GetTemporary", myConnection);
+                myCommand.CommandType = CommandType.StoredProcedure;
+                myCommand.Parameters.Add("@SectionID", SqlDbType.Int).Value = sectionID;
+                myCommand.Parameters.Add("@UserID", SqlDbType.Int).Value = userID;
+                return ReadTemporaryAttachments(myConnection, myCommand);
+            }
+        }
+
+        public override List<TempPostAttachment> ToggleTemporaryPostAttachments(ApplicationType applicationType, int sectionID, int postID, int userID, bool removeContent)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = new SqlCommand(databaseOwner + ".wl_PostAttachments_ToggleTemporary", myConnection);
+                myCommand.CommandType = CommandType.StoredProcedure;
+                myCommand.Parameters.Add("@ApplicationType", SqlDbType.TinyInt).Value = (int)applicationType;
+                myCommand.Parameters.Add("@SectionID", SqlDbType.Int).Value = sectionID;
+                myCommand.Parameters.Add("@PostID", SqlDbType.Int).Value = postID;
+                myCommand.Parameters.Add("@UserID", SqlDbType.Int).Value = userID;
+                myCommand.Parameters.Add("@RemoveContent", SqlDbType.Bit).Value = removeContent;
+                return ReadTemporaryAttachments(myConnection, myCommand);
+            }
+        }
+
+        private static List<TempPostAttachment> ReadTemporaryAttachments(SqlConnection myConnection, SqlCommand myCommand)
+        {
+            List<TempPostAttachment> attachments = new List<TempPostAttachment>();
+            myConnection.Open();
+            using (SqlDataReader reader = myCommand.ExecuteReader(CommandBehavior.CloseConnection))
+            {
+                while (reader.Read())
+                {
+                    TempPostAttachment attachment = new TempPostAttachment();
+                    PopulatePostAttachmentFromIDataReader(attachment, reader);
+                    attachment.AttachmentGuid = new Guid(Convert.ToString(reader["AttachmentGuid"]));
+                    attachments.Add(attachment);
+                }
+            }
+            return attachments;
         }
 
         #endregion

@@ -1,0 +1,72 @@
+using System;
+using System.Xml;
+using SpaceBuilder.Components;
+
+namespace SpaceBuilder.Configuration
+{
+    /// <summary>
+    /// 站点的总设置：启用哪些应用，读取 TunyNet.config 中的 TunyNet/SpaceBuilder/Core 配置节
+    /// The site-wide settings, such as which applications are on, read from
+    /// TunyNet/SpaceBuilder/Core in TunyNet.config.
+    /// </summary>
+    [Serializable]
+    public class SBConfiguration : ApplicationConfiguration
+    {
+        private static readonly Type thisType = typeof(SBConfiguration);
+
+        public static SBConfiguration Instance()
+        {
+            return ApplicationConfiguration.Instance(thisType, true) as SBConfiguration;
+        }
+
+        #region 设置 Settings
+
+        private bool enableClub = true;
+        /// <summary>
+        /// 是否启用圈子
+        /// Whether the clubs are on.
+        /// </summary>
+        public bool EnableClub
+        {
+            get { return enableClub; }
+        }
+
+        private bool enableForum = true;
+        /// <summary>
+        /// 是否启用论坛
+        /// Whether the forums are on.
+        /// </summary>
+        public bool EnableForum
+        {
+            get { return enableForum; }
+        }
+
+        #endregion
+
+        #region 方法重载 Overrides
+
+        protected override string ConfigSection
+        {
+            get { return "TunyNet/SpaceBuilder/Core"; }
+        }
+
+        protected override void Initialize(XmlNode node)
+        {
+            if (node == null)
+                return;
+            XmlAttribute attr = node.Attributes["enableClub"];
+            if (attr != null)
+                enableClub = bool.Parse(attr.Value);
+            attr = node.Attributes["enableForum"];
+            if (attr != null)
+                enableForum = bool.Parse(attr.Value);
+        }
+
+        public override ApplicationType ApplicationType
+        {
+            get { return ApplicationType.Unknown; }
+        }
+
+        #endregion
+    }
+}
