@@ -25,3 +25,17 @@ on conflict do nothing;
 insert into dbo.wl_SectionPermissions (SectionID, ApplicationType, RoleID, AllowMask, DenyMask)
 select 0, 1, R.RoleID, 1 | 2048, 0 from dbo.wl_Roles R where R.RoleName = 'Everyone'
 on conflict do nothing;
+
+-- 论坛的默认权限（ApplicationType 13）：所有人可以浏览和阅读；注册用户还可以发帖、回复、
+-- 编辑和删除自己的帖子、上传附件和投票；系统管理员可以做一切
+-- The forums' default permissions (ApplicationType 13): everyone may view and read; registered
+-- users may also post, reply, edit and delete their own posts, attach files and vote; system
+-- administrators may do everything. View 1, Read 2, Post 1024, Reply 2048, Attachment 16384,
+-- Vote 131072, Edit 1048576, Delete 16777216; every bit below 2^38 for the administrators.
+insert into dbo.wl_SectionPermissions (SectionID, ApplicationType, RoleID, AllowMask, DenyMask)
+select 0, 13, R.RoleID, case R.RoleName
+        when 'Everyone' then 1 | 2
+        when 'RegisteredUsers' then 1 | 2 | 1024 | 2048 | 16384 | 131072 | 1048576 | 16777216
+        else (1::bigint << 38) - 1 end, 0
+from dbo.wl_Roles R where R.RoleName in ('Everyone', 'RegisteredUsers', 'SystemAdministrator')
+on conflict do nothing;

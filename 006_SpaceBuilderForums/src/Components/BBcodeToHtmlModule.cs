@@ -1,4 +1,4 @@
-using MiroVel.Utils;
+using TunyNet.Utils;
 
 namespace SpaceBuilder.Forums.Components
 {

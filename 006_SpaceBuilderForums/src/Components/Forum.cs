@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Configuration;
 using System.Web;
-using System.Web.Security;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
@@ -14,7 +13,6 @@ using SpaceBuilder.Posts.Components;
 using SpaceBuilder.Posts.Permissions;
 using TunyNet;
 using TunyNet.Common;
-using TunyNet.Exceptions;
 using TunyNet.Caching;
 
 namespace SpaceBuilder.Forums.Components

@@ -1,7 +1,6 @@
 namespace SpaceBuilder.Forums.Components
 {
     using SpaceBuilder.Components;
-    using SpaceBuilder.Common;
     using TunyNet.Utils;
 
     public class ForumModerator

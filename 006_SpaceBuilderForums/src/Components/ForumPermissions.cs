@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using TunyNet;
 using TunyNet.Common;
-using TunyNet.Exceptions;
 using TunyNet.Caching;
-using TunyNet.Message;
 using SpaceBuilder.Clubs.Components;
 using SpaceBuilder.Components;
 using SpaceBuilder.Posts.Components;

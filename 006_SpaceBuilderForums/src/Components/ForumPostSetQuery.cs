@@ -1,6 +1,5 @@
 using System;
 using System.Data.Common;
-using MiroVel.Framework;
 using SpaceBuilder.Components;
 using SpaceBuilder.Forums.Configuration;
 

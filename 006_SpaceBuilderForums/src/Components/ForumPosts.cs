@@ -1,14 +1,13 @@
 using System;
 using System.Collections.Generic;
-using MiroVel.Caching;
-using MiroVel.Data.Utils;
+using TunyNet.Caching;
+using TunyNet.Data.Utils;
 using SpaceBuilder.Configuration;
 using SpaceBuilder.Components;
-using SpaceBuilder.Permissions;
 using SpaceBuilder.Forums.Configuration;
 using SpaceBuilder.Forums.Providers;
 using SpaceBuilder.Posts.Components;
-using MiroVel.Utils;
+using TunyNet.Utils;
 
 namespace SpaceBuilder.Forums.Components
 {
@@ -42,8 +41,8 @@ namespace SpaceBuilder.Forums.Components
             // later consumer gets encoded text.
             thread.Subject = WebUtils.HtmlEncode(thread.Subject);
 
-            PostEvents.PrePostChange(thread, ObjectState.Create, ApplicationType.Forums);
-            PostEvents.BeforePostChange(thread, ObjectState.Create, ApplicationType.Forums);
+            PostEvents.PrePostChange(thread, ObjectState.Create, ApplicationType.ForumApplication);
+            PostEvents.BeforePostChange(thread, ObjectState.Create, ApplicationType.ForumApplication);
 
             ForumDataProvider dataProvider = ForumDataProvider.Instance();
             // Attachments are saved only after the insert, because the new post ID is needed for
@@ -53,7 +52,7 @@ namespace SpaceBuilder.Forums.Components
             //Save post attachments
             SaveAttachmentsAndFilterPostBody(newThread);
 
-            PostEvents.AfterPostChange(newThread, ObjectState.Create, ApplicationType.Forums);
+            PostEvents.AfterPostChange(newThread, ObjectState.Create, ApplicationType.ForumApplication);
 
             // A new thread has no cached thread, post set or post entries yet, so only the
             // section's thread lists are cleared (-1 skips the rest).
@@ -68,8 +67,8 @@ namespace SpaceBuilder.Forums.Components
             // passed back unchanged gets encoded twice.
             thread.Subject = WebUtils.HtmlEncode(thread.Subject);
 
-            PostEvents.PrePostChange(thread, ObjectState.Update, ApplicationType.Forums);
-            PostEvents.BeforePostChange(thread, ObjectState.Update, ApplicationType.Forums);
+            PostEvents.PrePostChange(thread, ObjectState.Update, ApplicationType.ForumApplication);
+            PostEvents.BeforePostChange(thread, ObjectState.Update, ApplicationType.ForumApplication);
 
             ForumDataProvider dataProvider = ForumDataProvider.Instance();
             dataProvider.UpdateThread(thread);
@@ -79,7 +78,7 @@ namespace SpaceBuilder.Forums.Components
 
             ClearCache(thread.ClubID, thread.SectionID, thread.ThreadID, thread.PostID);
 
-            PostEvents.AfterPostChange(thread, ObjectState.Update, ApplicationType.Forums);
+            PostEvents.AfterPostChange(thread, ObjectState.Update, ApplicationType.ForumApplication);
         }
 
         public static void MoveThread(int threadID, int moveToSectionID)
@@ -132,7 +131,7 @@ namespace SpaceBuilder.Forums.Components
             // Only promotion raises the event; removing the essential flag fires nothing.
             if (isEssential)
             {
-                PostEvents.SetEssential(thread, ApplicationType.Forums);
+                PostEvents.SetEssential(thread, ApplicationType.ForumApplication);
             }
 
             ClearCache(thread.ClubID, thread.SectionID, thread.ThreadID, thread.PostID);
@@ -156,8 +155,8 @@ namespace SpaceBuilder.Forums.Components
 
             post.Subject = WebUtils.HtmlEncode(post.Subject);
 
-            PostEvents.PrePostChange(post, ObjectState.Create, ApplicationType.Forums);
-            PostEvents.BeforePostChange(post, ObjectState.Create, ApplicationType.Forums);
+            PostEvents.PrePostChange(post, ObjectState.Create, ApplicationType.ForumApplication);
+            PostEvents.BeforePostChange(post, ObjectState.Create, ApplicationType.ForumApplication);
 
             ForumDataProvider dataProvider = ForumDataProvider.Instance();
             ForumPost newPost = dataProvider.CreatePost(post);
@@ -165,7 +164,7 @@ namespace SpaceBuilder.Forums.Components
             //Save post attachments
             SaveAttachmentsAndFilterPostBody(newPost);
 
-            PostEvents.AfterPostChange(newPost, ObjectState.Create, ApplicationType.Forums);
+            PostEvents.AfterPostChange(newPost, ObjectState.Create, ApplicationType.ForumApplication);
 
             // A post may come back from the store without its Forum loaded; -1 then skips the
             // club-level list clear and still clears the thread and post entries.
@@ -186,8 +185,8 @@ namespace SpaceBuilder.Forums.Components
         {
             post.Subject = WebUtils.HtmlEncode(post.Subject);
 
-            PostEvents.PrePostChange(post, ObjectState.Update, ApplicationType.Forums);
-            PostEvents.BeforePostChange(post, ObjectState.Update, ApplicationType.Forums);
+            PostEvents.PrePostChange(post, ObjectState.Update, ApplicationType.ForumApplication);
+            PostEvents.BeforePostChange(post, ObjectState.Update, ApplicationType.ForumApplication);
 
             ForumDataProvider dataProvider = ForumDataProvider.Instance();
             dataProvider.UpdatePost(post);
@@ -204,7 +203,7 @@ namespace SpaceBuilder.Forums.Components
                 ClearCache(-1, post.SectionID, post.ThreadID, post.PostID);
             }
 
-            PostEvents.AfterPostChange(post, ObjectState.Update, ApplicationType.Forums);
+            PostEvents.AfterPostChange(post, ObjectState.Update, ApplicationType.ForumApplication);
         }
 
         public static void DeletePost(int postID)
@@ -241,7 +240,7 @@ namespace SpaceBuilder.Forums.Components
 
             // The event gets the post object fetched before the delete; it no longer exists in the
             // store.
-            PostEvents.AfterPostChange(post, ObjectState.Delete, ApplicationType.Forums);
+            PostEvents.AfterPostChange(post, ObjectState.Delete, ApplicationType.ForumApplication);
         }
 
         public static ForumThread GetThreadByPostID(int postID)
@@ -444,7 +443,7 @@ namespace SpaceBuilder.Forums.Components
 
                 // The temporaries are bound to the post; the last flag, true when data-store
                 // storage is off, is passed to ToggleTemporarys.
-                List<TempPostAttachment> toggledAttachments = PostAttachments.ToggleTemporarys(ApplicationType.Forums, forumPost.SectionID,
+                List<TempPostAttachment> toggledAttachments = PostAttachments.ToggleTemporarys(ApplicationType.ForumApplication, forumPost.SectionID,
                                                                               forumPost.PostID, forumPost.UserID,
                                                                               !forumAttachmentSettings.
                                                                                    EnableDataStoreStorage);
@@ -531,7 +530,7 @@ namespace SpaceBuilder.Forums.Components
             ForumAttachmentSettings forumAttachmentSettings = ForumConfiguration.Instance().AttachmentSettings;
             // The record is always added; a disk copy is written only when file-system storage is
             // on.
-            PostAttachments.Add(pa, ApplicationType.Forums);
+            PostAttachments.Add(pa, ApplicationType.ForumApplication);
 
             if (forumAttachmentSettings.EnableFileSystemStorage)
             {
@@ -561,12 +560,12 @@ namespace SpaceBuilder.Forums.Components
             catch
             {
             }
-            PostAttachments.Deletes(post.PostID, ApplicationType.Forums);
+            PostAttachments.Deletes(post.PostID, ApplicationType.ForumApplication);
         }
 
         public static List<PostAttachment> GetAttachments(int postID)
         {
-            return PostAttachments.GetPostAttachtments(postID, ApplicationType.Forums);
+            return PostAttachments.GetPostAttachtments(postID, ApplicationType.ForumApplication);
         }
 
 

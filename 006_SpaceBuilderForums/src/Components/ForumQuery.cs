@@ -1,6 +1,5 @@
 namespace SpaceBuilder.Forums.Components
 {
-    using SpaceBuilder.Common;
     using SpaceBuilder.Components;
 
     public class ForumQuery

@@ -423,7 +423,7 @@ namespace SpaceBuilder.Forums.Configuration
         /// </summary>
         public override ApplicationType ApplicationType
         {
-            get { return ApplicationType.Forums; }
+            get { return ApplicationType.ForumApplication; }
         }
     }
 }

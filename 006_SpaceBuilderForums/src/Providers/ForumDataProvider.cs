@@ -6,7 +6,6 @@ namespace SpaceBuilder.Forums.Providers
 
     using SpaceBuilder.Components;
     using SpaceBuilder.Configuration;
-    using SpaceBuilder.Forums.Common;
     using SpaceBuilder.Forums.Components;
     using SpaceBuilder.Posts.Components;
     using SpaceBuilder.Posts.Permissions;
@@ -15,7 +14,6 @@ namespace SpaceBuilder.Forums.Providers
     using TunyNet.Caching;
     using TunyNet.Common;
     using TunyNet.Data.Utils;
-    using TunyNet.Components;
     using TunyNet.Configuration;
     using TunyNet.Serialization;
 

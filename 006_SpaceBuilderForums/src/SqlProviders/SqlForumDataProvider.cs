@@ -4,6 +4,7 @@ using System.IO;
 using System.Data;
 using System.Data.Common;
 using System.Data.SqlClient;
+using SortOrder = SpaceBuilder.Components.SortOrder;
 using System.Collections.Generic;
 
 using TunyNet.Utils;
@@ -11,7 +12,6 @@ using TunyNet.Data.Utils;
 using TunyNet.Common;
 using TunyNet.Serialization;
 
-using SpaceBuilder.Framework;
 using SpaceBuilder.Components;
 using SpaceBuilder.Posts;
 using SpaceBuilder.Posts.Components;
@@ -474,7 +474,7 @@ namespace SpaceBuilder.Forums.SqlProviders
                     {
                         clubsIn = true;
                         from.AppendFormat(" inner join {0}.wl_Clubs C on T.ClubID = C.ClubID ", databaseOwner);
-                        where.AppendFormat(" and C.Secrecy in ({0},{1}) ", (int)ClubSecrecy.Open, (int)ClubSecrecy.PublicUnListed);
+                        where.AppendFormat(" and C.Secrecy in ({0},{1}) ", (int)ClubSecrecyType.Open, (int)ClubSecrecyType.PublicUnListed);
                     }
                 }
                 
@@ -495,7 +495,7 @@ namespace SpaceBuilder.Forums.SqlProviders
                                 from.AppendFormat(" inner join {0}.wl_Clubs C on T.ClubID = C.ClubID ", databaseOwner);
 
                             }
-                             where.AppendFormat(" and C.ForumGroupOption in ({0},{1}) ", (int)ClubForumGroupOption.None, (int)ClubForumGroupOption.GrantForumGroup);
+                             where.AppendFormat(" and C.ForumGroupOption in ({0},{1}) ", (int)ForumGroupOption.None, (int)ForumGroupOption.GrantForumGroup);
                             break;
 
                         case ForumDisplayLocation.Club:
@@ -505,7 +505,7 @@ namespace SpaceBuilder.Forums.SqlProviders
                                 from.AppendFormat(" inner join {0}.wl_Clubs C on T.ClubID = C.ClubID ", databaseOwner);
 
                             }
-                             where.AppendFormat(" and C.ForumGroupOption = {0} ", (int)ClubForumGroupOption.AutoForumGroup);
+                             where.AppendFormat(" and C.ForumGroupOption = {0} ", (int)ForumGroupOption.AutoForumGroup);
                             break;
                     }                                          
                 }
@@ -895,7 +895,7 @@ namespace SpaceBuilder.Forums.SqlProviders
                 Dictionary<string, PermissionBase> permissions = new Dictionary<string, PermissionBase>();
 
                 cmd.Parameters.Add("@SectionID",SqlDbType.Int ).Value = sectionID;
-                cmd.Parameters.Add("@ApplicationType", SqlDbType.TinyInt).Value = (int)ModuleType.ForumApplication;
+                cmd.Parameters.Add("@ApplicationType", SqlDbType.TinyInt).Value = (int)ApplicationType.ForumApplication;
               
                 sqlConnection.Open();
 
