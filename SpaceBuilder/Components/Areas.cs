@@ -10,7 +10,8 @@ namespace SpaceBuilder.Components
     /// </summary>
     public static class Areas
     {
-        private static readonly string CacheKey = "Areas";
+        private static readonly CachedTree<AreaStatistics> tree = new CachedTree<AreaStatistics>("Areas", WebCache.MinuteFactor,
+            () => CommonDataProvider.Instance().GetAreas(), a => a.AreaID, a => a.ParentID);
 
         /// <summary>
         /// 全部地区及其统计，按树的顺序（上级地区后跟它的下级地区）
@@ -18,13 +19,7 @@ namespace SpaceBuilder.Components
         /// </summary>
         public static List<AreaStatistics> GetAllAreas()
         {
-            List<AreaStatistics> areas = WebCache.Get(CacheKey) as List<AreaStatistics>;
-            if (areas == null)
-            {
-                areas = CommonDataProvider.Instance().GetAreas();
-                WebCache.Insert(CacheKey, areas, WebCache.MinuteFactor);
-            }
-            return areas;
+            return tree.All();
         }
 
         /// <summary>
@@ -33,23 +28,23 @@ namespace SpaceBuilder.Components
         /// </summary>
         public static AreaStatistics GetAreaStatistics(int areaID)
         {
-            return GetAllAreas().Find(a => a.AreaID == areaID);
+            return tree.Find(areaID);
         }
 
         public static List<AreaStatistics> GetRootAreas()
         {
-            return GetChildAreas(0);
+            return tree.Children(0);
         }
 
         public static List<AreaStatistics> GetChildAreas(int parentID)
         {
-            return GetAllAreas().FindAll(a => a.ParentID == parentID);
+            return tree.Children(parentID);
         }
 
         public static void DeleteArea(int areaID)
         {
             CommonDataProvider.Instance().DeleteArea(areaID);
-            WebCache.Remove(CacheKey);
+            tree.Clear();
         }
     }
 }

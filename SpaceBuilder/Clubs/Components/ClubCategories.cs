@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using TunyNet.Caching;
 using TunyNet.Common;
+using SpaceBuilder.Components;
 using SpaceBuilder.Clubs.Providers;
 
 namespace SpaceBuilder.Clubs.Components
@@ -12,18 +13,19 @@ namespace SpaceBuilder.Clubs.Components
     /// </summary>
     public static class ClubCategories
     {
-        private static readonly string CacheKey = "ClubCategories";
+        private static readonly CachedTree<ClubCategory> tree = new CachedTree<ClubCategory>("ClubCategories", WebCache.MinuteFactor * 5,
+            () => ClubDataProvider.Instance().GetClubCategories(), c => c.CategoryID, c => c.ParentID);
 
         public static void Create(ClubCategory category)
         {
             ClubDataProvider.Instance().CreateUpdateDeleteClubCategory(category, DataProviderAction.Create);
-            WebCache.Remove(CacheKey);
+            tree.Clear();
         }
 
         public static void Update(ClubCategory category)
         {
             ClubDataProvider.Instance().CreateUpdateDeleteClubCategory(category, DataProviderAction.Update);
-            WebCache.Remove(CacheKey);
+            tree.Clear();
         }
 
         /// <summary>
@@ -35,7 +37,7 @@ namespace SpaceBuilder.Clubs.Components
             ClubCategory category = new ClubCategory();
             category.CategoryID = categoryID;
             DeleteClubCategoryStatus status = ClubDataProvider.Instance().CreateUpdateDeleteClubCategory(category, DataProviderAction.Delete);
-            WebCache.Remove(CacheKey);
+            tree.Clear();
             return status;
         }
 
@@ -45,28 +47,22 @@ namespace SpaceBuilder.Clubs.Components
         /// </summary>
         public static IList<ClubCategory> GetAllCategories()
         {
-            List<ClubCategory> categories = WebCache.Get(CacheKey) as List<ClubCategory>;
-            if (categories == null)
-            {
-                categories = ClubDataProvider.Instance().GetClubCategories();
-                WebCache.Insert(CacheKey, categories, WebCache.MinuteFactor * 5);
-            }
-            return categories;
+            return tree.All();
         }
 
         public static ClubCategory GetCategory(int categoryID)
         {
-            return ((List<ClubCategory>)GetAllCategories()).Find(c => c.CategoryID == categoryID);
+            return tree.Find(categoryID);
         }
 
         public static IList<ClubCategory> GetRootCategories()
         {
-            return GetChildCategories(0);
+            return tree.Children(0);
         }
 
         public static IList<ClubCategory> GetChildCategories(int parentID)
         {
-            return ((List<ClubCategory>)GetAllCategories()).FindAll(c => c.ParentID == parentID);
+            return tree.Children(parentID);
         }
     }
 }

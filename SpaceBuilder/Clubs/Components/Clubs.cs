@@ -5,7 +5,6 @@ using System.Drawing.Imaging;
 using System.IO;
 using TunyNet.Caching;
 using TunyNet.Common;
-using TunyNet.Configuration;
 using TunyNet.Data.Utils;
 using SpaceBuilder.Components;
 using SpaceBuilder.Clubs.Configuration;

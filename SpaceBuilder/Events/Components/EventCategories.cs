@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using TunyNet.Caching;
 using TunyNet.Common;
+using SpaceBuilder.Components;
 using SpaceBuilder.Events.Providers;
 
 namespace SpaceBuilder.Events.Components
@@ -12,18 +13,19 @@ namespace SpaceBuilder.Events.Components
     /// </summary>
     public static class EventCategories
     {
-        private static readonly string CacheKey = "EventCategories";
+        private static readonly CachedTree<EventCategory> tree = new CachedTree<EventCategory>("EventCategories", WebCache.MinuteFactor * 5,
+            () => EventDataProvider.Instance().GetEventCategories(), c => c.CategoryID, c => c.ParentID);
 
         public static void Create(EventCategory category)
         {
             EventDataProvider.Instance().CreateUpdateDeleteEventCategory(category, DataProviderAction.Create);
-            WebCache.Remove(CacheKey);
+            tree.Clear();
         }
 
         public static void Update(EventCategory category)
         {
             EventDataProvider.Instance().CreateUpdateDeleteEventCategory(category, DataProviderAction.Update);
-            WebCache.Remove(CacheKey);
+            tree.Clear();
         }
 
         /// <summary>
@@ -35,7 +37,7 @@ namespace SpaceBuilder.Events.Components
             EventCategory category = new EventCategory();
             category.CategoryID = categoryID;
             DeleteEventCategoryStatus status = EventDataProvider.Instance().CreateUpdateDeleteEventCategory(category, DataProviderAction.Delete);
-            WebCache.Remove(CacheKey);
+            tree.Clear();
             return status;
         }
 
@@ -45,28 +47,22 @@ namespace SpaceBuilder.Events.Components
         /// </summary>
         public static IList<EventCategory> GetAllCategories()
         {
-            List<EventCategory> categories = WebCache.Get(CacheKey) as List<EventCategory>;
-            if (categories == null)
-            {
-                categories = EventDataProvider.Instance().GetEventCategories();
-                WebCache.Insert(CacheKey, categories, WebCache.MinuteFactor * 5);
-            }
-            return categories;
+            return tree.All();
         }
 
         public static EventCategory GetCategory(int categoryID)
         {
-            return ((List<EventCategory>)GetAllCategories()).Find(c => c.CategoryID == categoryID);
+            return tree.Find(categoryID);
         }
 
         public static IList<EventCategory> GetRootCategories()
         {
-            return GetChildCategories(0);
+            return tree.Children(0);
         }
 
         public static IList<EventCategory> GetChildCategories(int parentID)
         {
-            return ((List<EventCategory>)GetAllCategories()).FindAll(c => c.ParentID == parentID);
+            return tree.Children(parentID);
         }
     }
 }

@@ -1,10 +1,8 @@
 using System;
-using System.Collections.Generic;
 using TunyNet.Caching;
 using TunyNet.Common;
 using TunyNet.Data.Utils;
 using TunyNet.Utils;
-using SpaceBuilder.Components;
 using SpaceBuilder.Events.Configuration;
 using SpaceBuilder.Events.Providers;
 
