@@ -81,15 +81,11 @@ begin
     return next attachment;
 end $$;
 
--- wl_PostAttachments_Get: the post's attachments, without their content
-create or replace function dbo.wl_postattachments_get(p_postid int, p_applicationtype int)
-returns table (AttachmentID int, PostID int, SectionID int, UserID int, FileName varchar, FriendlyFileName varchar,
-    ContentType varchar, ContentSize int, Width int, Height int, IsRemote int, AttachmentGuid uuid)
-language sql stable as $$
-    select A.AttachmentID, A.PostID, A.SectionID, A.UserID, A.FileName, A.FriendlyFileName, A.ContentType,
-        A.ContentSize, A.Width, A.Height, A.IsRemote, A.AttachmentGuid
-    from dbo.wl_PostAttachments A where A.PostID = p_postid and A.ApplicationType = p_applicationtype
-    order by A.AttachmentID;
+-- wl_PostAttachments_Get: the post's attachments
+drop function if exists dbo.wl_postattachments_get(int, int);
+create function dbo.wl_postattachments_get(p_postid int, p_applicationtype int)
+returns setof dbo.wl_PostAttachments language sql stable as $$
+    select * from dbo.wl_PostAttachments where PostID = p_postid and ApplicationType = p_applicationtype order by AttachmentID;
 $$;
 
 -- wl_PostAttachment_Get: an attachment with its content

@@ -3,23 +3,23 @@ using System;
 namespace SpaceBuilder.Components
 {
     /// <summary>
-    /// 地区
-    /// An area (a country, province or city).
+    /// 地区，可以有下级地区
+    /// An area, which may hold lower areas.
     /// </summary>
     [Serializable]
     public class Area
     {
-        private int areaID;
+        private int areaID = 0;
         public int AreaID
         {
             get { return areaID; }
             set { areaID = value; }
         }
 
-        private int parentID;
+        private int parentID = 0;
         /// <summary>
-        /// 上级地区，顶级地区为 0
-        /// The area this one belongs to; 0 for a top area.
+        /// 上级地区的ID，顶级地区为0
+        /// The upper area's ID; 0 for a top-level one.
         /// </summary>
         public int ParentID
         {
@@ -32,6 +32,24 @@ namespace SpaceBuilder.Components
         {
             get { return name; }
             set { name = value; }
+        }
+
+        private int depth = 0;
+        /// <summary>
+        /// 在地区树中的深度，顶级为0
+        /// The depth in the tree of areas; 0 at the top.
+        /// </summary>
+        public int Depth
+        {
+            get { return depth; }
+            set { depth = value; }
+        }
+
+        private int childCount = 0;
+        public int ChildCount
+        {
+            get { return childCount; }
+            set { childCount = value; }
         }
     }
 }

@@ -6,25 +6,45 @@ namespace SpaceBuilder.Components
 {
     /// <summary>
     /// 地区的业务逻辑
-    /// Areas.
+    /// The areas.
     /// </summary>
     public static class Areas
     {
-        private static readonly string AllAreasCacheKey = "Areas::All";
+        private static readonly CachedTree<AreaStatistics> tree = new CachedTree<AreaStatistics>("Areas", WebCache.MinuteFactor,
+            () => CommonDataProvider.Instance().GetAreas(), a => a.AreaID, a => a.ParentID);
 
         /// <summary>
-        /// 全部地区（缓存）
-        /// All areas, cached.
+        /// 全部地区及其统计，按树的顺序（上级地区后跟它的下级地区）
+        /// All the areas with their statistics, in tree order: each followed by its lower areas.
         /// </summary>
-        public static List<Area> GetAllAreas()
+        public static List<AreaStatistics> GetAllAreas()
         {
-            List<Area> areas = WebCache.Get(AllAreasCacheKey) as List<Area>;
-            if (areas == null)
-            {
-                areas = CommonDataProvider.Instance().GetAreas();
-                WebCache.Insert(AllAreasCacheKey, areas, WebCache.MinuteFactor * 60);
-            }
-            return areas;
+            return tree.All();
+        }
+
+        /// <summary>
+        /// 地区及其统计，没有时返回null
+        /// The area with its statistics, or null.
+        /// </summary>
+        public static AreaStatistics GetAreaStatistics(int areaID)
+        {
+            return tree.Find(areaID);
+        }
+
+        public static List<AreaStatistics> GetRootAreas()
+        {
+            return tree.Children(0);
+        }
+
+        public static List<AreaStatistics> GetChildAreas(int parentID)
+        {
+            return tree.Children(parentID);
+        }
+
+        public static void DeleteArea(int areaID)
+        {
+            CommonDataProvider.Instance().DeleteArea(areaID);
+            tree.Clear();
         }
     }
 }

@@ -131,20 +131,34 @@ namespace SpaceBuilder.Components
 
         #endregion
 
-        #region Areas
+        #region Users by ID and areas
 
         /// <summary>
-        /// 全部地区
-        /// All areas.
+        /// 按ID获取用户，没有时返回null
+        /// The user with this ID, or null.
         /// </summary>
-        public abstract List<Area> GetAreas();
+        public abstract User GetUser(int userID);
 
-        public static Area PopulateAreaFromIDataReader(IDataReader reader)
+        /// <summary>
+        /// 全部地区及其统计，按树的顺序
+        /// All the areas with their statistics, in tree order.
+        /// </summary>
+        public abstract List<AreaStatistics> GetAreas();
+
+        public abstract void DeleteArea(int areaID);
+
+        public static AreaStatistics PopulateAreaStatisticsFromIDataReader(IDataReader reader)
         {
-            Area area = new Area();
+            AreaStatistics area = new AreaStatistics();
             area.AreaID = Convert.ToInt32(reader["AreaID"]);
             area.ParentID = Convert.ToInt32(reader["ParentID"]);
             area.Name = Convert.ToString(reader["Name"]);
+            area.Depth = Convert.ToInt32(reader["Depth"]);
+            area.DisplayOrder = Convert.ToInt32(reader["DisplayOrder"]);
+            area.ChildCount = Convert.ToInt32(reader["ChildCount"]);
+            area.CumulateClubCount = Convert.ToInt32(reader["CumulateClubCount"]);
+            area.CumulatePublishedEventCount = Convert.ToInt32(reader["CumulatePublishedEventCount"]);
+            area.CumulateFinishedEventCount = Convert.ToInt32(reader["CumulateFinishedEventCount"]);
             return area;
         }
 

@@ -2,15 +2,20 @@ namespace SpaceBuilder.Components
 {
     /// <summary>
     /// 性别
-    /// Gender.
+    /// A person's gender.
     /// </summary>
     public enum Gender
     {
-        /// <summary>未填 Not given</summary>
-        X = 0,
-        /// <summary>男 Male</summary>
+        NotSet = 0,
+        X = NotSet,
         Male = 1,
-        /// <summary>女 Female</summary>
-        Female = 2
+        Female = 2,
+        FEMALE = Female,
+        /// <summary>
+        /// 保密
+        /// Kept private.
+        /// </summary>
+        Private = 3,
+        Confidential = Private
     }
 }

@@ -1,18 +1,80 @@
+using System;
+using System.Xml;
 using TunyNet.Configuration;
+using SpaceBuilder.Components;
 
 namespace SpaceBuilder.Configuration
 {
     /// <summary>
-    /// 站点的配置：全局配置文件 TunyNet.config 中 SpaceBuilder 的部分
-    /// SpaceBuilder's part of the global configuration file, TunyNet.config.
+    /// 站点的总设置：启用哪些应用，读取 TunyNet.config 中的 TunyNet/SpaceBuilder/Core 配置节
+    /// The site-wide settings, such as which applications are on, read from
+    /// TunyNet/SpaceBuilder/Core in TunyNet.config.
     /// </summary>
-    public class SBConfiguration
+    [Serializable]
+    public class SBConfiguration : ApplicationConfiguration
     {
+        private static readonly Type thisType = typeof(SBConfiguration);
+
         /// <summary>
         /// 配置在缓存中的键：配置文件改变时该项被移除，依赖它的缓存项（如事件管理器）随之重建
         /// The configuration's cache key: the entry goes when the file changes, and the cached
         /// objects that depend on it (the event managers) are built again.
         /// </summary>
         public static readonly string CacheKey = GlobalConfig.CacheKey;
+
+        public static SBConfiguration Instance()
+        {
+            return ApplicationConfiguration.Instance(thisType, true) as SBConfiguration;
+        }
+
+        #region 设置 Settings
+
+        private bool enableClub = true;
+        /// <summary>
+        /// 是否启用圈子
+        /// Whether the clubs are on.
+        /// </summary>
+        public bool EnableClub
+        {
+            get { return enableClub; }
+        }
+
+        private bool enableForum = true;
+        /// <summary>
+        /// 是否启用论坛
+        /// Whether the forums are on.
+        /// </summary>
+        public bool EnableForum
+        {
+            get { return enableForum; }
+        }
+
+        #endregion
+
+        #region 方法重载 Overrides
+
+        protected override string ConfigSection
+        {
+            get { return "TunyNet/SpaceBuilder/Core"; }
+        }
+
+        protected override void Initialize(XmlNode node)
+        {
+            if (node == null)
+                return;
+            XmlAttribute attr = node.Attributes["enableClub"];
+            if (attr != null)
+                enableClub = bool.Parse(attr.Value);
+            attr = node.Attributes["enableForum"];
+            if (attr != null)
+                enableForum = bool.Parse(attr.Value);
+        }
+
+        public override ApplicationType ApplicationType
+        {
+            get { return ApplicationType.Unknown; }
+        }
+
+        #endregion
     }
 }

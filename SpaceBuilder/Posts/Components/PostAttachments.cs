@@ -87,6 +87,8 @@ namespace SpaceBuilder.Posts.Components
             if (attachments == null)
             {
                 attachments = PostDataProvider.Instance().GetPostAttachments(postID, applicationType);
+                foreach (PostAttachment attachment in attachments)
+                    attachment.Content = null;
                 if (cacheable)
                     WebCache.Insert(key, attachments, WebCache.MinuteFactor * 5);
                 else
@@ -103,6 +105,35 @@ namespace SpaceBuilder.Posts.Components
         {
             List<PostAttachment> attachments = GetPostAttachtmentMetaDatas(postID, applicationType);
             return attachments.Count > 0 ? attachments[0] : null;
+        }
+
+
+        /// <summary>
+        /// 帖子的全部附件（含内容）
+        /// All the post's attachments, with their content.
+        /// </summary>
+        public static List<PostAttachment> GetPostAttachtments(int postID, ApplicationType applicationType)
+        {
+            return PostDataProvider.Instance().GetPostAttachments(postID, applicationType);
+        }
+
+        /// <summary>
+        /// 用户在版块中上传、尚未归入帖子的临时附件
+        /// The user's temporary attachments in the section, not yet bound to a post.
+        /// </summary>
+        public static List<TempPostAttachment> GetTemporaryPostAttachments(int sectionID, int userID)
+        {
+            return PostDataProvider.Instance().GetTemporaryPostAttachments(sectionID, userID);
+        }
+
+        /// <summary>
+        /// 把用户在版块中的临时附件归入帖子，返回它们（带新的附件ID）；removeContent 时不在数据库中保留内容
+        /// Binds the user's temporary attachments in the section to the post and returns them with
+        /// their new IDs; with removeContent their content is not kept in the database.
+        /// </summary>
+        public static List<TempPostAttachment> ToggleTemporarys(ApplicationType applicationType, int sectionID, int postID, int userID, bool removeContent)
+        {
+            return PostDataProvider.Instance().ToggleTemporaryPostAttachments(applicationType, sectionID, postID, userID, removeContent);
         }
 
         #endregion

@@ -87,6 +87,18 @@ namespace SpaceBuilder.Posts.Providers
         public abstract List<PostAttachment> GetPostAttachments(int postID, ApplicationType applicationType);
 
         /// <summary>
+        /// 用户在版块中上传、尚未归入帖子的临时附件
+        /// The user's temporary attachments in the section, not yet bound to a post.
+        /// </summary>
+        public abstract List<TempPostAttachment> GetTemporaryPostAttachments(int sectionID, int userID);
+
+        /// <summary>
+        /// 把用户在版块中的临时附件归入帖子，返回它们
+        /// Binds the user's temporary attachments in the section to the post and returns them.
+        /// </summary>
+        public abstract List<TempPostAttachment> ToggleTemporaryPostAttachments(ApplicationType applicationType, int sectionID, int postID, int userID, bool removeContent);
+
+        /// <summary>
         /// 附件连同数据库中的内容，没有时返回null
         /// The attachment with its content in the database, or null.
         /// </summary>
@@ -100,6 +112,12 @@ namespace SpaceBuilder.Posts.Providers
         public static PostAttachment PopulatePostAttachmentFromIDataReader(IDataReader reader)
         {
             PostAttachment attachment = new PostAttachment();
+            PopulatePostAttachmentFromIDataReader(attachment, reader);
+            return attachment;
+        }
+
+        public static void PopulatePostAttachmentFromIDataReader(PostAttachment attachment, IDataReader reader)
+        {
             attachment.AttachmentID = Convert.ToInt32(reader["AttachmentID"]);
             attachment.PostID = Convert.ToInt32(reader["PostID"]);
             attachment.SectionID = Convert.ToInt32(reader["SectionID"]);
@@ -112,13 +130,12 @@ namespace SpaceBuilder.Posts.Providers
             attachment.Height = Convert.ToInt32(reader["Height"]);
             attachment.IsRemote = Convert.ToBoolean(reader["IsRemote"]);
             if (reader["AttachmentGuid"] != DBNull.Value)
-                attachment.AttachmentGuid = (Guid)reader["AttachmentGuid"];
+                attachment.AttachmentGuid = new Guid(Convert.ToString(reader["AttachmentGuid"]));
             for (int i = 0; i < reader.FieldCount; i++)
             {
                 if (string.Equals(reader.GetName(i), "Content", StringComparison.OrdinalIgnoreCase) && !reader.IsDBNull(i))
                     attachment.Content = new MemoryStream((byte[])reader[i]);
             }
-            return attachment;
         }
 
         #endregion
