@@ -3,7 +3,7 @@ using SpaceBuilder.Components;
 using SpaceBuilder.Events.Components;
 using SpaceBuilder.Controls.BaseClasses;
 using System.Collections.Generic;
-using MiroVel.Utils;
+using TunyNet.Utils;
 
 namespace SpaceBuilder.Events.Controls
 {

@@ -15,7 +15,7 @@ using SpaceBuilder.Configuration;
 using SpaceBuilder.Utils;
 using SpaceBuilder.Events.Components;
 using SpaceBuilder.Events.Configuration;
-using MiroVel.Utils;
+using TunyNet.Utils;
 
 namespace SpaceBuilder.Events.Controls
 {

@@ -6,7 +6,7 @@ using SpaceBuilder.Clubs.Configuration;
 using SpaceBuilder.Utils;
 using SpaceBuilder.Events.Components;
 using SpaceBuilder.Events.Configuration;
-using MiroVel.Utils;
+using TunyNet.Utils;
 
 namespace SpaceBuilder.Events.Controls
 {

@@ -3,7 +3,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using MiroVel.Data.Utils;
+using TunyNet.Data.Utils;
 
 using SpaceBuilder.Components;
 using SpaceBuilder.Events.Components;
@@ -126,7 +126,7 @@ namespace SpaceBuilder.Events.Controls
                     {
                         // The name is cut to 8 characters for display and encoded; the tooltip
                         // keeps the full name.
-                        eventName.Text = HttpUtility.HtmlEncode(MiroVel.Utils.StringUtils.Trim(eventPost.EventName,8));
+                        eventName.Text = HttpUtility.HtmlEncode(TunyNet.Utils.StringUtils.Trim(eventPost.EventName,8));
                         eventName.ToolTip = eventPost.EventName;
                         eventName.NavigateUrl = ChannelUrls.Instance().ShowEvent(eventPost.EventID);
                     }

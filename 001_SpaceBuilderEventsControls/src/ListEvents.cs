@@ -6,10 +6,10 @@ using System.Web.UI.HtmlControls;
 
 using System.ComponentModel;
 
-using MiroVel.Data;
-using MiroVel.Data.Utils;
-using MiroVel.Utils;
-using MiroVel.Web.UI;
+using TunyNet.Data;
+using TunyNet.Data.Utils;
+using TunyNet.Utils;
+using TunyNet.Web.UI;
 
 using SpaceBuilder;
 using SpaceBuilder.Controls;

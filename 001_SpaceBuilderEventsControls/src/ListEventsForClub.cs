@@ -5,9 +5,9 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.Collections.Generic;
 
-using MiroVel.Data;
-using MiroVel.Data.Utils;
-using MiroVel.Utils;
+using TunyNet.Data;
+using TunyNet.Data.Utils;
+using TunyNet.Utils;
 
 using SpaceBuilder;
 using SpaceBuilder.Controls;

@@ -1,6 +1,6 @@
 using System;
-using MiroVel.Data;
-using MiroVel.Utils;
+using TunyNet.Data;
+using TunyNet.Utils;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using SpaceBuilder.Components;

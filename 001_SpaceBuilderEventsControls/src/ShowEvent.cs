@@ -4,7 +4,7 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 
-using MiroVel.Utils;
+using TunyNet.Utils;
 
 using SpaceBuilder.Clubs.Components;
 using SpaceBuilder.Components;

@@ -1,7 +1,7 @@
 using System;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using MiroVel.Utils;
+using TunyNet.Utils;
 using SpaceBuilder.Controls;
 using SpaceBuilder.Components;
 using SpaceBuilder.Utils;

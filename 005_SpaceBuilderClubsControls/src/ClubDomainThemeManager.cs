@@ -8,7 +8,7 @@ namespace SpaceBuilder.Clubs.Controls
     using SpaceBuilder.Configuration;
     using SpaceBuilder.Clubs.Configuration;
     using System.Web.Caching;
-    using MiroVel.Caching;
+    using TunyNet.Caching;
     using SpaceBuilder.Controls;
 
     /// <summary>

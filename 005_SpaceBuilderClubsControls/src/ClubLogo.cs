@@ -4,8 +4,8 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.ComponentModel;
 
-using MiroVel.Utils;
-using MiroVel.Exceptions;
+using TunyNet.Utils;
+using TunyNet.Exceptions;
 
 using SpaceBuilder.Components;
 

@@ -6,14 +6,14 @@ using SpaceBuilder.Components;
 using SpaceBuilder.Utils;
 using SpaceBuilder.Controls;
 using SpaceBuilder.Controls.Utils;
-using MiroVel.Utils;
+using TunyNet.Utils;
 
 using SpaceBuilder.Forums.Components;
 
 using SpaceBuilder.Workflow;
 using SpaceBuilder.Workflow.Components;
 
-using MiroVel.Data.Utils;
+using TunyNet.Data.Utils;
 
 using SpaceBuilder.Clubs.Components;
 

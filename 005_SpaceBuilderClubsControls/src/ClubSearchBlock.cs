@@ -40,14 +40,14 @@ namespace SpaceBuilder.Clubs.Controls
     using SpaceBuilder.UserPanel.Providers;
     using SpaceBuilder.Utils;
     using SpaceBuilder.VoteExamination.Components;
-    using MiroVel.Data.Common;
-    using MiroVel.Data.Utils;
-    using MiroVel.Extensions;
-    using MiroVel.Framework;
-    using MiroVel.KeywordFilter.Components;
-    using MiroVel.Mail;
-    using MiroVel.SMS;
-    using MiroVel.Web.UI;
+    using TunyNet.Data.Common;
+    using TunyNet.Data.Utils;
+    using TunyNet.Extensions;
+    using TunyNet.Framework;
+    using TunyNet.KeywordFilter.Components;
+    using TunyNet.Mail;
+    using TunyNet.SMS;
+    using TunyNet.Web.UI;
 
     /// <summary>
     /// 全文搜索表单控件

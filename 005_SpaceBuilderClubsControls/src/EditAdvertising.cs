@@ -9,9 +9,9 @@ namespace SpaceBuilder.Clubs.Controls
     using SpaceBuilder.Components;
     using SpaceBuilder.Controls;
     using SpaceBuilder.Controls.Utils;
-    using MiroVel.Utils;
+    using TunyNet.Utils;
     using SpaceBuilder.Configuration;
-    using MiroVel.Web.UI;
+    using TunyNet.Web.UI;
 
     /// <summary>
     /// Admin page where the club owner creates or edits one advertisement. The AdvertisingID query

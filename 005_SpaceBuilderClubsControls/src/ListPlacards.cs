@@ -4,7 +4,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
-using MiroVel.Data.Utils;
+using TunyNet.Data.Utils;
 
 using SpaceBuilder.Clubs;
 using SpaceBuilder.Clubs.Components;

@@ -7,7 +7,7 @@ namespace SpaceBuilder.Clubs.Controls
 	using SpaceBuilder.Clubs.Components;
 	using SpaceBuilder.Components;
 	using SpaceBuilder.Controls.Utils;
-	using MiroVel.Utils;
+	using TunyNet.Utils;
 	using SpaceBuilder.Configuration;
 
 	/// <summary>
@@ -123,7 +123,7 @@ namespace SpaceBuilder.Clubs.Controls
 			// control with the ID Pager.
 			query.PageIndex = pager.PageIndex;
 
-			MiroVel.Data.Utils.PagingDataSet<Advertising> advertisings = AdvertisingsManager.GetAdvertisings(AdvertisingOwnerType.Club).GetAdvertisings(query);
+			TunyNet.Data.Utils.PagingDataSet<Advertising> advertisings = AdvertisingsManager.GetAdvertisings(AdvertisingOwnerType.Club).GetAdvertisings(query);
 			if (advertisings != null)
 			{
 				if (pager != null)

@@ -4,7 +4,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using MiroVel.Utils;
+using TunyNet.Utils;
 using SpaceBuilder.Clubs.Components;
 using SpaceBuilder.Controls;
 using SpaceBuilder.Controls.Utils;

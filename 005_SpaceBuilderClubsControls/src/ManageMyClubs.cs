@@ -7,9 +7,9 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Data.SqlClient;
 
-using MiroVel.Utils;
-using MiroVel.Data;
-using MiroVel.Data.Utils;
+using TunyNet.Utils;
+using TunyNet.Data;
+using TunyNet.Data.Utils;
 
 using SpaceBuilder.Controls;
 using SpaceBuilder.Controls.BaseClasses;

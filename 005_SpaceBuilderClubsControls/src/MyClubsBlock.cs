@@ -16,10 +16,10 @@ namespace SpaceBuilder.Clubs.Controls
     using SpaceBuilder.Passports.Exceptions;
     using SpaceBuilder.Passports.Providers;
     using SpaceBuilder.Utils;
-    using MiroVel.Data.Utils;
-    using MiroVel.Extensions;
-    using MiroVel.Framework;
-    using MiroVel.Web.UI;
+    using TunyNet.Data.Utils;
+    using TunyNet.Extensions;
+    using TunyNet.Framework;
+    using TunyNet.Web.UI;
 
     /// <summary>
     /// 我加入的圈子

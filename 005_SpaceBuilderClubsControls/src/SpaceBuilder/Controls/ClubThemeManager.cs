@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Web.Caching;
 
-using MiroVel.Caching;
-using MiroVel.Utils;
+using TunyNet.Caching;
+using TunyNet.Utils;
 
 using SpaceBuilder.Components;
 using SpaceBuilder.Configuration;

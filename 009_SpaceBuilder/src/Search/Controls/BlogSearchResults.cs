@@ -68,7 +68,7 @@ namespace SpaceBuilder.Search.Controls
             query.PageSize = 10;
             query.PageIndex = pager.PageIndex;
 
-            MiroVel.Data.Utils.SearchResultDataSet<SpaceBuilder.Posts.Components.PostSearchItem> results = SpaceBuilder.Posts.Providers.PostSearchProvider.Instance().Search(query);
+            TunyNet.Data.Utils.SearchResultDataSet<SpaceBuilder.Posts.Components.PostSearchItem> results = SpaceBuilder.Posts.Providers.PostSearchProvider.Instance().Search(query);
             postsRepeater.DataSource = results.Records;
             postsRepeater.DataBind();
 
@@ -96,7 +96,7 @@ namespace SpaceBuilder.Search.Controls
             if (subject != null)
             {
                 subject.Text = post.Subject;
-                if (!MiroVel.Utils.ValueHelper.IsNullOrEmpty(post.PostUrl)) { subject.NavigateUrl = Globals.FullPathForMainSite(post.PostUrl); subject.Attributes["target"] = "_blank"; }
+                if (!TunyNet.Utils.ValueHelper.IsNullOrEmpty(post.PostUrl)) { subject.NavigateUrl = Globals.FullPathForMainSite(post.PostUrl); subject.Attributes["target"] = "_blank"; }
             }
 
             Literal body = e.Item.FindControl("Body") as Literal;
@@ -106,17 +106,17 @@ namespace SpaceBuilder.Search.Controls
             if (author != null)
             {
                 author.Text = HttpUtility.HtmlEncode(post.Author);
-                if (!MiroVel.Utils.ValueHelper.IsNullOrEmpty(post.UserProfileUrl)) { author.NavigateUrl = Globals.FullPathForMainSite(post.UserProfileUrl); author.Attributes["target"] = "_blank"; }
+                if (!TunyNet.Utils.ValueHelper.IsNullOrEmpty(post.UserProfileUrl)) { author.NavigateUrl = Globals.FullPathForMainSite(post.UserProfileUrl); author.Attributes["target"] = "_blank"; }
             }
 
             Literal lastUpdatedDate = e.Item.FindControl("LastUpdatedDate") as Literal;
             if (lastUpdatedDate != null) lastUpdatedDate.Text = Formatter.FormatDate(post.LastUpdatedDate);
 
             HyperLink sectionName = e.Item.FindControl("SectionName") as HyperLink;
-            if (sectionName != null && !MiroVel.Utils.ValueHelper.IsNullOrEmpty(post.SectionName))
+            if (sectionName != null && !TunyNet.Utils.ValueHelper.IsNullOrEmpty(post.SectionName))
             {
                 sectionName.Text = post.SectionName;
-                if (!MiroVel.Utils.ValueHelper.IsNullOrEmpty(post.SectionUrl)) { sectionName.NavigateUrl = Globals.FullPathForMainSite(post.SectionUrl); sectionName.Attributes["target"] = "_blank"; }
+                if (!TunyNet.Utils.ValueHelper.IsNullOrEmpty(post.SectionUrl)) { sectionName.NavigateUrl = Globals.FullPathForMainSite(post.SectionUrl); sectionName.Attributes["target"] = "_blank"; }
             }
 
             Literal tags = e.Item.FindControl("Tags") as Literal;

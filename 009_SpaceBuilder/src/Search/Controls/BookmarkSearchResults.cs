@@ -9,9 +9,9 @@ using SpaceBuilder.Components;
 using SpaceBuilder.Controls;
 using SpaceBuilder.Controls.BaseClasses;
 using SpaceBuilder.Controls.Utils;
-using MiroVel.Data.Utils;
-using MiroVel.Utils;
-using MiroVel.Web.UI;
+using TunyNet.Data.Utils;
+using TunyNet.Utils;
+using TunyNet.Web.UI;
 
 
 namespace SpaceBuilder.Search.Controls

@@ -9,10 +9,10 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Web.SessionState;
 
-using MiroVel;
-using MiroVel.Utils;
-using MiroVel.Data;
-using MiroVel.Data.Utils;
+using TunyNet;
+using TunyNet.Utils;
+using TunyNet.Data;
+using TunyNet.Data.Utils;
 
 using SpaceBuilder.Components;
 using SpaceBuilder.Utils;

@@ -14,8 +14,8 @@ using SpaceBuilder.Controls.Utils;
 using SpaceBuilder.Controls.BaseClasses;
 using SpaceBuilder.Events.Controls;
 using SpaceBuilder.Events.Components;
-using MiroVel.Data.Utils;
-using MiroVel.Utils;
+using TunyNet.Data.Utils;
+using TunyNet.Utils;
 
 namespace SpaceBuilder.Search.Controls
 {

@@ -4,10 +4,10 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
-using MiroVel.Common;
-using MiroVel.Data.Utils;
-using MiroVel.Utils;
-using MiroVel.Web.UI;
+using TunyNet.Common;
+using TunyNet.Data.Utils;
+using TunyNet.Utils;
+using TunyNet.Web.UI;
 
 using SpaceBuilder.Components;
 using SpaceBuilder.Controls;

@@ -8,9 +8,9 @@ using SpaceBuilder.Clubs.Components;
 using SpaceBuilder.Posts.Components;
 using SpaceBuilder.Posts.Providers;
 
-using MiroVel.Data;
-using MiroVel.Utils;
-using MiroVel.Data.Utils;
+using TunyNet.Data;
+using TunyNet.Utils;
+using TunyNet.Data.Utils;
 
 
 namespace SpaceBuilder.Search.Controls

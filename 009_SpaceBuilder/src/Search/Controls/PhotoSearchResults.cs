@@ -14,8 +14,8 @@ using SpaceBuilder.Posts.Components;
 using SpaceBuilder.Posts.Providers;
 using SpaceBuilder.LuceneSearch.Components;
 
-using MiroVel.Data.Utils;
-using MiroVel.Utils;
+using TunyNet.Data.Utils;
+using TunyNet.Utils;
 
 namespace SpaceBuilder.Search.Controls
 {

@@ -21,7 +21,7 @@ using SpaceBuilder.Clubs.Components;
 using SpaceBuilder.Events;
 using SpaceBuilder.Events.Components;
 using SpaceBuilder.Framework;
-using MiroVel.Utils;
+using TunyNet.Utils;
 using SpaceBuilder.Components;
 using SpaceBuilder.Configuration;
 

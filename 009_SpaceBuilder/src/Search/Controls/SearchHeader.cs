@@ -5,7 +5,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
-using MiroVel.Utils;
+using TunyNet.Utils;
 using SpaceBuilder.Components;
 using SpaceBuilder.Controls;
 using SpaceBuilder.Posts.Controls;

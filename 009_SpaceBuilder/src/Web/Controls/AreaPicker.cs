@@ -14,8 +14,8 @@ using SpaceBuilder.Controls.Authorize;
 using SpaceBuilder.Controls.WebLogControls;
 using SpaceBuilder.Posts.Components;
 
-using MiroVel.Utils;
-using MiroVel.Web.UI;
+using TunyNet.Utils;
+using TunyNet.Web.UI;
 
 namespace SpaceBuilder.Web.Controls
 {

@@ -5,7 +5,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Collections;
 using System.Collections.Generic;
-using MiroVel.Data.Utils;
+using TunyNet.Data.Utils;
 
 using SpaceBuilder.Controls;
 using SpaceBuilder.Controls.BaseClasses;
@@ -454,7 +454,7 @@ namespace SpaceBuilder.Web.Controls
             // not rebound.
             CommendedItems.CreateCommendedItem(item);
 
-            MiroVel.Web.UI.ModalHelper.ClosePage(this.Page);
+            TunyNet.Web.UI.ModalHelper.ClosePage(this.Page);
         }
         #endregion
 

@@ -13,7 +13,7 @@ using SpaceBuilder.Utils;
 using SpaceBuilder.Forums.Components;
 using SpaceBuilder.Forums.Permissions;
 
-using MiroVel.Data.Utils;
+using TunyNet.Data.Utils;
 
 namespace SpaceBuilder.Web.Controls
 {

@@ -5,9 +5,9 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 
 using System.Web.UI.HtmlControls;
-using MiroVel.Utils;
+using TunyNet.Utils;
 using SpaceBuilder.Components;
-using MiroVel.Data.Utils;
+using TunyNet.Data.Utils;
 using SpaceBuilder.Configuration;
 
 namespace SpaceBuilder.Web.Controls

@@ -1,7 +1,7 @@
 using System;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using MiroVel.Web.UI;
+using TunyNet.Web.UI;
 
 namespace SpaceBuilder.Web.Manage.Controls
 {

@@ -84,12 +84,12 @@ namespace SpaceBuilder.Web.Manage.Controls
             SpaceBuilder.Components.CommendedItems.UpdateCommendedItem(ci);
             // Closes the modal and passes "true" back to the opener; cancel closes it without that
             // value.
-            MiroVel.Web.UI.ModalHelper.ClosePage(this.Page, "true");
+            TunyNet.Web.UI.ModalHelper.ClosePage(this.Page, "true");
         }
 
         private void CancelButton_Click(object sender, EventArgs e)
         {
-            MiroVel.Web.UI.ModalHelper.ClosePage(this.Page);
+            TunyNet.Web.UI.ModalHelper.ClosePage(this.Page);
         }
     }
 }

@@ -3,9 +3,9 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
-using MiroVel.Data;
-using MiroVel.Utils;
-using MiroVel.Web.UI;
+using TunyNet.Data;
+using TunyNet.Utils;
+using TunyNet.Web.UI;
 using SpaceBuilder.Controls;
 using SpaceBuilder.Components;
 using SpaceBuilder.Forums.Components;

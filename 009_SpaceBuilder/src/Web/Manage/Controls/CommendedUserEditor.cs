@@ -3,7 +3,7 @@
 using System;
 using System.Web.UI.WebControls;
 using SpaceBuilder.Web.Manage.Controls;
-using MiroVel.Data.Utils;
+using TunyNet.Data.Utils;
 using SpaceBuilder.Components;
 using SpaceBuilder.Clubs.Components;
 using SpaceBuilder.Blogs.Components;
@@ -98,12 +98,12 @@ namespace SpaceBuilder.Web.Manage.Controls
             CommendedUsers.UpdateCommendedUser(commendedUser);
             // Passing "true" to the opener tells it to reload after the change; Cancel closes
             // without it.
-            MiroVel.Web.UI.ModalHelper.ClosePage(this.Page, "true");
+            TunyNet.Web.UI.ModalHelper.ClosePage(this.Page, "true");
         }
 
         void CancelButton_Click(object sender, EventArgs e)
         {
-            MiroVel.Web.UI.ModalHelper.ClosePage(this.Page);
+            TunyNet.Web.UI.ModalHelper.ClosePage(this.Page);
         }
 
     }

@@ -6,8 +6,8 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 
 using SpaceBuilder.Controls.Utils;
-using MiroVel.Exceptions;
-using MiroVel.Web.UI;
+using TunyNet.Exceptions;
+using TunyNet.Web.UI;
 using SpaceBuilder.Posts.Permissions;
 using SpaceBuilder.Controls;
 

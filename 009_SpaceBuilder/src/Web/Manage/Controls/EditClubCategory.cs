@@ -5,9 +5,9 @@ using System.Web.UI.WebControls;
 using SpaceBuilder.Components;
 using SpaceBuilder.Posts.Permissions;
 using SpaceBuilder.Clubs.Components;
-using MiroVel.Web.UI;
+using TunyNet.Web.UI;
 using System.Web.UI.HtmlControls;
-using MiroVel.Globalization;
+using TunyNet.Globalization;
 using SpaceBuilder.Clubs.Configuration;
 
 #endregion

@@ -2,10 +2,10 @@ using System;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using MiroVel.Web;
-using MiroVel.Utils;
-using MiroVel.Common;
-using MiroVel.Web.UI;
+using TunyNet.Web;
+using TunyNet.Utils;
+using TunyNet.Common;
+using TunyNet.Web.UI;
 using SpaceBuilder.Common;
 using SpaceBuilder.Components;
 

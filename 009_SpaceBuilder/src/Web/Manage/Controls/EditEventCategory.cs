@@ -8,7 +8,7 @@ using SpaceBuilder.Components;
 using SpaceBuilder.Controls;
 using SpaceBuilder.Events.Components;
 using SpaceBuilder.Posts.Permissions;
-using MiroVel.Web.UI;
+using TunyNet.Web.UI;
 
 #endregion
 

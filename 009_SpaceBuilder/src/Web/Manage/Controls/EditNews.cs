@@ -16,8 +16,8 @@ using SpaceBuilder.Framework.Client.Generic;
 using SpaceBuilder.Forums.Components;
 using SpaceBuilder.Posts.Components;
 using SpaceBuilder.Clubs.Components;
-using MiroVel.Utils;
-using MiroVel.Common;
+using TunyNet.Utils;
+using TunyNet.Common;
 
 namespace SpaceBuilder.Web.Manage.Controls
 {

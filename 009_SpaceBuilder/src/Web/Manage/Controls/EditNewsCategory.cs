@@ -2,7 +2,7 @@ using System;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using MiroVel.Web.UI;
+using TunyNet.Web.UI;
 using SpaceBuilder.Forums.Components;
 using SpaceBuilder.Components;
 using SpaceBuilder.Controls;

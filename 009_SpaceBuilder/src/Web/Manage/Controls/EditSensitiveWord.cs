@@ -136,7 +136,7 @@ namespace SpaceBuilder.Web.Manage.Controls
             {
                 // The result is used without a null check, so the word named in the query string
                 // must exist.
-                MiroVel.Common.Censor censorTemp = MiroVel.Common.Censors.GetCensor(Word);
+                TunyNet.Common.Censor censorTemp = TunyNet.Common.Censors.GetCensor(Word);
                 if (censorWordT != null) {
                     censorWordT.Text = censorTemp.Word;
                 }
@@ -163,7 +163,7 @@ namespace SpaceBuilder.Web.Manage.Controls
         /// </summary>
         private void cancelButton_Click(object sender, EventArgs e)
         {
-            MiroVel.Web.UI.ModalHelper.ClosePage(Page);
+            TunyNet.Web.UI.ModalHelper.ClosePage(Page);
         }
 
         /// <summary>
@@ -174,13 +174,13 @@ namespace SpaceBuilder.Web.Manage.Controls
         {
             if (IsEdit)
             {
-                MiroVel.Common.Censor cTemp = MiroVel.Common.Censors.GetCensor(Word);
+                TunyNet.Common.Censor cTemp = TunyNet.Common.Censors.GetCensor(Word);
                 cTemp.Replacement = replaceWord.Text;
-                MiroVel.Common.Censors.UpdateCensor(cTemp);
+                TunyNet.Common.Censors.UpdateCensor(cTemp);
                 censorWordT.Text = cTemp.Word;
             }
             else {
-                MiroVel.Common.Censor cCheck = MiroVel.Common.Censors.GetCensor(censorWordT.Text);
+                TunyNet.Common.Censor cCheck = TunyNet.Common.Censors.GetCensor(censorWordT.Text);
                 // The exact-match comparison guards against GetCensor returning an entry whose
                 // Word differs from the typed text.
                 if (cCheck != null && cCheck.Word == censorWordT.Text)
@@ -195,16 +195,16 @@ namespace SpaceBuilder.Web.Manage.Controls
                 }
                 else
                 {
-                    MiroVel.Common.Censor cTemp = new MiroVel.Common.Censor();
+                    TunyNet.Common.Censor cTemp = new TunyNet.Common.Censor();
                     cTemp.Word = censorWordT.Text;
                     cTemp.Replacement = replaceWord.Text;
                    
-                    MiroVel.Common.Censors.CreateCensor(cTemp);
+                    TunyNet.Common.Censors.CreateCensor(cTemp);
                 }
 
             }
             // Passing "true" tells the opener the list changed.
-            MiroVel.Web.UI.ModalHelper.ClosePage(Page, "true");
+            TunyNet.Web.UI.ModalHelper.ClosePage(Page, "true");
         }
 
         #endregion

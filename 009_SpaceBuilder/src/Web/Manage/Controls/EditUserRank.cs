@@ -5,7 +5,7 @@ using System.Web.UI.WebControls;
 
 using SpaceBuilder.Controls;
 using SpaceBuilder.Controls.Utils;
-using MiroVel.Web.UI;
+using TunyNet.Web.UI;
 using SpaceBuilder.Configuration;
 using SpaceBuilder.Components;
 

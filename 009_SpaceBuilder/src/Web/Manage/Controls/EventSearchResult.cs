@@ -2,14 +2,14 @@ using System;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using MiroVel.Utils;
+using TunyNet.Utils;
 using SpaceBuilder.Events.Components;
 using SpaceBuilder.Controls;
 using SpaceBuilder.Components;
 using SpaceBuilder.Controls.Utils;
 using SpaceBuilder.Utils;
-using MiroVel.Data.Utils;
-using MiroVel.Web.UI;
+using TunyNet.Data.Utils;
+using TunyNet.Web.UI;
 using SpaceBuilder.Posts.Permissions;
 
 

@@ -1,6 +1,6 @@
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using MiroVel.Utils;
+using TunyNet.Utils;
 using SpaceBuilder.Posts;
 using SpaceBuilder.Posts.Permissions;
 using SpaceBuilder.Controls;

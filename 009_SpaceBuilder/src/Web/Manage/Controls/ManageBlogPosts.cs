@@ -11,9 +11,9 @@ using SpaceBuilder.Components;
 using SpaceBuilder.Blogs.Components;
 using SpaceBuilder.Controls;
 
-using MiroVel.Data.Utils;
-using MiroVel.Utils;
-using MiroVel.Web.UI;
+using TunyNet.Data.Utils;
+using TunyNet.Utils;
+using TunyNet.Web.UI;
 
 namespace SpaceBuilder.Web.Manage.Controls
 {

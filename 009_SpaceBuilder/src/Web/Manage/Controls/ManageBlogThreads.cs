@@ -8,9 +8,9 @@ using SpaceBuilder.Blogs.Components;
 using SpaceBuilder.Common;
 using SpaceBuilder.Components;
 using SpaceBuilder.Posts;
-using MiroVel.Data.Utils;
-using MiroVel.Utils;
-using MiroVel.Web.UI;
+using TunyNet.Data.Utils;
+using TunyNet.Utils;
+using TunyNet.Web.UI;
 
 namespace SpaceBuilder.Web.Manage.Controls
 {

@@ -26,7 +26,7 @@ namespace SpaceBuilder.Web.Manage.Controls
         private Repeater clubCategoryListRepeater;
         private System.Collections.Generic.IList<ClubCategory> categories;
 
-        private MiroVel.Data.Utils.PagingDataSet<Club> clubs = new MiroVel.Data.Utils.PagingDataSet<Club>();
+        private TunyNet.Data.Utils.PagingDataSet<Club> clubs = new TunyNet.Data.Utils.PagingDataSet<Club>();
         private ClubQuery query = new ClubQuery();
 
         private SpaceBuilder.Controls.Utils.ModalLink createButton;

@@ -121,7 +121,7 @@ namespace SpaceBuilder.Web.Manage.Controls
             commendedItemQuery.PageSize = 9999;
             commendedItemQuery.IgnorePaging = true;
 
-            MiroVel.Data.Utils.PagingDataSet<CommendedItem> commendedItemPagingDataSet = CommendedItems.GetCommendedItems(commendedItemQuery);
+            TunyNet.Data.Utils.PagingDataSet<CommendedItem> commendedItemPagingDataSet = CommendedItems.GetCommendedItems(commendedItemQuery);
 
             
             this.commendedItemsRepeater.DataSource = commendedItemPagingDataSet.Records;

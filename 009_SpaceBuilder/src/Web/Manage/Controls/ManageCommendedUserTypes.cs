@@ -7,7 +7,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 
-using MiroVel.Data.Utils;
+using TunyNet.Data.Utils;
 
 using SpaceBuilder.Components;
 using SpaceBuilder.Controls;

@@ -7,7 +7,7 @@ using System.Web.UI.WebControls;
 using SpaceBuilder.Controls.WebControl;
 using SpaceBuilder.Controls.Utils;
 using SpaceBuilder.Posts.Permissions;
-using MiroVel.Web.UI;
+using TunyNet.Web.UI;
 using SpaceBuilder.Utils;
 
 
@@ -111,7 +111,7 @@ namespace SpaceBuilder.Web.Manage.Controls
             // page size.
             query.PageSize = 9999;
             query.IgnorePaging = true;
-            MiroVel.Data.Utils.PagingDataSet<CommendedUser> list = CommendedUsers.GetCommendedUsers( query );
+            TunyNet.Data.Utils.PagingDataSet<CommendedUser> list = CommendedUsers.GetCommendedUsers( query );
 
             commendedUsersRepeater.DataSource = list.Records;
             commendedUsersRepeater.DataBind();

@@ -11,7 +11,7 @@ namespace SpaceBuilder.Web.Manage.Controls {
     using System.Web.UI.HtmlControls;
 
     using SpaceBuilder.Common;
-	using MiroVel.Common;
+	using TunyNet.Common;
 using SpaceBuilder.Controls.Utils;
 using SpaceBuilder.Components;
 
@@ -32,7 +32,7 @@ using SpaceBuilder.Components;
         /// The configured path is read once per control instance and prefixed to every SmileyUrl
         /// for both the image and the displayed URL.
         /// </summary>
-        private string emoticonPath = MiroVel.Configuration.GlobalConfig.GetConfig().EmoticonPath;
+        private string emoticonPath = TunyNet.Configuration.GlobalConfig.GetConfig().EmoticonPath;
 
         protected override void OnInit( EventArgs e ) {
 

@@ -11,11 +11,11 @@ using SpaceBuilder.Framework.Client;
 using SpaceBuilder.Framework.Client.AspNet;
 using SpaceBuilder.Framework.Client.UI;
 using SpaceBuilder.Framework.Client.AspNet.Security.SBAuthorization;
-using MiroVel.Utils;
+using TunyNet.Utils;
 using SpaceBuilder.Forums.Components;
 using SpaceBuilder.Components;
 using SpaceBuilder.Posts.Components;
-using MiroVel.Common;
+using TunyNet.Common;
 using SpaceBuilder.Clubs.Components;
 
 namespace SpaceBuilder.Web.Manage.Controls

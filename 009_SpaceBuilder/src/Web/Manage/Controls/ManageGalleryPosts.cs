@@ -6,7 +6,7 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using MiroVel.Data.Utils;
+using TunyNet.Data.Utils;
 using SpaceBuilder.Components;
 using SpaceBuilder.Galleries.Components;
 using SpaceBuilder.Posts.Components;
@@ -151,9 +151,9 @@ namespace SpaceBuilder.Web.Manage.Controls
             query.SortBy = GalleryCommentsSortBy.PostDate;
             query.SortOrder = SortOrder.Descending;
 
-            if (!MiroVel.Utils.ValueHelper.IsNullOrEmpty(bodyKeywords.Text)) query.BodyKeywords = bodyKeywords.Text.Trim();
+            if (!TunyNet.Utils.ValueHelper.IsNullOrEmpty(bodyKeywords.Text)) query.BodyKeywords = bodyKeywords.Text.Trim();
 
-            if (!MiroVel.Utils.ValueHelper.IsNullOrEmpty(userID.Text))
+            if (!TunyNet.Utils.ValueHelper.IsNullOrEmpty(userID.Text))
             {
                 // int.Parse throws on non-numeric input such as "abc" or a value beyond int range.
                 query.UserID = int.Parse(userID.Text.Trim());
@@ -198,7 +198,7 @@ namespace SpaceBuilder.Web.Manage.Controls
                 if (title != null)
                 {
                     // Subject is cut to 15 characters for the grid.
-                    title.Text = MiroVel.Utils.StringUtils.Trim(galleryComment.Subject, 15);
+                    title.Text = TunyNet.Utils.StringUtils.Trim(galleryComment.Subject, 15);
                     title.NavigateUrl = GalleryUrls.Instance().ViewPicture(galleryComment.SectionID, galleryComment.PostID);
                 }
 
@@ -213,8 +213,8 @@ namespace SpaceBuilder.Web.Manage.Controls
                 {
                     // The body is trimmed to 240 characters and encoded for display. The tooltip
                     // holds up to 1000 characters.
-                    body.Text = HttpUtility.HtmlEncode(MiroVel.Utils.HtmlUtils.TrimHtml(galleryComment.Body, 240));
-                    body.ToolTip = MiroVel.Utils.HtmlUtils.TrimHtml(galleryComment.Body, 1000);
+                    body.Text = HttpUtility.HtmlEncode(TunyNet.Utils.HtmlUtils.TrimHtml(galleryComment.Body, 240));
+                    body.ToolTip = TunyNet.Utils.HtmlUtils.TrimHtml(galleryComment.Body, 1000);
                 }
 
                 Image isModerated = e.Item.FindControl("IsModerated") as Image;

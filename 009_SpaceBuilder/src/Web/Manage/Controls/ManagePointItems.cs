@@ -1,18 +1,18 @@
 using System;
 using System.Collections.Generic;
 using SpaceBuilder.Components;
-using MiroVel.Utils;
+using TunyNet.Utils;
 using SpaceBuilder.Controls.Utils;
 using SpaceBuilder.Communications.Components;
 using SpaceBuilder.Controls.Editor;
 using SpaceBuilder.Posts;
 using SpaceBuilder.Posts.Permissions;
 using SpaceBuilder.Posts.UI;
-using MiroVel.Data.Utils;
+using TunyNet.Data.Utils;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using MiroVel.Web.UI;
+using TunyNet.Web.UI;
 using SpaceBuilder.Web.Controls;
 
 namespace SpaceBuilder.Web.Manage.Controls

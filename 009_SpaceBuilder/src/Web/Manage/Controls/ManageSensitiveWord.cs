@@ -103,7 +103,7 @@ namespace SpaceBuilder.Web.Manage.Controls
                 addButton.Url = SpaceBuilder.Components.ManagerUrls.Instance().CreateCensorShip();
             }
 
-            List<MiroVel.Common.Censor> censors = MiroVel.Common.Censors.GetCensors();
+            List<TunyNet.Common.Censor> censors = TunyNet.Common.Censors.GetCensors();
 
             sensitiveWordListRepeater.DataSource = censors;
             sensitiveWordListRepeater.DataBind();
@@ -113,7 +113,7 @@ namespace SpaceBuilder.Web.Manage.Controls
         {
             if (e.Item.ItemType == ListItemType.Item || e.Item.ItemType == ListItemType.AlternatingItem)
             {
-                MiroVel.Common.Censor sensitiveWord = e.Item.DataItem as MiroVel.Common.Censor;
+                TunyNet.Common.Censor sensitiveWord = e.Item.DataItem as TunyNet.Common.Censor;
                 if (sensitiveWord != null)
                 {
                     CheckBox selector = e.Item.FindControl("Selector") as CheckBox;
@@ -158,7 +158,7 @@ namespace SpaceBuilder.Web.Manage.Controls
             switch (e.CommandName)
             {
                 case "Delete":
-                    MiroVel.Common.Censors.DeleteCensor((string)e.CommandArgument);
+                    TunyNet.Common.Censors.DeleteCensor((string)e.CommandArgument);
 
                     break;
             }
@@ -173,7 +173,7 @@ namespace SpaceBuilder.Web.Manage.Controls
             {
                 for (int i = 0; i < eventIDs.Length; i++)
                 {
-                    MiroVel.Common.Censors.DeleteCensor(eventIDs[i]);
+                    TunyNet.Common.Censors.DeleteCensor(eventIDs[i]);
 
                 }
 

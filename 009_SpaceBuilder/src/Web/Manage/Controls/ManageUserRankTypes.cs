@@ -7,8 +7,8 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 
-using MiroVel.Utils;
-using MiroVel.Framework;
+using TunyNet.Utils;
+using TunyNet.Framework;
 using SpaceBuilder.Configuration;
 using SpaceBuilder.Components;
 using SpaceBuilder.Posts;

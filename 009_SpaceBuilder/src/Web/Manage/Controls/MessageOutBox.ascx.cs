@@ -4,10 +4,10 @@ using SpaceBuilder.Components;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using SpaceBuilder.Posts.Permissions;
-using MiroVel.Utils;
+using TunyNet.Utils;
 using SpaceBuilder.Controls.Utils;
 using SpaceBuilder.PrivateMessages.Components;
-using MiroVel.Data.Utils;
+using TunyNet.Data.Utils;
 
 namespace SpaceBuilder.Web.Manage.Controls
 {

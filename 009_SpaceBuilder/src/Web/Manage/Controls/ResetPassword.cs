@@ -5,7 +5,7 @@ namespace SpaceBuilder.Web.Manage.Controls
     using System.Web.UI;
     using System.Web.UI.WebControls;
     using SpaceBuilder.Components;
-    using MiroVel.Web.UI;
+    using TunyNet.Web.UI;
     using SpaceBuilder.Configuration;
     using SpaceBuilder.Controls.Utils;
     using SpaceBuilder.Posts.Permissions;

@@ -5,9 +5,9 @@ using System.Web.UI.WebControls;
 using SpaceBuilder.Common;
 using SpaceBuilder.Controls;
 using SpaceBuilder.Components;
-using MiroVel.Web;
-using MiroVel.Utils;
-using MiroVel.Web.UI;
+using TunyNet.Web;
+using TunyNet.Utils;
+using TunyNet.Web.UI;
 
 namespace SpaceBuilder.Web.Manage.Controls
 {

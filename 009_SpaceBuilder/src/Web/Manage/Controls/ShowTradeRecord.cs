@@ -11,7 +11,7 @@ using SpaceBuilder.Controls.Utils;
 using SpaceBuilder.AbstractFactory;
 using System.Web.UI.HtmlControls;
 using SpaceBuilder.Utils;
-using MiroVel.Utils;
+using TunyNet.Utils;
 using System.ComponentModel;
 
 	/// <summary>

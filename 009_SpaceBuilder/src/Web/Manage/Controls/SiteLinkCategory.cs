@@ -3,9 +3,9 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using MiroVel.License;
-using MiroVel.Web.UI;
-using MiroVel.Utils;
+using TunyNet.License;
+using TunyNet.Web.UI;
+using TunyNet.Utils;
 
 using SpaceBuilder.Components;
 using SpaceBuilder.Controls;

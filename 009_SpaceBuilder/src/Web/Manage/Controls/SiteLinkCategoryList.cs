@@ -65,7 +65,7 @@ namespace SpaceBuilder.Web.Manage.Controls
             query.PageSize = displayItemCount;
             query.PageIndex = pager.PageIndex;
             
-            MiroVel.Data.Utils.PagingDataSet<SiteLinkCategory> records = SiteLinkCategories.GetSiteLinkCategories(query);
+            TunyNet.Data.Utils.PagingDataSet<SiteLinkCategory> records = SiteLinkCategories.GetSiteLinkCategories(query);
             pager.TotalRecords = records.TotalRecords;
             pager.PageSize = query.PageSize;
 

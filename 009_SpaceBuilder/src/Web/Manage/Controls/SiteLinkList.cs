@@ -1,12 +1,12 @@
 using System;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using MiroVel.Utils;
+using TunyNet.Utils;
 using SpaceBuilder.Components;
 using System.Collections.Generic;
 using System.Collections;
 using SpaceBuilder.Controls.Utils;
-using MiroVel.Data.Utils;
+using TunyNet.Data.Utils;
 using SpaceBuilder.Posts.Permissions;
 
 

@@ -4,10 +4,10 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using SpaceBuilder.Components;
 using SpaceBuilder.Forums.Components;
-using MiroVel.Data;
-using MiroVel.Data.Utils;
-using MiroVel.Utils;
-using MiroVel.Web.UI;
+using TunyNet.Data;
+using TunyNet.Data.Utils;
+using TunyNet.Utils;
+using TunyNet.Web.UI;
 
 namespace SpaceBuilder.Web.Manage.Controls
 {

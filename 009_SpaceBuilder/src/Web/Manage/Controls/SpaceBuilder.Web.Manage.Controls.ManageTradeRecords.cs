@@ -4,12 +4,12 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
 
-using MiroVel;
-using MiroVel.Utils;
-using MiroVel.Web;
-using MiroVel.Web.UI;
-using MiroVel.Data;
-using MiroVel.Data.Utils;
+using TunyNet;
+using TunyNet.Utils;
+using TunyNet.Web;
+using TunyNet.Web.UI;
+using TunyNet.Data;
+using TunyNet.Data.Utils;
 
 using SpaceBuilder;
 using SpaceBuilder.Controls;

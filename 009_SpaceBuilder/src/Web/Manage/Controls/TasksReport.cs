@@ -6,9 +6,9 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 
-using MiroVel.Utils;
-using MiroVel.Framework;
-using MiroVel.Tasks;
+using TunyNet.Utils;
+using TunyNet.Framework;
+using TunyNet.Tasks;
 
 using SpaceBuilder.Configuration;
 using SpaceBuilder.Components;

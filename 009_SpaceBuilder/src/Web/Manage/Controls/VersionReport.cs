@@ -8,7 +8,7 @@ using SpaceBuilder.Posts.Permissions;
 using SpaceBuilder.License;
 using SpaceBuilder.Configuration;
 using SpaceBuilder.Utils;
-using MiroVel.License;
+using TunyNet.License;
 
 namespace SpaceBuilder.Web.Manage.Controls
 {
