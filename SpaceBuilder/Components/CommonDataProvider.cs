@@ -147,6 +147,12 @@ namespace SpaceBuilder.Components
 
         public abstract void DeleteArea(int areaID);
 
+        /// <summary>
+        /// 对象的访问次数加一
+        /// Counts one visit of the object.
+        /// </summary>
+        public abstract void AddWebCount(ViewObject viewObject, int objectID);
+
         public static AreaStatistics PopulateAreaStatisticsFromIDataReader(IDataReader reader)
         {
             AreaStatistics area = new AreaStatistics();

@@ -40,6 +40,15 @@ namespace SpaceBuilder.Components
         }
 
         /// <summary>
+        /// 用户的头像图片
+        /// A user's avatar image.
+        /// </summary>
+        public string UserAvatar(int userID)
+        {
+            return FormatUrl("UserAvatar", userID);
+        }
+
+        /// <summary>
         /// 验证码图片
         /// The verify code image: the code's length, its font size, and whether the image has a
         /// border and background noise.

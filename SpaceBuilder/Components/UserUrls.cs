@@ -25,6 +25,11 @@ namespace SpaceBuilder.Components
         /// 用户博客的首页
         /// The home page of the user's weblog.
         /// </summary>
+        public string UserProfile(string userName, UserType userType)
+        {
+            return FormatUrl("User_Profile", userName, (int)userType);
+        }
+
         public string BlogHome(string applicationKey)
         {
             return FormatUrl("User_BlogHome", applicationKey);

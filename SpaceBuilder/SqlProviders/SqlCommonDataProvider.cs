@@ -200,6 +200,19 @@ namespace SpaceBuilder.SqlProviders
             }
         }
 
+        public override void AddWebCount(ViewObject viewObject, int objectID)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = new SqlCommand(databaseOwner + ".wl_Views_AddWebCount", myConnection);
+                myCommand.CommandType = CommandType.StoredProcedure;
+                myCommand.Parameters.Add("@ViewObject", SqlDbType.Int).Value = (int)viewObject;
+                myCommand.Parameters.Add("@ObjectID", SqlDbType.Int).Value = objectID;
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+            }
+        }
+
         public override void DeleteArea(int areaID)
         {
             using (SqlConnection myConnection = GetSqlConnection())
