@@ -23,6 +23,8 @@ namespace SpaceBuilder.Components
         /// <summary>家庭住址、电话和传真 Home address, phone and fax</summary>
         HomeAddress = 21,
         /// <summary>工作单位、地址、电话和传真 Work place, address, phone and fax</summary>
-        WorkAddress = 22
+        WorkAddress = 22,
+        /// <summary>发起和参与的活动 The events started and joined</summary>
+        ViewEvents = 31
     }
 }

@@ -179,5 +179,18 @@ namespace SpaceBuilder.Components
         }
 
         #endregion
+
+        #region 圈子 Clubs
+
+        /// <summary>
+        /// 查询字符串中的 DomainName：当前访问的圈子的个性域名
+        /// The DomainName of the query string: the domain name of the club asked for.
+        /// </summary>
+        public string ClubDomainName
+        {
+            get { return queryString["DomainName"]; }
+        }
+
+        #endregion
     }
 }

@@ -239,5 +239,47 @@ namespace SpaceBuilder.Components
         }
 
         #endregion
+
+        #region 用户空间 User domains
+
+        /// <summary>
+        /// 是否用户空间管理员：系统管理员
+        /// Whether the user administers the users' domains: the system administrators do.
+        /// </summary>
+        public bool IsUserDomainAdministrator
+        {
+            get { return IsAdministrator; }
+        }
+
+        /// <summary>
+        /// 用户空间中的菜单是否被关闭；用户还没有菜单设置，全部开启
+        /// Whether a menu of the user's domain is turned off; users keep no menu settings yet,
+        /// so all are on.
+        /// </summary>
+        public bool UserDomainMenuIsDisabled(UserDomainMenuType menuType)
+        {
+            return false;
+        }
+
+        private UserStatistics statistics = new UserStatistics();
+        /// <summary>
+        /// 用户的统计（等级）
+        /// The user's statistics: the rank.
+        /// </summary>
+        public UserStatistics Statistics
+        {
+            get { return statistics; }
+        }
+
+        /// <summary>
+        /// 等级的名称，例如 "0级"
+        /// The rank's name, such as "0级".
+        /// </summary>
+        public string RankName
+        {
+            get { return string.Format("{0}级", statistics.Rank); }
+        }
+
+        #endregion
     }
 }

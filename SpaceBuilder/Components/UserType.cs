@@ -7,6 +7,18 @@ namespace SpaceBuilder.Components
     public enum UserType
     {
         Person = 1,
-        Company = 2
+        Company = 2,
+
+        /// <summary>
+        /// 注册用户（个人）
+        /// A registered user, a person.
+        /// </summary>
+        Registered = Person,
+
+        /// <summary>
+        /// 匿名访问者的类型，不属于任何存储的用户
+        /// The type of anonymous visitors, which no stored user has.
+        /// </summary>
+        Anonymity = 0
     }
 }

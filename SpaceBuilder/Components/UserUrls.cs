@@ -43,5 +43,23 @@ namespace SpaceBuilder.Components
         {
             return FormatUrl("User_ViewGallery", applicationKey);
         }
+
+        /// <summary>
+        /// 用户空间的首页，menuType 为打开的菜单
+        /// The home page of the user's domain, with the given menu open.
+        /// </summary>
+        public string UserChannelHome(int userID, UserDomainMenuType menuType)
+        {
+            return FormatUrl("User_ChannelHome", userID, (int)menuType);
+        }
+
+        /// <summary>
+        /// 用户的活动：isOwner 为 true 时是发起的活动，否则是参与的活动
+        /// The user's events: those started when isOwner, else those joined.
+        /// </summary>
+        public string ManageMyEvents(string userName, bool isOwner)
+        {
+            return FormatUrl("User_ManageMyEvents", userName, isOwner);
+        }
     }
 }

@@ -46,5 +46,37 @@ namespace SpaceBuilder.Components
                 return areas;
             }
         }
+
+        /// <summary>
+        /// 活动类别名称，键为 CategoryID（取自活动类别的缓存，总是最新的）
+        /// The event categories' names by CategoryID, from the categories' own cache, so always
+        /// current.
+        /// </summary>
+        public Hashtable EventCategories
+        {
+            get
+            {
+                Hashtable categories = new Hashtable();
+                foreach (SpaceBuilder.Events.Components.EventCategory category in SpaceBuilder.Events.Components.EventCategories.GetAllCategories())
+                    categories[category.CategoryID] = category.CategoryName;
+                return categories;
+            }
+        }
+
+        /// <summary>
+        /// 性别名称，键为 Gender 的值；没有填写（NotSet）的不在其中
+        /// The genders' names by the value of Gender; NotSet is not among them.
+        /// </summary>
+        public Hashtable Genders
+        {
+            get
+            {
+                Hashtable genders = new Hashtable();
+                genders[(int)Gender.Male] = "男";
+                genders[(int)Gender.Female] = "女";
+                genders[(int)Gender.Private] = "保密";
+                return genders;
+            }
+        }
     }
 }

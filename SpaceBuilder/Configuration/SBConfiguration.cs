@@ -68,11 +68,41 @@ namespace SpaceBuilder.Configuration
             attr = node.Attributes["enableForum"];
             if (attr != null)
                 enableForum = bool.Parse(attr.Value);
+            attr = node.Attributes["enableEvent"];
+            if (attr != null)
+                enableEvent = bool.Parse(attr.Value);
+            attr = node.Attributes["enableSNS"];
+            if (attr != null)
+                enableSNS = bool.Parse(attr.Value);
         }
 
         public override ApplicationType ApplicationType
         {
             get { return ApplicationType.Unknown; }
+        }
+
+        #endregion
+
+        #region 活动和交友 Events and friends
+
+        private bool enableEvent = true;
+        /// <summary>
+        /// 是否启用活动
+        /// Whether the events are on.
+        /// </summary>
+        public bool EnableEvent
+        {
+            get { return enableEvent; }
+        }
+
+        private bool enableSNS = true;
+        /// <summary>
+        /// 是否启用交友（好友、邀请）
+        /// Whether the social parts (friends, invitations) are on.
+        /// </summary>
+        public bool EnableSNS
+        {
+            get { return enableSNS; }
         }
 
         #endregion

@@ -46,5 +46,26 @@ namespace TunyNet.Utils
             string text = HttpUtility.HtmlDecode(tags.Replace(html, " "));
             return spaces.Replace(text, " ").Trim();
         }
+
+        /// <summary>
+        /// 去掉全部HTML标签，实体保持原样
+        /// Drops all the HTML tags, leaving the entities as they are.
+        /// </summary>
+        public static string StripAllTags(string html)
+        {
+            return StripAllTags(html, false);
+        }
+
+        /// <summary>
+        /// 去掉全部HTML标签；decode 为 true 时再解码实体，得到纯文本
+        /// Drops all the HTML tags; with decode, the entities are decoded too, giving plain text.
+        /// </summary>
+        public static string StripAllTags(string html, bool decode)
+        {
+            if (string.IsNullOrEmpty(html))
+                return string.Empty;
+            string text = tags.Replace(html, string.Empty);
+            return decode ? HttpUtility.HtmlDecode(text) : text;
+        }
     }
 }

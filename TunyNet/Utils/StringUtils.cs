@@ -20,5 +20,19 @@ namespace TunyNet.Utils
                 return string.Empty;
             return Regex.Replace(text, @";|--|/\*|\*/", string.Empty);
         }
+
+        /// <summary>
+        /// 截取到最多 length 个字符，截断时以 "..." 结尾；length 不大于0时不截取
+        /// The text cut to length characters at most, ending with "..." when cut; not cut when
+        /// length is not above 0.
+        /// </summary>
+        public static string Trim(string text, int length)
+        {
+            if (text == null)
+                return string.Empty;
+            if (length <= 0 || text.Length <= length)
+                return text;
+            return text.Substring(0, length) + "...";
+        }
     }
 }

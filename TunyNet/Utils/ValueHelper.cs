@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 
 namespace TunyNet.Utils
 {
@@ -40,6 +41,16 @@ namespace TunyNet.Utils
         public static int GetSafeSqlInt(long value)
         {
             return (int)Math.Max(int.MinValue, Math.Min(int.MaxValue, value));
+        }
+
+        /// <summary>
+        /// 词表中编号对应的名称，没有时返回 defaultValue
+        /// The name that the word list holds for the ID, or defaultValue when it holds none.
+        /// </summary>
+        public static string SafeWordValue(this Hashtable wordbook, int key, string defaultValue)
+        {
+            string value = wordbook == null ? null : wordbook[key] as string;
+            return value ?? defaultValue;
         }
     }
 }

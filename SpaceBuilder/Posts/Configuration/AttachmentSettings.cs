@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Web;
 using System.Xml.Serialization;
 using TunyNet.Configuration;
@@ -231,6 +232,28 @@ namespace SpaceBuilder.Posts.Configuration
                     attachment.Content = stored.Content;
             }
             return attachment;
+        }
+
+        #endregion
+
+        #region 扩展名 Extensions
+
+        /// <summary>
+        /// 检查文件名的扩展名是否在 Extensions 中（"all" 时任何文件名都可以）
+        /// Tells whether a file name's extension is among Extensions; with "all", any name is.
+        /// </summary>
+        [XmlIgnore]
+        public Regex ValidationRegex
+        {
+            get
+            {
+                if (string.Equals(Extensions.Trim(), "all", StringComparison.OrdinalIgnoreCase))
+                    return new Regex(".*");
+                string[] extensions = Extensions.Split(new char[] { ',', ';', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                for (int i = 0; i < extensions.Length; i++)
+                    extensions[i] = Regex.Escape(extensions[i].Trim().TrimStart('.'));
+                return new Regex("\\.(" + string.Join("|", extensions) + ")$", RegexOptions.IgnoreCase);
+            }
         }
 
         #endregion

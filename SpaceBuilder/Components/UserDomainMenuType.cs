@@ -1,0 +1,17 @@
+namespace SpaceBuilder.Components
+{
+    /// <summary>
+    /// 用户空间的菜单；同一值有几个名字，是各处调用的叫法
+    /// The menus of a user's domain; several names stand for one value, as the callers name it.
+    /// </summary>
+    public enum UserDomainMenuType
+    {
+        /// <summary>首页 The home page</summary>
+        Home = 0,
+
+        /// <summary>活动 Events</summary>
+        Events = 1,
+        Event = Events,
+        MyEvents = Events
+    }
+}
