@@ -112,16 +112,31 @@ namespace SpaceBuilder.Controls.BaseClasses
             AttachChildControls();
         }
 
+        private bool findingControl = false;
+
         /// <summary>
-        /// 皮肤中的控件位于皮肤这个命名容器之内，所以也在皮肤中查找
-        /// The skin's controls sit inside the skin's own naming container, so it is searched too.
+        /// 皮肤中的控件位于皮肤这个命名容器之内，所以先在皮肤中查找。Mono 在命名容器中找不到时
+        /// 会转到外层的命名容器查找，皮肤的外层就是本控件，所以查找期间再次进入时返回null
+        /// The skin's controls sit inside the skin's own naming container, so the skin is searched
+        /// first. Mono goes on to the outer naming container when a search fails, and the skin's
+        /// outer one is this control, so a search that comes back here meanwhile returns null.
         /// </summary>
         public override Control FindControl(string id)
         {
-            Control control = base.FindControl(id);
-            if (control == null && base.Controls.Count == 1)
-                control = base.Controls[0].FindControl(id);
-            return control;
+            if (findingControl)
+                return null;
+            findingControl = true;
+            try
+            {
+                Control control = base.Controls.Count == 1 ? base.Controls[0].FindControl(id) : null;
+                if (control == null)
+                    control = base.FindControl(id);
+                return control;
+            }
+            finally
+            {
+                findingControl = false;
+            }
         }
 
         /// <summary>
