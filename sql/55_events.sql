@@ -160,8 +160,8 @@ end $$;
 
 -- wl_EventThreads_GetSet: a page of the events that meet the conditions (-1 leaves one out; a
 -- category or area takes in its children; with any status only administrators see those waiting
--- for approval), sorted by SortBy (SortEventsBy: 0 last update, 1 published, 2 members, 3 views,
--- 4 replies), SortOrder 1 descending; at most MaxRecords when above 0
+-- for approval), sorted by SortBy (SortEventsBy: 0 last update, 1 published, 2 members, 3 replies,
+-- 4 views), SortOrder 1 descending; at most MaxRecords when above 0
 create or replace function dbo.wl_eventthreads_getset(p_categoryid int, p_areaid int, p_clubid int, p_sponsoruserid int,
     p_actoruserid int, p_status int, p_secrecytype int, p_eventnamefilter text, p_isadministrator boolean, p_sortby int,
     p_sortorder int, p_pageindex int, p_pagesize int, p_maxrecords int, out p_totalrecords int, out events refcursor)
@@ -182,7 +182,7 @@ begin
         order by
             (case when p_sortorder = 1 then -1 else 1 end) * (case p_sortby
                 when 1 then extract(epoch from T.PublishDate)
-                when 2 then T.MemberCount when 3 then T.TotalViews when 4 then T.ReplyCount
+                when 2 then T.MemberCount when 3 then T.ReplyCount when 4 then T.TotalViews
                 else extract(epoch from T.LastUpdatedDate) end),
             (case when p_sortorder = 1 then -T.EventID else T.EventID end)
         limit case when p_maxrecords > 0 then p_maxrecords end) into ids;

@@ -101,8 +101,12 @@ namespace SpaceBuilder.Events.Components
         PublishDate = 1,
         MemberCount = 2,
         Attends = MemberCount,
-        BrowseCount = 3,
-        ReplyCount = 4
+        /// <summary>
+        /// 按回复数；值与活动列表的排序下拉列表（3 评论数、4 浏览次数）一致
+        /// By replies; the values match the events list's sort choice (3 replies, 4 views).
+        /// </summary>
+        ReplyCount = 3,
+        BrowseCount = 4
     }
 
     /// <summary>
