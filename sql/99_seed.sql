@@ -67,3 +67,14 @@ select 0, 13, R.RoleID, case R.RoleName
         else (1::bigint << 38) - 1 end, 0
 from dbo.wl_Roles R where R.RoleName in ('Everyone', 'RegisteredUsers', 'SystemAdministrator')
 on conflict do nothing;
+
+-- 活动类别：没有类别就不能发起活动（类别的管理在后台）；户外下有登山
+-- Event categories: no event can be started without one (the console manages them); 登山
+-- (climbing) sits under 户外 (outdoors).
+insert into dbo.wl_EventCategories (ParentID, CategoryName, DisplayOrder)
+select 0, v.name, v.ord from (values ('户外', 1), ('聚会', 2)) v(name, ord)
+where not exists (select 1 from dbo.wl_EventCategories C where C.ParentID = 0 and C.CategoryName = v.name);
+insert into dbo.wl_EventCategories (ParentID, CategoryName, DisplayOrder)
+select P.CategoryID, '登山', 1 from dbo.wl_EventCategories P
+where P.ParentID = 0 and P.CategoryName = '户外'
+  and not exists (select 1 from dbo.wl_EventCategories C where C.ParentID = P.CategoryID and C.CategoryName = '登山');

@@ -5,7 +5,6 @@ using SpaceBuilder.Controls;
 using SpaceBuilder.Controls.BaseClasses;
 using SpaceBuilder.Components;
 using SpaceBuilder.Clubs.Components;
-using SpaceBuilder.Events.Locations;
 using SpaceBuilder.Events.Components;
 
 

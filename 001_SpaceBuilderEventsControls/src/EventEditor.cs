@@ -4,7 +4,7 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 
-using SpaceBuilder.Posts.Controls;
+using SpaceBuilder.Controls.Editor;
 using SpaceBuilder.Controls;
 using SpaceBuilder.Controls.BaseClasses;
 using SpaceBuilder.Controls.Utils;
@@ -233,7 +233,7 @@ namespace SpaceBuilder.Events.Controls
 					this.editContent.Visible = false;
 					//显示出错信息
 					this.statusMessage.Visible = true;
-					this.statusMessage.MessageType = StatusMessageType.Info;
+					this.statusMessage.MessageType = StatusMessageType.Information;
 					this.statusMessage.Text = String.Format("对不起，只有{0}级以上的用户才能创建活动，您现在的级别是{1}", EventConfiguration.Instance().MinimumUserRankForCreateEvent, wlContext.User.RankName);
 					return;
 				}

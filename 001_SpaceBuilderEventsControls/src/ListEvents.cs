@@ -15,12 +15,12 @@ using SpaceBuilder;
 using SpaceBuilder.Controls;
 using SpaceBuilder.Controls.Utils;
 using SpaceBuilder.Components;
+using SpaceBuilder.Configuration;
 using SpaceBuilder.Clubs;
 using SpaceBuilder.Clubs.Components;
 using SpaceBuilder.Posts;
 using SpaceBuilder.Events.Configuration;
 using SpaceBuilder.Events.Components;
-using SpaceBuilder.Events.Locations;
 using SpaceBuilder.Utils;
 
 

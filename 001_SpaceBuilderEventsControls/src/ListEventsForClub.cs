@@ -19,7 +19,6 @@ using SpaceBuilder.Clubs.Controls;
 using SpaceBuilder.Clubs.Components;
 using SpaceBuilder.Events.Components;
 using SpaceBuilder.Events.Configuration;
-using SpaceBuilder.Events.Locations;
 
 
 namespace SpaceBuilder.Events.Controls

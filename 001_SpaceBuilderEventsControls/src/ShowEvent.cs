@@ -9,6 +9,7 @@ using TunyNet.Utils;
 using SpaceBuilder.Clubs.Components;
 using SpaceBuilder.Components;
 using SpaceBuilder.Controls;
+using SpaceBuilder.Controls.Editor;
 using SpaceBuilder.Controls.Utils;
 using SpaceBuilder.Configuration;
 using SpaceBuilder.Events.Components;

@@ -5,7 +5,6 @@ using SpaceBuilder.Components;
 using SpaceBuilder.Controls.BaseClasses;
 using System.Collections.Generic;
 using SpaceBuilder.Controls.Utils;
-using SpaceBuilder.Controls.Utils.BaseControls;
 
 
 namespace SpaceBuilder.Events.Controls
