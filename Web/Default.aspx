@@ -5,5 +5,6 @@
 <body>
 <h1><%= SpaceBuilder.Components.Globals.SiteName %></h1>
 <a href="Manage/Login.aspx">后台管理</a>
+<a href="Events/Default.aspx">活动</a>
 </body>
 </html>

@@ -1,0 +1,13 @@
+<%@ Page Language="C#" %>
+<%@ Register TagPrefix="SB" Namespace="SpaceBuilder.Controls" Assembly="SpaceBuilder" %>
+<%@ Register TagPrefix="SB" Namespace="SpaceBuilder.Events.Controls" Assembly="SpaceBuilder" %>
+<!DOCTYPE html>
+<html>
+<head><SB:Header runat="server" /></head>
+<body>
+<form runat="server">
+<SB:EventBreadCrumb ID="EventBreadCrumb" runat="server" />
+<SB:ShowEventCategory ID="ShowEventCategory" runat="server" />
+</form>
+</body>
+</html>
