@@ -107,5 +107,43 @@ namespace SpaceBuilder.Tests
             if (!condition)
                 throw new InvalidOperationException(message);
         }
+
+        /// <summary>
+        /// Clicks a LinkButton (or another control that posts back through __doPostBack) whose id
+        /// ends with $id: the form's hidden and text fields, the given values, and, when fileField
+        /// is given, a file in a multipart form.
+        /// </summary>
+        public string Click(string id, params string[] values)
+        {
+            return Click(id, null, null, null, values);
+        }
+
+        public string Click(string id, string fileField, string fileName, byte[] content, params string[] values)
+        {
+            Dictionary<string, string> form = new Dictionary<string, string>();
+            foreach (Match m in Regex.Matches(Html, "<input[^>]*>"))
+            {
+                string name = Attribute(m.Value, "name"), type = Attribute(m.Value, "type");
+                if (name != null && (type == "hidden" || type == "text" || type == "password"))
+                    form[name] = WebUtility.HtmlDecode(Attribute(m.Value, "value") ?? "");
+            }
+            for (int i = 0; i < values.Length; i += 2)
+                form[FieldName(values[i])] = values[i + 1];
+            // the first postback of the control, its argument too (a pager's first link is page 2)
+            Match target = Regex.Match(Html, "__doPostBack\\(\\\\?(?:'|&#39;)([^'&\\\\]*\\$" + Regex.Escape(id) + ")\\\\?(?:'|&#39;),\\s*\\\\?(?:'|&#39;)([^'&\\\\]*)");
+            Assert(target.Success, "no postback of " + id);
+            form["__EVENTTARGET"] = target.Groups[1].Value;
+            form["__EVENTARGUMENT"] = target.Groups[2].Value;
+
+            MultipartFormDataContent multipart = new MultipartFormDataContent();
+            foreach (KeyValuePair<string, string> field in form)
+                multipart.Add(new StringContent(field.Value), field.Key);
+            if (fileField != null)
+                multipart.Add(new ByteArrayContent(content), FieldName(fileField), fileName);
+            string action = WebUtility.HtmlDecode(Regex.Match(Html, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value);
+            HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, new Uri(Url, action));
+            request.Content = multipart;
+            return Send(request);
+        }
     }
 }
