@@ -220,6 +220,9 @@ namespace SpaceBuilder.Tests
             site.Get("Events/ShowEvent.aspx?EventID=" + open.EventID + "&ShowMode=1");
             site.Click("SaveReplyEventButton", "ReplyBody", "");
             Assert.Contains("请填写内容", site.Html);
+            site.Click("SaveReplyEventButton", "ReplyBody", new string('长', 501));
+            Assert.DoesNotContain(new string('长', 501), site.Html);
+            Assert.Equal(0, Events.Components.Events.GetEvent(open.EventID, false).ReplyCount);
 
             site.Get(Link(site, "报名参加"));
             site.Click("SaveReplyEventButton", "Gender", "Female", "OtherActorCount", "2", "ReplyAddress", "海淀", "ReplyBody", "报名");
@@ -228,11 +231,17 @@ namespace SpaceBuilder.Tests
             Assert.Contains(">" + member.DisplayName + "</a> 女 2人", site.Html);
             Assert.DoesNotContain("报名参加", site.Html);
 
-            EventThread secret = NewEvent(sponsor, "聚会", EventStatus.Published, SecrecyType.Private);
             Site strangerSite = SignedIn(stranger);
+            strangerSite.Get("Events/ShowEvent.aspx?EventID=" + open.EventID + "&ShowMode=13");
+            Assert.Contains("上传图片仅限活动成员", strangerSite.Html);
+            Site sponsorSite = SignedIn(sponsor);
+            sponsorSite.Get("Events/ShowEvent.aspx?EventID=" + open.EventID + "&ShowMode=13");
+            sponsorSite.Click("SaveReplyEventButton", "UploadPhoto", "photo.txt", Gif, "ReplyBody", "合影");
+            Assert.Contains("照片的格式不正确", sponsorSite.Html);
+
+            EventThread secret = NewEvent(sponsor, "聚会", EventStatus.Published, SecrecyType.Private);
             strangerSite.Get("Events/ShowEvent.aspx?EventID=" + secret.EventID + "&ShowMode=1");
             Assert.Contains("这个活动是私有的，不允许其他人查看", strangerSite.Html);
-            Site sponsorSite = SignedIn(sponsor);
             sponsorSite.Get("Events/ShowEvent.aspx?EventID=" + secret.EventID + "&ShowMode=1");
             Assert.Contains("<h2>" + secret.EventName + "</h2>", sponsorSite.Html);
         }
