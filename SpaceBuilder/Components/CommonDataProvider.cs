@@ -98,6 +98,7 @@ namespace SpaceBuilder.Components
             user.NickName = Convert.ToString(reader["NickName"]);
             user.UserType = (UserType)Convert.ToInt32(reader["UserType"]);
             user.AccountStatus = (UserAccountStatus)Convert.ToInt32(reader["AccountStatus"]);
+            PopulateAccountFromIDataReader(reader, user);
             return user;
         }
 
@@ -183,6 +184,87 @@ namespace SpaceBuilder.Components
             data.Values = reader[valuesColumn] as string;
             return data;
         }
+
+        #endregion
+
+        #region Users in the console
+
+        /// <summary>
+        /// 从数据行读取注册日期、积分和等级，个人用户还有帐号的设置
+        /// Reads a row's date of registration, points and rank, and for a person the account's
+        /// settings.
+        /// </summary>
+        public static void PopulateAccountFromIDataReader(IDataReader reader, User user)
+        {
+            user.DateCreated = Convert.ToDateTime(reader["DateCreated"]);
+            user.Statistics.Rank = Convert.ToInt32(reader["Rank"]);
+            user.Statistics.BasicPoints = Convert.ToSingle(reader["BasicPoints"]);
+            user.Statistics.ReportPoints = Convert.ToSingle(reader["ReportPoints"]);
+            user.Statistics.CreditPoints = Convert.ToSingle(reader["CreditPoints"]);
+            user.Statistics.TradePoints = Convert.ToSingle(reader["TradePoints"]);
+            PersonUser person = user as PersonUser;
+            if (person != null)
+            {
+                person.CommonName = Convert.ToString(reader["CommonName"]);
+                person.LastLoginDate = Convert.ToDateTime(reader["LastLoginDate"]);
+                person.IsAvatarApproved = Convert.ToInt32(reader["IsAvatarApproved"]) == 1;
+                person.ForceLogin = Convert.ToInt32(reader["ForceLogin"]) == 1;
+                person.EnableAvatar = Convert.ToInt32(reader["EnableAvatar"]) == 1;
+                person.EnableDisplayInMemberList = Convert.ToInt32(reader["EnableDisplayInMemberList"]) == 1;
+                person.BannedUntil = Convert.ToDateTime(reader["BannedUntil"]);
+                person.BanReason = (UserBanReason)Convert.ToInt32(reader["BanReason"]);
+            }
+        }
+
+        /// <summary>
+        /// 保存用户的帐号信息（不含密码）
+        /// Stores a user's account, the password apart.
+        /// </summary>
+        public abstract void UpdateUser(User user);
+
+        public abstract void UpdatePassword(int userID, string password, UserPasswordFormat passwordFormat);
+
+        /// <summary>
+        /// 删除用户；reassignContent 时内容全部转给 newUserName，否则删除内容，不能删除的转给 newUserName
+        /// Deletes a user; with reassignContent the content all goes to newUserName, else it is
+        /// deleted and what cannot be goes to newUserName.
+        /// </summary>
+        public abstract DeleteUserStatus DeleteUser(int userID, string newUserName, bool reassignContent);
+
+        public abstract TunyNet.Data.Utils.PagingDataSet<PersonUser> GetPersonUsers(PersonUserQuery query);
+
+        public abstract void RemoveUserFromAllRoles(int userID);
+
+        public abstract void AddUserToRole(int userID, string roleName);
+
+        #endregion
+
+        #region Points and ranks
+
+        public abstract List<UserPointItem> GetUserPointItems();
+
+        public abstract void UpdateUserPointItem(UserPointItem item);
+
+        /// <summary>
+        /// 记入积分记录，增减用户的积分并重新计算用户的等级；返回记录ID
+        /// Enters a point record, adds its points to the user's and works out the user's rank
+        /// anew; returns the record's ID.
+        /// </summary>
+        public abstract int CreateUserPointRecord(UserPointRecord record);
+
+        public abstract List<UserRank> GetUserRanks();
+
+        /// <summary>
+        /// 添加用户等级；这一级已经存在时返回 -1
+        /// Adds a user rank; -1 when its number is taken.
+        /// </summary>
+        public abstract int CreateUserRank(UserRank userRank);
+
+        public abstract void UpdateUserRank(UserRank userRank);
+
+        public abstract void DeleteUserRank(int rank);
+
+        public abstract void ResetRankOfAllUser();
 
         #endregion
     }

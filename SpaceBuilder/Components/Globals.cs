@@ -53,5 +53,14 @@ namespace SpaceBuilder.Components
             HttpCookie cookie = context.Request.Cookies[VerifyCodeCookieName];
             return cookie == null ? string.Empty : cookie.Value;
         }
+
+        /// <summary>
+        /// 主站的完整地址（带协议和主机）
+        /// The full address on the main site, with scheme and host.
+        /// </summary>
+        public static string FullPathForMainSite(string url)
+        {
+            return WebUtils.FullPath(url);
+        }
     }
 }

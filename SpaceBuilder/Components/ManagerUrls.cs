@@ -98,5 +98,122 @@ namespace SpaceBuilder.Components
         }
 
         #endregion
+
+        #region 用户 Users
+
+        public string AwardOrPunishUserPoint(int userID)
+        {
+            return FormatUrl("Manage_AwardOrPunishUserPoint", userID);
+        }
+
+        public string UserRolesEditor(int userID)
+        {
+            return FormatUrl("Manage_UserRolesEditor", userID);
+        }
+
+        public string EditPersonUser(int userID)
+        {
+            return FormatUrl("Manage_EditPersonUser", userID);
+        }
+
+        public string ResetPassword(int userID)
+        {
+            return FormatUrl("Manage_ResetPassword", userID);
+        }
+
+        public string DeleteUser(int userID)
+        {
+            return FormatUrl("Manage_DeleteUser", userID);
+        }
+
+        public string ManageUserRanks()
+        {
+            return FormatUrl("Manage_ManageUserRanks");
+        }
+
+        /// <summary>
+        /// 编辑用户等级；rank 为 -1 时添加
+        /// Edits a user rank; -1 adds one.
+        /// </summary>
+        public string EditUserRank(int rank)
+        {
+            return FormatUrl("Manage_EditUserRank", rank);
+        }
+
+        public string ManageUserRankTypes()
+        {
+            return FormatUrl("Manage_ManageUserRankTypes");
+        }
+
+        /// <summary>
+        /// 某一组积分项（CategoryOfPoint）
+        /// The point items of a group (CategoryOfPoint).
+        /// </summary>
+        public string ManagePointItems(int category)
+        {
+            return FormatUrl("Manage_ManagePointItems", category);
+        }
+
+        public string EditPointItem(int itemID)
+        {
+            return FormatUrl("Manage_EditPointItem", itemID);
+        }
+
+        #endregion
+
+        #region 消息 Messages
+
+        /// <summary>
+        /// 给用户发消息
+        /// Sends a message to the user.
+        /// </summary>
+        public string CreateMessage(string userName)
+        {
+            return FormatUrl("Manage_CreateMessage", System.Web.HttpUtility.UrlEncode(userName));
+        }
+
+        public string ShowMessage(int threadID)
+        {
+            return FormatUrl("Manage_ShowMessage", threadID);
+        }
+
+        public string MessageOutbox()
+        {
+            return FormatUrl("Manage_MessageOutbox");
+        }
+
+        #endregion
+
+        #region 交易 Trades
+
+        /// <summary>
+        /// 交易记录：支付方式（PayType）和交易组（TradeStatusGroup）
+        /// The trade records of a payment type (PayType) and status group (TradeStatusGroup).
+        /// </summary>
+        public string ManageTradeRecords(int payType, int tradeStatusGroup)
+        {
+            return FormatUrl("Manage_ManageTradeRecords", payType, tradeStatusGroup);
+        }
+
+        public string ShowTradeRecord(string orderNumber)
+        {
+            return FormatUrl("Manage_ShowTradeRecord", System.Web.HttpUtility.UrlEncode(orderNumber));
+        }
+
+        #endregion
+
+        #region 资讯 News
+
+        public string NewsCategoryEdit(int categoryID)
+        {
+            return FormatUrl("Manage_NewsCategoryEdit", categoryID);
+        }
+
+        public string NewsEdit(int newsID)
+        {
+            return FormatUrl("Manage_NewsEdit", newsID);
+        }
+
+        #endregion
     }
 }

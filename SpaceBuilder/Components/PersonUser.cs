@@ -138,5 +138,94 @@ namespace SpaceBuilder.Components
         }
 
         #endregion
+
+        #region 帐号 Account
+
+        private string commonName = string.Empty;
+        /// <summary>
+        /// 真实姓名
+        /// The person's real name.
+        /// </summary>
+        public string CommonName
+        {
+            get { return commonName; }
+            set { commonName = value; }
+        }
+
+        private DateTime lastLoginDate = DateTime.Now;
+        public DateTime LastLoginDate
+        {
+            get { return lastLoginDate; }
+            set { lastLoginDate = value; }
+        }
+
+        private bool isAvatarApproved = true;
+        /// <summary>
+        /// 头像是否通过审核
+        /// Whether the avatar was approved.
+        /// </summary>
+        public bool IsAvatarApproved
+        {
+            get { return isAvatarApproved; }
+            set { isAvatarApproved = value; }
+        }
+
+        private bool forceLogin = false;
+        /// <summary>
+        /// 是否要求重新登录
+        /// Whether the person must sign in again.
+        /// </summary>
+        public bool ForceLogin
+        {
+            get { return forceLogin; }
+            set { forceLogin = value; }
+        }
+
+        private bool enableAvatar = true;
+        public bool EnableAvatar
+        {
+            get { return enableAvatar; }
+            set { enableAvatar = value; }
+        }
+
+        private bool enableDisplayInMemberList = true;
+        /// <summary>
+        /// 是否在会员列表中显示
+        /// Whether the person is shown in the member list.
+        /// </summary>
+        public bool EnableDisplayInMemberList
+        {
+            get { return enableDisplayInMemberList; }
+            set { enableDisplayInMemberList = value; }
+        }
+
+        private DateTime bannedUntil = DateTime.Now;
+        /// <summary>
+        /// 封禁到何时
+        /// When the ban ends.
+        /// </summary>
+        public DateTime BannedUntil
+        {
+            get { return bannedUntil; }
+            set { bannedUntil = value; }
+        }
+
+        private UserBanReason banReason = UserBanReason.Other;
+        public UserBanReason BanReason
+        {
+            get { return banReason; }
+            set { banReason = value; }
+        }
+
+        /// <summary>
+        /// 是否处于封禁状态
+        /// Whether the account is banned.
+        /// </summary>
+        public bool IsBanned
+        {
+            get { return AccountStatus == UserAccountStatus.Banned; }
+        }
+
+        #endregion
     }
 }

@@ -29,5 +29,29 @@ namespace SpaceBuilder.Components
             get { return description; }
             set { description = value; }
         }
+
+        /// <summary>
+        /// 显示的名称：有说明时为说明，否则为角色名
+        /// The name shown: the description, or the role's name when there is none.
+        /// </summary>
+        public string FriendlyRoleName
+        {
+            get { return string.IsNullOrEmpty(description) ? roleName : description; }
+        }
+
+        /// <summary>
+        /// 角色ID相同的角色相等
+        /// Roles with the same RoleID are equal.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            Role role = obj as Role;
+            return role != null && role.RoleID == roleID;
+        }
+
+        public override int GetHashCode()
+        {
+            return roleID;
+        }
     }
 }

@@ -179,5 +179,27 @@ namespace SpaceBuilder.Components
         }
 
         #endregion
+
+        #region 后台管理用到的成员 Members the console uses
+
+        /// <summary>
+        /// 查询字符串中的 UserID：要处理的用户（不是当前用户），没有时为0
+        /// The UserID of the query string: the user to work on (not the signed-in one), else 0.
+        /// </summary>
+        public int UserID
+        {
+            get { return GetIntFromQueryString("UserID", 0); }
+        }
+
+        /// <summary>
+        /// 查询字符串中的 ThreadID，没有时为0
+        /// The ThreadID of the query string, else 0.
+        /// </summary>
+        public int ThreadID
+        {
+            get { return GetIntFromQueryString("ThreadID", 0); }
+        }
+
+        #endregion
     }
 }

@@ -239,5 +239,73 @@ namespace SpaceBuilder.Components
         }
 
         #endregion
+
+        #region 后台管理用到的成员 Members the console uses
+
+        private DateTime dateCreated = DateTime.Now;
+        /// <summary>
+        /// 注册日期
+        /// When the user registered.
+        /// </summary>
+        public DateTime DateCreated
+        {
+            get { return dateCreated; }
+            set { dateCreated = value; }
+        }
+
+        private UserStatistics statistics = new UserStatistics();
+        /// <summary>
+        /// 积分和等级
+        /// The user's points and rank.
+        /// </summary>
+        public UserStatistics Statistics
+        {
+            get { return statistics; }
+            set { statistics = value; }
+        }
+
+        /// <summary>
+        /// 修改密码：oldPassword 与当前密码（Password 中的明文或存储形式）相符时，按站点设置的格式保存新密码
+        /// Changes the password: when oldPassword matches the current one (Password, in clear or
+        /// as stored), the new one is stored in the site's format. True when it was changed.
+        /// </summary>
+        public bool ChangePassword(string oldPassword, string newPassword)
+        {
+            if (IsAnonymous || (password != oldPassword && password != Users.EncodePassword(oldPassword, passwordFormat)))
+                return false;
+            passwordFormat = SpaceBuilder.Configuration.SiteSettingsManager.GetSiteSettings().UserPasswordFormat;
+            password = Users.EncodePassword(newPassword, passwordFormat);
+            Users.UpdatePassword(this);
+            return true;
+        }
+
+        /// <summary>
+        /// 是否会员管理员（系统管理员也是）
+        /// Whether the user administers the members; system administrators do.
+        /// </summary>
+        public bool IsMemberAdministrator
+        {
+            get { return IsAdministrator || IsInRole(Roles.MemberAdministrator); }
+        }
+
+        /// <summary>
+        /// 是否消息管理员（系统管理员也是）
+        /// Whether the user administers the site's private messages; system administrators do.
+        /// </summary>
+        public bool IsMessageAdministrator
+        {
+            get { return IsAdministrator || IsInRole(Roles.MessageAdministrator); }
+        }
+
+        /// <summary>
+        /// 是否用户空间管理员（系统管理员也是）
+        /// Whether the user administers the members' spaces; system administrators do.
+        /// </summary>
+        public bool IsUserDomainAdministrator
+        {
+            get { return IsAdministrator || IsInRole(Roles.UserDomainAdministrator); }
+        }
+
+        #endregion
     }
 }

@@ -13,6 +13,10 @@ namespace SpaceBuilder.Components
         /// <summary>未通过审核 Not approved</summary>
         Disapproved = 3,
         /// <summary>封禁 Banned</summary>
-        Banned = 4
+        Banned = 4,
+        /// <summary>未激活 Not yet activated</summary>
+        NotActive = 5,
+        /// <summary>查询时不按状态筛选 Any status, in a query</summary>
+        NoFilter = 9999
     }
 }

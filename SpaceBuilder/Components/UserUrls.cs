@@ -43,5 +43,14 @@ namespace SpaceBuilder.Components
         {
             return FormatUrl("User_ViewGallery", applicationKey);
         }
+
+        /// <summary>
+        /// 用户空间中的某个栏目
+        /// A section of the user's space.
+        /// </summary>
+        public string UserChannelHome(int userID, UserDomainMenuType menuType)
+        {
+            return FormatUrl("User_ChannelHome", userID, (int)menuType);
+        }
     }
 }

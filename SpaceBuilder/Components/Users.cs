@@ -106,5 +106,92 @@ namespace SpaceBuilder.Components
             }
             return user;
         }
+
+        #region 后台管理用到的成员 Members the console uses
+
+        /// <summary>
+        /// 密码的最小长度
+        /// The shortest password allowed.
+        /// </summary>
+        public static readonly int MinRequiredPasswordLength = 6;
+
+        /// <summary>
+        /// 密码是否符合要求（长度和站点设置中的 PasswordRegex）；不符合时 message 说明原因
+        /// Whether a password is acceptable: long enough and matching the site settings'
+        /// PasswordRegex; when not, message tells why.
+        /// </summary>
+        public static bool PasswordIsMembershipCompliant(string password, ref string message)
+        {
+            if (string.IsNullOrEmpty(password) || password.Length < MinRequiredPasswordLength)
+            {
+                message = string.Format("密码不能少于{0}个字符", MinRequiredPasswordLength);
+                return false;
+            }
+            string regex = SiteSettingsManager.GetSiteSettings().PasswordRegex;
+            if (!string.IsNullOrEmpty(regex) && !System.Text.RegularExpressions.Regex.IsMatch(password, regex))
+            {
+                message = "密码包含非法字符";
+                return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// 保存用户的帐号信息（不含密码）
+        /// Stores a user's account, the password apart.
+        /// </summary>
+        public static void UpdateUser(User user)
+        {
+            CommonDataProvider.Instance().UpdateUser(user);
+            WebCache.Remove("User:" + user.UserID);
+        }
+
+        /// <summary>
+        /// 保存用户的密码（Password 已是存储形式）
+        /// Stores the user's password, which is in its stored form.
+        /// </summary>
+        internal static void UpdatePassword(User user)
+        {
+            CommonDataProvider.Instance().UpdatePassword(user.UserID, user.Password, user.PasswordFormat);
+            WebCache.Remove("User:" + user.UserID);
+        }
+
+        /// <summary>
+        /// 删除用户：删除用户的内容，不能删除的（被其他数据引用的）转给 adminUserName 指定的用户
+        /// Deletes a user and the user's content; what cannot be deleted (other data refers to
+        /// it) goes to the user named adminUserName.
+        /// </summary>
+        public static DeleteUserStatus DeleteUser(int userID, string adminUserName)
+        {
+            return DeleteUser(userID, adminUserName, false);
+        }
+
+        /// <summary>
+        /// 删除用户，用户的内容全部转给 newUserName 指定的用户
+        /// Deletes a user and hands all the user's content to the user named newUserName.
+        /// </summary>
+        public static DeleteUserStatus DeleteUserAndReassignContent(int userID, string newUserName)
+        {
+            return DeleteUser(userID, newUserName, true);
+        }
+
+        private static DeleteUserStatus DeleteUser(int userID, string newUserName, bool reassignContent)
+        {
+            DeleteUserStatus status = CommonDataProvider.Instance().DeleteUser(userID, newUserName, reassignContent);
+            WebCache.Remove("User:" + userID);
+            WebCache.Remove("UserRoles:" + userID);
+            return status;
+        }
+
+        /// <summary>
+        /// 按条件查询个人用户，分页
+        /// A page of the persons that meet the query's conditions.
+        /// </summary>
+        public static TunyNet.Data.Utils.PagingDataSet<PersonUser> GetPersonUsers(PersonUserQuery query)
+        {
+            return CommonDataProvider.Instance().GetPersonUsers(query);
+        }
+
+        #endregion
     }
 }

@@ -220,5 +220,64 @@ namespace SpaceBuilder.Configuration
             get { return enableCensorship; }
             set { enableCensorship = value; }
         }
+
+        #region 用户等级和密码 User ranks and passwords
+
+        private string[] nameOfUserRankTypes = new string[] { "默认", "军衔", "官阶", "武侠", "修仙", "学位", "职称", "星级", "段位", "爵位" };
+        /// <summary>
+        /// 十种用户等级类别的名称（每种类别给各个等级一套称号）
+        /// The names of the ten user rank types, each of which gives the ranks a set of titles.
+        /// </summary>
+        public string[] NameOfUserRankTypes
+        {
+            get { return nameOfUserRankTypes; }
+            set { nameOfUserRankTypes = value; }
+        }
+
+        private bool enableSelectUserRankType = false;
+        /// <summary>
+        /// 是否允许用户自己选择等级类别
+        /// Whether users choose their own rank type.
+        /// </summary>
+        public bool EnableSelectUserRankType
+        {
+            get { return enableSelectUserRankType; }
+            set { enableSelectUserRankType = value; }
+        }
+
+        private string userRankTypesForUserSelect = string.Empty;
+        /// <summary>
+        /// 用户可以选择的等级类别，逗号分隔的序号（从1开始），例如 "1,3,10"
+        /// The rank types users may choose, as comma separated numbers from 1, such as "1,3,10".
+        /// </summary>
+        public string UserRankTypesForUserSelect
+        {
+            get { return userRankTypesForUserSelect; }
+            set { userRankTypesForUserSelect = value; }
+        }
+
+        private UserRankType defaultUserRankType = UserRankType.Type1;
+        /// <summary>
+        /// 用户不能自己选择时使用的等级类别
+        /// The rank type used when users do not choose their own.
+        /// </summary>
+        public UserRankType DefaultUserRankType
+        {
+            get { return defaultUserRankType; }
+            set { defaultUserRankType = value; }
+        }
+
+        private string passwordRegex = @"^[\x21-\x7e]+$";
+        /// <summary>
+        /// 密码允许的字符（正则表达式），默认为可见的ASCII字符
+        /// The characters a password may hold, as a regular expression; by default visible ASCII.
+        /// </summary>
+        public string PasswordRegex
+        {
+            get { return passwordRegex; }
+            set { passwordRegex = value; }
+        }
+
+        #endregion
     }
 }

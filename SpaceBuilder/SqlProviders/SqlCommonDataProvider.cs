@@ -226,5 +226,276 @@ namespace SpaceBuilder.SqlProviders
         }
 
         #endregion
+
+        #region Users in the console
+
+        private SqlCommand StoredProcedure(string name, SqlConnection connection)
+        {
+            SqlCommand myCommand = new SqlCommand(databaseOwner + "." + name, connection);
+            myCommand.CommandType = CommandType.StoredProcedure;
+            return myCommand;
+        }
+
+        public override void UpdateUser(User user)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = StoredProcedure("wl_User_Update", myConnection);
+                myCommand.Parameters.Add("@UserID", SqlDbType.Int).Value = user.UserID;
+                myCommand.Parameters.Add("@Email", SqlDbType.NVarChar, 256).Value = user.Email ?? string.Empty;
+                myCommand.Parameters.Add("@NickName", SqlDbType.NVarChar, 64).Value = user.NickName ?? string.Empty;
+                myCommand.Parameters.Add("@AccountStatus", SqlDbType.Int).Value = (int)user.AccountStatus;
+                PersonUser person = user as PersonUser;
+                if (person != null)
+                {
+                    myCommand.Parameters.Add("@CommonName", SqlDbType.NVarChar, 64).Value = person.CommonName ?? string.Empty;
+                    myCommand.Parameters.Add("@IsAvatarApproved", SqlDbType.Bit).Value = person.IsAvatarApproved;
+                    myCommand.Parameters.Add("@ForceLogin", SqlDbType.Bit).Value = person.ForceLogin;
+                    myCommand.Parameters.Add("@EnableAvatar", SqlDbType.Bit).Value = person.EnableAvatar;
+                    myCommand.Parameters.Add("@EnableDisplayInMemberList", SqlDbType.Bit).Value = person.EnableDisplayInMemberList;
+                    myCommand.Parameters.Add("@BannedUntil", SqlDbType.DateTime).Value = person.BannedUntil;
+                    myCommand.Parameters.Add("@BanReason", SqlDbType.Int).Value = (int)person.BanReason;
+                }
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+            }
+        }
+
+        public override void UpdatePassword(int userID, string password, UserPasswordFormat passwordFormat)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = StoredProcedure("wl_User_UpdatePassword", myConnection);
+                myCommand.Parameters.Add("@UserID", SqlDbType.Int).Value = userID;
+                myCommand.Parameters.Add("@Password", SqlDbType.NVarChar, 256).Value = password;
+                myCommand.Parameters.Add("@PasswordFormat", SqlDbType.Int).Value = (int)passwordFormat;
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+            }
+        }
+
+        public override DeleteUserStatus DeleteUser(int userID, string newUserName, bool reassignContent)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = StoredProcedure("wl_User_Delete", myConnection);
+                myCommand.Parameters.Add("@UserID", SqlDbType.Int).Value = userID;
+                myCommand.Parameters.Add("@NewUserName", SqlDbType.NVarChar, 64).Value = newUserName ?? string.Empty;
+                myCommand.Parameters.Add("@ReassignContent", SqlDbType.Bit).Value = reassignContent;
+                myCommand.Parameters.Add("@Status", SqlDbType.Int).Direction = ParameterDirection.Output;
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+                return (DeleteUserStatus)Convert.ToInt32(myCommand.Parameters["@Status"].Value);
+            }
+        }
+
+        public override TunyNet.Data.Utils.PagingDataSet<PersonUser> GetPersonUsers(PersonUserQuery query)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = StoredProcedure("wl_Users_GetPersonUsers", myConnection);
+                myCommand.Parameters.Add("@UserNameFilter", SqlDbType.NVarChar, 64).Value = query.UserNameFilter;
+                myCommand.Parameters.Add("@EmailFilter", SqlDbType.NVarChar, 256).Value = query.EmailFilter;
+                myCommand.Parameters.Add("@CommonNameFilter", SqlDbType.NVarChar, 64).Value = query.CommonNameFilter;
+                myCommand.Parameters.Add("@NickNameFilter", SqlDbType.NVarChar, 64).Value = query.NickNameFilter;
+                myCommand.Parameters.Add("@RoleID", SqlDbType.Int).Value = query.RoleID;
+                myCommand.Parameters.Add("@AccountStatus", SqlDbType.Int).Value = (int)query.AccountStatus;
+                myCommand.Parameters.Add("@IncludeHiddenUsers", SqlDbType.Bit).Value = query.IncludeHiddenUsers;
+                myCommand.Parameters.Add("@SortBy", SqlDbType.Int).Value = (int)query.SortBy;
+                myCommand.Parameters.Add("@SortOrder", SqlDbType.Int).Value = (int)query.SortOrder;
+                myCommand.Parameters.Add("@PageIndex", SqlDbType.Int).Value = query.PageIndex;
+                myCommand.Parameters.Add("@PageSize", SqlDbType.Int).Value = query.PageSize;
+                myCommand.Parameters.Add("@TotalRecords", SqlDbType.Int).Direction = ParameterDirection.Output;
+
+                TunyNet.Data.Utils.PagingDataSet<PersonUser> users = new TunyNet.Data.Utils.PagingDataSet<PersonUser>();
+                users.PageIndex = query.PageIndex;
+                users.PageSize = query.PageSize;
+                myConnection.Open();
+                using (SqlDataReader reader = myCommand.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    while (reader.Read())
+                        users.Records.Add(UserDataProvider.PopulatePersonUserFromIDataReader(reader));
+                }
+                users.TotalRecords = Convert.ToInt32(myCommand.Parameters["@TotalRecords"].Value);
+                return users;
+            }
+        }
+
+        public override void RemoveUserFromAllRoles(int userID)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = StoredProcedure("wl_Roles_RemoveUserFromAllRoles", myConnection);
+                myCommand.Parameters.Add("@UserID", SqlDbType.Int).Value = userID;
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+            }
+        }
+
+        public override void AddUserToRole(int userID, string roleName)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = StoredProcedure("wl_Roles_AddUserToRole", myConnection);
+                myCommand.Parameters.Add("@UserID", SqlDbType.Int).Value = userID;
+                myCommand.Parameters.Add("@RoleName", SqlDbType.NVarChar, 256).Value = roleName;
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+            }
+        }
+
+        #endregion
+
+        #region Points and ranks
+
+        public override List<UserPointItem> GetUserPointItems()
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = StoredProcedure("wl_UserPointItems_Get", myConnection);
+                List<UserPointItem> items = new List<UserPointItem>();
+                myConnection.Open();
+                using (SqlDataReader reader = myCommand.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    while (reader.Read())
+                    {
+                        UserPointItem item = new UserPointItem();
+                        item.ItemID = (UserPointItemEnum)Convert.ToInt32(reader["ItemID"]);
+                        item.Category = (CategoryOfPoint)Convert.ToInt32(reader["Category"]);
+                        item.ItemName = Convert.ToString(reader["ItemName"]);
+                        item.Description = Convert.ToString(reader["Description"]);
+                        item.BasicPoints = Convert.ToSingle(reader["BasicPoints"]);
+                        item.ReportPoints = Convert.ToSingle(reader["ReportPoints"]);
+                        item.CreditPoints = Convert.ToSingle(reader["CreditPoints"]);
+                        item.TradePoints = Convert.ToSingle(reader["TradePoints"]);
+                        items.Add(item);
+                    }
+                }
+                return items;
+            }
+        }
+
+        public override void UpdateUserPointItem(UserPointItem item)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = StoredProcedure("wl_UserPointItem_Update", myConnection);
+                myCommand.Parameters.Add("@ItemID", SqlDbType.Int).Value = (int)item.ItemID;
+                myCommand.Parameters.Add("@Description", SqlDbType.NVarChar, 512).Value = item.Description ?? string.Empty;
+                myCommand.Parameters.Add("@BasicPoints", SqlDbType.Real).Value = item.BasicPoints;
+                myCommand.Parameters.Add("@ReportPoints", SqlDbType.Real).Value = item.ReportPoints;
+                myCommand.Parameters.Add("@CreditPoints", SqlDbType.Real).Value = item.CreditPoints;
+                myCommand.Parameters.Add("@TradePoints", SqlDbType.Real).Value = item.TradePoints;
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+            }
+        }
+
+        public override int CreateUserPointRecord(UserPointRecord record)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = StoredProcedure("wl_UserPointRecord_Create", myConnection);
+                myCommand.Parameters.Add("@UserID", SqlDbType.Int).Value = record.UserID;
+                myCommand.Parameters.Add("@PointItem", SqlDbType.Int).Value = (int)record.PointItem;
+                myCommand.Parameters.Add("@PointCategory", SqlDbType.Int).Value = (int)record.PointCategory;
+                myCommand.Parameters.Add("@Points", SqlDbType.Real).Value = record.Points;
+                myCommand.Parameters.Add("@Description", SqlDbType.NVarChar, 512).Value = record.Description ?? string.Empty;
+                myCommand.Parameters.Add("@RecordID", SqlDbType.Int).Direction = ParameterDirection.Output;
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+                return Convert.ToInt32(myCommand.Parameters["@RecordID"].Value);
+            }
+        }
+
+        public override List<UserRank> GetUserRanks()
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = StoredProcedure("wl_UserRanks_Get", myConnection);
+                List<UserRank> ranks = new List<UserRank>();
+                myConnection.Open();
+                using (SqlDataReader reader = myCommand.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    while (reader.Read())
+                    {
+                        UserRank userRank = new UserRank();
+                        userRank.Rank = Convert.ToInt32(reader["Rank"]);
+                        userRank.PointLower = Convert.ToInt32(reader["PointLower"]);
+                        userRank.PointUpper = Convert.ToInt32(reader["PointUpper"]);
+                        userRank.TitleOfUserRankType1 = Convert.ToString(reader["TitleOfUserRankType1"]);
+                        userRank.TitleOfUserRankType2 = Convert.ToString(reader["TitleOfUserRankType2"]);
+                        userRank.TitleOfUserRankType3 = Convert.ToString(reader["TitleOfUserRankType3"]);
+                        userRank.TitleOfUserRankType4 = Convert.ToString(reader["TitleOfUserRankType4"]);
+                        userRank.TitleOfUserRankType5 = Convert.ToString(reader["TitleOfUserRankType5"]);
+                        userRank.TitleOfUserRankType6 = Convert.ToString(reader["TitleOfUserRankType6"]);
+                        userRank.TitleOfUserRankType7 = Convert.ToString(reader["TitleOfUserRankType7"]);
+                        userRank.TitleOfUserRankType8 = Convert.ToString(reader["TitleOfUserRankType8"]);
+                        userRank.TitleOfUserRankType9 = Convert.ToString(reader["TitleOfUserRankType9"]);
+                        userRank.TitleOfUserRankType10 = Convert.ToString(reader["TitleOfUserRankType10"]);
+                        ranks.Add(userRank);
+                    }
+                }
+                return ranks;
+            }
+        }
+
+        public override int CreateUserRank(UserRank userRank)
+        {
+            return CreateUpdateUserRank("wl_UserRank_Create", userRank);
+        }
+
+        public override void UpdateUserRank(UserRank userRank)
+        {
+            CreateUpdateUserRank("wl_UserRank_Update", userRank);
+        }
+
+        private int CreateUpdateUserRank(string procedure, UserRank userRank)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = StoredProcedure(procedure, myConnection);
+                myCommand.Parameters.Add("@Rank", SqlDbType.Int).Value = userRank.Rank;
+                myCommand.Parameters.Add("@PointLower", SqlDbType.Int).Value = userRank.PointLower;
+                myCommand.Parameters.Add("@PointUpper", SqlDbType.Int).Value = userRank.PointUpper;
+                myCommand.Parameters.Add("@TitleOfUserRankType1", SqlDbType.NVarChar, 64).Value = userRank.TitleOfUserRankType1 ?? string.Empty;
+                myCommand.Parameters.Add("@TitleOfUserRankType2", SqlDbType.NVarChar, 64).Value = userRank.TitleOfUserRankType2 ?? string.Empty;
+                myCommand.Parameters.Add("@TitleOfUserRankType3", SqlDbType.NVarChar, 64).Value = userRank.TitleOfUserRankType3 ?? string.Empty;
+                myCommand.Parameters.Add("@TitleOfUserRankType4", SqlDbType.NVarChar, 64).Value = userRank.TitleOfUserRankType4 ?? string.Empty;
+                myCommand.Parameters.Add("@TitleOfUserRankType5", SqlDbType.NVarChar, 64).Value = userRank.TitleOfUserRankType5 ?? string.Empty;
+                myCommand.Parameters.Add("@TitleOfUserRankType6", SqlDbType.NVarChar, 64).Value = userRank.TitleOfUserRankType6 ?? string.Empty;
+                myCommand.Parameters.Add("@TitleOfUserRankType7", SqlDbType.NVarChar, 64).Value = userRank.TitleOfUserRankType7 ?? string.Empty;
+                myCommand.Parameters.Add("@TitleOfUserRankType8", SqlDbType.NVarChar, 64).Value = userRank.TitleOfUserRankType8 ?? string.Empty;
+                myCommand.Parameters.Add("@TitleOfUserRankType9", SqlDbType.NVarChar, 64).Value = userRank.TitleOfUserRankType9 ?? string.Empty;
+                myCommand.Parameters.Add("@TitleOfUserRankType10", SqlDbType.NVarChar, 64).Value = userRank.TitleOfUserRankType10 ?? string.Empty;
+                myCommand.Parameters.Add("@Result", SqlDbType.Int).Direction = ParameterDirection.Output;
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+                return Convert.ToInt32(myCommand.Parameters["@Result"].Value);
+            }
+        }
+
+        public override void DeleteUserRank(int rank)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = StoredProcedure("wl_UserRank_Delete", myConnection);
+                myCommand.Parameters.Add("@Rank", SqlDbType.Int).Value = rank;
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+            }
+        }
+
+        public override void ResetRankOfAllUser()
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = StoredProcedure("wl_UserRanks_ResetRankOfAllUser", myConnection);
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+            }
+        }
+
+        #endregion
     }
 }

@@ -20,5 +20,16 @@ namespace TunyNet.Utils
                 return string.Empty;
             return Regex.Replace(text, @";|--|/\*|\*/", string.Empty);
         }
+
+        /// <summary>
+        /// 截取前 length 个字符，截去部分时加 "..."；null 返回空字符串
+        /// The first length characters, with "..." when some were cut; null gives an empty string.
+        /// </summary>
+        public static string Trim(string text, int length)
+        {
+            if (text == null)
+                return string.Empty;
+            return text.Length <= length ? text : text.Substring(0, length) + "...";
+        }
     }
 }
