@@ -1,0 +1,40 @@
+using System;
+
+namespace SpaceBuilder.PrivateMessages.Components
+{
+    /// <summary>
+    /// 收件箱的查询
+    /// A query of an inbox.
+    /// </summary>
+    public class PrivateMessageInboxItemQuery
+    {
+        private int userID;
+        /// <summary>
+        /// 信箱的主人；-102 为客服（后台）
+        /// Whose box it is; -102 is the site's service (the console).
+        /// </summary>
+        public int UserID
+        {
+            get { return userID; }
+            set { userID = value; }
+        }
+
+        private int pageIndex = 0;
+        /// <summary>
+        /// 页次，从0开始
+        /// The page, from 0.
+        /// </summary>
+        public int PageIndex
+        {
+            get { return pageIndex; }
+            set { pageIndex = value; }
+        }
+
+        private int pageSize = 20;
+        public int PageSize
+        {
+            get { return pageSize; }
+            set { pageSize = value; }
+        }
+    }
+}
