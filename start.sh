@@ -57,6 +57,12 @@ nohup python3 stubs/PingReceiver/ping_receiver.py "$PING_PORT" "$RUN/pings.log" 
     > "$RUN/pingreceiver.log" 2>&1 & echo $! > "$RUN/pingreceiver.pid"
 wait_port "$PING_PORT" "The ping receiver"
 
+# The stand-in for the payment services' gateway (stubs/PayGateway)
+PAY_PORT=$(sed -n 's/.*<Pay gateway="http:\/\/127\.0\.0\.1:\([0-9]*\)\/.*/\1/p' Web/TunyNet.config)
+nohup python3 stubs/PayGateway/pay_gateway.py "$PAY_PORT" "$RUN/payments.log" \
+    > "$RUN/paygateway.log" 2>&1 & echo $! > "$RUN/paygateway.pid"
+wait_port "$PAY_PORT" "The payment gateway stand-in"
+
 # The web application under Mono's FastCGI server
 nohup fastcgi-mono-server4 --applications=/:"$ROOT/Web" --socket=tcp:127.0.0.1:"$FASTCGI_PORT" \
     > "$RUN/fastcgi.log" 2>&1 & echo $! > "$RUN/fastcgi.pid"
