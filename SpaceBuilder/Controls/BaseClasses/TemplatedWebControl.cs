@@ -134,5 +134,16 @@ namespace SpaceBuilder.Controls.BaseClasses
         }
 
         #endregion
+
+        /// <summary>
+        /// 绑定前先取得皮肤中的控件（子类常在 OnLoad 中直接调用 DataBind）
+        /// Looks up the skin's controls before binding, as subclasses often call DataBind straight
+        /// from OnLoad.
+        /// </summary>
+        public override void DataBind()
+        {
+            this.EnsureChildControls();
+            base.DataBind();
+        }
     }
 }
