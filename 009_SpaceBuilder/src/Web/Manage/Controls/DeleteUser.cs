@@ -75,7 +75,7 @@ namespace SpaceBuilder.Web.Manage.Controls
             if (u == null || u.IsAnonymous)
             {
                 statusMessage.Visible = true;
-                statusMessage.MessageType = StatusMessageType.Erro;
+                statusMessage.MessageType = StatusMessageType.Error;
                 statusMessage.Text = "待删除的用户不存在！";
                 deleteButton.Enabled = false;
                 return;
@@ -104,7 +104,7 @@ namespace SpaceBuilder.Web.Manage.Controls
                 if (ValueHelper.IsNullOrEmpty(reassignUserName.Text))
                 {
                     statusMessage.Visible = true;
-                    statusMessage.MessageType = StatusMessageType.Erro;
+                    statusMessage.MessageType = StatusMessageType.Error;
                     statusMessage.Text = "请填写待删除用户的内容要转给哪个用户";
                     return;
                 }
@@ -118,7 +118,7 @@ namespace SpaceBuilder.Web.Manage.Controls
                 if (ValueHelper.IsNullOrEmpty(adminUserName.Text))
                 {
                     statusMessage.Visible = true;
-                    statusMessage.MessageType = StatusMessageType.Erro;
+                    statusMessage.MessageType = StatusMessageType.Error;
                     statusMessage.Text = "请填写待删除用户不能删除的内容要转给哪个用户";
                     return;
                 }
@@ -135,17 +135,17 @@ namespace SpaceBuilder.Web.Manage.Controls
                     break;
                 case DeleteUserStatus.UserDoesnotExist:
                     statusMessage.Visible = true;
-                    statusMessage.MessageType = StatusMessageType.Erro;
+                    statusMessage.MessageType = StatusMessageType.Error;
                     statusMessage.Text = "待删除的用户不存在";
                     break;
                 case DeleteUserStatus.NewUserDoesnotExist:
                     statusMessage.Visible = true;
-                    statusMessage.MessageType = StatusMessageType.Erro;
+                    statusMessage.MessageType = StatusMessageType.Error;
                     statusMessage.Text = "指定接管待删除用户内容的用户不存在";
                     break;
                 case DeleteUserStatus.UnKnownError:
                     statusMessage.Visible = true;
-                    statusMessage.MessageType = StatusMessageType.Erro;
+                    statusMessage.MessageType = StatusMessageType.Error;
                     statusMessage.Text = "发生未知错误";
                     break;
             }

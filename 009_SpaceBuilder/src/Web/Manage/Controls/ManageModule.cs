@@ -8,6 +8,7 @@ using SpaceBuilder.Utils;
 using SpaceBuilder.Components;
 using SpaceBuilder.Controls;
 using SpaceBuilder.Controls.Utils;
+using SpaceBuilder.Controls.Editor;
 
 namespace SpaceBuilder.Web.Manage.Controls
 {
@@ -83,9 +84,10 @@ namespace SpaceBuilder.Web.Manage.Controls
             //----------------------------------------------------
 
             PersonUserQuery query = new PersonUserQuery();
+            // mended: NoFilter was set after the query string was read and so dropped the status searched for
+            query.AccountStatus = UserAccountStatus.NoFilter;
             query.ConvertFromQueryString();
             query.IncludeHiddenUsers = true;
-            query.AccountStatus = UserAccountStatus.NoFilter;
             query.ReturnUserStatistics = true;
             query.PageSize = displayItemCount;
             query.PageIndex = pager.PageIndex;
@@ -155,7 +157,7 @@ namespace SpaceBuilder.Web.Manage.Controls
                                 case UserAccountStatus.ApprovalPending:
                                     AccountStatus.Text = ResourceManager.GetString("AccountStatus_ApprovalPending");
                                     break;
-                                case UserAccountStatus.Approved:
+                                case UserAccountStatus.Normal:
                                     AccountStatus.Text = ResourceManager.GetString("AccountStatus_Approved");
                                     break;
                                 case UserAccountStatus.Banned:

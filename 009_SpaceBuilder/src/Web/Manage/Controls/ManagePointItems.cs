@@ -7,13 +7,11 @@ using SpaceBuilder.Communications.Components;
 using SpaceBuilder.Controls.Editor;
 using SpaceBuilder.Posts;
 using SpaceBuilder.Posts.Permissions;
-using SpaceBuilder.Posts.UI;
 using TunyNet.Data.Utils;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using TunyNet.Web.UI;
-using SpaceBuilder.Web.Controls;
 
 namespace SpaceBuilder.Web.Manage.Controls
 {

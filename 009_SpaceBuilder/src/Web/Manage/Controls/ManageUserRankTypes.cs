@@ -8,23 +8,16 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 
 using TunyNet.Utils;
-using TunyNet.Framework;
 using SpaceBuilder.Configuration;
 using SpaceBuilder.Components;
 using SpaceBuilder.Posts;
-using SpaceBuilder.Posts.Routing;
 using SpaceBuilder.Posts.Permissions;
 using SpaceBuilder.Communications;
 using SpaceBuilder.Forums;
-using SpaceBuilder.Forums.Permissions;
 using SpaceBuilder.Forums.Components;
-using SpaceBuilder.Forums.Routing;
-using SpaceBuilder.Forums.Handlers;
-using SpaceBuilder.Communications.Messages;
 using SpaceBuilder.Controls.Utils;
 using SpaceBuilder.Controls;
 
-using TemplateBase=SpaceBuilder.Controls.Skins.BaseTemplateControl;
 
 namespace SpaceBuilder.Web.Manage.Controls
 {

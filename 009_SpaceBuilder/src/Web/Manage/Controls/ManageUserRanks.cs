@@ -6,7 +6,6 @@ using System.Web.UI.WebControls;
 using SpaceBuilder.Configuration;
 using SpaceBuilder.Components;
 using SpaceBuilder.Controls.Utils;
-using SpaceBuilder.Members;
 using SpaceBuilder.Posts;
 using SpaceBuilder.Posts.Components;
 using SpaceBuilder.Forums;

@@ -195,7 +195,7 @@ namespace SpaceBuilder.Web.Manage.Controls
 
 					// System messages get no reply button; the button stays however the skin
 					// declares it.
-					if ( item.MessageType != PrivateMessageType.System )
+					if ( item.MessageType != PrivateMessageType.SystemMessage )
 					{
 
 						ImageButton replyButton = e.Item.FindControl( "ReplyButton" ) as ImageButton;

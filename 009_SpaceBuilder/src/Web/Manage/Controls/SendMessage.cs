@@ -2,7 +2,7 @@ using System;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using SpaceBuilder.Common;
+using SpaceBuilder.Controls.Editor;
 using SpaceBuilder.Controls;
 using SpaceBuilder.Components;
 using TunyNet.Web;

@@ -8,7 +8,6 @@ namespace SpaceBuilder.Web.Manage.Controls {
 	using SpaceBuilder.Pay.Account;
 using SpaceBuilder.Components;
 using SpaceBuilder.Controls.Utils;
-using SpaceBuilder.AbstractFactory;
 using System.Web.UI.HtmlControls;
 using SpaceBuilder.Utils;
 using TunyNet.Utils;

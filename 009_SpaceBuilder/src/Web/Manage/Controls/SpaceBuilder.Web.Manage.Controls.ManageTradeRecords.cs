@@ -225,6 +225,8 @@ namespace SpaceBuilder.Web.Manage.Controls
 
             query.PayType = PayType;
             query.TradeStatusGroup = TradeStatusGroup;
+            // mended: the page index was never passed on, so every page showed the first
+            query.PageIndex = pager.PageIndex;
 
             #region 设置分页标题
 
@@ -392,7 +394,7 @@ namespace SpaceBuilder.Web.Manage.Controls
 
                     // The pay link is shown only for pending goods purchases; for every other row
                     // it keeps whatever visibility the skin gives it.
-                    if (record.TradeStatus == TradeStatus.Pending && record.TradeType==TradeType.BuyGoods)
+                    if (record.TradeStatus == TradeStatus.WaitBuyerPay && record.TradeType==TradeType.BuyGoods)
                     {
                         HyperLink payButton = e.Item.FindControl("PayButton") as HyperLink;
                         if (payButton != null)
