@@ -1,0 +1,12 @@
+<%@ Page Language="C#" ValidateRequest="false" %>
+<%@ Register TagPrefix="SB" Namespace="SpaceBuilder.Controls" Assembly="SpaceBuilder" %>
+<%@ Register TagPrefix="SB" Namespace="SpaceBuilder.Web.Manage.Controls" Assembly="SpaceBuilder" %>
+<!DOCTYPE html>
+<html>
+<head><SB:Header runat="server" /></head>
+<body>
+<form runat="server">
+<SB:SendMessage runat="server" />
+</form>
+</body>
+</html>
