@@ -40,22 +40,74 @@ namespace SpaceBuilder.Tests
         }
 
         /// <summary>
-        /// Posts the current page's form back: its hidden and text fields, the given values (by the
-        /// end of each field's name) and the button that was pressed.
+        /// Posts the current page's form back: the fields a browser posts, the given values (by the
+        /// end of each field's name) and the button or link button that was pressed.
         /// </summary>
         public string PostBack(string button, params string[] values)
+        {
+            Dictionary<string, string> form = Form(values);
+            if (Regex.IsMatch(Html, "name=\"[^\"]*\\$" + Regex.Escape(button) + "\""))
+                form[FieldName(button)] = "";
+            else
+                form["__EVENTTARGET"] = Target(button);
+            return Post(form);
+        }
+
+        /// <summary>
+        /// Posts the current page's form back as a browser does for a link button, a pager or a
+        /// list that posts back when changed: the control whose name ends with $target raises its
+        /// event with the argument.
+        /// </summary>
+        public string PostBackEvent(string target, string argument, params string[] values)
+        {
+            Dictionary<string, string> form = Form(values);
+            form["__EVENTTARGET"] = Target(target);
+            form["__EVENTARGUMENT"] = argument;
+            return Post(form);
+        }
+
+        /// <summary>
+        /// The fields a browser posts: hidden, text and password fields, checked boxes, the
+        /// selected options and the text areas; then the given values (by the end of each
+        /// field's name).
+        /// </summary>
+        private Dictionary<string, string> Form(string[] values)
         {
             Dictionary<string, string> form = new Dictionary<string, string>();
             foreach (Match m in Regex.Matches(Html, "<input[^>]*>"))
             {
                 string name = Attribute(m.Value, "name"), type = Attribute(m.Value, "type");
-                if (name != null && (type == "hidden" || type == "text" || type == "password"))
+                if (name == null || m.Value.Contains("disabled="))
+                    continue;
+                if (type == "hidden" || type == "text" || type == "password")
                     form[name] = WebUtility.HtmlDecode(Attribute(m.Value, "value") ?? "");
+                else if ((type == "radio" || type == "checkbox") && m.Value.Contains("checked="))
+                    form[name] = WebUtility.HtmlDecode(Attribute(m.Value, "value") ?? "on");
             }
+            foreach (Match m in Regex.Matches(Html, "<select[^>]*name=\"([^\"]*)\"([^>]*)>(.*?)</select>", RegexOptions.Singleline))
+            {
+                Match option = Regex.Match(m.Groups[3].Value, "<option selected=\"selected\" value=\"([^\"]*)\"");
+                if (!option.Success)
+                    option = Regex.Match(m.Groups[3].Value, "<option[^>]*value=\"([^\"]*)\"");
+                if (option.Success && !m.Groups[2].Value.Contains("multiple") && !m.Groups[2].Value.Contains("disabled="))
+                    form[m.Groups[1].Value] = WebUtility.HtmlDecode(option.Groups[1].Value);
+            }
+            foreach (Match m in Regex.Matches(Html, "<textarea[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</textarea>", RegexOptions.Singleline))
+                form[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value.TrimStart('\r', '\n'));
             for (int i = 0; i < values.Length; i += 2)
                 form[FieldName(values[i])] = values[i + 1];
-            string buttonName = FieldName(button);
-            form[buttonName] = "";
+            return form;
+        }
+
+        /// <summary>The name a postback script gives the control whose name ends with $id, else its field's name.</summary>
+        private string Target(string id)
+        {
+            Match m = Regex.Match(Html, "__doPostBack\\((?:&#39;|')([^&']*\\$" + Regex.Escape(id) + ")(?:&#39;|')");
+            return m.Success ? m.Groups[1].Value : FieldName(id);
+        }
+
+        private string Post(Dictionary<string, string> form)
+        {
             string action = WebUtility.HtmlDecode(Regex.Match(Html, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value);
             HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, new Uri(Url, action));
             request.Content = new FormUrlEncodedContent(form);

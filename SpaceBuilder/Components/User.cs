@@ -122,12 +122,13 @@ namespace SpaceBuilder.Components
         }
 
         /// <summary>
-        /// 是否可以进入后台管理
-        /// Whether the user may enter the administration console.
+        /// 是否可以进入后台管理（会员和消息管理员也可以）
+        /// Whether the user may enter the administration console; the member and message
+        /// administrators may too.
         /// </summary>
         public bool AllowViewControlPanel
         {
-            get { return IsAdministrator || IsBlogAdministrator; }
+            get { return IsAdministrator || IsBlogAdministrator || IsMemberAdministrator || IsMessageAdministrator; }
         }
 
         /// <summary>
