@@ -122,12 +122,13 @@ namespace SpaceBuilder.Components
         }
 
         /// <summary>
-        /// 是否可以进入后台管理
-        /// Whether the user may enter the administration console.
+        /// 是否可以进入后台管理（会员和消息管理员也可以）
+        /// Whether the user may enter the administration console; the member and message
+        /// administrators may too.
         /// </summary>
         public bool AllowViewControlPanel
         {
-            get { return IsAdministrator || IsBlogAdministrator; }
+            get { return IsAdministrator || IsBlogAdministrator || IsMemberAdministrator || IsMessageAdministrator; }
         }
 
         /// <summary>
@@ -240,15 +241,70 @@ namespace SpaceBuilder.Components
 
         #endregion
 
-        #region 用户空间 User domains
+        #region 后台管理用到的成员 Members the console uses
+
+        private DateTime dateCreated = DateTime.Now;
+        /// <summary>
+        /// 注册日期
+        /// When the user registered.
+        /// </summary>
+        public DateTime DateCreated
+        {
+            get { return dateCreated; }
+            set { dateCreated = value; }
+        }
+
+        private UserStatistics statistics = new UserStatistics();
+        /// <summary>
+        /// 积分和等级
+        /// The user's points and rank.
+        /// </summary>
+        public UserStatistics Statistics
+        {
+            get { return statistics; }
+            set { statistics = value; }
+        }
 
         /// <summary>
-        /// 是否用户空间管理员：系统管理员
-        /// Whether the user administers the users' domains: the system administrators do.
+        /// 修改密码：oldPassword 与当前密码（Password 中的明文或存储形式）相符时，按站点设置的格式保存新密码
+        /// Changes the password: when oldPassword matches the current one (Password, in clear or
+        /// as stored), the new one is stored in the site's format. True when it was changed.
+        /// </summary>
+        public bool ChangePassword(string oldPassword, string newPassword)
+        {
+            if (IsAnonymous || (password != oldPassword && password != Users.EncodePassword(oldPassword, passwordFormat)))
+                return false;
+            passwordFormat = SpaceBuilder.Configuration.SiteSettingsManager.GetSiteSettings().UserPasswordFormat;
+            password = Users.EncodePassword(newPassword, passwordFormat);
+            Users.UpdatePassword(this);
+            return true;
+        }
+
+        /// <summary>
+        /// 是否会员管理员（系统管理员也是）
+        /// Whether the user administers the members; system administrators do.
+        /// </summary>
+        public bool IsMemberAdministrator
+        {
+            get { return IsAdministrator || IsInRole(Roles.MemberAdministrator); }
+        }
+
+        /// <summary>
+        /// 是否消息管理员（系统管理员也是）
+        /// Whether the user administers the site's private messages; system administrators do.
+        /// </summary>
+        public bool IsMessageAdministrator
+        {
+            get { return IsAdministrator || IsInRole(Roles.MessageAdministrator); }
+        }
+
+        /// <summary>
+        /// 是否用户空间管理员（系统管理员也是）
+        /// Whether the user administers the members' spaces; system administrators do.
         /// </summary>
         public bool IsUserDomainAdministrator
         {
-            get { return IsAdministrator; }
+            get { return IsAdministrator || IsInRole(Roles.UserDomainAdministrator); }
         }
 
         /// <summary>
@@ -261,23 +317,13 @@ namespace SpaceBuilder.Components
             return false;
         }
 
-        private UserStatistics statistics = new UserStatistics();
-        /// <summary>
-        /// 用户的统计（等级）
-        /// The user's statistics: the rank.
-        /// </summary>
-        public UserStatistics Statistics
-        {
-            get { return statistics; }
-        }
-
         /// <summary>
         /// 等级的名称，例如 "0级"
         /// The rank's name, such as "0级".
         /// </summary>
         public string RankName
         {
-            get { return string.Format("{0}级", statistics.Rank); }
+            get { return string.Format("{0}级", Statistics.Rank); }
         }
 
         #endregion

@@ -12,6 +12,12 @@ namespace SpaceBuilder.Components
         /// <summary>活动 Events</summary>
         Events = 1,
         Event = Events,
-        MyEvents = Events
+        MyEvents = Events,
+
+        /// <summary>博客 The blog</summary>
+        Blog = 2,
+
+        /// <summary>站内短消息 Private messages</summary>
+        PrivateMessage = 3
     }
 }

@@ -79,7 +79,16 @@ namespace SpaceBuilder.Utils
         /// </summary>
         public static string FormatDate(DateTime date)
         {
-            return date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+            return FormatDate(date, false);
+        }
+
+        /// <summary>
+        /// 日期，showTime 时带时间，例如 2009-03-01 08:30
+        /// A date, with the time when showTime, such as 2009-03-01 08:30.
+        /// </summary>
+        public static string FormatDate(DateTime date, bool showTime)
+        {
+            return date.ToString(showTime ? "yyyy-MM-dd HH:mm" : "yyyy-MM-dd", CultureInfo.InvariantCulture);
         }
 
         /// <summary>
