@@ -6,5 +6,6 @@
 <h1><%= SpaceBuilder.Components.Globals.SiteName %></h1>
 <a href="Manage/Login.aspx">后台管理</a>
 <a href="Events/Default.aspx">活动</a>
+<a href="Clubs/ClubHome.aspx">圈子</a>
 </body>
 </html>

@@ -2,7 +2,7 @@
 -- Clubs: the clubs, their members and their categories, and the stored procedures that
 -- SqlClubDataProvider calls. Values are those of SpaceBuilder.Clubs.Components: Secrecy
 -- (ClubSecrecyType) 0 public, 1 half open, 2 private; ClubStatus 0 requested, 1 approved,
--- 2 unapproved, 3 locked; ForumGroupOption 0 none, 1 club only, 2 club and forum group, 3 forum
+-- 11 unapproved, 21 locked; ForumGroupOption 0 none, 1 club only, 2 club and forum group, 3 forum
 -- group only; ClubRole 1 member, 2 assistant, 3 owner; a member's Status 0 waiting, 1 approved.
 
 create table if not exists dbo.wl_ClubCategories (

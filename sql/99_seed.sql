@@ -78,3 +78,14 @@ insert into dbo.wl_EventCategories (ParentID, CategoryName, DisplayOrder)
 select P.CategoryID, '登山', 1 from dbo.wl_EventCategories P
 where P.ParentID = 0 and P.CategoryName = '户外'
   and not exists (select 1 from dbo.wl_EventCategories C where C.ParentID = P.CategoryID and C.CategoryName = '登山');
+
+-- 圈子类别：没有类别就不能创建圈子（由后台管理）；摄影在兴趣之下
+-- Club categories: no club can be created without one (the console manages them); 摄影
+-- (photography) sits under 兴趣 (hobbies).
+insert into dbo.wl_ClubCategories (ParentID, CategoryName, DisplayOrder)
+select 0, v.name, v.ord from (values ('兴趣', 1), ('地方', 2)) v(name, ord)
+where not exists (select 1 from dbo.wl_ClubCategories C where C.ParentID = 0 and C.CategoryName = v.name);
+insert into dbo.wl_ClubCategories (ParentID, CategoryName, DisplayOrder)
+select P.CategoryID, '摄影', 1 from dbo.wl_ClubCategories P
+where P.ParentID = 0 and P.CategoryName = '兴趣'
+  and not exists (select 1 from dbo.wl_ClubCategories C where C.ParentID = P.CategoryID and C.CategoryName = '摄影');

@@ -1,5 +1,4 @@
 using TunyNet.Utils;
-using TunyNet.Utils.NVCollection;
 using System;
 using System.Web;
 using System.Web.UI;

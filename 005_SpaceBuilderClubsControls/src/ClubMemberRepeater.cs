@@ -88,7 +88,7 @@ namespace SpaceBuilder.Clubs.Controls
             set { this.sortBy = value; }
         }
 
-        private SortOrder sortOrder = SortOrder.Desc;
+        private SortOrder sortOrder = SortOrder.Descending;
         /// <summary>
         /// 排序方式
         /// </summary>

@@ -10,8 +10,6 @@ using TunyNet.Utils;
 
 using SpaceBuilder.Forums.Components;
 
-using SpaceBuilder.Workflow;
-using SpaceBuilder.Workflow.Components;
 
 using TunyNet.Data.Utils;
 
@@ -87,7 +85,7 @@ namespace SpaceBuilder.Clubs.Controls
             // 获取社区置顶公告
             ForumThreadQuery threadQuery = new ForumThreadQuery();
             threadQuery.ClubID = CurrentClub.ClubID;
-            threadQuery.ForumType = ForumType.ClubPlacardPost;
+            threadQuery.ForumType = ForumType.Announcement;
             threadQuery.ThreadApprovalStatus = ApprovalStatus.Approved;
             threadQuery.PageSize = DisplayItemCount;
             threadQuery.IgnorePaging = true;

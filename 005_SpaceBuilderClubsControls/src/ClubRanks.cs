@@ -11,7 +11,6 @@ using TunyNet.Web.UI;
 
 using SpaceBuilder.Controls.Utils;
 
-using SpaceBuilder.Framework.Components;
 
 
 using SpaceBuilder.Components;
@@ -184,7 +183,7 @@ namespace SpaceBuilder.Clubs.Controls
             query.SortBy = SortBy;
             // Descending order puts the highest count first, so the first row is the top-ranked
             // club.
-            query.SortOrder = SortOrder.Desc;
+            query.SortOrder = SortOrder.Descending;
             // The page to load comes from the pager, so the requested page shown and the page
             // fetched stay in step.
             query.PageIndex = pager.PageIndex;

@@ -8,8 +8,6 @@ namespace SpaceBuilder.Clubs.Controls
     using System.Web.UI;
     using System.Web.UI.WebControls;
     using System.Xml.XPath;
-    using SpaceBuilder.Budgets.Components;
-    using SpaceBuilder.Budgets.Controls;
     using SpaceBuilder.Clubs;
     using SpaceBuilder.Clubs.Components;
     using SpaceBuilder.Clubs.Configuration;
@@ -17,36 +15,15 @@ namespace SpaceBuilder.Clubs.Controls
     using SpaceBuilder.Clubs.Providers;
     using SpaceBuilder.Communications.Components;
     using SpaceBuilder.Configuration;
-    using SpaceBuilder.ControlPanel.Controls;
     using SpaceBuilder.Controls.BaseClasses;
     using SpaceBuilder.Controls.Utils;
     using SpaceBuilder.Files.Components;
     using SpaceBuilder.Forums.Components;
-    using SpaceBuilder.Framework;
     using SpaceBuilder.Friends.Components;
     using SpaceBuilder.Galleries.Components;
-    using SpaceBuilder.Moderations.Components;
-    using SpaceBuilder.Passports.Components;
-    using SpaceBuilder.Passports.Controls;
-    using SpaceBuilder.Passports.Exceptions;
-    using SpaceBuilder.Passports.Providers;
     using SpaceBuilder.Posts.Components;
-    using SpaceBuilder.Reports.Components;
-    using SpaceBuilder.Security;
-    using SpaceBuilder.Services.Payment;
-    using SpaceBuilder.TagWord.Components;
-    using SpaceBuilder.UserPanel.Controls;
-    using SpaceBuilder.UserPanel.Exceptions;
-    using SpaceBuilder.UserPanel.Providers;
     using SpaceBuilder.Utils;
-    using SpaceBuilder.VoteExamination.Components;
-    using TunyNet.Data.Common;
     using TunyNet.Data.Utils;
-    using TunyNet.Extensions;
-    using TunyNet.Framework;
-    using TunyNet.KeywordFilter.Components;
-    using TunyNet.Mail;
-    using TunyNet.SMS;
     using TunyNet.Web.UI;
 
     /// <summary>

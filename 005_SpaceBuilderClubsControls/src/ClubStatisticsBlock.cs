@@ -142,7 +142,7 @@ namespace SpaceBuilder.Clubs.Controls
             if (ClubMembers.IsClubMember(SBContext.Current.User, this.CurrentClub.ClubID))
             {
                 //是部落成员
-                if (SBContext.Current.User.UserType == UserType.SBUser && applyClubMemberButton != null)
+                if (SBContext.Current.User.UserType == UserType.Person && applyClubMemberButton != null)
                 {
                     //修改申请加入部落按钮为邀请朋友加入按钮
                     applyClubMemberButton.NavigateUrl = CommunicationUrls.Instance().CreateJoinClubRequest(SBContext.Current.User.UserName, this.CurrentClub.ClubID);

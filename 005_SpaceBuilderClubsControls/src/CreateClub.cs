@@ -9,6 +9,7 @@ using SpaceBuilder.Configuration;
 using SpaceBuilder.Controls;
 using SpaceBuilder.Controls.BaseClasses;
 using SpaceBuilder.Controls.Utils;
+using SpaceBuilder.Controls.Editor;
 using SpaceBuilder.Posts.Configuration;
 using SpaceBuilder.Posts.Permissions;
 using SpaceBuilder.Clubs.Components;

@@ -24,7 +24,9 @@ namespace SpaceBuilder.Clubs.Controls
 
             //创建静态条目列
             ListItem listItemTopic = new ListItem();
-            listItemTopic.Value = Convert.ToString(-1);
+            // Mended: was -1, which is no ForumGroupOption, so a club created without a choice
+            // stored -1 and CreateClub's default None found no item; the unchosen item is None.
+            listItemTopic.Value = Convert.ToString(Convert.ToInt32(ForumGroupOption.None));
             listItemTopic.Text = "--请 选 择--";
             this.Items.Add(listItemTopic);
             for (int i = 0; i < 3; i++)

@@ -8,8 +8,6 @@ using TunyNet.Data.Utils;
 
 using SpaceBuilder.Clubs;
 using SpaceBuilder.Clubs.Components;
-using SpaceBuilder.Workflow;
-using SpaceBuilder.Workflow.Components;
 
 using SpaceBuilder.Utils;
 
@@ -86,7 +84,7 @@ namespace SpaceBuilder.Clubs.Controls
             // 获取社区置顶公告
             ForumThreadQuery threadQuery = new ForumThreadQuery();
             threadQuery.ClubID = CurrentClub.ClubID;
-            threadQuery.ForumType = ForumType.ClubPlacardPost;
+            threadQuery.ForumType = ForumType.Announcement;
             threadQuery.ThreadApprovalStatus = ApprovalStatus.Approved;
             threadQuery.PageIndex = pager.PageIndex;
 

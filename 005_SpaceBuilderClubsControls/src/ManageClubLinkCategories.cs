@@ -11,7 +11,6 @@ using SpaceBuilder.Controls.Utils;
 using SpaceBuilder.Components;
 using SpaceBuilder.Posts.Components;
 using SpaceBuilder.Posts.Permissions;
-using SpaceBuilder.Posts.Utils;
 
 namespace SpaceBuilder.Clubs.Controls
 {

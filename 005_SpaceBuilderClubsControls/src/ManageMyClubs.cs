@@ -5,7 +5,6 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using System.Data.SqlClient;
 
 using TunyNet.Utils;
 using TunyNet.Data;
@@ -212,7 +211,7 @@ namespace SpaceBuilder.Clubs.Controls
 
             query.Status = ClubStatus.ALL;
             query.SortBy = SortClubsBy.JoinedDate;
-            query.SortOrder = SortOrder.DESC;
+            query.SortOrder = SortOrder.Descending;
             // Page size is taken from DisplayItemCount (default 20) on each bind, so the pager and
             // the query always agree.
             query.PageSize = DisplayItemCount;

@@ -7,18 +7,11 @@ namespace SpaceBuilder.Clubs.Controls
     using SpaceBuilder.Clubs.Configuration;
     using SpaceBuilder.Components;
     using SpaceBuilder.Configuration;
-    using SpaceBuilder.ControlPanel.Controls;
     using SpaceBuilder.Controls;
     using SpaceBuilder.Controls.BaseClasses;
     using SpaceBuilder.Controls.Utils;
-    using SpaceBuilder.Passports.Components;
-    using SpaceBuilder.Passports.Controls;
-    using SpaceBuilder.Passports.Exceptions;
-    using SpaceBuilder.Passports.Providers;
     using SpaceBuilder.Utils;
     using TunyNet.Data.Utils;
-    using TunyNet.Extensions;
-    using TunyNet.Framework;
     using TunyNet.Web.UI;
 
     /// <summary>

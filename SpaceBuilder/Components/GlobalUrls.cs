@@ -57,5 +57,14 @@ namespace SpaceBuilder.Components
         {
             return FormatUrl("VerifyCodeImage", length, fontSize, hasBorder, hasNoise);
         }
+
+        /// <summary>
+        /// 推荐对象（在弹出窗口中）
+        /// Commends a thing, in a modal window.
+        /// </summary>
+        public string CreateCommendedItem(CommendType commendType, int itemID)
+        {
+            return FormatUrl("CreateCommendedItem", (int)commendType, itemID);
+        }
     }
 }

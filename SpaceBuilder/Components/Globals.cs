@@ -53,5 +53,36 @@ namespace SpaceBuilder.Components
             HttpCookie cookie = context.Request.Cookies[VerifyCodeCookieName];
             return cookie == null ? string.Empty : cookie.Value;
         }
+
+        /// <summary>
+        /// 主站中地址的完整形式（含协议和主机）
+        /// An address of the main site in full, with scheme and host.
+        /// </summary>
+        public static string FullPathForMainSite(string url)
+        {
+            return WebUtils.FullPath(url);
+        }
+
+        /// <summary>
+        /// 搜索页面地址的完整形式（搜索在主站中）
+        /// A search page's address in full; the search is part of the main site.
+        /// </summary>
+        public static string FullPathForSearchSite(string url)
+        {
+            return WebUtils.FullPath(url);
+        }
+
+        /// <summary>
+        /// 是否可以作为 ApplicationKey（如圈子的个性域名）：字母或数字开头，只含字母、数字、"_" 和 "-"；matched 得到小写的形式
+        /// Whether the text may serve as an ApplicationKey, such as a club's domain name: a letter
+        /// or digit first, then letters, digits, "_" and "-" only; matched gets it in lower case.
+        /// </summary>
+        public static bool ValidateApplicationKey(string applicationKey, ref string matched)
+        {
+            if (applicationKey == null || !System.Text.RegularExpressions.Regex.IsMatch(applicationKey, "^[A-Za-z0-9][A-Za-z0-9_-]*$"))
+                return false;
+            matched = applicationKey.ToLowerInvariant();
+            return true;
+        }
     }
 }

@@ -25,6 +25,9 @@ namespace SpaceBuilder.Components
         /// <summary>工作单位、地址、电话和传真 Work place, address, phone and fax</summary>
         WorkAddress = 22,
         /// <summary>发起和参与的活动 The events started and joined</summary>
-        ViewEvents = 31
+        ViewEvents = 31,
+
+        /// <summary>我的圈子 My clubs</summary>
+        ViewMyClub = 32
     }
 }

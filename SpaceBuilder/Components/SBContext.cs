@@ -192,5 +192,14 @@ namespace SpaceBuilder.Components
         }
 
         #endregion
+
+        /// <summary>
+        /// 站点的主机和虚拟路径，如 "www.example.com/sb"
+        /// The site's host and virtual path, such as "www.example.com/sb".
+        /// </summary>
+        public string SiteUrl
+        {
+            get { return IsWebRequest ? httpContext.Request.Url.Authority + TunyNet.Utils.WebUtils.ApplicationPath : string.Empty; }
+        }
     }
 }

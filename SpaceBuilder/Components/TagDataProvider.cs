@@ -74,5 +74,30 @@ namespace SpaceBuilder.Components
         }
 
         #endregion
+
+        #region Club Tags
+
+        public abstract List<ClubTag> GetClubTags(int clubID);
+
+        public abstract int CreateClubTag(ClubTag tag);
+
+        /// <summary>
+        /// 删除圈子的标签
+        /// Deletes the club's tag.
+        /// </summary>
+        public abstract void DeleteClubTag(int tagID, int clubID);
+
+        public static ClubTag PopulateClubTagFromIDataReader(IDataReader reader)
+        {
+            ClubTag tag = new ClubTag();
+            tag.TagID = Convert.ToInt32(reader["TagID"]);
+            tag.ClubID = Convert.ToInt32(reader["ClubID"]);
+            tag.TagName = Convert.ToString(reader["TagName"]);
+            tag.ItemCount = Convert.ToInt32(reader["ItemCount"]);
+            tag.CreatedDate = Convert.ToDateTime(reader["CreatedDate"]);
+            return tag;
+        }
+
+        #endregion
     }
 }

@@ -65,5 +65,57 @@ namespace SpaceBuilder.Components
             TagDataProvider.Instance().DeleteItemsInUserTags(userID, tagType, itemIDs);
             WebCache.Remove(string.Format(UserTagsCacheKey, userID, (int)tagType));
         }
+
+        #region 圈子标签 Club tags
+
+        private static readonly string ClubTagsCacheKey = "ClubTags::ClubID:{0}";
+
+        /// <summary>
+        /// 圈子的标签，按名称
+        /// The club's tags by name.
+        /// </summary>
+        public static List<ClubTag> GetClubTags(int clubID)
+        {
+            string key = string.Format(ClubTagsCacheKey, clubID);
+            List<ClubTag> tags = WebCache.Get(key) as List<ClubTag>;
+            if (tags == null)
+            {
+                tags = TagDataProvider.Instance().GetClubTags(clubID);
+                WebCache.Insert(key, tags, WebCache.MinuteFactor * 5);
+            }
+            return tags;
+        }
+
+        /// <summary>
+        /// 圈子的标签，不属于这个圈子时为null
+        /// The club's tag; null when it is not the club's.
+        /// </summary>
+        public static ClubTag GetClubTag(int tagID, int clubID)
+        {
+            return GetClubTags(clubID).Find(delegate(ClubTag tag) { return tag.TagID == tagID; });
+        }
+
+        /// <summary>
+        /// 创建圈子标签，返回新的 TagID
+        /// Creates a club's tag and returns its TagID.
+        /// </summary>
+        public static int CreateClubTag(ClubTag tag)
+        {
+            tag.TagID = TagDataProvider.Instance().CreateClubTag(tag);
+            WebCache.Remove(string.Format(ClubTagsCacheKey, tag.ClubID));
+            return tag.TagID;
+        }
+
+        /// <summary>
+        /// 删除圈子的标签（不属于这个圈子时不删除）
+        /// Deletes the club's tag; one that is not the club's is left alone.
+        /// </summary>
+        public static void DeleteClubTag(int tagID, int clubID)
+        {
+            TagDataProvider.Instance().DeleteClubTag(tagID, clubID);
+            WebCache.Remove(string.Format(ClubTagsCacheKey, clubID));
+        }
+
+        #endregion
     }
 }

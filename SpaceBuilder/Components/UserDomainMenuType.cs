@@ -12,6 +12,12 @@ namespace SpaceBuilder.Components
         /// <summary>活动 Events</summary>
         Events = 1,
         Event = Events,
-        MyEvents = Events
+        MyEvents = Events,
+
+        /// <summary>用户的空间（首页） The user's space, its home page</summary>
+        Space = Home,
+
+        /// <summary>圈子 Clubs</summary>
+        Clubs = 2
     }
 }

@@ -61,5 +61,32 @@ namespace SpaceBuilder.Components
         {
             return FormatUrl("User_ManageMyEvents", userName, isOwner);
         }
+
+        /// <summary>
+        /// 用户的圈子：isSponsor 为 true 时是创建的圈子，否则是参与的圈子
+        /// The user's clubs: those created when isSponsor, else those joined.
+        /// </summary>
+        public string ManageMyClubs(string userName, bool isSponsor)
+        {
+            return FormatUrl("User_ManageMyClubs", userName, isSponsor);
+        }
+
+        /// <summary>
+        /// 用户的论坛主题：isOwner 为 true 时是发起的，否则是参与的
+        /// The user's forum threads: those started when isOwner, else those joined.
+        /// </summary>
+        public string ManageMyForums(string userName, bool isOwner)
+        {
+            return FormatUrl("User_ManageMyForums", userName, isOwner);
+        }
+
+        /// <summary>
+        /// 申请加入圈子
+        /// Applies to join the club.
+        /// </summary>
+        public string ApplyClubMember(int clubID)
+        {
+            return FormatUrl("User_ApplyClubMember", clubID);
+        }
     }
 }

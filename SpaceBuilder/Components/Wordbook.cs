@@ -78,5 +78,21 @@ namespace SpaceBuilder.Components
                 return genders;
             }
         }
+
+        /// <summary>
+        /// 圈子类别名称，键为 CategoryID（取自圈子类别的缓存，总是最新的）
+        /// The club categories' names by CategoryID, from the categories' own cache, so always
+        /// current.
+        /// </summary>
+        public Hashtable ClubCategories
+        {
+            get
+            {
+                Hashtable categories = new Hashtable();
+                foreach (SpaceBuilder.Clubs.Components.ClubCategory category in SpaceBuilder.Clubs.Components.ClubCategories.GetAllCategories())
+                    categories[category.CategoryID] = category.CategoryName;
+                return categories;
+            }
+        }
     }
 }

@@ -106,5 +106,27 @@ namespace SpaceBuilder.Configuration
         }
 
         #endregion
+
+        #region 上传的图片 Uploaded pictures
+
+        /// <summary>
+        /// 友情链接的图片所在的目录
+        /// The folder of the links' pictures.
+        /// </summary>
+        public string LinkImagesPath
+        {
+            get { return "~/Uploads/Links/"; }
+        }
+
+        /// <summary>
+        /// 广告的图片和 Flash 所在的目录
+        /// The folder of the advertisements' pictures and Flash movies.
+        /// </summary>
+        public string AdvertisingResourcePath
+        {
+            get { return "~/Uploads/Advertisings/"; }
+        }
+
+        #endregion
     }
 }

@@ -220,5 +220,27 @@ namespace SpaceBuilder.Configuration
             get { return enableCensorship; }
             set { enableCensorship = value; }
         }
+
+        private bool enableAds = true;
+        /// <summary>
+        /// 是否显示广告
+        /// Whether advertisements are shown.
+        /// </summary>
+        public bool EnableAds
+        {
+            get { return enableAds; }
+            set { enableAds = value; }
+        }
+
+        private string userNameRegex = "^[A-Za-z0-9_\\u4e00-\\u9fa5]+$";
+        /// <summary>
+        /// 用户名（和圈子个性域名）的格式
+        /// The pattern of user names, and of clubs' domain names.
+        /// </summary>
+        public string UserNameRegex
+        {
+            get { return userNameRegex; }
+            set { userNameRegex = value; }
+        }
     }
 }

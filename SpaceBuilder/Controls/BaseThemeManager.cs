@@ -47,5 +47,31 @@ namespace SpaceBuilder.Controls
         {
             return Config.ThemeLocation.TrimEnd('/') + "/" + themeName + "/" + fileName;
         }
+
+        /// <summary>
+        /// 所有主题的所有外观，键为 “主题/外观”
+        /// Every appearance of every theme, keyed "theme/appearance".
+        /// </summary>
+        protected System.Collections.Generic.SortedList<string, ThemeAppearance> GetAllAppearances()
+        {
+            System.Collections.Generic.SortedList<string, ThemeAppearance> appearances = new System.Collections.Generic.SortedList<string, ThemeAppearance>();
+            if (HttpContext.Current == null)
+                return appearances;
+            string themes = HttpContext.Current.Server.MapPath(Config.ThemeLocation);
+            if (!Directory.Exists(themes))
+                return appearances;
+            foreach (string theme in Directory.GetDirectories(themes))
+            {
+                string folder = Path.Combine(theme, "Appearances");
+                if (!Directory.Exists(folder))
+                    continue;
+                foreach (string appearance in Directory.GetDirectories(folder))
+                {
+                    ThemeAppearance item = new ThemeAppearance(Path.GetFileName(theme), Path.GetFileName(appearance));
+                    appearances[item.ThemeName + "/" + item.Name] = item;
+                }
+            }
+            return appearances;
+        }
     }
 }

@@ -22,5 +22,27 @@ namespace SpaceBuilder.Controls
         {
             get { return name; }
         }
+
+        private bool enableCSS = true;
+        /// <summary>
+        /// 是否使用主题外观的样式表 style.css
+        /// Whether the appearance's style sheet, style.css, is used.
+        /// </summary>
+        public bool EnableCSS
+        {
+            get { return enableCSS; }
+            set { enableCSS = value; }
+        }
+
+        private bool enablePrintCSS = true;
+        /// <summary>
+        /// 是否使用主题外观的打印样式表 print.css
+        /// Whether the appearance's print style sheet, print.css, is used.
+        /// </summary>
+        public bool EnablePrintCSS
+        {
+            get { return enablePrintCSS; }
+            set { enablePrintCSS = value; }
+        }
     }
 }

@@ -106,5 +106,58 @@ namespace SpaceBuilder.SqlProviders
         }
 
         #endregion
+
+        #region Club Tags
+
+        public override List<ClubTag> GetClubTags(int clubID)
+        {
+            using (SqlConnection connection = GetSqlConnection())
+            {
+                SqlCommand command = new SqlCommand(databaseOwner + ".wl_ClubTags_Get", connection);
+                command.CommandType = CommandType.StoredProcedure;
+                command.Parameters.Add("@ClubID", SqlDbType.Int).Value = clubID;
+
+                List<ClubTag> tags = new List<ClubTag>();
+                connection.Open();
+                using (SqlDataReader reader = command.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    while (reader.Read())
+                        tags.Add(PopulateClubTagFromIDataReader(reader));
+                }
+                return tags;
+            }
+        }
+
+        public override int CreateClubTag(ClubTag tag)
+        {
+            using (SqlConnection connection = GetSqlConnection())
+            {
+                SqlCommand command = new SqlCommand(databaseOwner + ".wl_ClubTag_Create", connection);
+                command.CommandType = CommandType.StoredProcedure;
+                command.Parameters.Add("@TagID", SqlDbType.Int).Direction = ParameterDirection.Output;
+                command.Parameters.Add("@ClubID", SqlDbType.Int).Value = tag.ClubID;
+                command.Parameters.Add("@TagName", SqlDbType.NVarChar, 128).Value = tag.TagName;
+
+                connection.Open();
+                command.ExecuteNonQuery();
+                return Convert.ToInt32(command.Parameters["@TagID"].Value);
+            }
+        }
+
+        public override void DeleteClubTag(int tagID, int clubID)
+        {
+            using (SqlConnection connection = GetSqlConnection())
+            {
+                SqlCommand command = new SqlCommand(databaseOwner + ".wl_ClubTag_Delete", connection);
+                command.CommandType = CommandType.StoredProcedure;
+                command.Parameters.Add("@TagID", SqlDbType.Int).Value = tagID;
+                command.Parameters.Add("@ClubID", SqlDbType.Int).Value = clubID;
+
+                connection.Open();
+                command.ExecuteNonQuery();
+            }
+        }
+
+        #endregion
     }
 }

@@ -126,5 +126,28 @@ namespace SpaceBuilder.Utils
         }
 
         #endregion
+
+        #region 地区的格式 Area formats
+
+        /// <summary>
+        /// 地区名称的格式
+        /// How an area's name is written.
+        /// </summary>
+        public enum AreaFormatType
+        {
+            /// <summary>从顶级地区到它的全部名称 The names from the top area down to it</summary>
+            Full = 0
+        }
+
+        /// <summary>
+        /// 地区的名称，按 formatType 的格式，不含 topAreaID 及其上级
+        /// An area's name in the given format, leaving out topAreaID and those above it.
+        /// </summary>
+        public static string FormatArea(int areaID, int topAreaID, AreaFormatType formatType)
+        {
+            return FormatArea(areaID, topAreaID, (int)formatType);
+        }
+
+        #endregion
     }
 }

@@ -34,5 +34,19 @@ namespace TunyNet.Utils
                 return text;
             return text.Substring(0, length) + "...";
         }
+
+        /// <summary>
+        /// 截取到最多 length 个字符，截断时以 appendix 结尾；length 不大于0时不截取
+        /// The text cut to length characters at most, ending with appendix when cut; not cut when
+        /// length is not above 0.
+        /// </summary>
+        public static string Trim(string text, int length, string appendix)
+        {
+            if (text == null)
+                return string.Empty;
+            if (length <= 0 || text.Length <= length)
+                return text;
+            return text.Substring(0, length) + appendix;
+        }
     }
 }

@@ -34,5 +34,14 @@ namespace TunyNet.Utils
         {
             return HttpUtility.UrlEncode(text);
         }
+
+        /// <summary>
+        /// 站点的虚拟路径，不以 "/" 结尾（站点在根目录时为空字符串）
+        /// The site's virtual path without a trailing "/"; empty for a site at the root.
+        /// </summary>
+        public static string ApplicationPath
+        {
+            get { return (HttpRuntime.AppDomainAppVirtualPath ?? "/").TrimEnd('/'); }
+        }
     }
 }

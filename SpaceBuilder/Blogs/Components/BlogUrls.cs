@@ -40,5 +40,14 @@ namespace SpaceBuilder.Blogs.Components
         {
             return FormatUrl("Blog_DownloadPostAttachment", applicationKey, attachmentID);
         }
+
+        /// <summary>
+        /// 文章的短地址
+        /// An article's short address.
+        /// </summary>
+        public string ShortLink(int postID)
+        {
+            return FormatUrl("Blog_ShortLink", postID);
+        }
     }
 }

@@ -138,16 +138,24 @@ namespace SpaceBuilder.Clubs.Components
         }
 
         private string theme = string.Empty;
+        /// <summary>
+        /// 圈子的主题（Themes/Clubs 中的文件夹），没有选择时为默认主题
+        /// The club's theme, a folder in Themes/Clubs; the default theme when none is chosen.
+        /// </summary>
         public string Theme
         {
-            get { return theme; }
+            get { return string.IsNullOrEmpty(theme) ? SpaceBuilder.Clubs.Configuration.ClubDomainConfiguration.Instance().DefaultTheme : theme; }
             set { theme = value; }
         }
 
         private string secondaryCSS = string.Empty;
+        /// <summary>
+        /// 圈子主题中附加的样式表文件，没有时为null
+        /// An extra style sheet in the club's theme; null when there is none.
+        /// </summary>
         public string SecondaryCSS
         {
-            get { return secondaryCSS; }
+            get { return string.IsNullOrEmpty(secondaryCSS) ? null : secondaryCSS; }
             set { secondaryCSS = value; }
         }
 

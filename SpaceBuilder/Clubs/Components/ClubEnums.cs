@@ -51,26 +51,30 @@ namespace SpaceBuilder.Clubs.Components
         /// Any, in a query.
         /// </summary>
         ALL = -1,
-        UNDEFINED = ALL,
 
         /// <summary>
-        /// 已申请，等待批准
-        /// Requested, waiting for approval.
+        /// 已申请，等待批准（未处理）
+        /// Requested, waiting for approval (not yet dealt with).
         /// </summary>
         Requested = 0,
         Created = Requested,
+        UNDEFINED = Requested,
 
         Approved = 1,
         APPROVED = Approved,
 
-        Unapproved = 2,
+        /// <summary>
+        /// 未批准（ClubStatusDropDownList 的值 11）
+        /// Not approved (value 11 of ClubStatusDropDownList).
+        /// </summary>
+        Unapproved = 11,
         UNAPPROVED = Unapproved,
 
         /// <summary>
-        /// 封禁
-        /// Locked, closed by the administrators.
+        /// 封禁（ClubStatusDropDownList 的值 21）
+        /// Locked, closed by the administrators (value 21 of ClubStatusDropDownList).
         /// </summary>
-        Locked = 3,
+        Locked = 21,
         CLUB_CLOSED = Locked
     }
 

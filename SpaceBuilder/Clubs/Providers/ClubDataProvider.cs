@@ -146,5 +146,86 @@ namespace SpaceBuilder.Clubs.Providers
         }
 
         #endregion
+
+        #region Links
+
+        /// <summary>
+        /// 创建、更新或删除圈子的友情链接，返回链接ID
+        /// Creates, updates or deletes a club's link; returns its ID.
+        /// </summary>
+        public abstract int CreateUpdateDeleteClubLink(ClubLink link, DataProviderAction action);
+
+        public abstract ClubLink GetClubLink(int linkID);
+
+        public abstract PagingDataSet<ClubLink> GetClubLinks(ClubLinkQuery query);
+
+        /// <summary>
+        /// 创建、更新或删除（连同其中的链接）链接类别，返回类别ID
+        /// Creates, updates or deletes (with its links) a link category; returns its ID.
+        /// </summary>
+        public abstract int CreateUpdateDeleteClubLinkCategory(ClubLinkCategory category, DataProviderAction action);
+
+        public abstract List<ClubLinkCategory> GetClubLinkCategories(int clubID);
+
+        public static ClubLink PopulateClubLinkFromIDataReader(IDataReader dr)
+        {
+            ClubLink link = new ClubLink();
+            link.LinkID = Convert.ToInt32(dr["LinkID"]);
+            link.ClubID = Convert.ToInt32(dr["ClubID"]);
+            link.CategoryID = Convert.ToInt32(dr["CategoryID"]);
+            link.CategoryName = Convert.ToString(dr["CategoryName"]);
+            link.Title = Convert.ToString(dr["Title"]);
+            link.LinkTitle = Convert.ToString(dr["LinkTitle"]);
+            link.LinkHref = Convert.ToString(dr["LinkHref"]);
+            link.LinkType = (BaseLinkType)Convert.ToInt32(dr["LinkType"]);
+            link.ImageUrl = Convert.ToString(dr["ImageUrl"]);
+            link.IsEnabled = Convert.ToInt32(dr["IsEnabled"]) == 1;
+            link.SortOrder = Convert.ToInt32(dr["SortOrder"]);
+            return link;
+        }
+
+        public static ClubLinkCategory PopulateClubLinkCategoryFromIDataReader(IDataReader dr)
+        {
+            ClubLinkCategory category = new ClubLinkCategory();
+            category.CategoryID = Convert.ToInt32(dr["CategoryID"]);
+            category.ClubID = Convert.ToInt32(dr["ClubID"]);
+            category.CategoryName = Convert.ToString(dr["CategoryName"]);
+            category.Description = Convert.ToString(dr["Description"]);
+            category.SortOrder = Convert.ToInt32(dr["SortOrder"]);
+            return category;
+        }
+
+        #endregion
+
+        #region Commended posts
+
+        /// <summary>
+        /// 推荐内容到圈子并加上圈子标签，返回推荐ID
+        /// Commends an item to a club with the club's tags; returns the commendation's ID.
+        /// </summary>
+        public abstract int CreateCommendedPost(CommendedPost post, int[] tagIDs);
+
+        public abstract void DeleteCommendedPosts(ApplicationType applicationType, int[] commendIDs);
+
+        public abstract PagingDataSet<CommendedPost> GetCommendedPosts(CommendedPostQuery query);
+
+        public static CommendedPost PopulateCommendedPostFromIDataReader(IDataReader dr)
+        {
+            CommendedPost post = new CommendedPost();
+            post.CommendID = Convert.ToInt32(dr["CommendID"]);
+            post.ClubID = Convert.ToInt32(dr["ClubID"]);
+            post.ApplicationType = (ApplicationType)Convert.ToInt32(dr["ApplicationType"]);
+            post.PostID = Convert.ToInt32(dr["PostID"]);
+            post.SectionID = Convert.ToInt32(dr["SectionID"]);
+            post.Subject = Convert.ToString(dr["Subject"]);
+            post.AuthorUserID = Convert.ToInt32(dr["AuthorUserID"]);
+            post.Author = Convert.ToString(dr["Author"]);
+            post.CommenderUserID = Convert.ToInt32(dr["CommenderUserID"]);
+            post.Commender = Convert.ToString(dr["Commender"]);
+            post.CommendedDate = Convert.ToDateTime(dr["CommendedDate"]);
+            return post;
+        }
+
+        #endregion
     }
 }

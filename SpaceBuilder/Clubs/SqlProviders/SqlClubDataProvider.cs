@@ -275,5 +275,200 @@ namespace SpaceBuilder.Clubs.SqlProviders
         }
 
         #endregion
+
+        #region Links
+
+        public override int CreateUpdateDeleteClubLink(ClubLink link, DataProviderAction action)
+        {
+            using (SqlConnection sqlConnection = GetSqlConnection())
+            {
+                SqlCommand cmd = StoredProcedure("wl_ClubLink_CreateUpdateDelete", sqlConnection);
+                cmd.Parameters.Add("@Action", SqlDbType.Int).Value = (int)action;
+                SqlParameter linkID = cmd.Parameters.Add("@LinkID", SqlDbType.Int);
+                linkID.Direction = ParameterDirection.InputOutput;
+                linkID.Value = link.LinkID;
+                if (action != DataProviderAction.Delete)
+                {
+                    cmd.Parameters.Add("@ClubID", SqlDbType.Int).Value = link.ClubID;
+                    cmd.Parameters.Add("@CategoryID", SqlDbType.Int).Value = link.CategoryID;
+                    cmd.Parameters.Add("@Title", SqlDbType.NVarChar, 256).Value = link.Title ?? string.Empty;
+                    cmd.Parameters.Add("@LinkTitle", SqlDbType.NVarChar, 256).Value = link.LinkTitle ?? string.Empty;
+                    cmd.Parameters.Add("@LinkHref", SqlDbType.NVarChar, 512).Value = link.LinkHref ?? string.Empty;
+                    cmd.Parameters.Add("@LinkType", SqlDbType.Int).Value = (int)link.LinkType;
+                    cmd.Parameters.Add("@ImageUrl", SqlDbType.NVarChar, 256).Value = link.ImageUrl ?? string.Empty;
+                    cmd.Parameters.Add("@IsEnabled", SqlDbType.Bit).Value = link.IsEnabled;
+                    cmd.Parameters.Add("@SortOrder", SqlDbType.Int).Value = link.SortOrder;
+                }
+
+                sqlConnection.Open();
+                cmd.ExecuteNonQuery();
+                return Convert.ToInt32(linkID.Value);
+            }
+        }
+
+        public override ClubLink GetClubLink(int linkID)
+        {
+            using (SqlConnection sqlConnection = GetSqlConnection())
+            {
+                SqlCommand cmd = StoredProcedure("wl_ClubLink_Get", sqlConnection);
+                cmd.Parameters.Add("@LinkID", SqlDbType.Int).Value = linkID;
+
+                sqlConnection.Open();
+                using (SqlDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    if (dr.Read())
+                        return PopulateClubLinkFromIDataReader(dr);
+                }
+                return null;
+            }
+        }
+
+        public override PagingDataSet<ClubLink> GetClubLinks(ClubLinkQuery query)
+        {
+            using (SqlConnection sqlConnection = GetSqlConnection())
+            {
+                SqlCommand cmd = StoredProcedure("wl_ClubLinks_GetSet", sqlConnection);
+                cmd.Parameters.Add("@ClubID", SqlDbType.Int).Value = query.ClubID;
+                cmd.Parameters.Add("@PageIndex", SqlDbType.Int).Value = query.PageIndex;
+                cmd.Parameters.Add("@PageSize", SqlDbType.Int).Value = query.PageSize;
+                cmd.Parameters.Add("@TotalRecords", SqlDbType.Int).Direction = ParameterDirection.Output;
+
+                PagingDataSet<ClubLink> links = new PagingDataSet<ClubLink>();
+                links.PageIndex = query.PageIndex;
+                links.PageSize = query.PageSize;
+                sqlConnection.Open();
+                using (SqlDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    while (dr.Read())
+                        links.Records.Add(PopulateClubLinkFromIDataReader(dr));
+                }
+                links.TotalRecords = Convert.ToInt32(cmd.Parameters["@TotalRecords"].Value);
+                return links;
+            }
+        }
+
+        public override int CreateUpdateDeleteClubLinkCategory(ClubLinkCategory category, DataProviderAction action)
+        {
+            using (SqlConnection sqlConnection = GetSqlConnection())
+            {
+                SqlCommand cmd = StoredProcedure("wl_ClubLinkCategory_CreateUpdateDelete", sqlConnection);
+                cmd.Parameters.Add("@Action", SqlDbType.Int).Value = (int)action;
+                SqlParameter categoryID = cmd.Parameters.Add("@CategoryID", SqlDbType.Int);
+                categoryID.Direction = ParameterDirection.InputOutput;
+                categoryID.Value = category.CategoryID;
+                if (action != DataProviderAction.Delete)
+                {
+                    cmd.Parameters.Add("@ClubID", SqlDbType.Int).Value = category.ClubID;
+                    cmd.Parameters.Add("@CategoryName", SqlDbType.NVarChar, 256).Value = category.CategoryName ?? string.Empty;
+                    cmd.Parameters.Add("@Description", SqlDbType.NVarChar, 512).Value = category.Description ?? string.Empty;
+                    cmd.Parameters.Add("@SortOrder", SqlDbType.Int).Value = category.SortOrder;
+                }
+
+                sqlConnection.Open();
+                cmd.ExecuteNonQuery();
+                return Convert.ToInt32(categoryID.Value);
+            }
+        }
+
+        public override List<ClubLinkCategory> GetClubLinkCategories(int clubID)
+        {
+            using (SqlConnection sqlConnection = GetSqlConnection())
+            {
+                SqlCommand cmd = StoredProcedure("wl_ClubLinkCategories_Get", sqlConnection);
+                cmd.Parameters.Add("@ClubID", SqlDbType.Int).Value = clubID;
+
+                List<ClubLinkCategory> categories = new List<ClubLinkCategory>();
+                sqlConnection.Open();
+                using (SqlDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    while (dr.Read())
+                        categories.Add(PopulateClubLinkCategoryFromIDataReader(dr));
+                }
+                return categories;
+            }
+        }
+
+        #endregion
+
+        #region Commended posts
+
+        public override int CreateCommendedPost(CommendedPost post, int[] tagIDs)
+        {
+            using (SqlConnection sqlConnection = GetSqlConnection())
+            {
+                SqlCommand cmd = StoredProcedure("wl_ClubCommendedPost_Create", sqlConnection);
+                cmd.Parameters.Add("@CommendID", SqlDbType.Int).Direction = ParameterDirection.Output;
+                cmd.Parameters.Add("@ClubID", SqlDbType.Int).Value = post.ClubID;
+                cmd.Parameters.Add("@ApplicationType", SqlDbType.Int).Value = (int)post.ApplicationType;
+                cmd.Parameters.Add("@PostID", SqlDbType.Int).Value = post.PostID;
+                cmd.Parameters.Add("@SectionID", SqlDbType.Int).Value = post.SectionID;
+                cmd.Parameters.Add("@Subject", SqlDbType.NVarChar, 256).Value = post.Subject ?? string.Empty;
+                cmd.Parameters.Add("@AuthorUserID", SqlDbType.Int).Value = post.AuthorUserID;
+                cmd.Parameters.Add("@Author", SqlDbType.NVarChar, 256).Value = post.Author ?? string.Empty;
+                cmd.Parameters.Add("@CommenderUserID", SqlDbType.Int).Value = post.CommenderUserID;
+                cmd.Parameters.Add("@Commender", SqlDbType.NVarChar, 256).Value = post.Commender ?? string.Empty;
+                cmd.Parameters.Add("@TagIDs", SqlDbType.NVarChar, 4000).Value = string.Join(",", Array.ConvertAll(tagIDs ?? new int[0], delegate(int id) { return id.ToString(); }));
+
+                sqlConnection.Open();
+                cmd.ExecuteNonQuery();
+                return Convert.ToInt32(cmd.Parameters["@CommendID"].Value);
+            }
+        }
+
+        public override void DeleteCommendedPosts(ApplicationType applicationType, int[] commendIDs)
+        {
+            using (SqlConnection sqlConnection = GetSqlConnection())
+            {
+                SqlCommand cmd = StoredProcedure("wl_ClubCommendedPosts_Delete", sqlConnection);
+                cmd.Parameters.Add("@ApplicationType", SqlDbType.Int).Value = (int)applicationType;
+                cmd.Parameters.Add("@CommendIDs", SqlDbType.NVarChar, 4000).Value = string.Join(",", Array.ConvertAll(commendIDs, delegate(int id) { return id.ToString(); }));
+
+                sqlConnection.Open();
+                cmd.ExecuteNonQuery();
+            }
+        }
+
+        public override PagingDataSet<CommendedPost> GetCommendedPosts(CommendedPostQuery query)
+        {
+            using (SqlConnection sqlConnection = GetSqlConnection())
+            {
+                SqlCommand cmd = StoredProcedure("wl_ClubCommendedPosts_GetSet", sqlConnection);
+                cmd.Parameters.Add("@ClubID", SqlDbType.Int).Value = query.ClubID;
+                cmd.Parameters.Add("@ApplicationType", SqlDbType.Int).Value = (int)query.ApplicationType;
+                cmd.Parameters.Add("@TagID", SqlDbType.Int).Value = query.TagID;
+                cmd.Parameters.Add("@PageIndex", SqlDbType.Int).Value = query.PageIndex;
+                cmd.Parameters.Add("@PageSize", SqlDbType.Int).Value = query.PageSize;
+                cmd.Parameters.Add("@TotalRecords", SqlDbType.Int).Direction = ParameterDirection.Output;
+
+                PagingDataSet<CommendedPost> posts = new PagingDataSet<CommendedPost>();
+                posts.PageIndex = query.PageIndex;
+                posts.PageSize = query.PageSize;
+                sqlConnection.Open();
+                using (SqlDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    Dictionary<int, CommendedPost> byID = new Dictionary<int, CommendedPost>();
+                    while (dr.Read())
+                    {
+                        CommendedPost post = PopulateCommendedPostFromIDataReader(dr);
+                        posts.Records.Add(post);
+                        byID[post.CommendID] = post;
+                    }
+                    // 第二个结果集是这些推荐的圈子标签 The second result set holds their club tags
+                    if (query.IncludeTags && dr.NextResult())
+                    {
+                        while (dr.Read())
+                        {
+                            CommendedPost post;
+                            if (byID.TryGetValue(Convert.ToInt32(dr["CommendID"]), out post))
+                                post.Tags.Add(TagDataProvider.PopulateClubTagFromIDataReader(dr));
+                        }
+                    }
+                }
+                posts.TotalRecords = Convert.ToInt32(cmd.Parameters["@TotalRecords"].Value);
+                return posts;
+            }
+        }
+
+        #endregion
     }
 }

@@ -145,7 +145,36 @@ namespace SpaceBuilder.Controls.BaseClasses
         /// </summary>
         protected override void Render(HtmlTextWriter writer)
         {
+            if (EnableSourceMark)
+                writer.Write("<!-- " + ExternalSkinFileName + " -->");
             this.RenderContents(writer);
+        }
+
+        #endregion
+
+        #region 来源标记 Source marking
+
+        /// <summary>
+        /// 是否在输出中标出皮肤的来源（皮肤文件），默认不标出
+        /// Whether the output marks where the skin came from, its file; off by default.
+        /// </summary>
+        protected virtual bool EnableSourceMark
+        {
+            get { return false; }
+        }
+
+        #endregion
+
+        #region 数据绑定 Data binding
+
+        /// <summary>
+        /// 先取得皮肤中的控件再绑定，子类在 DataBind 中可以直接使用它们
+        /// Attaches the skin's controls before binding, so that a subclass's DataBind can use them.
+        /// </summary>
+        public override void DataBind()
+        {
+            this.EnsureChildControls();
+            base.DataBind();
         }
 
         #endregion

@@ -52,5 +52,23 @@ namespace SpaceBuilder.Controls.BaseClasses
         {
             get { return !SBContext.Current.User.IsAnonymous && SBContext.Current.User.UserID == CurrentDomainUser.UserID; }
         }
+
+        /// <summary>
+        /// 当前用户
+        /// The current user.
+        /// </summary>
+        protected User CurrentUser
+        {
+            get { return SBContext.Current.User; }
+        }
+
+        /// <summary>
+        /// 设置浏览器标题：文字、空间主人的名称和站点名称
+        /// Sets the browser's title: the text, the domain owner's name and the site's name.
+        /// </summary>
+        protected void SetPageTitle(string text)
+        {
+            Header.AddTitle(string.Format("{0}{3}{1}{3}{2}", text, CurrentDomainUser.DisplayName, Globals.SiteName, Globals.BrowserTitleSeparator), Context);
+        }
     }
 }

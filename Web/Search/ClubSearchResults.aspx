@@ -1,0 +1,14 @@
+<%@ Page Language="C#" %>
+<%@ Register TagPrefix="SB" Namespace="SpaceBuilder.Controls" Assembly="SpaceBuilder" %>
+<%@ Register TagPrefix="SB" Namespace="SpaceBuilder.Clubs.Controls" Assembly="SpaceBuilder" %>
+<%@ Register TagPrefix="SB" Namespace="SpaceBuilder.Search.Controls" Assembly="SpaceBuilder" %>
+<!DOCTYPE html>
+<html>
+<head><SB:Header runat="server" /></head>
+<body>
+<form runat="server">
+<SB:ChannelClubSearchBlock ID="ChannelClubSearchBlock" runat="server" />
+<SB:ClubSearchResults ID="ClubSearchResults" runat="server" />
+</form>
+</body>
+</html>

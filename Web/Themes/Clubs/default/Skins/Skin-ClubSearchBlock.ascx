@@ -1,0 +1,2 @@
+<%@ Control Language="C#" %>
+<asp:TextBox ID="PostKeyword" runat="server" /> <asp:Button ID="SearchButton" runat="server" Text="圈内搜索" />

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" %>
+<asp:HyperLink ID="CreateClub" runat="server" />

@@ -1,0 +1,6 @@
+<%@ Control Language="C#" %>
+<%@ Register TagPrefix="SB" Namespace="SpaceBuilder.Clubs.Controls" Assembly="SpaceBuilder" %>
+<asp:Repeater ID="SecondLevelClubCategoryList" runat="server">
+<ItemTemplate><div><asp:HyperLink ID="CategoryName" runat="server" />(<asp:Literal ID="ClubCount" runat="server" />) <SB:ThirdLevelClubCategoryList ID="ChildCategories" runat="server" /></div></ItemTemplate>
+<FooterTemplate><asp:HyperLink ID="More" runat="server" Visible="false" Text="更多" /></FooterTemplate>
+</asp:Repeater>
