@@ -56,6 +56,9 @@ namespace SpaceBuilder.Tests
                 form[FieldName(values[i])] = values[i + 1];
             string buttonName = FieldName(button);
             form[buttonName] = "";
+            // an image button posts where it was clicked
+            if (Regex.IsMatch(Html, "<input[^>]*type=\"image\"[^>]*name=\"" + Regex.Escape(buttonName) + "\""))
+                form[buttonName + ".x"] = form[buttonName + ".y"] = "1";
             string action = WebUtility.HtmlDecode(Regex.Match(Html, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value);
             HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, new Uri(Url, action));
             request.Content = new FormUrlEncodedContent(form);

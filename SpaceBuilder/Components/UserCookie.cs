@@ -18,8 +18,9 @@ namespace SpaceBuilder.Components
             this.user = user;
             string name = "SpaceBuilder-UserCookie-" + (user == null ? 0 : user.UserID);
             HttpContext context = HttpContext.Current;
+            // 本次请求中已经写入响应的 Cookie 是最新的 One written to the response earlier in this request is the latest
             if (context != null)
-                userCookie = context.Request.Cookies[name];
+                userCookie = Array.IndexOf(context.Response.Cookies.AllKeys, name) >= 0 ? context.Response.Cookies[name] : context.Request.Cookies[name];
             if (userCookie == null)
                 userCookie = new HttpCookie(name);
         }

@@ -61,8 +61,10 @@ namespace SpaceBuilder.SqlProviders
                     cmd.Parameters.Add("@Script", SqlDbType.NText).Value = advertising.Script ?? string.Empty;
                     cmd.Parameters.Add("@ResourceURL", SqlDbType.NVarChar, 256).Value = advertising.ResourceURL ?? string.Empty;
                     cmd.Parameters.Add("@ResourceRedirectURL", SqlDbType.NVarChar, 512).Value = advertising.ResourceRedirectURL ?? string.Empty;
-                    cmd.Parameters.Add("@EffectiveDateFrom", SqlDbType.DateTime).Value = advertising.EffectiveDateFrom;
-                    cmd.Parameters.Add("@EffectiveDateTo", SqlDbType.DateTime).Value = advertising.EffectiveDateTo;
+                    // 没有填写的日期（DateTime.MinValue）：新广告从今天起，修改时不变
+                    // A date not filled in (DateTime.MinValue): today for a new advertisement, unchanged in an update
+                    cmd.Parameters.Add("@EffectiveDateFrom", SqlDbType.DateTime).Value = advertising.EffectiveDateFrom == DateTime.MinValue ? (object)DBNull.Value : advertising.EffectiveDateFrom;
+                    cmd.Parameters.Add("@EffectiveDateTo", SqlDbType.DateTime).Value = advertising.EffectiveDateTo == DateTime.MinValue ? (object)DBNull.Value : advertising.EffectiveDateTo;
                 }
 
                 sqlConnection.Open();
