@@ -47,7 +47,13 @@ namespace SpaceBuilder.Tests
         {
             Dictionary<string, string> form = Form(values);
             if (Regex.IsMatch(Html, "name=\"[^\"]*\\$" + Regex.Escape(button) + "\""))
-                form[FieldName(button)] = "";
+            {
+                string buttonName = FieldName(button);
+                form[buttonName] = "";
+                // an image button posts where it was clicked
+                if (Regex.IsMatch(Html, "<input[^>]*type=\"image\"[^>]*name=\"" + Regex.Escape(buttonName) + "\""))
+                    form[buttonName + ".x"] = form[buttonName + ".y"] = "1";
+            }
             else
                 form["__EVENTTARGET"] = Target(button);
             return Post(form);

@@ -62,5 +62,27 @@ namespace SpaceBuilder.Components
         {
             return WebUtils.FullPath(url);
         }
+
+        /// <summary>
+        /// 搜索页面地址的完整形式（搜索在主站中）
+        /// A search page's address in full; the search is part of the main site.
+        /// </summary>
+        public static string FullPathForSearchSite(string url)
+        {
+            return WebUtils.FullPath(url);
+        }
+
+        /// <summary>
+        /// 是否可以作为 ApplicationKey（如圈子的个性域名）：字母或数字开头，只含字母、数字、"_" 和 "-"；matched 得到小写的形式
+        /// Whether the text may serve as an ApplicationKey, such as a club's domain name: a letter
+        /// or digit first, then letters, digits, "_" and "-" only; matched gets it in lower case.
+        /// </summary>
+        public static bool ValidateApplicationKey(string applicationKey, ref string matched)
+        {
+            if (applicationKey == null || !System.Text.RegularExpressions.Regex.IsMatch(applicationKey, "^[A-Za-z0-9][A-Za-z0-9_-]*$"))
+                return false;
+            matched = applicationKey.ToLowerInvariant();
+            return true;
+        }
     }
 }

@@ -18,6 +18,12 @@ namespace SpaceBuilder.Components
         Blog = 2,
 
         /// <summary>站内短消息 Private messages</summary>
-        PrivateMessage = 3
+        PrivateMessage = 3,
+
+        /// <summary>用户的空间（首页） The user's space, its home page</summary>
+        Space = Home,
+
+        /// <summary>圈子 Clubs</summary>
+        Clubs = 4
     }
 }
