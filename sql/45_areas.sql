@@ -51,3 +51,20 @@ end $$;
 create or replace function dbo.wl_area_delete(p_areaid int) returns void language sql as $$
     delete from dbo.wl_Areas A where A.AreaID = p_areaid and not exists (select 1 from dbo.wl_Areas C where C.ParentID = p_areaid);
 $$;
+
+-- wl_Area_Create: adds an area under its number (p_created 0 when the number is taken)
+create or replace function dbo.wl_area_create(p_areaid int, p_parentid int, p_name text, p_displayorder int default 0,
+    out p_created int)
+language plpgsql as $$
+begin
+    insert into dbo.wl_Areas (AreaID, ParentID, Name, DisplayOrder)
+    values (p_areaid, p_parentid, coalesce(p_name, ''), p_displayorder)
+    on conflict (AreaID) do nothing;
+    p_created := case when found then 1 else 0 end;
+end $$;
+
+-- wl_Area_Update: an area's name and display order
+create or replace function dbo.wl_area_update(p_areaid int, p_name text, p_displayorder int default 0)
+returns void language sql as $$
+    update dbo.wl_Areas set Name = coalesce(p_name, ''), DisplayOrder = p_displayorder where AreaID = p_areaid;
+$$;

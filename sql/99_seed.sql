@@ -26,9 +26,9 @@ insert into dbo.wl_SectionPermissions (SectionID, ApplicationType, RoleID, Allow
 select 0, 1, R.RoleID, 1 | 2048, 0 from dbo.wl_Roles R where R.RoleName = 'Everyone'
 on conflict do nothing;
 
--- 地区（编号按 GB/T 2260 行政区划代码）；没有创建地区的功能，圈子、活动和会员按这些地区归类
--- Areas, numbered by the GB/T 2260 administrative division codes: nothing creates areas, and
--- clubs, events and members are placed in these.
+-- 地区（编号按 GB/T 2260 行政区划代码）；圈子、活动和会员按地区归类，后台可以添加更多
+-- Areas, numbered by the GB/T 2260 administrative division codes, that clubs, events and members
+-- are placed in; the console adds more.
 insert into dbo.wl_Areas (AreaID, ParentID, Name, DisplayOrder) values
     (110000, 0, '北京市', 1),
     (110105, 110000, '朝阳区', 2),

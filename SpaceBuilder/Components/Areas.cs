@@ -46,5 +46,29 @@ namespace SpaceBuilder.Components
             CommonDataProvider.Instance().DeleteArea(areaID);
             tree.Clear();
         }
+
+        /// <summary>
+        /// 添加地区（AreaID 为它的编号）；这个编号已经有地区或上级地区不存在时返回 false
+        /// Adds an area, AreaID being its number; false when the number is taken or the upper
+        /// area does not exist.
+        /// </summary>
+        public static bool CreateArea(AreaStatistics area)
+        {
+            if (area.ParentID != 0 && GetAreaStatistics(area.ParentID) == null)
+                return false;
+            bool created = CommonDataProvider.Instance().CreateArea(area);
+            tree.Clear();
+            return created;
+        }
+
+        /// <summary>
+        /// 修改地区的名称和排序
+        /// Changes the area's name and display order.
+        /// </summary>
+        public static void UpdateArea(AreaStatistics area)
+        {
+            CommonDataProvider.Instance().UpdateArea(area);
+            tree.Clear();
+        }
     }
 }

@@ -267,5 +267,85 @@ namespace SpaceBuilder.Components
         public abstract void ResetRankOfAllUser();
 
         #endregion
+
+        #region 站点设置页 The console's site pages
+
+        /// <summary>
+        /// 创建（DataProviderAction.Create）、更新或删除友情链接，返回链接的ID
+        /// Creates, updates or deletes a site link; returns its ID.
+        /// </summary>
+        public abstract int CreateUpdateDeleteSiteLink(SiteLink link, TunyNet.Common.DataProviderAction action);
+
+        public abstract SiteLink GetSiteLink(int linkID);
+
+        public abstract TunyNet.Data.Utils.PagingDataSet<SiteLink> GetSiteLinks(SiteLinkQuery query);
+
+        /// <summary>
+        /// 创建、更新或删除（连同其中的链接）友情链接类别，返回类别的ID
+        /// Creates, updates or deletes (with its links) a link category; returns its ID.
+        /// </summary>
+        public abstract int CreateUpdateDeleteSiteLinkCategory(SiteLinkCategory category, TunyNet.Common.DataProviderAction action);
+
+        public abstract TunyNet.Data.Utils.PagingDataSet<SiteLinkCategory> GetSiteLinkCategories(SiteLinkCategoryQuery query);
+
+        /// <summary>
+        /// 创建、更新或删除表情，返回表情的ID
+        /// Creates, updates or deletes an emoticon; returns its ID.
+        /// </summary>
+        public abstract int CreateUpdateDeleteSmiley(Smiley smiley, TunyNet.Common.DataProviderAction action);
+
+        public abstract List<Smiley> GetSmilies();
+
+        /// <summary>
+        /// 添加地区；这个ID已经有地区时返回 false
+        /// Adds an area; false when its ID is taken.
+        /// </summary>
+        public abstract bool CreateArea(AreaStatistics area);
+
+        public abstract void UpdateArea(AreaStatistics area);
+
+        /// <summary>
+        /// 会员和已批准的圈子的总数
+        /// The counts of members and of approved clubs.
+        /// </summary>
+        public abstract SiteStatistics GetSiteStatistics();
+
+        public static SiteLink PopulateSiteLinkFromIDataReader(IDataReader reader)
+        {
+            SiteLink link = new SiteLink();
+            link.LinkID = Convert.ToInt32(reader["LinkID"]);
+            link.CategoryID = Convert.ToInt32(reader["CategoryID"]);
+            link.CategoryName = Convert.ToString(reader["CategoryName"]);
+            link.Title = Convert.ToString(reader["Title"]);
+            link.LinkTitle = Convert.ToString(reader["LinkTitle"]);
+            link.LinkHref = Convert.ToString(reader["LinkHref"]);
+            link.LinkType = (BaseLinkType)Convert.ToInt32(reader["LinkType"]);
+            link.ImageUrl = Convert.ToString(reader["ImageUrl"]);
+            link.IsEnabled = Convert.ToInt32(reader["IsEnabled"]) == 1;
+            link.SortOrder = Convert.ToInt32(reader["SortOrder"]);
+            return link;
+        }
+
+        public static SiteLinkCategory PopulateSiteLinkCategoryFromIDataReader(IDataReader reader)
+        {
+            SiteLinkCategory category = new SiteLinkCategory();
+            category.CategoryID = Convert.ToInt32(reader["CategoryID"]);
+            category.CategoryName = Convert.ToString(reader["CategoryName"]);
+            category.Description = Convert.ToString(reader["Description"]);
+            category.SortOrder = Convert.ToInt32(reader["SortOrder"]);
+            return category;
+        }
+
+        public static Smiley PopulateSmileyFromIDataReader(IDataReader reader)
+        {
+            Smiley smiley = new Smiley();
+            smiley.SmileyId = Convert.ToInt32(reader["SmileyID"]);
+            smiley.SmileyCode = Convert.ToString(reader["SmileyCode"]);
+            smiley.SmileyUrl = Convert.ToString(reader["SmileyUrl"]);
+            smiley.SmileyText = Convert.ToString(reader["SmileyText"]);
+            return smiley;
+        }
+
+        #endregion
     }
 }

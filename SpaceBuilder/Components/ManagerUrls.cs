@@ -215,5 +215,195 @@ namespace SpaceBuilder.Components
         }
 
         #endregion
+
+        #region 其他：广告和友情链接 Other: advertisements and site links
+
+        /// <summary>
+        /// 编辑广告；0 时添加
+        /// Edits an advertisement; 0 adds one.
+        /// </summary>
+        public string EditAdvertising(int advertisingID)
+        {
+            return FormatUrl("Manage_EditAdvertising", advertisingID);
+        }
+
+        public string ManageAdvertisingPositions()
+        {
+            return FormatUrl("Manage_ManageAdvertisingPositions");
+        }
+
+        public string SiteLinkManage()
+        {
+            return FormatUrl("Manage_SiteLinkManage");
+        }
+
+        /// <summary>
+        /// 编辑友情链接；0 时添加
+        /// Edits a site link; 0 adds one.
+        /// </summary>
+        public string SiteLinkOperate(int linkID)
+        {
+            return FormatUrl("Manage_SiteLinkOperate", linkID);
+        }
+
+        public string SiteLinkCategoryManage()
+        {
+            return FormatUrl("Manage_SiteLinkCategoryManage");
+        }
+
+        /// <summary>
+        /// 编辑友情链接类别；0 时添加
+        /// Edits a link category; 0 adds one.
+        /// </summary>
+        public string SiteLinkCategoryOperate(int categoryID)
+        {
+            return FormatUrl("Manage_SiteLinkCategoryOperate", categoryID);
+        }
+
+        #endregion
+
+        #region 设置 Settings
+
+        public string ManageAreas()
+        {
+            return FormatUrl("Manage_ManageAreas");
+        }
+
+        public string EditArea(int areaID)
+        {
+            return FormatUrl("Manage_EditArea", areaID);
+        }
+
+        /// <summary>
+        /// 在这个地区下添加地区
+        /// Adds an area under this one.
+        /// </summary>
+        public string AddChildArea(int parentID)
+        {
+            return FormatUrl("Manage_AddChildArea", parentID);
+        }
+
+        public string EmoticonsManage()
+        {
+            return FormatUrl("Manage_EmoticonsManage");
+        }
+
+        public string CreateEmoticon()
+        {
+            return FormatUrl("Manage_CreateEmoticon");
+        }
+
+        public string UpdateEmoticon(int smileyID)
+        {
+            return FormatUrl("Manage_UpdateEmoticon", smileyID);
+        }
+
+        public string ManageCensorShips()
+        {
+            return FormatUrl("Manage_ManageCensorShips");
+        }
+
+        public string CreateCensorShip()
+        {
+            return FormatUrl("Manage_CreateCensorShip");
+        }
+
+        public string UpdateCensorShip(string word)
+        {
+            return FormatUrl("Manage_UpdateCensorShip", System.Web.HttpUtility.UrlEncode(word));
+        }
+
+        public string TasksReport()
+        {
+            return FormatUrl("Manage_TasksReport");
+        }
+
+        public string VersionReport()
+        {
+            return FormatUrl("Manage_VersionReport");
+        }
+
+        /// <summary>
+        /// 后台的站点地图：全部管理页面的链接
+        /// The console's site map: links to all its pages.
+        /// </summary>
+        public string SiteMap()
+        {
+            return FormatUrl("Manage_SiteMap");
+        }
+
+        /// <summary>
+        /// 积分规则：各项操作的积分（即积分项）
+        /// The point rules: the points of each action, which are the point items.
+        /// </summary>
+        public string ManagePointRules()
+        {
+            return FormatUrl("Manage_ManagePointRules");
+        }
+
+        /// <summary>
+        /// 重建全文搜索的索引
+        /// Rebuilds the full-text search's indexes.
+        /// </summary>
+        public string RebuildIndex()
+        {
+            return FormatUrl("Manage_RebuildIndex");
+        }
+
+        #endregion
+
+        #region 站点地图中内容管理页面的链接 The site map's links to the content pages
+
+        public string ManageCommendedUserTypes()
+        {
+            return FormatUrl("Manage_ManageCommendedUserTypes");
+        }
+
+        public string ManageCommendedItems()
+        {
+            return FormatUrl("Manage_ManageCommendedItems");
+        }
+
+        public string ManageCommendedItemTypes()
+        {
+            return FormatUrl("Manage_ManageCommendedItemTypes");
+        }
+
+        public string NewsCategoryManage()
+        {
+            return FormatUrl("Manage_NewsCategoryManage");
+        }
+
+        public string ManageBlogPosts()
+        {
+            return FormatUrl("Manage_ManageBlogPosts");
+        }
+
+        public string ManageGalleryPosts()
+        {
+            return FormatUrl("Manage_ManageGalleryPosts");
+        }
+
+        public string ManageFileComments()
+        {
+            return FormatUrl("Manage_ManageFileComments");
+        }
+
+        public string ManageBookmarkComments()
+        {
+            return FormatUrl("Manage_ManageBookmarkComments");
+        }
+
+        public string ManageClubCategories()
+        {
+            return FormatUrl("Manage_ManageClubCategories");
+        }
+
+        public string ManageEventCategories()
+        {
+            return FormatUrl("Manage_ManageEventCategories");
+        }
+
+        #endregion
     }
 }

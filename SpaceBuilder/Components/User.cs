@@ -272,7 +272,7 @@ namespace SpaceBuilder.Components
         /// </summary>
         public bool ChangePassword(string oldPassword, string newPassword)
         {
-            if (IsAnonymous || (password != oldPassword && password != Users.EncodePassword(oldPassword, passwordFormat)))
+            if (IsAnonymous || (password != oldPassword && !Users.PasswordMatches(password, passwordFormat, oldPassword)))
                 return false;
             passwordFormat = SpaceBuilder.Configuration.SiteSettingsManager.GetSiteSettings().UserPasswordFormat;
             password = Users.EncodePassword(newPassword, passwordFormat);

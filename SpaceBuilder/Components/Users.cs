@@ -1,6 +1,7 @@
 using System;
 using System.Security.Cryptography;
 using System.Text;
+using System.Web.Security;
 using TunyNet.Caching;
 using SpaceBuilder.Configuration;
 
@@ -28,7 +29,7 @@ namespace SpaceBuilder.Components
                 return LoginUserStatus.SystemException;
             }
 
-            if (user == null || user.Password != EncodePassword(password, user.PasswordFormat))
+            if (user == null || !PasswordMatches(user.Password, user.PasswordFormat, password))
                 return LoginUserStatus.Failed;
 
             switch (user.AccountStatus)
@@ -87,6 +88,10 @@ namespace SpaceBuilder.Components
                 using (SHA1 sha1 = SHA1.Create())
                     return Convert.ToBase64String(sha1.ComputeHash(Encoding.Unicode.GetBytes(password)));
             }
+            if (format == UserPasswordFormat.EncryptedFromMembership)
+                return Convert.ToBase64String(MachineKey.Protect(Encoding.Unicode.GetBytes(password), PasswordPurpose));
+            if (format == UserPasswordFormat.EncryptedFromSpaceBuilder)
+                return EncryptWithSiteKey(password);
             return password;
         }
 
@@ -190,6 +195,91 @@ namespace SpaceBuilder.Components
         public static TunyNet.Data.Utils.PagingDataSet<PersonUser> GetPersonUsers(PersonUserQuery query)
         {
             return CommonDataProvider.Instance().GetPersonUsers(query);
+        }
+
+        #endregion
+
+        #region 加密的密码 Encrypted passwords
+
+        /// <summary>
+        /// MachineKey.Protect 加密密码的用途
+        /// The purpose under which MachineKey.Protect encrypts passwords.
+        /// </summary>
+        private static readonly string PasswordPurpose = "SpaceBuilder.Password";
+
+        /// <summary>
+        /// 把加密保存的密码还原成明文；明文和哈希的格式原样返回
+        /// Turns an encrypted password back into clear text; the clear and hashed forms come back
+        /// as they are.
+        /// </summary>
+        public static string DecodePassword(string storedPassword, UserPasswordFormat format)
+        {
+            if (format == UserPasswordFormat.EncryptedFromMembership)
+                return Encoding.Unicode.GetString(MachineKey.Unprotect(Convert.FromBase64String(storedPassword), PasswordPurpose));
+            if (format == UserPasswordFormat.EncryptedFromSpaceBuilder)
+            {
+                byte[] data = Convert.FromBase64String(storedPassword);
+                using (Aes aes = SiteAes())
+                {
+                    byte[] iv = new byte[aes.BlockSize / 8];
+                    Array.Copy(data, iv, iv.Length);
+                    using (ICryptoTransform decryptor = aes.CreateDecryptor(aes.Key, iv))
+                        return Encoding.Unicode.GetString(decryptor.TransformFinalBlock(data, iv.Length, data.Length - iv.Length));
+                }
+            }
+            return storedPassword;
+        }
+
+        /// <summary>
+        /// 明文密码 password 是否就是按 format 保存的 storedPassword（加密的先解密再比较）
+        /// Whether the clear password is the one stored as storedPassword in format; an encrypted
+        /// one is decrypted to compare.
+        /// </summary>
+        public static bool PasswordMatches(string storedPassword, UserPasswordFormat format, string password)
+        {
+            if (format == UserPasswordFormat.EncryptedFromMembership || format == UserPasswordFormat.EncryptedFromSpaceBuilder)
+            {
+                try
+                {
+                    return DecodePassword(storedPassword, format) == password;
+                }
+                catch (CryptographicException)
+                {
+                    return false;
+                }
+            }
+            return storedPassword == EncodePassword(password, format);
+        }
+
+        /// <summary>
+        /// 用站点的 AES 密钥加密，随机的初始向量放在密文前面，Base64 编码
+        /// Encrypts with the site's AES key, a random IV before the cipher text, in Base64.
+        /// </summary>
+        private static string EncryptWithSiteKey(string password)
+        {
+            using (Aes aes = SiteAes())
+            {
+                aes.GenerateIV();
+                byte[] clear = Encoding.Unicode.GetBytes(password);
+                using (ICryptoTransform encryptor = aes.CreateEncryptor())
+                {
+                    byte[] cipher = encryptor.TransformFinalBlock(clear, 0, clear.Length);
+                    byte[] data = new byte[aes.IV.Length + cipher.Length];
+                    Array.Copy(aes.IV, data, aes.IV.Length);
+                    Array.Copy(cipher, 0, data, aes.IV.Length, cipher.Length);
+                    return Convert.ToBase64String(data);
+                }
+            }
+        }
+
+        private static Aes SiteAes()
+        {
+            byte[] key = SBConfiguration.Instance().PasswordEncryptionKey;
+            if (key == null)
+                throw new SBException(SBExceptionType.ConfigurationError, "TunyNet.config has no passwordEncryptionKey in TunyNet/SpaceBuilder/Core");
+            Aes aes = Aes.Create();
+            aes.Key = key;
+            return aes;
         }
 
         #endregion

@@ -128,5 +128,35 @@ namespace SpaceBuilder.Configuration
         }
 
         #endregion
+
+        #region 版本和密码加密 Version and password encryption
+
+        /// <summary>
+        /// 程序的版本（SpaceBuilder 程序集的版本）
+        /// The program's version: the SpaceBuilder assembly's.
+        /// </summary>
+        public Version SpaceBuilderVersion
+        {
+            get { return thisType.Assembly.GetName().Version; }
+        }
+
+        /// <summary>
+        /// 站点自己加密密码（UserPasswordFormat.EncryptedFromSpaceBuilder）用的 AES 密钥：
+        /// TunyNet/SpaceBuilder/Core 的 passwordEncryptionKey 属性（Base64），没有时为null
+        /// The AES key with which the site encrypts passwords itself
+        /// (UserPasswordFormat.EncryptedFromSpaceBuilder): the passwordEncryptionKey attribute of
+        /// TunyNet/SpaceBuilder/Core, in Base64; null when there is none.
+        /// </summary>
+        public byte[] PasswordEncryptionKey
+        {
+            get
+            {
+                XmlNode node = GlobalConfig.GetConfig().GetConfigSection(ConfigSection);
+                XmlAttribute attr = node == null ? null : node.Attributes["passwordEncryptionKey"];
+                return attr == null ? null : Convert.FromBase64String(attr.Value);
+            }
+        }
+
+        #endregion
     }
 }

@@ -301,5 +301,329 @@ namespace SpaceBuilder.Configuration
             get { return userNameRegex; }
             set { userNameRegex = value; }
         }
+
+        #region 站点设置页 The console's site settings page
+
+        private string siteDescription = string.Empty;
+        /// <summary>
+        /// 站点的说明
+        /// The site's description.
+        /// </summary>
+        public string SiteDescription
+        {
+            get { return siteDescription; }
+            set { siteDescription = value; }
+        }
+
+        private string searchMetaDescription = string.Empty;
+        /// <summary>
+        /// 页面 meta 中给搜索引擎的说明
+        /// The description in the pages' meta tags, for search engines.
+        /// </summary>
+        public string SearchMetaDescription
+        {
+            get { return searchMetaDescription; }
+            set { searchMetaDescription = value; }
+        }
+
+        private string searchMetaKeywords = string.Empty;
+        /// <summary>
+        /// 页面 meta 中给搜索引擎的关键字
+        /// The keywords in the pages' meta tags, for search engines.
+        /// </summary>
+        public string SearchMetaKeywords
+        {
+            get { return searchMetaKeywords; }
+            set { searchMetaKeywords = value; }
+        }
+
+        private bool enableUserAD = true;
+        /// <summary>
+        /// 是否启用个人广告
+        /// Whether users' advertisements are shown.
+        /// </summary>
+        public bool EnableUserAD
+        {
+            get { return enableUserAD; }
+            set { enableUserAD = value; }
+        }
+
+        private bool enableClubAD = true;
+        /// <summary>
+        /// 是否启用圈子广告
+        /// Whether clubs' advertisements are shown.
+        /// </summary>
+        public bool EnableClubAD
+        {
+            get { return enableClubAD; }
+            set { enableClubAD = value; }
+        }
+
+        private bool enablePoints = true;
+        /// <summary>
+        /// 是否启用积分统计
+        /// Whether points are counted.
+        /// </summary>
+        public bool EnablePoints
+        {
+            get { return enablePoints; }
+            set { enablePoints = value; }
+        }
+
+        private VerifyCodeOption verifyCodeOption = VerifyCodeOption.Enabled;
+        /// <summary>
+        /// 何时要求输入验证码
+        /// When a verify code is asked for.
+        /// </summary>
+        public VerifyCodeOption VerifyCodeOption
+        {
+            get { return verifyCodeOption; }
+            set { verifyCodeOption = value; }
+        }
+
+        private bool openNewWindowInUserStory = false;
+        /// <summary>
+        /// 用户动态中的链接是否在新窗口打开
+        /// Whether the links in users' stories open a new window.
+        /// </summary>
+        public bool OpenNewWindowInUserStory
+        {
+            get { return openNewWindowInUserStory; }
+            set { openNewWindowInUserStory = value; }
+        }
+
+        private bool enableSelectAllUserInUserSelector = false;
+        /// <summary>
+        /// 选择用户时是否可以选择全部用户
+        /// Whether the user selector may pick all users.
+        /// </summary>
+        public bool EnableSelectAllUserInUserSelector
+        {
+            get { return enableSelectAllUserInUserSelector; }
+            set { enableSelectAllUserInUserSelector = value; }
+        }
+
+        private AccountActivation accountActivation = AccountActivation.Automatic;
+        /// <summary>
+        /// 新注册帐号的激活方式
+        /// How a newly registered account becomes active.
+        /// </summary>
+        public AccountActivation AccountActivation
+        {
+            get { return accountActivation; }
+            set { accountActivation = value; }
+        }
+
+        private int userNameMaxLength = 32;
+        /// <summary>
+        /// 用户名的最大长度
+        /// The longest user name allowed.
+        /// </summary>
+        public int UserNameMaxLength
+        {
+            get { return userNameMaxLength; }
+            set { userNameMaxLength = value; }
+        }
+
+        private int userNameMinLength = 2;
+        /// <summary>
+        /// 用户名的最小长度
+        /// The shortest user name allowed.
+        /// </summary>
+        public int UserNameMinLength
+        {
+            get { return userNameMinLength; }
+            set { userNameMinLength = value; }
+        }
+
+        private string emailRegex = @"^[\w.+-]+@[\w-]+(\.[\w-]+)+$";
+        /// <summary>
+        /// 电子邮件地址的格式
+        /// The pattern of e-mail addresses.
+        /// </summary>
+        public string EmailRegex
+        {
+            get { return emailRegex; }
+            set { emailRegex = value; }
+        }
+
+        private string adminEmailAddress = string.Empty;
+        /// <summary>
+        /// 管理员的电子邮件地址
+        /// The administrator's e-mail address.
+        /// </summary>
+        public string AdminEmailAddress
+        {
+            get { return adminEmailAddress; }
+            set { adminEmailAddress = value; }
+        }
+
+        private string noReplyEmailAddress = string.Empty;
+        /// <summary>
+        /// 不接收回复的发件地址
+        /// The no-reply address that mail is sent from.
+        /// </summary>
+        public string NoReplyEmailAddress
+        {
+            get { return noReplyEmailAddress; }
+            set { noReplyEmailAddress = value; }
+        }
+
+        private DisplayNameType displayNameType = DisplayNameType.NickNameFirst;
+        /// <summary>
+        /// 用户显示的名称取自哪里
+        /// Where the name shown for a user comes from.
+        /// </summary>
+        public DisplayNameType DisplayNameType
+        {
+            get { return displayNameType; }
+            set { displayNameType = value; }
+        }
+
+        private bool displayPostIP = false;
+        /// <summary>
+        /// 是否显示发帖人的IP地址
+        /// Whether the IP address of who posted is shown.
+        /// </summary>
+        public bool DisplayPostIP
+        {
+            get { return displayPostIP; }
+            set { displayPostIP = value; }
+        }
+
+        private bool displayPostIPAdminsModeratorsOnly = true;
+        /// <summary>
+        /// 是否只向管理员和版主显示发帖人的IP地址
+        /// Whether only administrators and moderators see the IP address of who posted.
+        /// </summary>
+        public bool DisplayPostIPAdminsModeratorsOnly
+        {
+            get { return displayPostIPAdminsModeratorsOnly; }
+            set { displayPostIPAdminsModeratorsOnly = value; }
+        }
+
+        private bool enableEmail = false;
+        /// <summary>
+        /// 是否发送电子邮件
+        /// Whether the site sends mail.
+        /// </summary>
+        public bool EnableEmail
+        {
+            get { return enableEmail; }
+            set { enableEmail = value; }
+        }
+
+        private int emailThrottle = -1;
+        /// <summary>
+        /// 每次最多发送的邮件数，-1 为不限
+        /// The most mails sent at a time; -1 for no limit.
+        /// </summary>
+        public int EmailThrottle
+        {
+            get { return emailThrottle; }
+            set { emailThrottle = value; }
+        }
+
+        private string smtpServer = string.Empty;
+        /// <summary>
+        /// SMTP 服务器
+        /// The SMTP server.
+        /// </summary>
+        public string SmtpServer
+        {
+            get { return smtpServer; }
+            set { smtpServer = value; }
+        }
+
+        private int smtpServerPort = 25;
+        /// <summary>
+        /// SMTP 服务器的端口
+        /// The SMTP server's port.
+        /// </summary>
+        public int SmtpServerPort
+        {
+            get { return smtpServerPort; }
+            set { smtpServerPort = value; }
+        }
+
+        private bool smtpServerRequiredLogin = false;
+        /// <summary>
+        /// SMTP 服务器是否要求登录
+        /// Whether the SMTP server asks to sign in.
+        /// </summary>
+        public bool SmtpServerRequiredLogin
+        {
+            get { return smtpServerRequiredLogin; }
+            set { smtpServerRequiredLogin = value; }
+        }
+
+        private string smtpServerUserName = string.Empty;
+        /// <summary>
+        /// SMTP 登录的用户名
+        /// The user name that signs in to the SMTP server.
+        /// </summary>
+        public string SmtpServerUserName
+        {
+            get { return smtpServerUserName; }
+            set { smtpServerUserName = value; }
+        }
+
+        private string smtpServerUserNamePostfix = string.Empty;
+        /// <summary>
+        /// SMTP 用户名的后缀（如 @example.com）
+        /// The SMTP user name's suffix, such as @example.com.
+        /// </summary>
+        public string SmtpServerUserNamePostfix
+        {
+            get { return smtpServerUserNamePostfix; }
+            set { smtpServerUserNamePostfix = value; }
+        }
+
+        private string smtpServerPassword = string.Empty;
+        /// <summary>
+        /// SMTP 登录的密码
+        /// The password that signs in to the SMTP server.
+        /// </summary>
+        public string SmtpServerPassword
+        {
+            get { return smtpServerPassword; }
+            set { smtpServerPassword = value; }
+        }
+
+        private bool smtpServerEnableSsl = false;
+        /// <summary>
+        /// SMTP 是否使用 SSL
+        /// Whether SMTP goes over SSL.
+        /// </summary>
+        public bool SmtpServerEnableSsl
+        {
+            get { return smtpServerEnableSsl; }
+            set { smtpServerEnableSsl = value; }
+        }
+
+        private EmailSendFromType emailSendFromType = EmailSendFromType.NoReplyEmailAddress;
+        /// <summary>
+        /// 邮件的发件地址
+        /// Which address mail is sent from.
+        /// </summary>
+        public EmailSendFromType EmailSendFromType
+        {
+            get { return emailSendFromType; }
+            set { emailSendFromType = value; }
+        }
+
+        #endregion
+
+        /// <summary>
+        /// 设置的副本
+        /// A copy of the settings.
+        /// </summary>
+        internal SiteSettings Copy()
+        {
+            SiteSettings copy = (SiteSettings)MemberwiseClone();
+            if (nameOfUserRankTypes != null)
+                copy.nameOfUserRankTypes = (string[])nameOfUserRankTypes.Clone();
+            return copy;
+        }
     }
 }

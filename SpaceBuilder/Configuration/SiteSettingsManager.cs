@@ -16,8 +16,9 @@ namespace SpaceBuilder.Configuration
         private static readonly string CacheKey = "SiteSettings-{0}";
 
         /// <summary>
-        /// 获取站点设置；数据库中没有时使用默认值
-        /// The site settings, or the defaults when none are stored.
+        /// 获取站点设置（缓存的设置的副本：改动只在 Save 之后生效）；数据库中没有时使用默认值
+        /// The site settings, a copy of the cached ones so that a change takes effect only when
+        /// saved; the defaults when none are stored.
         /// </summary>
         public static SiteSettings GetSiteSettings()
         {
@@ -33,7 +34,7 @@ namespace SpaceBuilder.Configuration
                 settings.SettingsID = DefaultSettingsID;
                 WebCache.Insert(key, settings, WebCache.MinuteFactor * 5);
             }
-            return settings;
+            return settings.Copy();
         }
 
         /// <summary>

@@ -497,5 +497,208 @@ namespace SpaceBuilder.SqlProviders
         }
 
         #endregion
+
+        #region 站点设置页 The console's site pages
+
+        public override int CreateUpdateDeleteSiteLink(SiteLink link, TunyNet.Common.DataProviderAction action)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = StoredProcedure("wl_SiteLink_CreateUpdateDelete", myConnection);
+                myCommand.Parameters.Add("@Action", SqlDbType.Int).Value = (int)action;
+                SqlParameter linkID = myCommand.Parameters.Add("@LinkID", SqlDbType.Int);
+                linkID.Direction = ParameterDirection.InputOutput;
+                linkID.Value = link.LinkID;
+                if (action != TunyNet.Common.DataProviderAction.Delete)
+                {
+                    myCommand.Parameters.Add("@CategoryID", SqlDbType.Int).Value = link.CategoryID;
+                    myCommand.Parameters.Add("@Title", SqlDbType.NVarChar, 256).Value = link.Title ?? string.Empty;
+                    myCommand.Parameters.Add("@LinkTitle", SqlDbType.NVarChar, 256).Value = link.LinkTitle ?? string.Empty;
+                    myCommand.Parameters.Add("@LinkHref", SqlDbType.NVarChar, 512).Value = link.LinkHref ?? string.Empty;
+                    myCommand.Parameters.Add("@LinkType", SqlDbType.Int).Value = (int)link.LinkType;
+                    myCommand.Parameters.Add("@ImageUrl", SqlDbType.NVarChar, 256).Value = link.ImageUrl ?? string.Empty;
+                    myCommand.Parameters.Add("@IsEnabled", SqlDbType.Bit).Value = link.IsEnabled;
+                    myCommand.Parameters.Add("@SortOrder", SqlDbType.Int).Value = link.SortOrder;
+                }
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+                return Convert.ToInt32(linkID.Value);
+            }
+        }
+
+        public override SiteLink GetSiteLink(int linkID)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = StoredProcedure("wl_SiteLink_Get", myConnection);
+                myCommand.Parameters.Add("@LinkID", SqlDbType.Int).Value = linkID;
+                myConnection.Open();
+                using (SqlDataReader reader = myCommand.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    if (reader.Read())
+                        return PopulateSiteLinkFromIDataReader(reader);
+                }
+                return null;
+            }
+        }
+
+        public override TunyNet.Data.Utils.PagingDataSet<SiteLink> GetSiteLinks(SiteLinkQuery query)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = StoredProcedure("wl_SiteLinks_GetSet", myConnection);
+                myCommand.Parameters.Add("@CategoryID", SqlDbType.Int).Value = query.categoryID;
+                myCommand.Parameters.Add("@LinkType", SqlDbType.Int).Value = query.LinkType.HasValue ? (int)query.LinkType.Value : -1;
+                myCommand.Parameters.Add("@Enabled", SqlDbType.Int).Value = (int)query.enable;
+                myCommand.Parameters.Add("@SortBy", SqlDbType.Int).Value = (int)query.SortBy;
+                myCommand.Parameters.Add("@SortOrder", SqlDbType.Int).Value = (int)query.SortOrder;
+                myCommand.Parameters.Add("@PageIndex", SqlDbType.Int).Value = query.PageIndex;
+                myCommand.Parameters.Add("@PageSize", SqlDbType.Int).Value = query.PageSize;
+                myCommand.Parameters.Add("@TotalRecords", SqlDbType.Int).Direction = ParameterDirection.Output;
+
+                TunyNet.Data.Utils.PagingDataSet<SiteLink> links = new TunyNet.Data.Utils.PagingDataSet<SiteLink>();
+                links.PageIndex = query.PageIndex;
+                links.PageSize = query.PageSize;
+                myConnection.Open();
+                using (SqlDataReader reader = myCommand.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    while (reader.Read())
+                        links.Records.Add(PopulateSiteLinkFromIDataReader(reader));
+                }
+                links.TotalRecords = Convert.ToInt32(myCommand.Parameters["@TotalRecords"].Value);
+                return links;
+            }
+        }
+
+        public override int CreateUpdateDeleteSiteLinkCategory(SiteLinkCategory category, TunyNet.Common.DataProviderAction action)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = StoredProcedure("wl_SiteLinkCategory_CreateUpdateDelete", myConnection);
+                myCommand.Parameters.Add("@Action", SqlDbType.Int).Value = (int)action;
+                SqlParameter categoryID = myCommand.Parameters.Add("@CategoryID", SqlDbType.Int);
+                categoryID.Direction = ParameterDirection.InputOutput;
+                categoryID.Value = category.CategoryID;
+                if (action != TunyNet.Common.DataProviderAction.Delete)
+                {
+                    myCommand.Parameters.Add("@CategoryName", SqlDbType.NVarChar, 256).Value = category.CategoryName ?? string.Empty;
+                    myCommand.Parameters.Add("@Description", SqlDbType.NVarChar, 512).Value = category.Description ?? string.Empty;
+                    myCommand.Parameters.Add("@SortOrder", SqlDbType.Int).Value = category.SortOrder;
+                }
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+                return Convert.ToInt32(categoryID.Value);
+            }
+        }
+
+        public override TunyNet.Data.Utils.PagingDataSet<SiteLinkCategory> GetSiteLinkCategories(SiteLinkCategoryQuery query)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = StoredProcedure("wl_SiteLinkCategories_GetSet", myConnection);
+                myCommand.Parameters.Add("@PageIndex", SqlDbType.Int).Value = query.PageIndex;
+                myCommand.Parameters.Add("@PageSize", SqlDbType.Int).Value = query.PageSize;
+                myCommand.Parameters.Add("@TotalRecords", SqlDbType.Int).Direction = ParameterDirection.Output;
+
+                TunyNet.Data.Utils.PagingDataSet<SiteLinkCategory> categories = new TunyNet.Data.Utils.PagingDataSet<SiteLinkCategory>();
+                categories.PageIndex = query.PageIndex;
+                categories.PageSize = query.PageSize;
+                myConnection.Open();
+                using (SqlDataReader reader = myCommand.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    while (reader.Read())
+                        categories.Records.Add(PopulateSiteLinkCategoryFromIDataReader(reader));
+                }
+                categories.TotalRecords = Convert.ToInt32(myCommand.Parameters["@TotalRecords"].Value);
+                return categories;
+            }
+        }
+
+        public override int CreateUpdateDeleteSmiley(Smiley smiley, TunyNet.Common.DataProviderAction action)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = StoredProcedure("wl_Smiley_CreateUpdateDelete", myConnection);
+                myCommand.Parameters.Add("@Action", SqlDbType.Int).Value = (int)action;
+                SqlParameter smileyID = myCommand.Parameters.Add("@SmileyID", SqlDbType.Int);
+                smileyID.Direction = ParameterDirection.InputOutput;
+                smileyID.Value = smiley.SmileyId;
+                if (action != TunyNet.Common.DataProviderAction.Delete)
+                {
+                    myCommand.Parameters.Add("@SmileyCode", SqlDbType.NVarChar, 32).Value = smiley.SmileyCode ?? string.Empty;
+                    myCommand.Parameters.Add("@SmileyUrl", SqlDbType.NVarChar, 256).Value = smiley.SmileyUrl ?? string.Empty;
+                    myCommand.Parameters.Add("@SmileyText", SqlDbType.NVarChar, 256).Value = smiley.SmileyText ?? string.Empty;
+                }
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+                return Convert.ToInt32(smileyID.Value);
+            }
+        }
+
+        public override List<Smiley> GetSmilies()
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = StoredProcedure("wl_Smilies_Get", myConnection);
+                List<Smiley> smilies = new List<Smiley>();
+                myConnection.Open();
+                using (SqlDataReader reader = myCommand.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    while (reader.Read())
+                        smilies.Add(PopulateSmileyFromIDataReader(reader));
+                }
+                return smilies;
+            }
+        }
+
+        public override bool CreateArea(AreaStatistics area)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = StoredProcedure("wl_Area_Create", myConnection);
+                myCommand.Parameters.Add("@AreaID", SqlDbType.Int).Value = area.AreaID;
+                myCommand.Parameters.Add("@ParentID", SqlDbType.Int).Value = area.ParentID;
+                myCommand.Parameters.Add("@Name", SqlDbType.NVarChar, 64).Value = area.Name ?? string.Empty;
+                myCommand.Parameters.Add("@DisplayOrder", SqlDbType.Int).Value = area.DisplayOrder;
+                myCommand.Parameters.Add("@Created", SqlDbType.Int).Direction = ParameterDirection.Output;
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+                return Convert.ToInt32(myCommand.Parameters["@Created"].Value) == 1;
+            }
+        }
+
+        public override void UpdateArea(AreaStatistics area)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = StoredProcedure("wl_Area_Update", myConnection);
+                myCommand.Parameters.Add("@AreaID", SqlDbType.Int).Value = area.AreaID;
+                myCommand.Parameters.Add("@Name", SqlDbType.NVarChar, 64).Value = area.Name ?? string.Empty;
+                myCommand.Parameters.Add("@DisplayOrder", SqlDbType.Int).Value = area.DisplayOrder;
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+            }
+        }
+
+        public override SiteStatistics GetSiteStatistics()
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = StoredProcedure("wl_SiteStatistics_Get", myConnection);
+                SiteStatistics statistics = new SiteStatistics();
+                myConnection.Open();
+                using (SqlDataReader reader = myCommand.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    if (reader.Read())
+                    {
+                        statistics.TotalUsers = Convert.ToInt32(reader["TotalUsers"]);
+                        statistics.TotalClubs = Convert.ToInt32(reader["TotalClubs"]);
+                    }
+                }
+                return statistics;
+            }
+        }
+
+        #endregion
     }
 }

@@ -91,5 +91,20 @@ namespace TunyNet.Configuration
         {
             return document.SelectSingleNode(nodePath);
         }
+
+        /// <summary>
+        /// 表情图片所在的目录：TunyNet/Core 的 emoticonPath 属性，默认为 "~/Utility/Emoticons/"
+        /// The folder of the emoticons' pictures: the emoticonPath attribute of TunyNet/Core,
+        /// "~/Utility/Emoticons/" by default.
+        /// </summary>
+        public string EmoticonPath
+        {
+            get
+            {
+                XmlNode core = GetConfigSection("TunyNet/Core");
+                XmlAttribute attr = core == null ? null : core.Attributes["emoticonPath"];
+                return attr == null ? "~/Utility/Emoticons/" : attr.Value;
+            }
+        }
     }
 }

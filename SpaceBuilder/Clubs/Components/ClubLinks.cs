@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using TunyNet.Common;
-using TunyNet.Configuration;
 using TunyNet.Data.Utils;
-using SpaceBuilder.Configuration;
 using SpaceBuilder.Clubs.Providers;
 
 namespace SpaceBuilder.Clubs.Components
@@ -95,12 +91,7 @@ namespace SpaceBuilder.Clubs.Components
         /// </summary>
         public static string UploadImage(int linkID, Stream stream)
         {
-            string fileName = string.Format("ClubLink_{0}.png", linkID);
-            string folder = Path.Combine(GlobalConfig.ConfigFolder, SBConfiguration.Instance().LinkImagesPath.TrimStart('~', '/'));
-            Directory.CreateDirectory(folder);
-            using (Image image = Image.FromStream(stream))
-                image.Save(Path.Combine(folder, fileName), ImageFormat.Png);
-            return fileName;
+            return SpaceBuilder.Components.SiteLinks.SaveLinkImage(string.Format("ClubLink_{0}.png", linkID), stream);
         }
     }
 
