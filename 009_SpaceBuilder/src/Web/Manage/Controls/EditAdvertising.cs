@@ -6,7 +6,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 
 using SpaceBuilder.Controls.Utils;
-using TunyNet.Exceptions;
 using TunyNet.Web.UI;
 using SpaceBuilder.Posts.Permissions;
 using SpaceBuilder.Controls;
@@ -384,7 +383,7 @@ namespace SpaceBuilder.Web.Manage.Controls
             if (!isValidFile)
             {
                 statusMessage.Text = "请选择正确的文件格式，进行上传。";
-                statusMessage.MessageType = StatusMessageType.error;
+                statusMessage.MessageType = StatusMessageType.Error;
                 statusMessage.Visible = true;
                 // After a failed check the type script is registered again so the page reopens
                 // with the fields for the chosen type.

@@ -6,7 +6,6 @@ using TunyNet.Web;
 using TunyNet.Utils;
 using TunyNet.Common;
 using TunyNet.Web.UI;
-using SpaceBuilder.Common;
 using SpaceBuilder.Components;
 
 namespace SpaceBuilder.Web.Manage.Controls

@@ -7,10 +7,7 @@ using System.Collections;
 
 using TunyNet.Utils;
 using TunyNet.Data.Utils;
-using TunyNet.Common.Security;
-using TunyNet.Web.Security;
 using TunyNet.Web.UI;
-using TunyNet.Web.Controls;
 
 using SpaceBuilder.Components;
 using SpaceBuilder.Controls.Utils;

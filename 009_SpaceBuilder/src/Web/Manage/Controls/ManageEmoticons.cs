@@ -10,7 +10,6 @@ namespace SpaceBuilder.Web.Manage.Controls {
     using System.Web.UI.WebControls.WebParts;
     using System.Web.UI.HtmlControls;
 
-    using SpaceBuilder.Common;
 	using TunyNet.Common;
 using SpaceBuilder.Controls.Utils;
 using SpaceBuilder.Components;

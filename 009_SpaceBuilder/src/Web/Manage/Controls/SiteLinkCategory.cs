@@ -3,7 +3,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using TunyNet.License;
 using TunyNet.Web.UI;
 using TunyNet.Utils;
 
@@ -12,7 +11,6 @@ using SpaceBuilder.Controls;
 using SpaceBuilder.Controls.Utils;
 using SpaceBuilder.Utils;
 using SpaceBuilder.Clubs;
-using SpaceBuilder.Members;
 
 namespace SpaceBuilder.Web.Manage.Controls
 {

@@ -65,7 +65,7 @@ namespace SpaceBuilder.Web.Manage.Controls
             query.PageSize = displayItemCount;
             query.PageIndex = pager.PageIndex;
             
-            TunyNet.Data.Utils.PagingDataSet<SiteLinkCategory> records = SiteLinkCategories.GetSiteLinkCategories(query);
+            TunyNet.Data.Utils.PagingDataSet<SpaceBuilder.Components.SiteLinkCategory> records = SiteLinkCategories.GetSiteLinkCategories(query); // mended: SiteLinkCategory alone names this namespace's control
             pager.TotalRecords = records.TotalRecords;
             pager.PageSize = query.PageSize;
 
@@ -76,7 +76,7 @@ namespace SpaceBuilder.Web.Manage.Controls
         {
             if ((e.Item.ItemType != ListItemType.Item) && (e.Item.ItemType != ListItemType.AlternatingItem)) return;
 
-            SiteLinkCategory categoryItem = e.Item.DataItem as SiteLinkCategory;
+            SpaceBuilder.Components.SiteLinkCategory categoryItem = e.Item.DataItem as SpaceBuilder.Components.SiteLinkCategory;
             if (categoryItem == null) return;
 
             CheckBox checkbox = e.Item.FindControl("Selector") as CheckBox;

@@ -122,7 +122,7 @@ namespace SpaceBuilder.Web.Manage.Controls
 			query.PageSize = this.displayItemCount;
 			query.PageIndex = this.pager.PageIndex;
 
-			PagingDataSet<SiteLink> PDS = SiteLinks.GetSiteLinks(query);
+			PagingDataSet<SpaceBuilder.Components.SiteLink> PDS = SiteLinks.GetSiteLinks(query); // mended: SiteLink alone names this namespace's control
 
 			this.pager.TotalRecords = PDS.TotalRecords;
 			this.pager.PageSize = query.PageSize;
@@ -136,7 +136,7 @@ namespace SpaceBuilder.Web.Manage.Controls
 			if ( e.Item.ItemType != ListItemType.Item && e.Item.ItemType != ListItemType.AlternatingItem )
 				return;
 
-			SiteLink siteLink = e.Item.DataItem as SiteLink;
+			SpaceBuilder.Components.SiteLink siteLink = e.Item.DataItem as SpaceBuilder.Components.SiteLink;
 
 			if ( siteLink == null )
 				return;

@@ -7,17 +7,14 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 
 using TunyNet.Utils;
-using TunyNet.Framework;
 using TunyNet.Tasks;
 
 using SpaceBuilder.Configuration;
 using SpaceBuilder.Components;
 using SpaceBuilder.Posts;
-using SpaceBuilder.Posts.Routing;
 using SpaceBuilder.Posts.Permissions;
 using SpaceBuilder.Communications;
 
-using TemplateBase=SpaceBuilder.Controls.Skins.BaseTemplateControl;
 
 namespace SpaceBuilder.Web.Manage.Controls
 {

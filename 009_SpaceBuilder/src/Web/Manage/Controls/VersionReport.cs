@@ -8,7 +8,6 @@ using SpaceBuilder.Posts.Permissions;
 using SpaceBuilder.License;
 using SpaceBuilder.Configuration;
 using SpaceBuilder.Utils;
-using TunyNet.License;
 
 namespace SpaceBuilder.Web.Manage.Controls
 {
