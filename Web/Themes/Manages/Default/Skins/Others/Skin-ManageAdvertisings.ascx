@@ -1,0 +1,9 @@
+<%@ Control Language="C#" %>
+<%@ Register TagPrefix="SB" Namespace="SpaceBuilder.Controls.Utils" Assembly="SpaceBuilder" %>
+<p><asp:LinkButton ID="CreateButton" runat="server" Text="增加广告" /> <asp:LinkButton ID="DeleteButton" runat="server" Text="删除选中的广告" /></p>
+<asp:Repeater ID="AdvertisingsRepeater" runat="server">
+<ItemTemplate><p><asp:CheckBox ID="Selector" runat="server" /> <asp:HyperLink ID="AdvertisingName" runat="server" /> <asp:Literal ID="Description" runat="server" />
+<asp:Literal ID="AdvertisingType" runat="server" /> <asp:Literal ID="UsedNumber" runat="server" /> <asp:HyperLink ID="EditButton" runat="server" Text="修改" /></p>
+</ItemTemplate>
+</asp:Repeater>
+<SB:PostBackPager ID="Pager" runat="server" />
