@@ -75,7 +75,7 @@ namespace SpaceBuilder.Tests
         /// <summary>
         /// The fields a browser posts: hidden, text and password fields, checked boxes, the
         /// selected options and the text areas; then the given values (by the end of each
-        /// field's name).
+        /// field's name; null unticks a box).
         /// </summary>
         private Dictionary<string, string> Form(string[] values)
         {
@@ -100,8 +100,12 @@ namespace SpaceBuilder.Tests
             }
             foreach (Match m in Regex.Matches(Html, "<textarea[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</textarea>", RegexOptions.Singleline))
                 form[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value.TrimStart('\r', '\n'));
+            // a null value leaves the field out, as a box a browser posts unticked
             for (int i = 0; i < values.Length; i += 2)
-                form[FieldName(values[i])] = values[i + 1];
+                if (values[i + 1] == null)
+                    form.Remove(FieldName(values[i]));
+                else
+                    form[FieldName(values[i])] = values[i + 1];
             return form;
         }
 
@@ -117,6 +121,26 @@ namespace SpaceBuilder.Tests
             string action = WebUtility.HtmlDecode(Regex.Match(Html, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value);
             HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, new Uri(Url, action));
             request.Content = new FormUrlEncodedContent(form);
+            return Send(request);
+        }
+
+        /// <summary>
+        /// Posts the current page's form back as PostBack does, in a multipart form with a file
+        /// (of the content type its extension names) in the file field whose name ends with $fileField.
+        /// </summary>
+        public string PostBackFile(string button, string fileField, string fileName, byte[] content, params string[] values)
+        {
+            Dictionary<string, string> form = Form(values);
+            form[FieldName(button)] = "";
+            MultipartFormDataContent multipart = new MultipartFormDataContent();
+            foreach (KeyValuePair<string, string> field in form)
+                multipart.Add(new StringContent(field.Value), field.Key);
+            ByteArrayContent file = new ByteArrayContent(content);
+            file.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue(System.Web.MimeMapping.GetMimeMapping(fileName));
+            multipart.Add(file, FieldName(fileField), fileName);
+            string action = WebUtility.HtmlDecode(Regex.Match(Html, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value);
+            HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, new Uri(Url, action));
+            request.Content = multipart;
             return Send(request);
         }
 
