@@ -50,3 +50,34 @@ begin
             temp.ContentType, temp.ContentSize, temp.Width, temp.Height, temp.IsRemote, temp.Content;
     end loop;
 end $$;
+
+-- 内容选择器 The content selector
+-- wl_PostAttachments_GetBySectionID: the application's attachments in the section, without their
+-- content, the first uploaded first
+create or replace function dbo.wl_postattachments_getbysectionid(p_sectionid int, p_applicationtype int)
+returns table (AttachmentGuid text, AttachmentID int, PostID int, SectionID int, UserID int, FileName varchar,
+    FriendlyFileName varchar, ContentType varchar, ContentSize int, Width int, Height int, IsRemote int)
+language sql stable as $$
+    select A.AttachmentGuid::text, A.AttachmentID, A.PostID, A.SectionID, A.UserID, A.FileName, A.FriendlyFileName,
+        A.ContentType, A.ContentSize, A.Width, A.Height, A.IsRemote
+    from dbo.wl_PostAttachments A
+    where A.SectionID = p_sectionid and A.ApplicationType = p_applicationtype and A.PostID > 0
+    order by A.AttachmentID;
+$$;
+
+-- wl_PostAttachment_GetMetaData: one of the application's attachments, without its content
+create or replace function dbo.wl_postattachment_getmetadata(p_attachmentid int, p_applicationtype int)
+returns table (AttachmentGuid text, AttachmentID int, PostID int, SectionID int, UserID int, FileName varchar,
+    FriendlyFileName varchar, ContentType varchar, ContentSize int, Width int, Height int, IsRemote int)
+language sql stable as $$
+    select A.AttachmentGuid::text, A.AttachmentID, A.PostID, A.SectionID, A.UserID, A.FileName, A.FriendlyFileName,
+        A.ContentType, A.ContentSize, A.Width, A.Height, A.IsRemote
+    from dbo.wl_PostAttachments A where A.AttachmentID = p_attachmentid and A.ApplicationType = p_applicationtype;
+$$;
+
+-- wl_PostCategories_Get: the section's categories of the application, by name
+create or replace function dbo.wl_postcategories_get(p_applicationtype int, p_sectionid int)
+returns setof dbo.wl_PostCategories language sql stable as $$
+    select * from dbo.wl_PostCategories
+    where SectionID = p_sectionid and ApplicationType = p_applicationtype order by lower(CategoryName), CategoryID;
+$$;

@@ -5,7 +5,6 @@ using System.Web.UI.WebControls;
 using System.ComponentModel;
 
 using TunyNet.Utils;
-using TunyNet.Exceptions;
 
 using SpaceBuilder.Components;
 

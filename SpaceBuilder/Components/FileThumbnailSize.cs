@@ -8,6 +8,12 @@ namespace SpaceBuilder.Components
     {
         Small,
         Medium,
-        FullSize
+        FullSize,
+
+        /// <summary>
+        /// 100像素见方的预览图
+        /// A preview of 100 pixels square.
+        /// </summary>
+        Size_100px
     }
 }

@@ -62,5 +62,14 @@ namespace SpaceBuilder.Components
         {
             return WebUtils.FullPath(url);
         }
+
+        /// <summary>
+        /// 搜索页面的完整地址（搜索在主站上）
+        /// The full address of a search page; the search is on the main site.
+        /// </summary>
+        public static string FullPathForSearchSite(string url)
+        {
+            return FullPathForMainSite(url);
+        }
     }
 }

@@ -215,5 +215,18 @@ namespace SpaceBuilder.Components
         }
 
         #endregion
+
+        #region 设置 Settings
+
+        /// <summary>
+        /// 重建全文搜索的索引
+        /// Rebuilds the full-text search's indexes.
+        /// </summary>
+        public string RebuildIndex()
+        {
+            return FormatUrl("Manage_RebuildIndex");
+        }
+
+        #endregion
     }
 }

@@ -166,5 +166,21 @@ namespace SpaceBuilder.Components
         }
 
         #endregion
+
+        #region 不分页 Without paging
+
+        /// <summary>
+        /// 不分页：读取前 MaxRecords 个（不大于0时读取全部）
+        /// No paging: the first MaxRecords are read, or all when it is 0 or less.
+        /// </summary>
+        public bool IgnorePaging = false;
+
+        /// <summary>
+        /// 不分页时最多读取的个数
+        /// How many are read at most without paging.
+        /// </summary>
+        public int MaxRecords = -1;
+
+        #endregion
     }
 }

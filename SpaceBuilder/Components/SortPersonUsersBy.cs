@@ -23,6 +23,8 @@ namespace SpaceBuilder.Components
         /// <summary>用户级别 Rank</summary>
         UserRank = 7,
         /// <summary>朋友数量 Friends</summary>
-        FriendCount = 8
+        FriendCount = 8,
+        /// <summary>最近注册的在前（用户只记注册日期） The latest registered first: users keep only that date</summary>
+        DateModifiedDesc = RegDate
     }
 }

@@ -17,6 +17,7 @@ namespace SpaceBuilder.Components
         /// <summary>未激活 Not yet activated</summary>
         NotActive = 5,
         /// <summary>查询时不按状态筛选 Any status, in a query</summary>
-        NoFilter = 9999
+        NoFilter = 9999,
+        All = NoFilter
     }
 }

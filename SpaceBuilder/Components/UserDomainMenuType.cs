@@ -8,6 +8,7 @@ namespace SpaceBuilder.Components
     {
         /// <summary>首页 The home page</summary>
         Home = 0,
+        UserChannelHome = Home,
 
         /// <summary>活动 Events</summary>
         Events = 1,
@@ -18,6 +19,10 @@ namespace SpaceBuilder.Components
         Blog = 2,
 
         /// <summary>站内短消息 Private messages</summary>
-        PrivateMessage = 3
+        PrivateMessage = 3,
+
+        /// <summary>网摘 Bookmarks</summary>
+        Bookmarks = 4,
+        Bookmark = Bookmarks
     }
 }

@@ -16,6 +16,12 @@ namespace SpaceBuilder.Components
         Registered = Person,
 
         /// <summary>
+        /// 会员（个人）
+        /// A member, a person.
+        /// </summary>
+        Member = Person,
+
+        /// <summary>
         /// 匿名访问者的类型，不属于任何存储的用户
         /// The type of anonymous visitors, which no stored user has.
         /// </summary>

@@ -61,5 +61,14 @@ namespace SpaceBuilder.Components
         {
             return FormatUrl("User_ManageMyEvents", userName, isOwner);
         }
+
+        /// <summary>
+        /// 用户空间的首页
+        /// The home page of the user's domain.
+        /// </summary>
+        public string UserHome(User user)
+        {
+            return FormatUrl("User_Profile", user.UserName);
+        }
     }
 }

@@ -193,5 +193,20 @@ namespace SpaceBuilder.Components
         }
 
         #endregion
+
+        #region 会员的列表 Lists of members
+
+        /// <summary>
+        /// 按条件查询个人用户；会员的列表总是从数据库读取，cacheable 和 flush 与其他列表的读取方法一致，这里不起作用
+        /// The persons that meet the query's conditions. Members' lists are always read from the
+        /// database; cacheable and flush are taken as the other lists' readers take them and change
+        /// nothing here.
+        /// </summary>
+        public static TunyNet.Data.Utils.PagingDataSet<PersonUser> GetPersonUsers(PersonUserQuery query, bool cacheable, bool flush)
+        {
+            return GetPersonUsers(query);
+        }
+
+        #endregion
     }
 }

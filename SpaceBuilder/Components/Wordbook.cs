@@ -78,5 +78,20 @@ namespace SpaceBuilder.Components
                 return genders;
             }
         }
+
+        /// <summary>
+        /// 圈子类别名称，键为 CategoryID
+        /// The club categories' names by CategoryID.
+        /// </summary>
+        public Hashtable ClubCategories
+        {
+            get
+            {
+                Hashtable categories = new Hashtable();
+                foreach (SpaceBuilder.Clubs.Components.ClubCategory category in SpaceBuilder.Clubs.Components.ClubCategories.GetAllCategories())
+                    categories[category.CategoryID] = category.CategoryName;
+                return categories;
+            }
+        }
     }
 }

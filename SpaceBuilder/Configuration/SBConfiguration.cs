@@ -74,6 +74,7 @@ namespace SpaceBuilder.Configuration
             attr = node.Attributes["enableSNS"];
             if (attr != null)
                 enableSNS = bool.Parse(attr.Value);
+            InitializeApplications(node);
         }
 
         public override ApplicationType ApplicationType
@@ -103,6 +104,92 @@ namespace SpaceBuilder.Configuration
         public bool EnableSNS
         {
             get { return enableSNS; }
+        }
+
+        #endregion
+
+        #region 其他应用和地区 Other applications and areas
+
+        private bool enableBlog = true;
+        /// <summary>
+        /// 是否启用博客
+        /// Whether the weblogs are on.
+        /// </summary>
+        public bool EnableBlog
+        {
+            get { return enableBlog; }
+        }
+
+        private bool enableGallery = true;
+        /// <summary>
+        /// 是否启用相册
+        /// Whether the photo galleries are on.
+        /// </summary>
+        public bool EnableGallery
+        {
+            get { return enableGallery; }
+        }
+
+        private bool enableFileGallery = true;
+        /// <summary>
+        /// 是否启用文件库
+        /// Whether the file galleries are on.
+        /// </summary>
+        public bool EnableFileGallery
+        {
+            get { return enableFileGallery; }
+        }
+
+        private bool enableBookmark = true;
+        /// <summary>
+        /// 是否启用网摘
+        /// Whether the bookmarks are on.
+        /// </summary>
+        public bool EnableBookmark
+        {
+            get { return enableBookmark; }
+        }
+
+        private bool enableNews = true;
+        /// <summary>
+        /// 是否启用站点资讯
+        /// Whether the site news is on.
+        /// </summary>
+        public bool EnableNews
+        {
+            get { return enableNews; }
+        }
+
+        private int areaDepthInUserProfile = 2;
+        /// <summary>
+        /// 用户资料中地区的层数（选择地区时须选到这一层）
+        /// How many levels the area in a user's profile has; a picked area must be that deep.
+        /// </summary>
+        public int AreaDepthInUserProfile
+        {
+            get { return areaDepthInUserProfile; }
+        }
+
+        private void InitializeApplications(XmlNode node)
+        {
+            XmlAttribute attr = node.Attributes["enableBlog"];
+            if (attr != null)
+                enableBlog = bool.Parse(attr.Value);
+            attr = node.Attributes["enableGallery"];
+            if (attr != null)
+                enableGallery = bool.Parse(attr.Value);
+            attr = node.Attributes["enableFileGallery"];
+            if (attr != null)
+                enableFileGallery = bool.Parse(attr.Value);
+            attr = node.Attributes["enableBookmark"];
+            if (attr != null)
+                enableBookmark = bool.Parse(attr.Value);
+            attr = node.Attributes["enableNews"];
+            if (attr != null)
+                enableNews = bool.Parse(attr.Value);
+            attr = node.Attributes["areaDepthInUserProfile"];
+            if (attr != null)
+                areaDepthInUserProfile = int.Parse(attr.Value);
         }
 
         #endregion

@@ -6,8 +6,8 @@ using SpaceBuilder.Forums.Components;
 namespace SpaceBuilder.Controls
 {
     /// <summary>
-    /// 站点资讯类别的列表：资讯类别是不属于圈子（ClubID 为0）的论坛版块
-    /// The list of the site's news categories: the forums that belong to no club (ClubID 0).
+    /// 站点资讯类别的列表：资讯类别是不属于圈子（ClubID 为0）的公告（Announcement）论坛版块
+    /// The list of the site's news categories: the announcement forums that belong to no club (ClubID 0).
     /// </summary>
     public class SiteNewsCategoryRepeater : Repeater
     {
@@ -19,6 +19,7 @@ namespace SpaceBuilder.Controls
         {
             ForumQuery query = new ForumQuery();
             query.ClubID = 0;
+            query.ForumType = ForumType.Announcement;
             query.OnlyTopLevel = false;
             return Forums.Components.Forums.GetForumsByClubID(query);
         }

@@ -75,6 +75,7 @@ namespace SpaceBuilder.Controls
         {
             ForumThreadQuery query = new ForumThreadQuery();
             query.ClubID = 0;
+            query.ForumType = ForumType.Announcement;
             query.ForumID = ForumID;
             query.Subject = Subject;
             query.PageIndex = PageIndex;

@@ -129,6 +129,9 @@ namespace SpaceBuilder.LuceneSearch
             AddFilter(booleanQuery, "UserID", query.UserID > 0 ? query.UserID : query.SearchScopeUserID);
             AddFilter(booleanQuery, "ClubID", query.ClubID > 0 ? query.ClubID : query.SearchScopeClubID);
             AddFilter(booleanQuery, "SectionID", query.SectionID);
+            // 资讯是不属于圈子的论坛帖子 News are the forum posts of no club
+            if (query.FullTextSearchType == FullTextSearchType.News)
+                booleanQuery.Add(new TermQuery(new Term("ClubID", "0")), Occur.MUST);
             return booleanQuery;
         }
 
@@ -148,8 +151,9 @@ namespace SpaceBuilder.LuceneSearch
             {
                 case FullTextSearchType.Blog: return new[] { ApplicationType.Weblog };
                 case FullTextSearchType.Gallery: return new[] { ApplicationType.Gallery };
-                case FullTextSearchType.File: return new[] { ApplicationType.FileGallery };
+                case FullTextSearchType.File: return new[] { ApplicationType.File };
                 case FullTextSearchType.Forum: return new[] { ApplicationType.Forum };
+                case FullTextSearchType.News: return new[] { ApplicationType.Forum };
                 case FullTextSearchType.Bookmark: return new[] { ApplicationType.Bookmark };
                 default: return null;
             }

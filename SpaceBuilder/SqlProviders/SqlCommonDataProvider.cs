@@ -303,8 +303,8 @@ namespace SpaceBuilder.SqlProviders
                 myCommand.Parameters.Add("@IncludeHiddenUsers", SqlDbType.Bit).Value = query.IncludeHiddenUsers;
                 myCommand.Parameters.Add("@SortBy", SqlDbType.Int).Value = (int)query.SortBy;
                 myCommand.Parameters.Add("@SortOrder", SqlDbType.Int).Value = (int)query.SortOrder;
-                myCommand.Parameters.Add("@PageIndex", SqlDbType.Int).Value = query.PageIndex;
-                myCommand.Parameters.Add("@PageSize", SqlDbType.Int).Value = query.PageSize;
+                myCommand.Parameters.Add("@PageIndex", SqlDbType.Int).Value = query.IgnorePaging ? 0 : query.PageIndex;
+                myCommand.Parameters.Add("@PageSize", SqlDbType.Int).Value = !query.IgnorePaging ? query.PageSize : (query.MaxRecords > 0 ? query.MaxRecords : int.MaxValue);
                 myCommand.Parameters.Add("@TotalRecords", SqlDbType.Int).Direction = ParameterDirection.Output;
 
                 TunyNet.Data.Utils.PagingDataSet<PersonUser> users = new TunyNet.Data.Utils.PagingDataSet<PersonUser>();

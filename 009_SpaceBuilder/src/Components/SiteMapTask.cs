@@ -6,7 +6,6 @@ using TunyNet.Data.Utils;
 
 using SpaceBuilder.Components;
 using SpaceBuilder.Controls;
-using SpaceBuilder.Controls.Shared;
 
 using SpaceBuilder.Forums;
 using SpaceBuilder.Forums.Components;
@@ -37,6 +36,7 @@ namespace SpaceBuilder.Components
             // The file must already have an urlset root element; the new url entries are added
             // under it.
             XmlNode list = xmlDoc.SelectSingleNode("urlset");
+            list.RemoveAll(); // mended: every run appended the same urls again
 
             PersonUserQuery query = new PersonUserQuery();
             query.IgnorePaging = true;
@@ -72,9 +72,12 @@ namespace SpaceBuilder.Components
                 list.AppendChild(XEmt);
             }
 
+            xmlDoc.Save("users.xml"); // mended: the urls were appended and never saved
+
             // 沙龙Clubs
             xmlDoc.Load("clubs.xml");
             list = xmlDoc.SelectSingleNode("urlset");
+            list.RemoveAll(); // mended: every run appended the same urls again
 
             query.IgnorePaging = true;
 
@@ -109,9 +112,12 @@ namespace SpaceBuilder.Components
                 list.AppendChild(XEmt);
             }
 
+            xmlDoc.Save("clubs.xml"); // mended: the urls were appended and never saved
+
             // 日志Blogs
             xmlDoc.Load("blogThreads.xml");
             list = xmlDoc.SelectSingleNode("urlset");
+            list.RemoveAll(); // mended: every run appended the same urls again
 
             BlogThreadQuery blogThreadQuery = new BlogThreadQuery();
             blogThreadQuery.IgnorePaging = true;
@@ -143,6 +149,8 @@ namespace SpaceBuilder.Components
 
                 list.AppendChild(XEmt);
             }
+
+            xmlDoc.Save("blogThreads.xml"); // mended: the urls were appended and never saved
 
             // 图库Galleries
             xmlDoc.Load("galleryPictures.xml");

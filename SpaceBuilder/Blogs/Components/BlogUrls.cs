@@ -40,5 +40,32 @@ namespace SpaceBuilder.Blogs.Components
         {
             return FormatUrl("Blog_DownloadPostAttachment", applicationKey, attachmentID);
         }
+
+        /// <summary>
+        /// 文章的页面
+        /// An article's page.
+        /// </summary>
+        public string ShowPost(BlogThread post, Weblog weblog)
+        {
+            return FormatUrl("Blog_ShowPost", weblog.ApplicationKey, post.PostID);
+        }
+
+        /// <summary>
+        /// 文章的页面（博客取自文章）
+        /// An article's page; the weblog is the article's own.
+        /// </summary>
+        public string ShowPost(BlogThread post)
+        {
+            return ShowPost(post, post.Weblog);
+        }
+
+        /// <summary>
+        /// 上传博客附件（对话窗口）
+        /// Uploads an attachment to the weblog, in a dialog window.
+        /// </summary>
+        public string UploadBlogAttachment(string applicationKey)
+        {
+            return FormatUrl("Blog_UploadBlogAttachment", applicationKey);
+        }
     }
 }

@@ -170,6 +170,7 @@ namespace SpaceBuilder.Galleries.Configuration
                 quality = int.Parse(attrs["quality"].Value);
             if (attrs["quotaType"] != null)
                 quotaType = (GalleryQuotaType)Enum.Parse(typeof(GalleryQuotaType), attrs["quotaType"].Value, true);
+            InitializeImageSizes(attrs);
 
             // 角色按名称给出：<add role="RegisteredUsers" imageQuota="500" diskQuota="102400" />（diskQuota 以 KB 计）
             // Roles are given by name; diskQuota counts KB.
@@ -190,6 +191,80 @@ namespace SpaceBuilder.Galleries.Configuration
         public override ApplicationType ApplicationType
         {
             get { return ApplicationType.Gallery; }
+        }
+
+        #endregion
+
+        #region 图片的尺寸 Picture sizes
+
+        private int thumbnailX = 100;
+        /// <summary>
+        /// 缩略图的边长（像素）
+        /// The thumbnail's side, in pixels.
+        /// </summary>
+        public int ThumbnailX
+        {
+            get { return thumbnailX; }
+        }
+
+        private int secondaryThumbnailX = 200;
+        /// <summary>
+        /// 小型图的边长（像素）
+        /// The small picture's side, in pixels.
+        /// </summary>
+        public int SecondaryThumbnailX
+        {
+            get { return secondaryThumbnailX; }
+        }
+
+        private int pictureDetailsX = 500;
+        /// <summary>
+        /// 中型图（图片详细显示）的最大边长（像素）
+        /// The longest side of the middle-sized picture shown with the details, in pixels.
+        /// </summary>
+        public int PictureDetailsX
+        {
+            get { return pictureDetailsX; }
+        }
+
+        private int largeX = 800;
+        /// <summary>
+        /// 大型图的最大边长（像素）
+        /// The longest side of the large picture, in pixels.
+        /// </summary>
+        public int LargeX
+        {
+            get { return largeX; }
+        }
+
+        /// <summary>
+        /// 中型图的缩放设置（保持比例）
+        /// How the middle-sized picture is scaled, keeping its ratio.
+        /// </summary>
+        public GalleryImageSettings GetPictureDetailsSettings()
+        {
+            return new GalleryImageSettings(pictureDetailsX, pictureDetailsX, quality, true);
+        }
+
+        /// <summary>
+        /// 大型图的缩放设置（保持比例）
+        /// How the large picture is scaled, keeping its ratio.
+        /// </summary>
+        public GalleryImageSettings GetLargeSettings()
+        {
+            return new GalleryImageSettings(largeX, largeX, quality, true);
+        }
+
+        private void InitializeImageSizes(XmlAttributeCollection attrs)
+        {
+            if (attrs["thumbnailX"] != null)
+                thumbnailX = int.Parse(attrs["thumbnailX"].Value);
+            if (attrs["secondaryThumbnailX"] != null)
+                secondaryThumbnailX = int.Parse(attrs["secondaryThumbnailX"].Value);
+            if (attrs["pictureDetailsX"] != null)
+                pictureDetailsX = int.Parse(attrs["pictureDetailsX"].Value);
+            if (attrs["largeX"] != null)
+                largeX = int.Parse(attrs["largeX"].Value);
         }
 
         #endregion

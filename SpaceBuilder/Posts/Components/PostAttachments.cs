@@ -137,5 +137,27 @@ namespace SpaceBuilder.Posts.Components
         }
 
         #endregion
+
+        #region 内容选择器用到的方法 Methods the content selector uses
+
+        /// <summary>
+        /// 栏目中的全部附件（不含内容）
+        /// All the attachments of a section, without their content.
+        /// </summary>
+        public static List<PostAttachment> GetPostAttachtmentMetaDatasBySectionID(int sectionID, ApplicationType applicationType)
+        {
+            return PostDataProvider.Instance().GetPostAttachmentsBySectionID(sectionID, applicationType);
+        }
+
+        /// <summary>
+        /// 应用的一个附件（按附件ID），没有时为 null
+        /// One of the application's attachments, by its ID; null when there is none.
+        /// </summary>
+        public static PostAttachmentMetaData GetPostAttachtmentMetaData(int attachmentID, ApplicationType applicationType)
+        {
+            return PostDataProvider.Instance().GetPostAttachment(attachmentID, applicationType);
+        }
+
+        #endregion
     }
 }

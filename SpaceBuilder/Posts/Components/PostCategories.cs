@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using TunyNet.Caching;
 using SpaceBuilder.Components;
 using SpaceBuilder.Posts.Providers;
@@ -39,6 +40,15 @@ namespace SpaceBuilder.Posts.Components
                     WebCache.Insert(key, category, WebCache.MinuteFactor * 5);
             }
             return category;
+        }
+
+        /// <summary>
+        /// 栏目的全部分类
+        /// All the categories of a section.
+        /// </summary>
+        public static List<PostCategory> GetCategories(ApplicationType applicationType, int sectionID)
+        {
+            return PostDataProvider.Instance().GetPostCategories(applicationType, sectionID);
         }
     }
 }

@@ -196,5 +196,27 @@ namespace SpaceBuilder.Posts.Providers
         }
 
         #endregion
+
+        #region 内容选择器用到的方法 Methods the content selector uses
+
+        /// <summary>
+        /// 栏目中的全部附件（不含内容），先上传的在前
+        /// All the attachments of a section, without their content, the first uploaded first.
+        /// </summary>
+        public abstract List<PostAttachment> GetPostAttachmentsBySectionID(int sectionID, ApplicationType applicationType);
+
+        /// <summary>
+        /// 栏目的全部分类，按名称
+        /// All the categories of a section, by name.
+        /// </summary>
+        public abstract List<PostCategory> GetPostCategories(ApplicationType applicationType, int sectionID);
+
+        /// <summary>
+        /// 应用的一个附件（不含内容），没有时为 null
+        /// One of the application's attachments, without its content; null when there is none.
+        /// </summary>
+        public abstract PostAttachment GetPostAttachment(int attachmentID, ApplicationType applicationType);
+
+        #endregion
     }
 }

@@ -234,5 +234,66 @@ namespace SpaceBuilder.Posts.SqlProviders
         }
 
         #endregion
+
+        #region 内容选择器用到的方法 Methods the content selector uses
+
+        public override List<PostAttachment> GetPostAttachmentsBySectionID(int sectionID, ApplicationType applicationType)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = new SqlCommand(databaseOwner + ".wl_PostAttachments_GetBySectionID", myConnection);
+                myCommand.CommandType = CommandType.StoredProcedure;
+                myCommand.Parameters.Add("@SectionID", SqlDbType.Int).Value = sectionID;
+                myCommand.Parameters.Add("@ApplicationType", SqlDbType.TinyInt).Value = (int)applicationType;
+
+                List<PostAttachment> attachments = new List<PostAttachment>();
+                myConnection.Open();
+                using (SqlDataReader reader = myCommand.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    while (reader.Read())
+                        attachments.Add(PopulatePostAttachmentFromIDataReader(reader));
+                }
+                return attachments;
+            }
+        }
+
+        public override PostAttachment GetPostAttachment(int attachmentID, ApplicationType applicationType)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = new SqlCommand(databaseOwner + ".wl_PostAttachment_GetMetaData", myConnection);
+                myCommand.CommandType = CommandType.StoredProcedure;
+                myCommand.Parameters.Add("@AttachmentID", SqlDbType.Int).Value = attachmentID;
+                myCommand.Parameters.Add("@ApplicationType", SqlDbType.TinyInt).Value = (int)applicationType;
+
+                myConnection.Open();
+                using (SqlDataReader reader = myCommand.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    return reader.Read() ? PopulatePostAttachmentFromIDataReader(reader) : null;
+                }
+            }
+        }
+
+        public override List<PostCategory> GetPostCategories(ApplicationType applicationType, int sectionID)
+        {
+            using (SqlConnection myConnection = GetSqlConnection())
+            {
+                SqlCommand myCommand = new SqlCommand(databaseOwner + ".wl_PostCategories_Get", myConnection);
+                myCommand.CommandType = CommandType.StoredProcedure;
+                myCommand.Parameters.Add("@ApplicationType", SqlDbType.TinyInt).Value = (int)applicationType;
+                myCommand.Parameters.Add("@SectionID", SqlDbType.Int).Value = sectionID;
+
+                List<PostCategory> categories = new List<PostCategory>();
+                myConnection.Open();
+                using (SqlDataReader reader = myCommand.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    while (reader.Read())
+                        categories.Add(PopulatePostCategoryDataFromIDataRecord(reader, applicationType));
+                }
+                return categories;
+            }
+        }
+
+        #endregion
     }
 }

@@ -19,7 +19,6 @@ using SpaceBuilder.Utils;
 using SpaceBuilder.Controls.BaseClasses;
 using SpaceBuilder.Controls;
 using SpaceBuilder.Controls.Utils;
-using SpaceBuilder.Search.Components;
 using SpaceBuilder.Clubs.Components;
 using SpaceBuilder.Clubs.Controls;
 
@@ -118,7 +117,7 @@ namespace SpaceBuilder.Search.Controls
             {
                 listClubsDiv.Visible = false;
                 this.statusMessage.Visible = true;
-                this.statusMessage.MessageType = StatusMessageType.Hits;
+                this.statusMessage.MessageType = StatusMessageType.Hint;
                 this.statusMessage.Text = "请填写您的搜索条件，再进行搜索";
             }
 

@@ -7,7 +7,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 
 using SpaceBuilder.Components;
-using SpaceBuilder.Components.Permissions;
 using SpaceBuilder.Communications.Components;
 using SpaceBuilder.Controls;
 using SpaceBuilder.Controls.Utils;
@@ -261,7 +260,7 @@ namespace SpaceBuilder.Search.Controls
                         {
                             signButton.Visible = true;
 
-                            signButton.NavigateUrl = ChannelUrls.Instance().ShowEvent(eventThread.EventID, EventViewType.EventSign);
+                            signButton.NavigateUrl = ChannelUrls.Instance().ShowEvent(eventThread.EventID, (int)EventShowMode.SignUp);
                         }
 
                         //意见反馈按钮
@@ -271,7 +270,7 @@ namespace SpaceBuilder.Search.Controls
                         if (feedbackButton != null && eventThread.SecrecyType!= SecrecyType.PrivateEvent)
                         {
                             feedbackButton.Visible = true;
-                            feedbackButton.NavigateUrl = ChannelUrls.Instance().ShowEvent(eventThread.EventID, EventViewType.EventFeedback);
+                            feedbackButton.NavigateUrl = ChannelUrls.Instance().ShowEvent(eventThread.EventID, (int)EventShowMode.PostFeedback);
                         }
                     }
                 }

@@ -7,12 +7,10 @@ using SpaceBuilder.Components;
 using SpaceBuilder.Controls;
 using SpaceBuilder.Controls.Utils;
 using SpaceBuilder.Controls.BaseClasses;
-using SpaceBuilder.Common;
 using SpaceBuilder.Utils;
 using SpaceBuilder.Posts.Permissions;
 using SpaceBuilder.Posts.Components;
 using SpaceBuilder.Posts.Providers;
-using SpaceBuilder.LuceneSearch.Components;
 
 using TunyNet.Data.Utils;
 using TunyNet.Utils;

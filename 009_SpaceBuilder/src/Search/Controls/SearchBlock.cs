@@ -3,7 +3,6 @@ using System;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
-using SpaceBuilder.Common;
 using SpaceBuilder.Posts;
 using SpaceBuilder.Posts.Components;
 using SpaceBuilder.Forums;
@@ -20,7 +19,6 @@ using SpaceBuilder.Clubs;
 using SpaceBuilder.Clubs.Components;
 using SpaceBuilder.Events;
 using SpaceBuilder.Events.Components;
-using SpaceBuilder.Framework;
 using TunyNet.Utils;
 using SpaceBuilder.Components;
 using SpaceBuilder.Configuration;

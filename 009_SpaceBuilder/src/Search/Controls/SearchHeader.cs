@@ -8,7 +8,6 @@ using System.Web.UI.HtmlControls;
 using TunyNet.Utils;
 using SpaceBuilder.Components;
 using SpaceBuilder.Controls;
-using SpaceBuilder.Posts.Controls;
 using SpaceBuilder.Configuration;
 using SpaceBuilder.Controls.BaseClasses;
 

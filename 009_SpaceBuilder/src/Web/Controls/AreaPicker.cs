@@ -10,8 +10,6 @@ using System.Web.UI.WebControls;
 using SpaceBuilder.Components;
 using SpaceBuilder.Configuration;
 using SpaceBuilder.Controls.BaseClasses;
-using SpaceBuilder.Controls.Authorize;
-using SpaceBuilder.Controls.WebLogControls;
 using SpaceBuilder.Posts.Components;
 
 using TunyNet.Utils;

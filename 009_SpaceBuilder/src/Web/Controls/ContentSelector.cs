@@ -142,7 +142,7 @@ namespace SpaceBuilder.Web.Controls
             this.categoryTreeView.Nodes.Add(blogNode);
 
             TreeNode galleryNode = new TreeNode("我的相册<span class='italic'>(" + this.currentGallery.PostCount + ")</span>", "g:all");
-            List<PostCategory> galleryCategories = PostCategories.GetCategories(ApplicationType.Picture, this.currentGallery.SectionID);
+            List<PostCategory> galleryCategories = PostCategories.GetCategories(ApplicationType.Gallery, this.currentGallery.SectionID); // mended: the galleries keep their categories under Gallery, not Picture
             galleryNode.Expanded = true;
             this.categoryTreeView.Nodes.Add(galleryNode);
             foreach (PostCategory category  in  galleryCategories)
@@ -153,7 +153,7 @@ namespace SpaceBuilder.Web.Controls
             TreeNode fileNode = new TreeNode("我的文件<span class='italic'>(" + this.currentFileGallery.TotalThreads + ")</span>", "f:all");
             fileNode.Expanded = true;
             this.categoryTreeView.Nodes.Add(fileNode);
-            List<PostCategory> fileCategories = PostCategories.GetCategories(ApplicationType.File, this.currentFileGallery.SectionID);
+            List<PostCategory> fileCategories = PostCategories.GetCategories(ApplicationType.FileManager, this.currentFileGallery.SectionID); // mended: the file galleries keep their categories under FileManager, not File
             foreach (PostCategory category in fileCategories)
             {
                 fileNode.ChildNodes.Add(new TreeNode(StringUtils.Trim(category.CategoryName, 8) + "<span class='italic'>(" + category.TotalThreads + ")</span>", "f:" + category.CategoryID));
@@ -290,7 +290,7 @@ namespace SpaceBuilder.Web.Controls
 
                 this.imageSizeDropDownList.Items.Add(new ListItem(string.Format("小型图(尺寸:{0}px)", settings.SecondaryThumbnailX), ((int)GalleryImageType.SecondaryThumbnail).ToString()));
 
-                ListItem middleItem = new ListItem(string.Format("中型图(尺寸:{0}px)", settings.PictureDetailsX), ((int)GalleryImageType.PictureDetails).ToString());
+                ListItem middleItem = new ListItem(string.Format("中型图(尺寸:{0}px)", settings.PictureDetailsX), ((int)GalleryImageType.Details).ToString());
                 this.imageSizeDropDownList.Items.Add(middleItem);
                 middleItem.Selected = true;
                 this.imageSizeDropDownList.Items.Add(new ListItem(string.Format("大型图(尺寸:{0}px)", settings.LargeX), ((int)GalleryImageType.Large).ToString()));
@@ -298,9 +298,9 @@ namespace SpaceBuilder.Web.Controls
 
             if (this.imageLinkDropDownList.Items.Count == 0)
             {
-                this.imageLinkDropDownList.Items.Add(new ListItem("不链接", ((int)ImageLinkType.None).ToString()));
-                this.imageLinkDropDownList.Items.Add(new ListItem("图片详细显示", ((int)ImageLinkType.ViewPicturePage).ToString()));
-                this.imageLinkDropDownList.Items.Add(new ListItem("原始图", ((int)ImageLinkType.OriginalImage).ToString()));                
+                this.imageLinkDropDownList.Items.Add(new ListItem("不链接", ((int)ImageLinkType.Nothing).ToString()));
+                this.imageLinkDropDownList.Items.Add(new ListItem("图片详细显示", ((int)ImageLinkType.Details).ToString()));
+                this.imageLinkDropDownList.Items.Add(new ListItem("原始图", ((int)ImageLinkType.Original).ToString()));                
             }
         }
         #endregion
@@ -406,7 +406,7 @@ namespace SpaceBuilder.Web.Controls
                 string script = "<script type=\"text/javascript\">\n// <![CDATA[\n if (window.parent.ContentSelectorCallbackFunction) window.parent.ContentSelectorCallbackFunction('{0}'); \n// ]]>\n</script>";
                 script = string.Format(script, renderHtml.Replace("'", "\\'"));
                 this.Page.ClientScript.RegisterStartupScript(this.GetType(), this.ClientID + "ContentSelectorCallbackFunction", script);
-                ModalHelper.ClosePage(this.Page);
+                // mended: ModalHelper.ClosePage ended the response here and lost the script above; the page now renders it, and the form that holds the selector closes it
             }
         }
         void CancelButton_Click(object sender, EventArgs e)
@@ -431,7 +431,7 @@ namespace SpaceBuilder.Web.Controls
                     break;
                 case ApplicationType.Picture:
 
-                    GalleryImageType imageType = GalleryImageType.PictureDetails;
+                    GalleryImageType imageType = GalleryImageType.Details;
                     if (!string.IsNullOrEmpty(this.imageSizeDropDownList.SelectedValue))
                         imageType = (GalleryImageType)int.Parse(this.imageSizeDropDownList.SelectedValue);
                     GalleryConfiguration settings = GalleryConfiguration.Instance();
@@ -440,7 +440,7 @@ namespace SpaceBuilder.Web.Controls
                     //按配置获取图片地址路径
                     switch (imageType)
                     {
-                        case GalleryImageType.PictureDetails:
+                        case GalleryImageType.Details:
                             imageSettings = settings.GetPictureDetailsSettings();
                             ImageHandling.GetMaintainedRatio(currentPicture, imageSettings);
                             imageHtml = string.Format("<img src=\\\"{0}\\\" border=\\\"0\\\" />", GalleryUrls.Instance().PictureUrl(this.wlContext.User.UserName, postID, imageSettings.Width, imageSettings.Height));
@@ -461,13 +461,13 @@ namespace SpaceBuilder.Web.Controls
                     }
 
 
-                    ImageLinkType linkType = ImageLinkType.None;
+                    ImageLinkType linkType = ImageLinkType.Nothing;
                     if (!string.IsNullOrEmpty(this.imageLinkDropDownList.SelectedValue))
                         linkType = (ImageLinkType)int.Parse(this.imageLinkDropDownList.SelectedValue);
 
-                    if (!ValueHelper.IsNullOrEmpty(imageHtml) && linkType != ImageLinkType.None)
+                    if (!ValueHelper.IsNullOrEmpty(imageHtml) && linkType != ImageLinkType.Nothing)
                     {
-                        if (linkType == ImageLinkType.ViewPicturePage)
+                        if (linkType == ImageLinkType.Details)
                         {
                             outPut = string.Format("<a href=\\\"{0}\\\" target=\\\"_blank\\\">{1}</a>", GalleryUrls.Instance().ViewPicture(this.wlContext.User.UserName, postID), imageHtml);
                         }

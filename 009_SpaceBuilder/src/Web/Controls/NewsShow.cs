@@ -8,10 +8,8 @@ using SpaceBuilder.Components;
 using SpaceBuilder.Controls;
 using SpaceBuilder.Controls.Utils;
 using SpaceBuilder.Controls.BaseClasses;
-using SpaceBuilder.Common;
 using SpaceBuilder.Utils;
 using SpaceBuilder.Forums.Components;
-using SpaceBuilder.Forums.Permissions;
 
 using TunyNet.Data.Utils;
 

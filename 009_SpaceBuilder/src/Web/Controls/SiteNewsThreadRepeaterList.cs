@@ -107,7 +107,7 @@ namespace SpaceBuilder.Web.Controls
 	        {
                 object obj = ViewState["ForumType"];
                 if ( obj != null ) return (SpaceBuilder.Forums.Components.ForumType)obj;
-                return SpaceBuilder.Forums.Components.ForumType.Default;
+                return SpaceBuilder.Forums.Components.ForumType.Normal;
 	        }
 	        set 
 	        { 

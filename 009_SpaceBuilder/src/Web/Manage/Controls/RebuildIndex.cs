@@ -9,26 +9,21 @@ using TunyNet.Data.Utils;
 using TunyNet.Utils;
 using TunyNet.Web.UI;
 using SpaceBuilder.Clubs.Components;
-using SpaceBuilder.Clubs.Components.Configuration;
 using SpaceBuilder.Communications;
 using SpaceBuilder.Components;
 using SpaceBuilder.Configuration;
 using SpaceBuilder.Controls.Utils;
 using SpaceBuilder.Forums.Components;
-using SpaceBuilder.Forums.Components.Configuration;
-using SpaceBuilder.Forums.Components.Controls.Utils;
 using SpaceBuilder.LuceneSearch;
 using SpaceBuilder.LuceneSearch.Configuration;
 using SpaceBuilder.Posts.Components;
 using SpaceBuilder.Posts.Permissions;
 using SpaceBuilder.Utils;
-using SpaceBuilder.Web.UI;
 using SpaceBuilder.Blogs.Components;
 using SpaceBuilder.Galleries.Components;
 using SpaceBuilder.Files.Components;
 using SpaceBuilder.Bookmarks.Components;
 using System.IO;
-using TunyNet.Framework;
 
 namespace SpaceBuilder.Web.Manage.Controls
 {
@@ -290,6 +285,9 @@ namespace SpaceBuilder.Web.Manage.Controls
             // Forum content is not batched: all forum items are collected, then written in one
             // Insert.
             PagingDataSet<ForumThread> forumAllPosts = ForumPosts.GetThreads(threadQuery, false);
+            // mended: the query reads one forum type, so the news and placards (Announcement) that the code below indexes were never read
+            threadQuery.ForumType = ForumType.Announcement;
+            forumAllPosts.Records.AddRange(ForumPosts.GetThreads(threadQuery, false).Records);
             postSearchItems.Clear();
             foreach (ForumThread thread in forumAllPosts.Records)
             {
@@ -316,7 +314,7 @@ namespace SpaceBuilder.Web.Manage.Controls
                 postSetQuery.SortBy = SortPostsBy.PostDate;
                 postSetQuery.SortOrder = SpaceBuilder.Components.SortOrder.Descending;
 
-                PostSet postSet = ForumPosts.GetPostSet(postSetQuery, false);
+                SpaceBuilder.Forums.Components.PostSet postSet = ForumPosts.GetPostSet(postSetQuery, false);
 
                 foreach (ForumPost post in postSet.Posts)
                 {
@@ -448,7 +446,7 @@ namespace SpaceBuilder.Web.Manage.Controls
             // news page. All other forums return null.
             if (club == null)
             {
-                if (post.Forum != null && post.Forum.ForumType == ForumType.Reproach)
+                if (post.Forum != null && post.Forum.ForumType == ForumType.Announcement)
                 {
                     postSearchItem = new PostSearchItem();
 
@@ -493,7 +491,7 @@ namespace SpaceBuilder.Web.Manage.Controls
                 postSearchItem.LastUpdatedDate = post.PostDate;
                 postSearchItem.IsPublic = post.IsApproved;
 
-                if (post.Forum != null && post.Forum.ForumType == ForumType.Reproach)
+                if (post.Forum != null && post.Forum.ForumType == ForumType.Announcement)
                 {
                     postSearchItem.PostUrl = ClubUrls.Instance().PlacardShow(club.DomainName, post.ThreadID);
                 }
@@ -503,11 +501,11 @@ namespace SpaceBuilder.Web.Manage.Controls
                     // other location leaves both unset.
                     switch (post.Forum.DisplayLocation)
                     {
-                        case ForumDisplayLocation.ClubChannel:
+                        case ForumDisplayLocation.Club:
                             postSearchItem.PostUrl = ForumUrls.Instance().ClubChannelShowThread(club.DomainName, post.ThreadID);
                             postSearchItem.SectionUrl = ForumUrls.Instance().ClubChannelShowForum(club.DomainName, post.SectionID);
                             break;
-                        case ForumDisplayLocation.ClubManage:
+                        case ForumDisplayLocation.Forum:
                             postSearchItem.PostUrl = ForumUrls.Instance().ShowThread(post.ThreadID);
                             postSearchItem.SectionUrl = ForumUrls.Instance().ShowForum(post.SectionID);
                             break;
