@@ -84,6 +84,7 @@ namespace SpaceBuilder.Components
             ClubQuery clubQuery = new ClubQuery();
             clubQuery.IgnorePaging = true;
             clubQuery.MaxRecords = 35000;
+            clubQuery.PageSize = 35000; // mended: without paging the clubs' and blogs' lists read PageSize rows, 20 by default
             clubQuery.SortBy = SortClubsBy.DateCreatedDesc;
             clubQuery.SortOrder = SortOrder.Descending;
 
@@ -122,6 +123,7 @@ namespace SpaceBuilder.Components
             BlogThreadQuery blogThreadQuery = new BlogThreadQuery();
             blogThreadQuery.IgnorePaging = true;
             blogThreadQuery.MaxRecords = 35000;
+            blogThreadQuery.PageSize = 35000; // mended: without paging the clubs' and blogs' lists read PageSize rows, 20 by default
             blogThreadQuery.SortBy = BlogThreadSortBy.LastRepliedDateDesc;
             blogThreadQuery.SortOrder = SortOrder.Descending;
 
