@@ -63,9 +63,14 @@ nohup python3 stubs/PayGateway/pay_gateway.py "$PAY_PORT" "$RUN/payments.log" \
     > "$RUN/paygateway.log" 2>&1 & echo $! > "$RUN/paygateway.pid"
 wait_port "$PAY_PORT" "The payment gateway stand-in"
 
-# The web application under Mono's FastCGI server
-nohup fastcgi-mono-server4 --applications=/:"$ROOT/Web" --socket=tcp:127.0.0.1:"$FASTCGI_PORT" \
-    > "$RUN/fastcgi.log" 2>&1 & echo $! > "$RUN/fastcgi.pid"
+# The web application under Mono's FastCGI server, working in the web root: the scheduled
+# SiteMapTask fills the sitemap files there (users.xml, clubs.xml, blogThreads.xml,
+# galleryPictures.xml), which the site then serves; each starts as an empty urlset
+for f in users clubs blogThreads galleryPictures; do
+    [ -f "Web/$f.xml" ] || echo '<?xml version="1.0" encoding="utf-8"?><urlset></urlset>' > "Web/$f.xml"
+done
+(cd "$ROOT/Web" && exec nohup fastcgi-mono-server4 --applications=/:"$ROOT/Web" --socket=tcp:127.0.0.1:"$FASTCGI_PORT" \
+    > "$RUN/fastcgi.log" 2>&1) & echo $! > "$RUN/fastcgi.pid"
 wait_port "$FASTCGI_PORT" "The FastCGI server"
 
 # nginx in front

@@ -6,5 +6,7 @@
 <h1><%= SpaceBuilder.Components.Globals.SiteName %></h1>
 <a href="Manage/Login.aspx">后台管理</a>
 <a href="Events/Default.aspx">活动</a>
+<a href="News/Default.aspx">资讯</a>
+<a href="Search/Default.aspx">搜索</a>
 </body>
 </html>

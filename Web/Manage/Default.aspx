@@ -7,6 +7,7 @@
 <body>
 <form runat="server">
 <SB:ManageMainMenu ID="ManageMainMenu" runat="server" />
+<p><a href="<%= SpaceBuilder.Components.ManagerUrls.Instance().RebuildIndex() %>">重建搜索索引</a></p>
 </form>
 </body>
 </html>
