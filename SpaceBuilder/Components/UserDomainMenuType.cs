@@ -8,6 +8,7 @@ namespace SpaceBuilder.Components
     {
         /// <summary>首页 The home page</summary>
         Home = 0,
+        UserChannelHome = Home,
 
         /// <summary>活动 Events</summary>
         Events = 1,
@@ -24,6 +25,10 @@ namespace SpaceBuilder.Components
         Space = Home,
 
         /// <summary>圈子 Clubs</summary>
-        Clubs = 4
+        Clubs = 4,
+
+        /// <summary>网摘 Bookmarks</summary>
+        Bookmarks = 5,
+        Bookmark = Bookmarks
     }
 }

@@ -88,5 +88,14 @@ namespace SpaceBuilder.Components
         {
             return FormatUrl("User_ApplyClubMember", clubID);
         }
+
+        /// <summary>
+        /// 用户空间的首页
+        /// The home page of the user's domain.
+        /// </summary>
+        public string UserHome(User user)
+        {
+            return FormatUrl("User_Profile", user.UserName);
+        }
     }
 }

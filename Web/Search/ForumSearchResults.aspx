@@ -6,7 +6,8 @@
 <head><SB:Header runat="server" /></head>
 <body>
 <form runat="server">
-<SB:ForumSearchResults ID="ForumSearchResults" runat="server" />
+<SB:SearchHeader runat="server" SearchType="Forum" />
+<SB:ForumSearchResults runat="server" />
 </form>
 </body>
 </html>
