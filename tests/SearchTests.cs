@@ -310,9 +310,9 @@ namespace SpaceBuilder.Tests
             Site site = new Site();
             for (int i = 0; i < expected.Length; i += 2)
             {
-                // the task runs every quarter of a minute (TunyNet.config); the blogs' list it reads
-                // is cached for two minutes
-                for (DateTime end = DateTime.Now.AddSeconds(150); !site.Get(expected[i]).Contains("<loc>" + expected[i + 1] + "</loc>") && DateTime.Now < end; )
+                // the task runs every quarter of a minute (TunyNet.config); the blogs' list it reads,
+                // taken across the weblogs, is cached for three minutes
+                for (DateTime end = DateTime.Now.AddSeconds(200); !site.Get(expected[i]).Contains("<loc>" + expected[i + 1] + "</loc>") && DateTime.Now < end; )
                     Thread.Sleep(1000);
                 Assert.Contains("<loc>" + expected[i + 1] + "</loc>", site.Html);
                 Assert.Equal(1, Regex.Matches(site.Html, Regex.Escape("<loc>" + expected[i + 1] + "</loc>")).Count);
