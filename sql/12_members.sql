@@ -35,6 +35,11 @@ insert into dbo.wl_Roles (RoleName, Description) values
     ('FileAdministrator', '文件管理员'),
     ('GalleryAdministrator', '相册管理员')
 on conflict (RoleName) do nothing;
+-- 内容（推荐）和网摘管理员 The content (commendation) and bookmark administrators
+insert into dbo.wl_Roles (RoleName, Description) values
+    ('ContentAdministrator', '内容管理员'),
+    ('BookmarkAdministrator', '网摘管理员')
+on conflict (RoleName) do nothing;
 
 -- wl_User_Update: a user's account; a person's settings are left as they are when not given
 create or replace function dbo.wl_user_update(p_userid int, p_email text, p_nickname text, p_accountstatus int,

@@ -52,10 +52,11 @@ create table if not exists dbo.wl_ClubMembers (
     primary key (ClubID, UserID)
 );
 
--- 类别树：每个类别的深度和排序路径 The tree of categories: each one's depth and sort path
+-- 类别树：每个类别的深度（根类别为1）和排序路径 The tree of categories: each one's depth (1 for
+-- the roots) and sort path
 create or replace view dbo.wl_ClubCategoriesTree as
     with recursive T(CategoryID, Depth, Path) as (
-        select C.CategoryID, 0, array[C.DisplayOrder, C.CategoryID] from dbo.wl_ClubCategories C where C.ParentID = 0
+        select C.CategoryID, 1, array[C.DisplayOrder, C.CategoryID] from dbo.wl_ClubCategories C where C.ParentID = 0
         union all
         select C.CategoryID, T.Depth + 1, T.Path || array[C.DisplayOrder, C.CategoryID]
         from dbo.wl_ClubCategories C join T on C.ParentID = T.CategoryID

@@ -69,10 +69,10 @@ create or replace view dbo.wl_EventThreadsView as
 create or replace view dbo.wl_EventPostsView as
     select P.*, T.EventName from dbo.wl_EventPosts P join dbo.wl_EventThreads T on T.EventID = P.EventID;
 
--- 类别树 The tree of categories
+-- 类别树：深度（根类别为1）和排序路径 The tree of categories: depth (1 for the roots) and sort path
 create or replace view dbo.wl_EventCategoriesTree as
     with recursive T(CategoryID, Depth, Path) as (
-        select C.CategoryID, 0, array[C.DisplayOrder, C.CategoryID] from dbo.wl_EventCategories C where C.ParentID = 0
+        select C.CategoryID, 1, array[C.DisplayOrder, C.CategoryID] from dbo.wl_EventCategories C where C.ParentID = 0
         union all
         select C.CategoryID, T.Depth + 1, T.Path || array[C.DisplayOrder, C.CategoryID]
         from dbo.wl_EventCategories C join T on C.ParentID = T.CategoryID

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using TunyNet.Common;
 using TunyNet.Configuration;
 using TunyNet.Data.Utils;
 
@@ -129,6 +130,26 @@ namespace SpaceBuilder.Components
             set { sortOrder = value; }
         }
 
+        private string typeName = string.Empty;
+        /// <summary>
+        /// 推荐类别的名称
+        /// The commendation category's name.
+        /// </summary>
+        public string TypeName
+        {
+            get { return typeName; }
+            set { typeName = value; }
+        }
+
+        /// <summary>
+        /// 推荐对象的类型的名称
+        /// The name of the kind of thing commended.
+        /// </summary>
+        public string CommendTypeName
+        {
+            get { return Convert.ToString(Wordbook.Instance().CommendTypes[(int)CommendType]); }
+        }
+
         #endregion
     }
 
@@ -144,6 +165,64 @@ namespace SpaceBuilder.Components
         public int PageIndex = 0;
         public int PageSize = 10;
         public bool IgnorePaging = false;
+        public SortCommendeItemsBy SortBy = SortCommendeItemsBy.SortOrder;
+        public SortOrder SortOrder = SortOrder.Ascending;
+    }
+
+    /// <summary>
+    /// 推荐对象的排序依据（排序号相同时最近推荐的在前）
+    /// What commended things are sorted by; among equal sort orders the latest commended first.
+    /// </summary>
+    public enum SortCommendeItemsBy
+    {
+        SortOrder = 0,
+        CommendedDate = 1
+    }
+
+    /// <summary>
+    /// 推荐类别：站点页面上一组推荐对象，编号由管理员指定
+    /// A commendation category: a group of commended things on the site's pages, numbered by the
+    /// administrator.
+    /// </summary>
+    [Serializable]
+    public class CommendedItemType
+    {
+        private int typeID = 0;
+        public int TypeID
+        {
+            get { return typeID; }
+            set { typeID = value; }
+        }
+
+        private CommendType commendType = CommendType.Club;
+        /// <summary>
+        /// 这一类推荐的对象的类型
+        /// The kind of thing this category commends.
+        /// </summary>
+        public CommendType CommendType
+        {
+            get { return commendType; }
+            set { commendType = value; }
+        }
+
+        public string CommendTypeName
+        {
+            get { return Convert.ToString(Wordbook.Instance().CommendTypes[(int)CommendType]); }
+        }
+
+        private string typeName = string.Empty;
+        public string TypeName
+        {
+            get { return typeName; }
+            set { typeName = value; }
+        }
+
+        private string typeDescription = string.Empty;
+        public string TypeDescription
+        {
+            get { return typeDescription; }
+            set { typeDescription = value; }
+        }
     }
 
     /// <summary>
@@ -168,6 +247,81 @@ namespace SpaceBuilder.Components
         public static void CreateCommendedItem(CommendedItem item)
         {
             item.CommendID = CommendDataProvider.Instance().CreateCommendedItem(item);
+        }
+
+        /// <summary>
+        /// 按ID获取推荐，没有时返回null
+        /// The commended thing with this ID, or null.
+        /// </summary>
+        public static CommendedItem GetCommendedItem(int commendID)
+        {
+            return CommendDataProvider.Instance().GetCommendedItem(commendID);
+        }
+
+        /// <summary>
+        /// 保存推荐的类别、名称和排序号
+        /// Stores a commended thing's category, name and sort order.
+        /// </summary>
+        public static void UpdateCommendedItem(CommendedItem item)
+        {
+            CommendDataProvider.Instance().UpdateCommendedItem(item);
+        }
+
+        /// <summary>
+        /// 取消推荐
+        /// Withdraws a commendation.
+        /// </summary>
+        public static void DeleteCommendedItem(int commendID)
+        {
+            CommendDataProvider.Instance().DeleteCommendedItem(commendID);
+        }
+
+        /// <summary>
+        /// 推荐某一类对象的推荐类别，CommendType.All 时为全部，按编号
+        /// The commendation categories of a kind of thing, or all with CommendType.All, by ID.
+        /// </summary>
+        public static IList<CommendedItemType> GetCommendedItemTypes(CommendType commendType)
+        {
+            return CommendDataProvider.Instance().GetCommendedItemTypes(commendType);
+        }
+
+        /// <summary>
+        /// 按编号获取推荐类别，没有时返回null
+        /// The commendation category with this ID, or null.
+        /// </summary>
+        public static CommendedItemType GetCommendedItemType(int typeID)
+        {
+            return CommendDataProvider.Instance().GetCommendedItemType(typeID);
+        }
+
+        /// <summary>
+        /// 推荐类别的编号是否已被使用
+        /// Whether a commendation category already has this ID.
+        /// </summary>
+        public static bool IsTypeIDExist(int typeID)
+        {
+            return GetCommendedItemType(typeID) != null;
+        }
+
+        public static void CreateCommendedItemType(CommendedItemType type)
+        {
+            CommendDataProvider.Instance().CreateUpdateDeleteCommendedItemType(type, DataProviderAction.Create);
+        }
+
+        public static void UpdateCommendedItemType(CommendedItemType type)
+        {
+            CommendDataProvider.Instance().CreateUpdateDeleteCommendedItemType(type, DataProviderAction.Update);
+        }
+
+        /// <summary>
+        /// 删除推荐类别和其中的推荐
+        /// Deletes a commendation category and the commendations in it.
+        /// </summary>
+        public static void DeleteCommendedItemType(int typeID)
+        {
+            CommendedItemType type = new CommendedItemType();
+            type.TypeID = typeID;
+            CommendDataProvider.Instance().CreateUpdateDeleteCommendedItemType(type, DataProviderAction.Delete);
         }
     }
 
@@ -201,6 +355,34 @@ namespace SpaceBuilder.Components
 
         public abstract int CreateCommendedItem(CommendedItem item);
 
+        public abstract CommendedItem GetCommendedItem(int commendID);
+
+        public abstract void UpdateCommendedItem(CommendedItem item);
+
+        public abstract void DeleteCommendedItem(int commendID);
+
+        public abstract IList<CommendedItemType> GetCommendedItemTypes(CommendType commendType);
+
+        public abstract CommendedItemType GetCommendedItemType(int typeID);
+
+        public abstract void CreateUpdateDeleteCommendedItemType(CommendedItemType type, DataProviderAction action);
+
+        public abstract PagingDataSet<CommendedUser> GetCommendedUsers(CommendedUserQuery query);
+
+        public abstract CommendedUser GetCommendedUser(int commendID);
+
+        /// <summary>
+        /// 推荐用户、保存排序号或取消推荐；创建时返回新的ID
+        /// Commends a user, stores the sort order or withdraws; returns the new ID on creating.
+        /// </summary>
+        public abstract int CreateUpdateDeleteCommendedUser(CommendedUser user, DataProviderAction action);
+
+        public abstract IList<CommendedUserType> GetCommendedUserTypes(UserType userType);
+
+        public abstract CommendedUserType GetCommendedUserType(int typeID);
+
+        public abstract void CreateUpdateDeleteCommendedUserType(CommendedUserType type, DataProviderAction action);
+
         public static CommendedItem PopulateCommendedItemFromIDataReader(IDataReader dr)
         {
             CommendedItem item = new CommendedItem();
@@ -216,7 +398,41 @@ namespace SpaceBuilder.Components
             item.Commender = Convert.ToString(dr["Commender"]);
             item.CommendedDate = Convert.ToDateTime(dr["CommendedDate"]);
             item.SortOrder = Convert.ToInt32(dr["SortOrder"]);
+            item.TypeName = Convert.ToString(dr["TypeName"]);
             return item;
+        }
+
+        public static CommendedItemType PopulateCommendedItemTypeFromIDataReader(IDataReader dr)
+        {
+            CommendedItemType type = new CommendedItemType();
+            type.TypeID = Convert.ToInt32(dr["TypeID"]);
+            type.CommendType = (CommendType)Convert.ToInt32(dr["CommendType"]);
+            type.TypeName = Convert.ToString(dr["TypeName"]);
+            type.TypeDescription = Convert.ToString(dr["TypeDescription"]);
+            return type;
+        }
+
+        public static CommendedUser PopulateCommendedUserFromIDataReader(IDataReader dr)
+        {
+            CommendedUser user = new CommendedUser();
+            user.CommendID = Convert.ToInt32(dr["CommendID"]);
+            user.TypeID = Convert.ToInt32(dr["TypeID"]);
+            user.TypeName = Convert.ToString(dr["TypeName"]);
+            user.UserID = Convert.ToInt32(dr["UserID"]);
+            user.DisplayName = Convert.ToString(dr["DisplayName"]);
+            user.CommendedDate = Convert.ToDateTime(dr["CommendedDate"]);
+            user.SortOrder = Convert.ToInt32(dr["SortOrder"]);
+            return user;
+        }
+
+        public static CommendedUserType PopulateCommendedUserTypeFromIDataReader(IDataReader dr)
+        {
+            CommendedUserType type = new CommendedUserType();
+            type.TypeID = Convert.ToInt32(dr["TypeID"]);
+            type.UserType = (UserType)Convert.ToInt32(dr["UserType"]);
+            type.TypeName = Convert.ToString(dr["TypeName"]);
+            type.TypeDescription = Convert.ToString(dr["TypeDescription"]);
+            return type;
         }
     }
 }

@@ -215,5 +215,119 @@ namespace SpaceBuilder.Components
         }
 
         #endregion
+
+        #region 资讯、推荐、圈子、活动、博客、网摘、相册、文件 News, commendations, clubs, events, blogs, bookmarks, galleries, files
+
+        public string NewsCategoryManage()
+        {
+            return FormatUrl("Manage_NewsCategoryManage");
+        }
+
+        public string ManageCommendedUserTypes()
+        {
+            return FormatUrl("Manage_ManageCommendedUserTypes");
+        }
+
+        public string CreateCommendedUserType()
+        {
+            return FormatUrl("Manage_CreateCommendedUserType");
+        }
+
+        public string UpdateCommendedUserType(int typeID)
+        {
+            return FormatUrl("Manage_UpdateCommendedUserType", typeID);
+        }
+
+        public string UpdateCommendedUser(int commendID)
+        {
+            return FormatUrl("Manage_UpdateCommendedUser", commendID);
+        }
+
+        public string ManageCommendedItems()
+        {
+            return FormatUrl("Manage_ManageCommendedItems");
+        }
+
+        public string UpdateCommendedItem(int commendID)
+        {
+            return FormatUrl("Manage_UpdateCommendedItem", commendID);
+        }
+
+        public string ManageCommendedItemTypes()
+        {
+            return FormatUrl("Manage_ManageCommendedItemTypes");
+        }
+
+        public string CreateCommendedItemType()
+        {
+            return FormatUrl("Manage_CreateCommendedItemType");
+        }
+
+        public string UpdateCommendedItemType(int typeID)
+        {
+            return FormatUrl("Manage_UpdateCommendedItemType", typeID);
+        }
+
+        public string ManageClubCategories()
+        {
+            return FormatUrl("Manage_ManageClubCategories");
+        }
+
+        public string AddRootClubCategory()
+        {
+            return FormatUrl("Manage_AddRootClubCategory");
+        }
+
+        public string AddChildClubCategory(int parentID)
+        {
+            return FormatUrl("Manage_AddChildClubCategory", parentID);
+        }
+
+        public string EditClubCategory(int categoryID)
+        {
+            return FormatUrl("Manage_EditClubCategory", categoryID);
+        }
+
+        public string ManageEventCategories()
+        {
+            return FormatUrl("Manage_ManageEventCategories");
+        }
+
+        public string AddRootEventCategory()
+        {
+            return FormatUrl("Manage_AddRootEventCategory");
+        }
+
+        public string AddChildEventCategory(int parentID)
+        {
+            return FormatUrl("Manage_AddChildEventCategory", parentID);
+        }
+
+        public string EditEventCategory(int categoryID)
+        {
+            return FormatUrl("Manage_EditEventCategory", categoryID);
+        }
+
+        public string ManageBlogPosts()
+        {
+            return FormatUrl("Manage_ManageBlogPosts");
+        }
+
+        public string ManageBookmarkComments()
+        {
+            return FormatUrl("Manage_ManageBookmarkComments");
+        }
+
+        public string ManageGalleryPosts()
+        {
+            return FormatUrl("Manage_ManageGalleryPosts");
+        }
+
+        public string ManageFileComments()
+        {
+            return FormatUrl("Manage_ManageFileComments");
+        }
+
+        #endregion
     }
 }

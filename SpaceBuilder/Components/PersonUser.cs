@@ -141,17 +141,6 @@ namespace SpaceBuilder.Components
 
         #region 帐号 Account
 
-        private string commonName = string.Empty;
-        /// <summary>
-        /// 真实姓名
-        /// The person's real name.
-        /// </summary>
-        public string CommonName
-        {
-            get { return commonName; }
-            set { commonName = value; }
-        }
-
         private DateTime lastLoginDate = DateTime.Now;
         public DateTime LastLoginDate
         {

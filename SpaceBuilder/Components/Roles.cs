@@ -146,5 +146,12 @@ namespace SpaceBuilder.Components
         }
 
         #endregion
+
+        /// <summary>
+        /// 内容（推荐）和网摘管理员的角色名
+        /// The roles of the content (commendation) and bookmark administrators.
+        /// </summary>
+        public static readonly string ContentAdministrator = "ContentAdministrator";
+        public static readonly string BookmarkAdministrator = "BookmarkAdministrator";
     }
 }

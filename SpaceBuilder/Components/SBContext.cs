@@ -223,5 +223,14 @@ namespace SpaceBuilder.Components
         {
             get { return IsWebRequest ? httpContext.Request.Url.Authority + TunyNet.Utils.WebUtils.ApplicationPath : string.Empty; }
         }
+
+        /// <summary>
+        /// 查询字符串中的 PostID，没有时为0
+        /// The PostID of the query string, else 0.
+        /// </summary>
+        public int PostID
+        {
+            get { return GetIntFromQueryString("PostID", 0); }
+        }
     }
 }

@@ -327,5 +327,35 @@ namespace SpaceBuilder.Components
         }
 
         #endregion
+
+        /// <summary>
+        /// 是否内容管理员（推荐的管理者，系统管理员也是）
+        /// Whether the user administers the site's content, its commendations; system
+        /// administrators do.
+        /// </summary>
+        public bool IsContentAdministrator
+        {
+            get { return IsAdministrator || IsInRole(Roles.ContentAdministrator); }
+        }
+
+        /// <summary>
+        /// 是否网摘管理员（系统管理员也是）
+        /// Whether the user administers the bookmarks; system administrators do.
+        /// </summary>
+        public bool IsBookmarkAdministrator
+        {
+            get { return IsAdministrator || IsInRole(Roles.BookmarkAdministrator); }
+        }
+
+        private string commonName = string.Empty;
+        /// <summary>
+        /// 真实姓名
+        /// The person's real name.
+        /// </summary>
+        public string CommonName
+        {
+            get { return commonName; }
+            set { commonName = value; }
+        }
     }
 }

@@ -24,6 +24,13 @@ namespace SpaceBuilder.Components
         Space = Home,
 
         /// <summary>圈子 Clubs</summary>
-        Clubs = 4
+        Clubs = 4,
+
+        /// <summary>相册 The photo gallery</summary>
+        Gallery = 5,
+        GalleryThreads = Gallery,
+
+        /// <summary>论坛帖子 Forum posts</summary>
+        Posts = 6
     }
 }

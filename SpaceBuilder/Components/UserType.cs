@@ -19,6 +19,13 @@ namespace SpaceBuilder.Components
         /// 匿名访问者的类型，不属于任何存储的用户
         /// The type of anonymous visitors, which no stored user has.
         /// </summary>
-        Anonymity = 0
+        Anonymity = 0,
+
+        /// <summary>
+        /// 一般用户、会员（个人），后台推荐用户时的叫法
+        /// A general user, a member: a person, as the console's commended users name it.
+        /// </summary>
+        General = Person,
+        Member = Person
     }
 }

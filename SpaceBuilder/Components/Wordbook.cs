@@ -94,5 +94,30 @@ namespace SpaceBuilder.Components
                 return categories;
             }
         }
+
+        /// <summary>
+        /// 推荐对象的类型名称，键为 CommendType 的值（不含 All），按值排序
+        /// The names of the kinds of commended things by the value of CommendType (All apart),
+        /// in the order of the values.
+        /// </summary>
+        public SortedList CommendTypes
+        {
+            get
+            {
+                SortedList types = new SortedList();
+                types[(int)CommendType.Club] = "圈子";
+                types[(int)CommendType.Event] = "活动";
+                types[(int)CommendType.Blog] = "博客";
+                types[(int)CommendType.BlogPost] = "博客文章";
+                types[(int)CommendType.Gallery] = "相册";
+                types[(int)CommendType.Picture] = "图片";
+                types[(int)CommendType.Bookmark] = "网摘";
+                types[(int)CommendType.BookmarkItem] = "网摘条目";
+                types[(int)CommendType.FileSection] = "文件库";
+                types[(int)CommendType.Post] = "帖子";
+                types[(int)CommendType.PostInSection] = "版块中的帖子";
+                return types;
+            }
+        }
     }
 }

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
+using TunyNet.Common;
 using TunyNet.Data.Utils;
 using SpaceBuilder.Components;
 
@@ -48,6 +50,8 @@ namespace SpaceBuilder.SqlProviders
                 cmd.Parameters.Add("@CommendType", SqlDbType.Int).Value = (int)query.CommendType;
                 cmd.Parameters.Add("@TypeID", SqlDbType.Int).Value = query.TypeID;
                 cmd.Parameters.Add("@ItemID", SqlDbType.Int).Value = query.ItemID;
+                cmd.Parameters.Add("@SortBy", SqlDbType.Int).Value = (int)query.SortBy;
+                cmd.Parameters.Add("@SortOrder", SqlDbType.Int).Value = (int)query.SortOrder;
                 cmd.Parameters.Add("@PageIndex", SqlDbType.Int).Value = query.IgnorePaging ? 0 : query.PageIndex;
                 cmd.Parameters.Add("@PageSize", SqlDbType.Int).Value = query.PageSize;
                 cmd.Parameters.Add("@TotalRecords", SqlDbType.Int).Direction = ParameterDirection.Output;
@@ -86,6 +90,234 @@ namespace SpaceBuilder.SqlProviders
                 sqlConnection.Open();
                 cmd.ExecuteNonQuery();
                 return Convert.ToInt32(cmd.Parameters["@CommendID"].Value);
+            }
+        }
+
+        #endregion
+
+        #region Commended items, continued
+
+        public override CommendedItem GetCommendedItem(int commendID)
+        {
+            using (SqlConnection sqlConnection = GetSqlConnection())
+            {
+                SqlCommand cmd = StoredProcedure("wl_CommendedItem_Get", sqlConnection);
+                cmd.Parameters.Add("@CommendID", SqlDbType.Int).Value = commendID;
+
+                CommendedItem item = null;
+                sqlConnection.Open();
+                using (SqlDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    if (dr.Read())
+                        item = PopulateCommendedItemFromIDataReader(dr);
+                }
+                return item;
+            }
+        }
+
+        public override void UpdateCommendedItem(CommendedItem item)
+        {
+            using (SqlConnection sqlConnection = GetSqlConnection())
+            {
+                SqlCommand cmd = StoredProcedure("wl_CommendedItem_Update", sqlConnection);
+                cmd.Parameters.Add("@CommendID", SqlDbType.Int).Value = item.CommendID;
+                cmd.Parameters.Add("@TypeID", SqlDbType.Int).Value = item.TypeID;
+                cmd.Parameters.Add("@ItemName", SqlDbType.NVarChar, 256).Value = item.ItemName ?? string.Empty;
+                cmd.Parameters.Add("@SortOrder", SqlDbType.Int).Value = item.SortOrder;
+
+                sqlConnection.Open();
+                cmd.ExecuteNonQuery();
+            }
+        }
+
+        public override void DeleteCommendedItem(int commendID)
+        {
+            using (SqlConnection sqlConnection = GetSqlConnection())
+            {
+                SqlCommand cmd = StoredProcedure("wl_CommendedItem_Delete", sqlConnection);
+                cmd.Parameters.Add("@CommendID", SqlDbType.Int).Value = commendID;
+
+                sqlConnection.Open();
+                cmd.ExecuteNonQuery();
+            }
+        }
+
+        #endregion
+
+        #region Commended item types
+
+        public override IList<CommendedItemType> GetCommendedItemTypes(CommendType commendType)
+        {
+            using (SqlConnection sqlConnection = GetSqlConnection())
+            {
+                SqlCommand cmd = StoredProcedure("wl_CommendedItemTypes_Get", sqlConnection);
+                cmd.Parameters.Add("@CommendType", SqlDbType.Int).Value = (int)commendType;
+
+                List<CommendedItemType> types = new List<CommendedItemType>();
+                sqlConnection.Open();
+                using (SqlDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    while (dr.Read())
+                        types.Add(PopulateCommendedItemTypeFromIDataReader(dr));
+                }
+                return types;
+            }
+        }
+
+        public override CommendedItemType GetCommendedItemType(int typeID)
+        {
+            using (SqlConnection sqlConnection = GetSqlConnection())
+            {
+                SqlCommand cmd = StoredProcedure("wl_CommendedItemType_Get", sqlConnection);
+                cmd.Parameters.Add("@TypeID", SqlDbType.Int).Value = typeID;
+
+                CommendedItemType type = null;
+                sqlConnection.Open();
+                using (SqlDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    if (dr.Read())
+                        type = PopulateCommendedItemTypeFromIDataReader(dr);
+                }
+                return type;
+            }
+        }
+
+        public override void CreateUpdateDeleteCommendedItemType(CommendedItemType type, DataProviderAction action)
+        {
+            using (SqlConnection sqlConnection = GetSqlConnection())
+            {
+                SqlCommand cmd = StoredProcedure("wl_CommendedItemType_CreateUpdateDelete", sqlConnection);
+                cmd.Parameters.Add("@Action", SqlDbType.Int).Value = (int)action;
+                cmd.Parameters.Add("@TypeID", SqlDbType.Int).Value = type.TypeID;
+                cmd.Parameters.Add("@CommendType", SqlDbType.Int).Value = (int)type.CommendType;
+                cmd.Parameters.Add("@TypeName", SqlDbType.NVarChar, 256).Value = type.TypeName ?? string.Empty;
+                cmd.Parameters.Add("@TypeDescription", SqlDbType.NVarChar, 512).Value = type.TypeDescription ?? string.Empty;
+
+                sqlConnection.Open();
+                cmd.ExecuteNonQuery();
+            }
+        }
+
+        #endregion
+
+        #region Commended users
+
+        public override PagingDataSet<CommendedUser> GetCommendedUsers(CommendedUserQuery query)
+        {
+            using (SqlConnection sqlConnection = GetSqlConnection())
+            {
+                SqlCommand cmd = StoredProcedure("wl_CommendedUsers_GetSet", sqlConnection);
+                cmd.Parameters.Add("@TypeID", SqlDbType.Int).Value = query.TypeID;
+                cmd.Parameters.Add("@UserType", SqlDbType.Int).Value = (int)query.UserType;
+                cmd.Parameters.Add("@SortBy", SqlDbType.Int).Value = (int)query.SortBy;
+                cmd.Parameters.Add("@SortOrder", SqlDbType.Int).Value = (int)query.SortOrder;
+                cmd.Parameters.Add("@PageIndex", SqlDbType.Int).Value = query.IgnorePaging ? 0 : query.PageIndex;
+                cmd.Parameters.Add("@PageSize", SqlDbType.Int).Value = query.PageSize;
+                cmd.Parameters.Add("@TotalRecords", SqlDbType.Int).Direction = ParameterDirection.Output;
+
+                PagingDataSet<CommendedUser> users = new PagingDataSet<CommendedUser>();
+                users.PageIndex = query.PageIndex;
+                users.PageSize = query.PageSize;
+                sqlConnection.Open();
+                using (SqlDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    while (dr.Read())
+                        users.Records.Add(PopulateCommendedUserFromIDataReader(dr));
+                }
+                users.TotalRecords = Convert.ToInt32(cmd.Parameters["@TotalRecords"].Value);
+                return users;
+            }
+        }
+
+        public override CommendedUser GetCommendedUser(int commendID)
+        {
+            using (SqlConnection sqlConnection = GetSqlConnection())
+            {
+                SqlCommand cmd = StoredProcedure("wl_CommendedUser_Get", sqlConnection);
+                cmd.Parameters.Add("@CommendID", SqlDbType.Int).Value = commendID;
+
+                CommendedUser user = null;
+                sqlConnection.Open();
+                using (SqlDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    if (dr.Read())
+                        user = PopulateCommendedUserFromIDataReader(dr);
+                }
+                return user;
+            }
+        }
+
+        public override int CreateUpdateDeleteCommendedUser(CommendedUser user, DataProviderAction action)
+        {
+            using (SqlConnection sqlConnection = GetSqlConnection())
+            {
+                SqlCommand cmd = StoredProcedure("wl_CommendedUser_CreateUpdateDelete", sqlConnection);
+                cmd.Parameters.Add("@Action", SqlDbType.Int).Value = (int)action;
+                cmd.Parameters.Add("@CommendID", SqlDbType.Int).Direction = ParameterDirection.InputOutput;
+                cmd.Parameters["@CommendID"].Value = user.CommendID;
+                cmd.Parameters.Add("@TypeID", SqlDbType.Int).Value = user.TypeID;
+                cmd.Parameters.Add("@UserID", SqlDbType.Int).Value = user.UserID;
+                cmd.Parameters.Add("@SortOrder", SqlDbType.Int).Value = user.SortOrder;
+
+                sqlConnection.Open();
+                cmd.ExecuteNonQuery();
+                return Convert.ToInt32(cmd.Parameters["@CommendID"].Value);
+            }
+        }
+
+        #endregion
+
+        #region Commended user types
+
+        public override IList<CommendedUserType> GetCommendedUserTypes(UserType userType)
+        {
+            using (SqlConnection sqlConnection = GetSqlConnection())
+            {
+                SqlCommand cmd = StoredProcedure("wl_CommendedUserTypes_Get", sqlConnection);
+                cmd.Parameters.Add("@UserType", SqlDbType.Int).Value = (int)userType;
+
+                List<CommendedUserType> types = new List<CommendedUserType>();
+                sqlConnection.Open();
+                using (SqlDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    while (dr.Read())
+                        types.Add(PopulateCommendedUserTypeFromIDataReader(dr));
+                }
+                return types;
+            }
+        }
+
+        public override CommendedUserType GetCommendedUserType(int typeID)
+        {
+            using (SqlConnection sqlConnection = GetSqlConnection())
+            {
+                SqlCommand cmd = StoredProcedure("wl_CommendedUserType_Get", sqlConnection);
+                cmd.Parameters.Add("@TypeID", SqlDbType.Int).Value = typeID;
+
+                CommendedUserType type = null;
+                sqlConnection.Open();
+                using (SqlDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection))
+                {
+                    if (dr.Read())
+                        type = PopulateCommendedUserTypeFromIDataReader(dr);
+                }
+                return type;
+            }
+        }
+
+        public override void CreateUpdateDeleteCommendedUserType(CommendedUserType type, DataProviderAction action)
+        {
+            using (SqlConnection sqlConnection = GetSqlConnection())
+            {
+                SqlCommand cmd = StoredProcedure("wl_CommendedUserType_CreateUpdateDelete", sqlConnection);
+                cmd.Parameters.Add("@Action", SqlDbType.Int).Value = (int)action;
+                cmd.Parameters.Add("@TypeID", SqlDbType.Int).Value = type.TypeID;
+                cmd.Parameters.Add("@UserType", SqlDbType.Int).Value = (int)type.UserType;
+                cmd.Parameters.Add("@TypeName", SqlDbType.NVarChar, 256).Value = type.TypeName ?? string.Empty;
+                cmd.Parameters.Add("@TypeDescription", SqlDbType.NVarChar, 512).Value = type.TypeDescription ?? string.Empty;
+
+                sqlConnection.Open();
+                cmd.ExecuteNonQuery();
             }
         }
 

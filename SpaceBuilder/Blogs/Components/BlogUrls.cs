@@ -49,5 +49,14 @@ namespace SpaceBuilder.Blogs.Components
         {
             return FormatUrl("Blog_ShortLink", postID);
         }
+
+        /// <summary>
+        /// 编辑文章（用户的用户名、文章ID）
+        /// Edits an article: its user's name and its ID.
+        /// </summary>
+        public string PostEditor(string userName, int postID)
+        {
+            return FormatUrl("Blog_PostEditor", userName, postID);
+        }
     }
 }

@@ -36,8 +36,8 @@ namespace SpaceBuilder.Clubs.Components
 
         private int depth = 0;
         /// <summary>
-        /// 在类别树中的深度，顶级为0
-        /// The depth in the tree of categories; 0 at the top.
+        /// 在类别树中的深度，顶级为1
+        /// The depth in the tree of categories; 1 at the top.
         /// </summary>
         public int Depth
         {

@@ -14,7 +14,7 @@ namespace SpaceBuilder.Clubs.Controls
         {
             base.OnInit(e);
             foreach (ClubCategory category in ClubCategories.GetAllCategories())
-                Items.Add(new ListItem(new string('　', category.Depth) + category.CategoryName, category.CategoryID.ToString()));
+                Items.Add(new ListItem(new string('　', category.Depth - 1) + category.CategoryName, category.CategoryID.ToString()));
         }
 
         private string selectedItemValue = string.Empty;

@@ -14,7 +14,7 @@ namespace SpaceBuilder.Events.Controls
         {
             base.OnInit(e);
             foreach (EventCategory category in EventCategories.GetAllCategories())
-                Items.Add(new ListItem(new string('　', category.Depth) + category.CategoryName, category.CategoryID.ToString()));
+                Items.Add(new ListItem(new string('　', category.Depth - 1) + category.CategoryName, category.CategoryID.ToString()));
         }
     }
 }

@@ -1,7 +1,4 @@
 using System;
-using SpaceBuilder.Framework.Client;
-using SpaceBuilder.Framework.Client.AspNet;
-using SpaceBuilder.Framework.Client.AspNet.Security.SBAuthorization;
 using SpaceBuilder.Controls;
 using SpaceBuilder.Utils;
 using SpaceBuilder.Components;

@@ -7,7 +7,6 @@ using SpaceBuilder.Posts.Permissions;
 using SpaceBuilder.Clubs.Components;
 using TunyNet.Web.UI;
 using System.Web.UI.HtmlControls;
-using TunyNet.Globalization;
 using SpaceBuilder.Clubs.Configuration;
 
 #endregion

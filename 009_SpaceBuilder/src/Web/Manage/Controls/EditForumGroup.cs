@@ -337,7 +337,7 @@ namespace SpaceBuilder.Web.Manage.Controls
 
                     // Names reserved by the application are rejected before the database is
                     // queried.
-                    if (!Globals.ValidateApplicationKey(domainName.Text, out messageOut))
+                    if (!Globals.ValidateApplicationKey(domainName.Text, ref messageOut))
                     {
                         domainNameCustomValidator.IsValid = false;
                     }

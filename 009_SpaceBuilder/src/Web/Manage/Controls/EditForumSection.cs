@@ -7,24 +7,17 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 
 using TunyNet.Utils;
-using TunyNet.Framework;
 using SpaceBuilder.Configuration;
 using SpaceBuilder.Components;
 using SpaceBuilder.Posts;
 using SpaceBuilder.Posts.Components;
 using SpaceBuilder.Posts.Permissions;
-using SpaceBuilder.Posts.Handlers;
 using SpaceBuilder.Forums;
-using SpaceBuilder.Forums.Permissions;
-using SpaceBuilder.Forums.Routing;
 using SpaceBuilder.Forums.Components;
-using SpaceBuilder.Forums.Handlers;
 using SpaceBuilder.Forums.Controls;
-using SpaceBuilder.Controls.Skins;
 using SpaceBuilder.Controls;
 using SpaceBuilder.Communications;
 
-using TemplateBase=SpaceBuilder.Controls.Skins.BaseTemplateControl;
 
 namespace SpaceBuilder.Web.Manage.Controls
 {
@@ -372,7 +365,7 @@ namespace SpaceBuilder.Web.Manage.Controls
             f.Description=forumSectionDiscription.Text ;
             f.Rules=forumSectionRule.Text ;
 
-            f.ForumType =ForumType.Public;
+            f.ForumType =ForumType.Normal;
 
             // A blank or non-numeric sort order makes Convert.ToInt32 throw FormatException.
             f.SortOrder=Convert .ToInt32(sortOrder.Text );

@@ -7,12 +7,7 @@ using System.Web.Security;
 using SpaceBuilder.Components;
 using SpaceBuilder.Controls;
 using SpaceBuilder.Controls.Utils;
-using SpaceBuilder.Controls.AspNet;
-using SpaceBuilder.Framework.Client;
-using SpaceBuilder.Framework.Client.UI;
-using SpaceBuilder.Framework.Client.AspNet;
-using SpaceBuilder.Framework.Client.AspNet.Security.SBAuthorization;
-using SpaceBuilder.Framework.Client.Generic;
+using SpaceBuilder.Controls.Editor;
 using SpaceBuilder.Forums.Components;
 using SpaceBuilder.Posts.Components;
 using SpaceBuilder.Clubs.Components;
@@ -199,7 +194,8 @@ namespace SpaceBuilder.Web.Manage.Controls
                 thread.IsApproved = true;
                 thread.IsLocked = true;
                 thread.ParentID = 0;
-                thread.PostType = PostContentType.Normal;
+                // mended: the body comes from the HTML editor; as Normal the forum modules encoded it as text
+                thread.PostType = PostContentType.Html;
                 thread.Status = ThreadStatus.Normal;
                 SpaceBuilder.Forums.Components.ForumPosts.CreateThread(thread, wlContext.User);
             }

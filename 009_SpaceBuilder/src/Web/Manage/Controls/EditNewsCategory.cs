@@ -136,7 +136,7 @@ namespace SpaceBuilder.Web.Manage.Controls
                 group.IsSearchable = true;
                 group.IsActive = true;
                 group.GroupID = 0;
-                group.ForumType = ForumType.News;
+                group.ForumType = ForumType.Normal;
                 group.CreateDate = DateTime.Now;
                 group.ClubID = 0;
                 Forums.Components.Forums.Create(group);

@@ -101,7 +101,7 @@ namespace SpaceBuilder.Web.Manage.Controls
 			query.PageIndex = pager.PageIndex;
 			query.PageSize = displayItemCount;
 
-			PagingDataSet<EventThread> PDS = Events.GetEvents(query);
+			PagingDataSet<EventThread> PDS = SpaceBuilder.Events.Components.Events.GetEvents(query);
 
 			this.eventListRepeater.DataSource = PDS.Records;
 			this.eventListRepeater.DataBind();
@@ -221,7 +221,7 @@ namespace SpaceBuilder.Web.Manage.Controls
 			{
 				case "Delete":
 					int eventId = Convert.ToInt32(e.CommandArgument);
-					Events.DeleteEventThread(eventId);
+					SpaceBuilder.Events.Components.Events.DeleteEventThread(eventId);
 					// Redirecting rather than rebinding reloads the page with the same query
 					// string filters, and the true argument ends the current request.
 					Page.Response.Redirect(wlContext.RawUrl, true);

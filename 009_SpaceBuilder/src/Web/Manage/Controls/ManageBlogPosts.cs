@@ -5,8 +5,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using SpaceBuilder.Blogs;
-using SpaceBuilder.Blogs.ThirdParty;
-using SpaceBuilder.Common;
 using SpaceBuilder.Components;
 using SpaceBuilder.Blogs.Components;
 using SpaceBuilder.Controls;

@@ -9,7 +9,6 @@ using SpaceBuilder.Components;
 using SpaceBuilder.Controls;
 using SpaceBuilder.Controls.Utils;
 using SpaceBuilder.Utils;
-using SpaceBuilder.Zones.Components;
 using TunyNet.Data.Utils;
 using TunyNet.Utils;
 using TunyNet.Web.UI;

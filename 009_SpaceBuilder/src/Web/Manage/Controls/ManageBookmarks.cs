@@ -9,7 +9,6 @@ using TunyNet.Utils;
 using SpaceBuilder.Utils;
 using SpaceBuilder.Controls.Utils;
 using SpaceBuilder.Controls;
-using SpaceBuilder.Workflows.Components;
 using TunyNet.Web.UI;
 using SpaceBuilder.Posts.Permissions;
 using ModalLink = SpaceBuilder.Controls.Utils.ModalLink;

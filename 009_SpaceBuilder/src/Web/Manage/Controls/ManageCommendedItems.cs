@@ -8,7 +8,6 @@ using System.Web.UI.WebControls;
 using SpaceBuilder.Components;
 using SpaceBuilder.Controls;
 using SpaceBuilder.Controls.Utils;
-using SpaceBuilder.Common;
 using SpaceBuilder.Posts.Permissions;
 using SpaceBuilder.Utils;
     

@@ -4,7 +4,6 @@ using SpaceBuilder.Controls;
 using SpaceBuilder.Components;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using SpaceBuilder.Controls.WebControl;
 using SpaceBuilder.Controls.Utils;
 using SpaceBuilder.Posts.Permissions;
 using TunyNet.Web.UI;

@@ -5,8 +5,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using SpaceBuilder.Components;
 using TunyNet.Web.UI;
-using SpaceBuilder.Events.Components.Interfaces;
-using SpaceBuilder.Events.Web.Controls;
 using SpaceBuilder.Controls;
 using SpaceBuilder.Controls.Utils;
 using SpaceBuilder.Events.Configuration;

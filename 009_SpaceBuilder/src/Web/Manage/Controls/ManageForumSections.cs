@@ -6,11 +6,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.Web.Security;
-using SpaceBuilder.Framework;
-using SpaceBuilder.Framework.Client;
-using SpaceBuilder.Framework.Client.AspNet;
-using SpaceBuilder.Framework.Client.UI;
-using SpaceBuilder.Framework.Client.AspNet.Security.SBAuthorization;
 using TunyNet.Utils;
 using SpaceBuilder.Forums.Components;
 using SpaceBuilder.Components;
@@ -114,8 +109,8 @@ namespace SpaceBuilder.Web.Manage.Controls
                     // confirmation count, including inactive ones.
                     ForumQuery query = new ForumQuery();
                     query.ClubID = forumGroup.ClubID;
-                    query.ForumType = ForumType.Section;
-                    query.OrganizeOption = ForumsOrganizeOption.RecursionIgnoreLowLevelChildForums;
+                    query.ForumType = ForumType.Normal;
+                    query.OrganizeOption = ForumsOrganizeOption.Indented;
                     query.SortBy = SortSectionsBy.AliasAESC;
                     query.ActiveStatus = ActiveStatus.All;
 

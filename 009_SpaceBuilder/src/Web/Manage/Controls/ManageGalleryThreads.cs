@@ -108,7 +108,7 @@ namespace SpaceBuilder.Web.Manage.Controls
 			query.PageIndex = pager.PageIndex;
 			// Paging stays on so only DisplayItemCount pictures are loaded per request.
 			query.IgnorePaging = false;
-			query.SortBy = GalleryThreadSortBy.SortOrder;
+			query.SortBy = GalleryThreadSortBy.MostRecent;
 			query.SortOrder = SortOrder.Ascending;
 
 			query.OnlyApproved = false;

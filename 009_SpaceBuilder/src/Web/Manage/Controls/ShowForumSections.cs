@@ -162,8 +162,8 @@ namespace SpaceBuilder.Web.Manage.Controls
             {
                 ForumQuery query = new ForumQuery();
                 query.ClubID = ForumGroupID;
-                query.ForumType = ForumType.Post;
-                query.OrganizeOption = ForumsOrganizeOption.Parent;
+                query.ForumType = ForumType.Normal;
+                query.OrganizeOption = ForumsOrganizeOption.Indented;
                 query.SortBy = SortSectionsBy.SortOrder;
                 query.ActiveStatus = ActiveStatus.All;
                 IList<SpaceBuilder.Forums.Components.Forum> list = Forums.GetForumsByClubID(query);
