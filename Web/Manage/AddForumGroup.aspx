@@ -1,0 +1,15 @@
+<%@ Page Language="C#" %>
+<%@ Register TagPrefix="SB" Namespace="SpaceBuilder.Controls" Assembly="SpaceBuilder" %>
+<%@ Register TagPrefix="SB" Namespace="SpaceBuilder.Web.Manage.Controls" Assembly="SpaceBuilder" %>
+<!DOCTYPE html>
+<html>
+<head><SB:Header runat="server" /></head>
+<body>
+<form runat="server">
+<SB:ManageMainMenu ID="ManageMainMenu" runat="server" SeletedMenu="Forum" />
+<SB:SelectedManageSubMenu runat="server" Selected="ManageForumSections" />
+<SB:ForumSubMenu runat="server" />
+<SB:EditForumGroup runat="server" />
+</form>
+</body>
+</html>

@@ -1,0 +1,12 @@
+<%@ Page Language="C#" %>
+<%@ Register TagPrefix="SB" Namespace="SpaceBuilder.Controls" Assembly="SpaceBuilder" %>
+<%@ Register TagPrefix="SB" Namespace="SpaceBuilder.Web.Manage.Controls" Assembly="SpaceBuilder" %>
+<!DOCTYPE html>
+<html>
+<head><SB:Header runat="server" /></head>
+<body>
+<form runat="server">
+<SB:CommendedUserEditor runat="server" />
+</form>
+</body>
+</html>

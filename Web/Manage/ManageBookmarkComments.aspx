@@ -1,0 +1,15 @@
+<%@ Page Language="C#" %>
+<%@ Register TagPrefix="SB" Namespace="SpaceBuilder.Controls" Assembly="SpaceBuilder" %>
+<%@ Register TagPrefix="SB" Namespace="SpaceBuilder.Web.Manage.Controls" Assembly="SpaceBuilder" %>
+<!DOCTYPE html>
+<html>
+<head><SB:Header runat="server" /></head>
+<body>
+<form runat="server">
+<SB:ManageMainMenu ID="ManageMainMenu" runat="server" SeletedMenu="Bookmark" />
+<SB:SelectedManageSubMenu runat="server" Selected="ManageBookmarkComments" />
+<SB:BookmarkSubMenu runat="server" />
+<SB:ManageBookmarkComments runat="server" />
+</form>
+</body>
+</html>

@@ -1,0 +1,17 @@
+<%@ Page Language="C#" %>
+<%@ Register TagPrefix="SB" Namespace="SpaceBuilder.Controls" Assembly="SpaceBuilder" %>
+<%@ Register TagPrefix="SB" Namespace="SpaceBuilder.Web.Manage.Controls" Assembly="SpaceBuilder" %>
+<%@ Register TagPrefix="SB" Namespace="SpaceBuilder.Search.Controls" Assembly="SpaceBuilder" %>
+<!DOCTYPE html>
+<html>
+<head><SB:Header runat="server" /></head>
+<body>
+<form runat="server">
+<SB:ManageMainMenu ID="ManageMainMenu" runat="server" SeletedMenu="Club" />
+<SB:SelectedManageSubMenu runat="server" Selected="ManageClubs" />
+<SB:ClubSubMenu runat="server" />
+<SB:ClubSearchBlock runat="server" />
+<SB:ClubSearchResults runat="server" />
+</form>
+</body>
+</html>

@@ -1,0 +1,16 @@
+<%@ Page Language="C#" %>
+<%@ Register TagPrefix="SB" Namespace="SpaceBuilder.Controls" Assembly="SpaceBuilder" %>
+<%@ Register TagPrefix="SB" Namespace="SpaceBuilder.Web.Manage.Controls" Assembly="SpaceBuilder" %>
+<!DOCTYPE html>
+<html>
+<head><SB:Header runat="server" /></head>
+<body>
+<form runat="server">
+<SB:ManageMainMenu ID="ManageMainMenu" runat="server" SeletedMenu="Event" />
+<SB:SelectedManageSubMenu runat="server" Selected="ManageEvents" />
+<SB:EventSubMenu runat="server" />
+<SB:EventSearchBlock runat="server" />
+<SB:EventSearchResult runat="server" />
+</form>
+</body>
+</html>

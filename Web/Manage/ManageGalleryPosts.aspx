@@ -1,0 +1,15 @@
+<%@ Page Language="C#" %>
+<%@ Register TagPrefix="SB" Namespace="SpaceBuilder.Controls" Assembly="SpaceBuilder" %>
+<%@ Register TagPrefix="SB" Namespace="SpaceBuilder.Web.Manage.Controls" Assembly="SpaceBuilder" %>
+<!DOCTYPE html>
+<html>
+<head><SB:Header runat="server" /></head>
+<body>
+<form runat="server">
+<SB:ManageMainMenu ID="ManageMainMenu" runat="server" SeletedMenu="Gallery" />
+<SB:SelectedManageSubMenu runat="server" Selected="ManageGalleryComments" />
+<SB:GallerySubMenu runat="server" />
+<SB:ManageGalleryPosts runat="server" />
+</form>
+</body>
+</html>

@@ -1,0 +1,9 @@
+<%@ Control Language="C#" %>
+<%@ Register TagPrefix="SB" Namespace="SpaceBuilder.Controls.Utils" Assembly="SpaceBuilder" %>
+<p><asp:DropDownList ID="CommendedItemTypeDropDownList" runat="server" AutoPostBack="true" /></p>
+<asp:Repeater ID="CommendedItemsRepeater" runat="server">
+<ItemTemplate><p><asp:Literal ID="SortOrder" runat="server" /> <asp:HyperLink ID="ItemName" runat="server" /> <asp:Literal ID="TypeName" runat="server" />
+<asp:Literal ID="CommendTypeName" runat="server" /> <asp:Literal ID="Commender" runat="server" /> <asp:Literal ID="CommendedDate" runat="server" />
+<SB:ModalLink ID="UpdateButton" runat="server" Text="排序" /> <asp:LinkButton ID="DeleteButton" runat="server" CommandName="Delete" Text="取消推荐" /></p>
+</ItemTemplate>
+</asp:Repeater>

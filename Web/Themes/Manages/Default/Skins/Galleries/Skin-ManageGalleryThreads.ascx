@@ -1,0 +1,14 @@
+<%@ Control Language="C#" %>
+<%@ Register TagPrefix="SB" Namespace="SpaceBuilder.Controls" Assembly="SpaceBuilder" %>
+<%@ Register TagPrefix="SB" Namespace="SpaceBuilder.Controls.Utils" Assembly="SpaceBuilder" %>
+<p>标题 <asp:TextBox ID="SubjectKeywords" runat="server" /> 用户ID <asp:TextBox ID="UserID" runat="server" />
+<asp:CheckBox ID="IsPublicFilter" runat="server" Text="只看已审核" /> <asp:LinkButton ID="SearchButton" runat="server" Text="查找" />
+<asp:LinkButton ID="BatchDeleteButton" runat="server" Text="删除选中" /></p>
+<asp:Repeater ID="GalleryThreadRepeater" runat="server">
+<ItemTemplate><p><asp:CheckBox ID="Selector" runat="server" /> <SB:GalleryImage ID="Thumbnail" runat="server" /> <asp:HyperLink ID="Subject" runat="server" />
+<asp:Label ID="Body" runat="server" /> <asp:Image ID="IsPublic" runat="server" /> <asp:HyperLink ID="Category" runat="server" />
+<asp:HyperLink ID="PostedBy" runat="server" /> <asp:Literal ID="DatePosted" runat="server" /> <SB:ModalLink ID="CommendButton" runat="server" Text="推荐" />
+<asp:HyperLink ID="EditButton" runat="server" Text="编辑" /> <asp:LinkButton ID="DeleteButton" runat="server" CommandName="Delete" Text="删除" /></p>
+</ItemTemplate>
+</asp:Repeater>
+<SB:PostBackPager ID="Pager" runat="server" />
