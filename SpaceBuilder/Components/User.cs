@@ -122,13 +122,18 @@ namespace SpaceBuilder.Components
         }
 
         /// <summary>
-        /// 是否可以进入后台管理（会员和消息管理员也可以）
-        /// Whether the user may enter the administration console; the member and message
-        /// administrators may too.
+        /// 是否可以进入后台管理（各项内容的管理员也可以）
+        /// Whether the user may enter the administration console; the administrators of each
+        /// part of the content may too.
         /// </summary>
         public bool AllowViewControlPanel
         {
-            get { return IsAdministrator || IsBlogAdministrator || IsMemberAdministrator || IsMessageAdministrator; }
+            get
+            {
+                return IsAdministrator || IsBlogAdministrator || IsMemberAdministrator || IsMessageAdministrator
+                    || IsNewsAdministrator || IsContentAdministrator || IsUserDomainAdministrator || IsForumAdministrator
+                    || IsClubAdministrator || IsEventAdministrator || IsGalleryAdministrator || IsFileAdministrator || IsBookmarkAdministrator;
+            }
         }
 
         /// <summary>

@@ -149,12 +149,17 @@ namespace SpaceBuilder.Posts.Components
 
         private User user = null;
         /// <summary>
-        /// 发帖的用户（由调用者设置）
-        /// The user who posts, as the caller sets it.
+        /// 发帖的用户（由调用者设置；没有设置时按 UserID 读取）
+        /// The user who posts, as the caller sets it; when not set, read by UserID.
         /// </summary>
         public User User
         {
-            get { return user; }
+            get
+            {
+                if (user == null && UserID > 0)
+                    user = Users.GetUser(UserID, true);
+                return user;
+            }
             set { user = value; }
         }
 

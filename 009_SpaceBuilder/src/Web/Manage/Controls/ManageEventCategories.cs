@@ -76,7 +76,8 @@ namespace SpaceBuilder.Web.Manage.Controls
         private void BindData()
         {
 
-            SetPageTitle("圈子类别管理");
+            // mended: the title named the club categories
+            SetPageTitle("活动类别管理");
 
             categories = EventCategories.GetAllCategories();
 

@@ -288,7 +288,8 @@ namespace SpaceBuilder.Web.Manage.Controls
 				{
 					// Attribute keys are case-insensitive, so "Value" reads the id stored under
 					// "value" at bind time.
-					int pictureId = Convert.ToInt32(selector.Attributes["Value"]);
+					// mended: read as "value", the name it was stored under; under Mono the keys keep their case
+					int pictureId = Convert.ToInt32(selector.Attributes["value"]);
 					Picture deletePicture = Pictures.GetPicture(pictureId, false, false, true);
 					if ( deletePicture != null )
 						Pictures.DeletePicture(deletePicture);
