@@ -122,13 +122,18 @@ namespace SpaceBuilder.Components
         }
 
         /// <summary>
-        /// 是否可以进入后台管理（会员和消息管理员也可以）
-        /// Whether the user may enter the administration console; the member and message
-        /// administrators may too.
+        /// 是否可以进入后台管理（各项内容的管理员也可以）
+        /// Whether the user may enter the administration console; the administrators of each
+        /// part of the content may too.
         /// </summary>
         public bool AllowViewControlPanel
         {
-            get { return IsAdministrator || IsBlogAdministrator || IsMemberAdministrator || IsMessageAdministrator; }
+            get
+            {
+                return IsAdministrator || IsBlogAdministrator || IsMemberAdministrator || IsMessageAdministrator
+                    || IsNewsAdministrator || IsContentAdministrator || IsUserDomainAdministrator || IsForumAdministrator
+                    || IsClubAdministrator || IsEventAdministrator || IsGalleryAdministrator || IsFileAdministrator || IsBookmarkAdministrator;
+            }
         }
 
         /// <summary>
@@ -327,5 +332,35 @@ namespace SpaceBuilder.Components
         }
 
         #endregion
+
+        /// <summary>
+        /// 是否内容管理员（推荐的管理者，系统管理员也是）
+        /// Whether the user administers the site's content, its commendations; system
+        /// administrators do.
+        /// </summary>
+        public bool IsContentAdministrator
+        {
+            get { return IsAdministrator || IsInRole(Roles.ContentAdministrator); }
+        }
+
+        /// <summary>
+        /// 是否网摘管理员（系统管理员也是）
+        /// Whether the user administers the bookmarks; system administrators do.
+        /// </summary>
+        public bool IsBookmarkAdministrator
+        {
+            get { return IsAdministrator || IsInRole(Roles.BookmarkAdministrator); }
+        }
+
+        private string commonName = string.Empty;
+        /// <summary>
+        /// 真实姓名
+        /// The person's real name.
+        /// </summary>
+        public string CommonName
+        {
+            get { return commonName; }
+            set { commonName = value; }
+        }
     }
 }

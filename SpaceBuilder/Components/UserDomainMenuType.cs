@@ -29,6 +29,13 @@ namespace SpaceBuilder.Components
 
         /// <summary>网摘 Bookmarks</summary>
         Bookmarks = 5,
-        Bookmark = Bookmarks
+        Bookmark = Bookmarks,
+
+        /// <summary>相册 The photo gallery</summary>
+        Gallery = 6,
+        GalleryThreads = Gallery,
+
+        /// <summary>论坛帖子 Forum posts</summary>
+        Posts = 7
     }
 }

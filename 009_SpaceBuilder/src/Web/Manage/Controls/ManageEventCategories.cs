@@ -5,8 +5,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using SpaceBuilder.Components;
 using TunyNet.Web.UI;
-using SpaceBuilder.Events.Components.Interfaces;
-using SpaceBuilder.Events.Web.Controls;
 using SpaceBuilder.Controls;
 using SpaceBuilder.Controls.Utils;
 using SpaceBuilder.Events.Configuration;
@@ -78,7 +76,8 @@ namespace SpaceBuilder.Web.Manage.Controls
         private void BindData()
         {
 
-            SetPageTitle("圈子类别管理");
+            // mended: the title named the club categories
+            SetPageTitle("活动类别管理");
 
             categories = EventCategories.GetAllCategories();
 

@@ -108,7 +108,7 @@ namespace SpaceBuilder.Web.Manage.Controls
 			query.PageIndex = pager.PageIndex;
 			// Paging stays on so only DisplayItemCount pictures are loaded per request.
 			query.IgnorePaging = false;
-			query.SortBy = GalleryThreadSortBy.SortOrder;
+			query.SortBy = GalleryThreadSortBy.MostRecent;
 			query.SortOrder = SortOrder.Ascending;
 
 			query.OnlyApproved = false;
@@ -288,7 +288,8 @@ namespace SpaceBuilder.Web.Manage.Controls
 				{
 					// Attribute keys are case-insensitive, so "Value" reads the id stored under
 					// "value" at bind time.
-					int pictureId = Convert.ToInt32(selector.Attributes["Value"]);
+					// mended: read as "value", the name it was stored under; under Mono the keys keep their case
+					int pictureId = Convert.ToInt32(selector.Attributes["value"]);
 					Picture deletePicture = Pictures.GetPicture(pictureId, false, false, true);
 					if ( deletePicture != null )
 						Pictures.DeletePicture(deletePicture);
