@@ -99,8 +99,16 @@ namespace SpaceBuilder.Tests
 
             User member = ClubTests.NewUser();
             Club club = ClubTests.NewClub(member, ClubSecrecyType.Public);
-            CommendedItem item = new CommendedItem { CommendType = CommendType.Club, TypeID = itemTypeID, ItemID = club.ClubID, ItemName = club.ClubName, Commender = "admin" };
-            CommendedItems.CreateCommendedItem(item);
+            // the club's page offers the site's commend dialog; a category taken is offered no more
+            site.Get("Clubs/Default.aspx?DomainName=" + club.DomainName);
+            string commend = WebUtility.HtmlDecode(Regex.Match(site.Html, "href=\"([^\"]*/Utility/CommendedItemEditor.aspx[^\"]*)\"").Groups[1].Value);
+            site.Get(commend);
+            site.PostBack("CommendButton", "CommendTypesDropDownList", itemTypeID.ToString());
+            ManageMemberTests.AssertClosed(site);
+            site.Get(commend);
+            Assert.Contains(itemTypeName + "</span>", site.Html);
+            Assert.DoesNotContain("value=\"" + itemTypeID + "\"", site.Html);
+            CommendedItem item = CommendedItems.GetCommendedItems(new CommendedItemQuery { CommendType = CommendType.Club, ItemID = club.ClubID, IgnorePaging = true, PageSize = 99 }).Records.Single();
             CommendedItem second = new CommendedItem { CommendType = CommendType.Club, TypeID = itemTypeID, ItemID = club.ClubID, ItemName = club.ClubName + "二", SortOrder = 1 };
             CommendedItems.CreateCommendedItem(second);
             CommendedUser user = new CommendedUser { TypeID = userTypeID, UserID = member.UserID };

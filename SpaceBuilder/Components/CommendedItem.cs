@@ -22,10 +22,14 @@ namespace SpaceBuilder.Components
         Gallery = 5,
         Picture = 6,
         Bookmark = 7,
-        BookmarkItem = 8,
         FileSection = 9,
-        Post = 10,
-        PostInSection = 11
+
+        /// <summary>后台的博客文章列表的叫法 A blog article, as the console's list of them names it</summary>
+        Post = BlogPost,
+        /// <summary>后台的图片列表的叫法（相册中的图片） A picture in its gallery, as the console's list names it</summary>
+        PostInSection = Picture,
+        /// <summary>后台的网摘列表的叫法 A bookmark, as the console's list names it</summary>
+        BookmarkItem = Bookmark
     }
 
     /// <summary>

@@ -112,10 +112,7 @@ namespace SpaceBuilder.Components
                 types[(int)CommendType.Gallery] = "相册";
                 types[(int)CommendType.Picture] = "图片";
                 types[(int)CommendType.Bookmark] = "网摘";
-                types[(int)CommendType.BookmarkItem] = "网摘条目";
                 types[(int)CommendType.FileSection] = "文件库";
-                types[(int)CommendType.Post] = "帖子";
-                types[(int)CommendType.PostInSection] = "版块中的帖子";
                 return types;
             }
         }

@@ -10,6 +10,7 @@ namespace SpaceBuilder.Controls.Utils
         Error,
         Warning,
         Information,
+        Info = Information,
         Hint,
         Guidance
     }
