@@ -67,6 +67,7 @@ namespace SpaceBuilder.Tests
             Assert.Contains("&lt;p&gt;开放日&lt;/p&gt;</textarea>", site.Html);
             site.PostBack("SaveButton", "Subject", subject + "改");
             Assert.Contains(subject + "改", site.Html);
+            Assert.Contains(subject + "改", new Site().Get("News/ListNews.aspx?CategoryID=" + categoryID));
 
             site.PostBack("SearchButton", "SiteNewsSubject", subject, "SiteNewsCategoryDropDownList", categoryID);
             Assert.Contains(subject + "改", site.Html);

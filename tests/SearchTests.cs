@@ -74,6 +74,17 @@ namespace SpaceBuilder.Tests
             return Forums.Components.Forums.GetForum(Forums.Components.Forums.Create(forum), false);
         }
 
+        /// <summary>A news category, added in the console (so that the site's cached list of them has it).</summary>
+        private static Forum NewNewsCategory()
+        {
+            string name = ClubTests.Unique("版块");
+            Site site = ManageMemberTests.Admin();
+            site.Get("Manage/EditNewsCategory.aspx?CategoryID=0");
+            site.PostBack("SaveButton", "SectionName", name, "SectionDescription", "资讯", "SortOrder", "1");
+            string id = Regex.Match(site.Html, name + " 资讯\\s*<a href='/Manage/EditNewsCategory.aspx\\?CategoryID=(\\d+)'").Groups[1].Value;
+            return Forums.Components.Forums.GetForum(int.Parse(id), false);
+        }
+
         private static string NewClub(User owner, string name)
         {
             Club club = new Club { ClubName = name, DomainName = ClubTests.Unique("d"), Secrecy = ClubSecrecyType.Public, Brief = "简介 " + name };
@@ -147,7 +158,7 @@ namespace SpaceBuilder.Tests
         {
             public readonly string Word = SearchTests.Word(), Many = SearchTests.Word();
             public readonly string Blog, Photo, File, Bookmark, Thread, News, ClubName, EventName;
-            public readonly Forum NewsCategory = NewForum(0, ForumType.Announcement);
+            public readonly Forum NewsCategory = NewNewsCategory();
 
             public Corpus()
             {
