@@ -14,30 +14,12 @@ namespace SpaceBuilder.Tests
     /// The clubs' jobs on the started site (005): the channel, search, creating a club, a club's
     /// sub-site and its administration, a user's clubs.
     /// </summary>
-    public class ClubPageTests : ComponentTest
+    public class ClubPageTests : PageTest
     {
-        private static User NewUser()
-        {
-            string name = TestData.Unique();
-            return Users.Create(new User { UserName = name, Password = "secret", NickName = "昵称" + name });
-        }
-
-        private static Site SignedIn(User user)
-        {
-            Site site = new Site();
-            site.SignIn(user.UserName, "secret");
-            return site;
-        }
-
         /// <summary>The seeded categories: 兴趣 with 摄影 under it, and 地方.</summary>
         private static int Category(string name)
         {
             return ClubCategories.GetAllCategories().First(c => c.CategoryName == name).CategoryID;
-        }
-
-        private static int Area(string name)
-        {
-            return Areas.GetAllAreas().First(a => a.Name == name).AreaID;
         }
 
         private static Club NewClub(User owner, string category = "摄影", string area = "海淀区", ClubSecrecyType secrecy = ClubSecrecyType.Public)

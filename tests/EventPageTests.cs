@@ -12,32 +12,14 @@ namespace SpaceBuilder.Tests
     /// The events' jobs on the started site (001): browsing, showing and replying, the editor, a
     /// club's and a user's events.
     /// </summary>
-    public class EventPageTests : ComponentTest
+    public class EventPageTests : PageTest
     {
         private static readonly byte[] Gif = Convert.FromBase64String("R0lGODlhAQABAIAAAAAAAP///yH5BAEAAAAALAAAAAABAAEAAAIBRAA7");
-
-        private static User NewUser()
-        {
-            string name = TestData.Unique();
-            return Users.Create(new User { UserName = name, Password = "secret", NickName = "昵称" + name });
-        }
-
-        private static Site SignedIn(User user)
-        {
-            Site site = new Site();
-            site.SignIn(user.UserName, "secret");
-            return site;
-        }
 
         /// <summary>The seeded categories: 户外 with 登山 under it, and 聚会.</summary>
         private static EventCategory Category(string name)
         {
             return EventCategories.GetAllCategories().First(c => c.CategoryName == name);
-        }
-
-        private static int Area(string name)
-        {
-            return Areas.GetAllAreas().First(a => a.Name == name).AreaID;
         }
 
         private static EventThread NewEvent(User sponsor, string category, EventStatus status, SecrecyType secrecy = SecrecyType.Public)
