@@ -86,6 +86,7 @@ http {
     client_max_body_size 20m;
     server {
         listen 127.0.0.1:$HTTP_PORT;
+        charset utf-8;
         root $ROOT/Web;
         index Default.aspx;
         location / {

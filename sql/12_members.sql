@@ -65,7 +65,7 @@ $$;
 
 -- wl_User_Delete: deletes a user (Status 0; 1 no such user, 2 no user NewUserName). The user's
 -- rows in the tables with a UserID column go to NewUserName (ReassignContent) or are deleted,
--- and those that cannot be (other rows refer to them) go to NewUserName; the tables whose
+-- with the rows that refer to them (the foreign keys cascade); the tables whose
 -- UserID refers to wl_Users (roles, club members, moderators) lose the user's rows with the user.
 -- A row that would repeat a key of NewUserName's is deleted.
 create or replace function dbo.wl_user_delete(p_userid int, p_newusername text, p_reassigncontent boolean, out p_status int)

@@ -144,7 +144,9 @@ namespace SpaceBuilder.Tests
             site.Click("CheckDomainNameButton", "DomainName", "坏 名字");
             Assert.Contains("个性网址须是2到25个字母", site.Html);
             Assert.Single(Clubs.Components.Clubs.GetClubs(new ClubQuery { SponsorUserID = member.UserID }).Records);
-            Assert.Contains("UserNotLogin", new Site().Get("Clubs/CreateClub.aspx"));
+            Site visitor = new Site();
+            visitor.Get("Clubs/CreateClub.aspx");
+            Assert.EndsWith("/Manage/Login.aspx", visitor.Url.AbsolutePath);
         }
 
         [Fact]

@@ -190,7 +190,7 @@ namespace SpaceBuilder.Tests
             Assert.Contains("AccessDenied", other.Html);
             Site anonymous = new Site();
             anonymous.Get("Events/EventEditor.aspx");
-            Assert.Contains("AccessDenied", anonymous.Html);
+            Assert.EndsWith("/Manage/Login.aspx", anonymous.Url.AbsolutePath);
         }
 
         [Fact]

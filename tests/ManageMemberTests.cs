@@ -172,6 +172,8 @@ namespace SpaceBuilder.Tests
             Assert.Equal(2, statistics.Rank);
             site.Get("Manage/ManagePersonUsers.aspx?UserName=" + user.UserName);
             Assert.Contains("2级", site.Html);
+            // the dialogs open with window.opener, to reload this list when they close
+            Assert.Contains("rel=\"opener\"", site.Html);
 
             site.Get("Manage/AwardOrPunishPoint.aspx?UserID=" + user.UserID);
             site.PostBack("SaveButton", "AwardOrPunish", "Punish", "BasicPoint", "120");
@@ -288,7 +290,7 @@ namespace SpaceBuilder.Tests
                 Assert.Equal(HttpStatusCode.InternalServerError, member.Status);
                 Assert.Contains("SBException", member.Html);
                 visitor.Get("Manage/" + page);
-                Assert.True(visitor.Url.AbsolutePath.EndsWith("/Manage/Login.aspx") || visitor.Status == HttpStatusCode.InternalServerError, page);
+                Assert.True(visitor.Url.AbsolutePath.EndsWith("/Manage/Login.aspx"), page);
             }
         }
     }

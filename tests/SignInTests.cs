@@ -1,4 +1,6 @@
 using System.Net;
+using System.Net.Http;
+using System.Web;
 using Xunit;
 
 namespace SpaceBuilder.Tests
@@ -16,6 +18,25 @@ namespace SpaceBuilder.Tests
             Assert.Contains("管理员", site.Html);
             Assert.Contains("href=\"/Manage/ManageBlogThreads.aspx\"", site.Html);
             Assert.Contains("href=\"/Manage/ManageForumSections.aspx\"", site.Html);
+        }
+
+        [Fact]
+        public void PagesAreServedAsUtf8()
+        {
+            using (HttpClient client = new HttpClient())
+                Assert.Equal("utf-8", client.GetAsync(Site.BaseUrl + "Manage/Login.aspx").Result.Content.Headers.ContentType.CharSet, true);
+        }
+
+        [Fact]
+        public void AnonymousVisitorIsSentToTheSignInAndBackToThePage()
+        {
+            Site site = new Site();
+            site.Get("Manage/Default.aspx");
+            Assert.EndsWith("/Manage/Login.aspx", site.Url.AbsolutePath);
+            Assert.Equal("/Manage/Default.aspx", HttpUtility.ParseQueryString(site.Url.Query)["ReturnUrl"]);
+            site.SignIn("admin", "admin888", site.Url.PathAndQuery.TrimStart('/'));
+            Assert.EndsWith("/Manage/Default.aspx", site.Url.AbsolutePath);
+            Assert.Contains("href=\"/Manage/ManageBlogThreads.aspx\"", site.Html);
         }
 
         [Fact]

@@ -158,14 +158,14 @@ namespace SpaceBuilder.Tests
             return cookie == null ? null : cookie.Value;
         }
 
-        /// <summary>Signs in through the console's sign-in page, reading the verify code's cookie.</summary>
-        public string SignIn(string userName, string password)
+        /// <summary>Signs in through the console's sign-in page (or the one given, with its ReturnUrl), reading the verify code's cookie.</summary>
+        public string SignIn(string userName, string password, string loginPage = "Manage/Login.aspx")
         {
-            Get("Manage/Login.aspx");
+            Get(loginPage);
             string image = WebUtility.HtmlDecode(Regex.Match(Html, "<img[^>]*src=\"([^\"]*VerifyCodeImage[^\"]*)\"").Groups[1].Value);
             Send(new HttpRequestMessage(HttpMethod.Get, new Uri(Url, image)));
             string code = Cookie("VerifyCode");
-            Get("Manage/Login.aspx");
+            Get(loginPage);
             return PostBack("LoginButton", "Username", userName, "Password", password, "VerifyCode", code);
         }
 

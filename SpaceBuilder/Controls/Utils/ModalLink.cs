@@ -19,6 +19,9 @@ namespace SpaceBuilder.Controls.Utils
         protected override void AddAttributesToRender(HtmlTextWriter writer)
         {
             Target = "_blank";
+            // 新窗口保留 window.opener，对话窗口关闭时才能通知打开它的列表
+            // The new window keeps window.opener, through which the dialog tells the list that opened it.
+            writer.AddAttribute("rel", "opener");
             base.AddAttributesToRender(writer);
         }
     }

@@ -94,8 +94,9 @@ namespace SpaceBuilder.Posts.Permissions
         #region 拒绝访问 Access refused
 
         /// <summary>
-        /// 拒绝访问：抛出 AccessDenied 类型的 SBException
-        /// Refuses access with an SBException of type AccessDenied.
+        /// 拒绝访问：匿名访问者转到登录页（登录后回到本页），其他用户得到 SBException（默认 AccessDenied）
+        /// Refuses access: an anonymous visitor is sent to the sign-in, which brings him back to
+        /// the page; anyone else gets an SBException, of type AccessDenied unless given.
         /// </summary>
         public static void RedirectOrExcpetion()
         {
@@ -109,6 +110,9 @@ namespace SpaceBuilder.Posts.Permissions
 
         public static void RedirectOrExcpetion(SBExceptionType exceptionType, string message)
         {
+            SBContext context = SBContext.Current;
+            if (context.IsWebRequest && context.User.IsAnonymous)
+                context.Context.Response.Redirect(ManagerUrls.Instance().ManageLogin() + "?ReturnUrl=" + System.Web.HttpUtility.UrlEncode(context.RawUrl));
             throw new SBException(exceptionType, message);
         }
 
