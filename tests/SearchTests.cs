@@ -265,6 +265,10 @@ namespace SpaceBuilder.Tests
             User user = NewUser("pick");
             Picture picture = Upload(user, Word() + " 图片");
             string file = ShareFile(user, Word() + " 文件").Subject;
+            BlogThread post = Publish(user, Word() + " 日志");
+            byte[] text = Encoding.UTF8.GetBytes("附件内容");
+            PostAttachment attachment = new PostAttachment { SectionID = post.SectionID, PostID = post.PostID, UserID = user.UserID, FileName = "a.txt", FriendlyFileName = "a.txt", ContentType = "text/plain", Length = text.Length, Content = new MemoryStream(text) };
+            BlogPosts.AddAttachment(attachment);
             Site site = new Site();
             site.Get("Utility/ContentSelector.aspx");
             Assert.DoesNotContain("CategoryTreeView", site.Html);
@@ -280,6 +284,12 @@ namespace SpaceBuilder.Tests
             Assert.Contains("SelectItem(this,&#39;g:" + picture.PostID + "&#39;)", site.Html);
             site.Click("selectButton", "CurrentSelectedItemKey", "g:" + picture.PostID, "ImageLinkDropDownList", "1");
             Assert.Contains("window.parent.ContentSelectorCallbackFunction('<a href=\\\"/Galleries/ViewPicture.aspx?ApplicationKey=" + user.UserName + "&PostID=" + picture.PostID + "\\\" target=\\\"_blank\\\"><img src=\\\"/Galleries/Picture.ashx?", site.Html);
+
+            // the blog attachment opens from the link handed over
+            site.PostBackEvent("CategoryTreeView", "sel|0");
+            site.Click("selectButton", "CurrentSelectedItemKey", "b:" + attachment.AttachmentID);
+            string link = Regex.Match(site.Html, "<a href=\\\\\"(/Blogs/Attachment.ashx[^\\\\]*)\\\\\"").Groups[1].Value;
+            Assert.Equal("附件内容", new Site().Get(link.TrimStart('/')));
         }
 
         [Fact]
