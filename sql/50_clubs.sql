@@ -128,8 +128,9 @@ create or replace function dbo.wl_club_domainnameisexist(p_domainname text, out 
     select exists (select 1 from dbo.wl_Clubs C where C.DomainName <> '' and lower(C.DomainName) = lower(p_domainname));
 $$;
 
--- wl_Clubs_GetSet: a page of the clubs that meet the conditions (-1 leaves one out; a category
--- or area takes in its children), sorted by SortBy (SortClubsBy: 0 week's visits, 1 created,
+-- wl_Clubs_GetSet: a page of the clubs (not the groups that are only forum groups, ForumGroupOption
+-- 3) that meet the conditions (-1 leaves one out; a category or area takes in its children),
+-- sorted by SortBy (SortClubsBy: 11 week's visits, 1 created,
 -- 2 points, 3 members, 4 events, 5 photos, 6 posts, 7 blogs, 8 visits, 9 when the actor joined),
 -- SortOrder 1 descending; at most MaxRecords when above 0
 create or replace function dbo.wl_clubs_getset(p_categoryid int, p_areaid int, p_sponsoruserid int, p_actoruserid int,
@@ -142,7 +143,8 @@ begin
     select array(
         select C.ClubID from dbo.wl_Clubs C
         left join dbo.wl_ClubMembers A on A.ClubID = C.ClubID and A.UserID = p_actoruserid and A.Status = 1
-        where (p_categoryid <= 0 or C.CategoryID in (select dbo.wl_clubcategory_subtree(p_categoryid)))
+        where C.ForumGroupOption <> 3
+          and (p_categoryid <= 0 or C.CategoryID in (select dbo.wl_clubcategory_subtree(p_categoryid)))
           and (p_areaid <= 0 or C.AreaID in (select dbo.wl_area_subtree(p_areaid)))
           and (p_sponsoruserid <= 0 or exists (select 1 from dbo.wl_ClubMembers M where M.ClubID = C.ClubID and M.UserID = p_sponsoruserid and M.ClubRole = 3))
           and (p_actoruserid <= 0 or A.UserID is not null)

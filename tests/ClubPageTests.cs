@@ -81,6 +81,40 @@ namespace SpaceBuilder.Tests
         }
 
         [Fact]
+        public void TheMenusRanksAndItsTabSortByTheWeeksVisits()
+        {
+            Club visited = NewClub(NewUser());
+            for (int i = 0; i < 100; i++)
+                Views.AddWebCount(ViewObject.Page, visited.ClubID);
+
+            Site site = new Site();
+            site.Get("Clubs/ClubHome.aspx");
+            site.Get(Link(site, "圈子排行"));
+            Assert.Matches("<li id=\"[^\"]*RankByWeekHitTimesLi\" class=\"selected\">", site.Html);
+            Assert.InRange(site.Html.IndexOf(visited.ClubName), 0, Regex.Match(site.Html, "周访问 \\d+").Index);
+            site.Get(Link(site, "积分"));
+            site.Get(Link(site, "周访问量"));
+            Assert.Matches("<li id=\"[^\"]*RankByWeekHitTimesLi\" class=\"selected\">", site.Html);
+        }
+
+        [Fact]
+        public void AGroupOfSectionsOnlyIsNoClub()
+        {
+            string group = "版块组" + TestData.Unique();
+            Site admin = ManageMemberTests.Admin();
+            admin.Get("Manage/AddForumGroup.aspx");
+            admin.PostBackEvent("GroupTypeDropDownList", "", "GroupTypeDropDownList", ((int)ForumGroupOption.ForumSectionGroup).ToString());
+            admin.PostBack("SaveButton", "ForumGroupName", group, "SortOrder", "1");
+            ManageMemberTests.AssertShows(admin, "创建版块组成功");
+
+            Site site = new Site();
+            site.Get("Clubs/ClubList.aspx");
+            Assert.DoesNotContain(group, site.Html);
+            site.Get("Clubs/ClubRanks.aspx?RankBy=1");
+            Assert.DoesNotContain(group, site.Html);
+        }
+
+        [Fact]
         public void ClubsAreSearchedOnTheChannelAndPostsWithinAClub()
         {
             User owner = NewUser();

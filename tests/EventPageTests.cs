@@ -94,6 +94,14 @@ namespace SpaceBuilder.Tests
                 site.Click("Pager");
                 Assert.Contains(party[0].EventName, site.Html);
                 Assert.DoesNotContain(party[20].EventName, site.Html);
+
+                // the order chosen holds on the next page
+                Events.Components.Events.ReplyEvent(new EventPost { EventID = party[0].EventID, ReplierUserID = fan.UserID, Replier = fan.DisplayName, ReplyType = EventReplyType.Feedback, ReplyStatus = EventReplyStatus.Approved, Body = "好" });
+                site.Get("Events/EventList.aspx?CategoryID=" + Category("聚会").CategoryID + "&EventStatus=5");
+                site.Click("SortbyDropDownList", "SortbyDropDownList", "3");
+                Assert.Contains(party[0].EventName, site.Html);
+                site.Click("Pager");
+                Assert.DoesNotContain(party[0].EventName, site.Html);
             }
             finally
             {
@@ -226,6 +234,31 @@ namespace SpaceBuilder.Tests
             Assert.Contains("这个活动是私有的，不允许其他人查看", strangerSite.Html);
             sponsorSite.Get("Events/ShowEvent.aspx?EventID=" + secret.EventID + "&ShowMode=1");
             Assert.Contains("<h2>" + secret.EventName + "</h2>", sponsorSite.Html);
+        }
+
+        [Fact]
+        public void AClubsMembersTakePartInItsEventWithoutSigningUp()
+        {
+            User sponsor = NewUser(), member = NewUser(), stranger = NewUser();
+            Club club = new Club { ClubName = "圈子" + TestData.Unique(), DomainName = TestData.Unique(), Secrecy = ClubSecrecyType.Public };
+            Clubs.Components.Clubs.CreateClub(sponsor, club);
+            ClubMembers.CreateClubMember(club.ClubID, member);
+            EventThread clubEvent = NewEvent(sponsor, "聚会", EventStatus.Published, SecrecyType.Club);
+            clubEvent.ClubID = club.ClubID;
+            Events.Components.Events.UpdateEventThread(clubEvent);
+
+            Site site = SignedIn(member);
+            site.Get("Events/ShowEvent.aspx?EventID=" + clubEvent.EventID + "&ShowMode=1");
+            Assert.DoesNotContain("报名参加", site.Html);
+            site.Get(Link(site, "上传照片"));
+            site.Click("SaveReplyEventButton", "UploadPhoto", "photo.gif", Gif, "ReplyBody", "圈子合影");
+            Assert.Contains("您的照片上传成功", site.Html);
+            site.Get("Events/ShowEvent.aspx?EventID=" + clubEvent.EventID + "&ShowMode=3");
+            Assert.Contains("圈子合影", site.Html);
+
+            site = SignedIn(stranger);
+            site.Get("Events/ShowEvent.aspx?EventID=" + clubEvent.EventID + "&ShowMode=13");
+            Assert.Contains("上传图片仅限活动成员", site.Html);
         }
 
         [Fact]

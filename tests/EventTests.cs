@@ -121,11 +121,12 @@ namespace SpaceBuilder.Tests
             clubEvent.SignEndTime = DateTime.Now.AddDays(-1);
             Events.Components.Events.UpdateEventThread(clubEvent);
             Assert.Equal(1, Clubs.Components.Clubs.GetClub(club.ClubID, false).EventCount);
-            Assert.False(Events.Components.Events.GetEvent(clubEvent.EventID).AllowSignUp(member));
             clubEvent.SignEndTime = DateTime.Now.AddDays(1);
             Events.Components.Events.UpdateEventThread(clubEvent);
-            Assert.True(Events.Components.Events.GetEvent(clubEvent.EventID).AllowSignUp(member));
-            Assert.False(Events.Components.Events.GetEvent(clubEvent.EventID).AllowSignUp(stranger));
+            // a club's event takes no sign-ups: its members are the club's
+            Assert.False(Events.Components.Events.GetEvent(clubEvent.EventID).AllowSignUp(member));
+            Assert.True(Events.Components.Events.GetEvent(clubEvent.EventID).IsEventMember(member.UserID));
+            Assert.False(Events.Components.Events.GetEvent(clubEvent.EventID).IsEventMember(stranger.UserID));
 
             EventThread waiting = NewEvent(sponsor, category.CategoryID, 0, EventStatus.Unapprove);
             Assert.DoesNotContain(waiting.EventID, Events.Components.Events.GetEvents(new EventQuery { CategoryID = category.CategoryID }).Records.Select(e => e.EventID));

@@ -210,6 +210,8 @@ namespace SpaceBuilder.Events.Controls
 
 		private void pager_PageIndexChanged(object sender, PagerEventArgs e)
 		{
+			// 翻页保持所选的排序 Paging keeps the order chosen in the list
+			sortBy = (SortEventsBy)Convert.ToInt32(sortbyDropDownList.SelectedValue);
 			Bind();
 		}
 

@@ -128,10 +128,10 @@ namespace SpaceBuilder.Clubs.Components
     public enum SortClubsBy
     {
         /// <summary>
-        /// 热门：按每周访问数
-        /// Hot: by the week's visits.
+        /// 热门：按每周访问数；圈子频道的菜单以 11 链接圈子排行
+        /// Hot: by the week's visits; the clubs' channel menu links the club ranks with 11.
         /// </summary>
-        Hot = 0,
+        Hot = 11,
         WeekHitTimes = Hot,
         WeeklyViews = Hot,
 

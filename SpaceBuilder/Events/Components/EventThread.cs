@@ -288,9 +288,9 @@ namespace SpaceBuilder.Events.Components
         #region 规则 Rules
 
         /// <summary>
-        /// 用户是否活动的成员：发起人，或报名已被批准的人
+        /// 用户是否活动的成员：发起人，或报名已被批准的人；圈子活动的成员是圈子的成员
         /// Whether the user is a member of the event: its sponsor, or one whose sign-up was
-        /// approved.
+        /// approved; a club's event has the club's members.
         /// </summary>
         public bool IsEventMember(int userID)
         {
@@ -298,14 +298,16 @@ namespace SpaceBuilder.Events.Components
                 return false;
             if (userID == this.userID)
                 return true;
+            if (secrecyType == SecrecyType.Club)
+                return ClubMembers.IsClubMember(Users.GetUser(userID, true), clubID);
             return replies.Exists(p => p.ReplierUserID == userID && p.ReplyType == EventReplyType.SignUp && p.ReplyStatus == EventReplyStatus.Approved);
         }
 
         /// <summary>
-        /// 用户能否报名：已登录，活动进行中且未过报名截止时间，人数未满，还没有报名；私有活动要邀请，圈子活动只限圈子成员
+        /// 用户能否报名：已登录，活动进行中且未过报名截止时间，人数未满，还没有报名；私有活动要邀请，圈子活动的成员就是圈子成员，不用报名
         /// Whether the user may sign up: signed in, the event under way and its sign-up not closed,
-        /// not full, and no sign-up of theirs yet; a private event needs an invitation, a club's
-        /// event is for the club's members.
+        /// not full, and no sign-up of theirs yet; a private event needs an invitation, and a
+        /// club's event takes no sign-ups: its members are the club's.
         /// </summary>
         public bool AllowSignUp(User user)
         {
@@ -320,9 +322,8 @@ namespace SpaceBuilder.Events.Components
             switch (secrecyType)
             {
                 case SecrecyType.Private:
-                    return false;
                 case SecrecyType.Club:
-                    return ClubMembers.IsClubMember(user, clubID);
+                    return false;
                 default:
                     return true;
             }
