@@ -2,54 +2,36 @@
 -- Reading a post's attachments, and the temporary attachments that users upload before their
 -- post is saved (SpaceBuilder.Posts.Components.PostAttachments).
 
-create table if not exists dbo.wl_PostAttachments_Temp (
-    AttachmentGuid   uuid primary key,
-    SectionID        int not null,
-    UserID           int not null,
-    FileName         varchar(256) not null default '',
-    FriendlyFileName varchar(256) not null default '',
-    ContentType      varchar(64) not null default '',
-    ContentSize      int not null default 0,
-    Width            int not null default 0,
-    Height           int not null default 0,
-    IsRemote         int not null default 0,
-    Content          bytea,
-    DateCreated      timestamp not null default now()
-);
-create index if not exists ix_wl_PostAttachments_Temp_User on dbo.wl_PostAttachments_Temp (SectionID, UserID);
+-- 临时附件是 PostAttachments.AddTemporary 存入 wl_PostAttachments 的 PostID 为 0 的行（sql/30_posts.sql），
+-- 文件库和论坛读的是同一处
+-- The temporary attachments are the rows of PostID 0 that PostAttachments.AddTemporary stores in
+-- wl_PostAttachments (sql/30_posts.sql): the file galleries and the forums read the same store.
 
 -- wl_PostAttachments_GetTemporary: the user's temporary attachments in the section
 create or replace function dbo.wl_postattachments_gettemporary(p_sectionid int, p_userid int)
 returns table (AttachmentGuid text, AttachmentID int, PostID int, SectionID int, UserID int, FileName varchar,
     FriendlyFileName varchar, ContentType varchar, ContentSize int, Width int, Height int, IsRemote int, Content bytea)
 language sql stable as $$
-    select T.AttachmentGuid::text, 0, 0, T.SectionID, T.UserID, T.FileName, T.FriendlyFileName, T.ContentType,
-        T.ContentSize, T.Width, T.Height, T.IsRemote, T.Content
-    from dbo.wl_PostAttachments_Temp T where T.SectionID = p_sectionid and T.UserID = p_userid order by T.DateCreated;
+    select A.AttachmentGuid::text, A.AttachmentID, A.PostID, A.SectionID, A.UserID, A.FileName, A.FriendlyFileName, A.ContentType,
+        A.ContentSize, A.Width, A.Height, A.IsRemote, A.Content
+    from dbo.wl_PostAttachments A
+    where A.PostID = 0 and A.AttachmentGuid is not null and A.SectionID = p_sectionid and A.UserID = p_userid
+    order by A.AttachmentID;
 $$;
 
--- wl_PostAttachments_ToggleTemporary: binds the user's temporary attachments in the section to
--- the post (without their content when p_removecontent) and returns them with their new IDs
+-- wl_PostAttachments_ToggleTemporary: binds the user's temporary attachments of the application
+-- in the section to the post (without their content when p_removecontent) and returns them
 create or replace function dbo.wl_postattachments_toggletemporary(p_applicationtype int, p_sectionid int, p_postid int,
     p_userid int, p_removecontent boolean)
 returns table (AttachmentGuid text, AttachmentID int, PostID int, SectionID int, UserID int, FileName varchar,
     FriendlyFileName varchar, ContentType varchar, ContentSize int, Width int, Height int, IsRemote int, Content bytea)
-language plpgsql as $$
-declare
-    temp dbo.wl_PostAttachments_Temp;
-    newid int;
-begin
-    for temp in select * from dbo.wl_PostAttachments_Temp T where T.SectionID = p_sectionid and T.UserID = p_userid order by T.DateCreated loop
-        insert into dbo.wl_PostAttachments (PostID, SectionID, UserID, ApplicationType, FileName, FriendlyFileName,
-            ContentType, ContentSize, Width, Height, IsRemote, Content)
-        values (p_postid, temp.SectionID, temp.UserID, p_applicationtype, temp.FileName, temp.FriendlyFileName, temp.ContentType,
-            temp.ContentSize, temp.Width, temp.Height, temp.IsRemote, case when p_removecontent then null else temp.Content end)
-        returning wl_PostAttachments.AttachmentID into newid;
-        delete from dbo.wl_PostAttachments_Temp T where T.AttachmentGuid = temp.AttachmentGuid;
-        return query select temp.AttachmentGuid::text, newid, p_postid, temp.SectionID, temp.UserID, temp.FileName, temp.FriendlyFileName,
-            temp.ContentType, temp.ContentSize, temp.Width, temp.Height, temp.IsRemote, temp.Content;
-    end loop;
-end $$;
+language sql as $$
+    update dbo.wl_PostAttachments A set PostID = p_postid, Content = case when p_removecontent then null else A.Content end
+    where A.PostID = 0 and A.AttachmentGuid is not null and A.SectionID = p_sectionid and A.UserID = p_userid
+      and A.ApplicationType = p_applicationtype
+    returning A.AttachmentGuid::text, A.AttachmentID, A.PostID, A.SectionID, A.UserID, A.FileName, A.FriendlyFileName,
+        A.ContentType, A.ContentSize, A.Width, A.Height, A.IsRemote, A.Content;
+$$;
 
 -- 内容选择器 The content selector
 -- wl_PostAttachments_GetBySectionID: the application's attachments in the section, without their

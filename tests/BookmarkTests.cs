@@ -16,9 +16,9 @@ namespace SpaceBuilder.Tests
     /// <summary>Bookmarks through Bookmarks and BookmarkSearchProvider, with the SQL providers behind them.</summary>
     public class BookmarkTests : ComponentTest
     {
-        private static UserBookmark Save(int userID, string url, string title, BookmarkCategory category = BookmarkCategory.Article, bool isPrivate = false, string brief = "")
+        private static UserBookmark Save(int userID, string url, string title, BookmarkCategory category = BookmarkCategory.Article, bool isPrivate = false, string brief = "", string comment = "")
         {
-            UserBookmark ub = new UserBookmark { BookmarkUrl = url, Title = title, Brief = brief, Category = category, IsPrivate = isPrivate, UserID = userID, Author = "u" + userID };
+            UserBookmark ub = new UserBookmark { BookmarkUrl = url, Title = title, Brief = brief, Comment = comment, Category = category, IsPrivate = isPrivate, UserID = userID, Author = "u" + userID };
             BookmarksApi.CreateUserBookmark(ub);
             return ub;
         }
@@ -61,7 +61,7 @@ namespace SpaceBuilder.Tests
         public void UserBookmarkIsUpdatedAndDeleted()
         {
             int user = TestData.NewUserID();
-            UserBookmark ub = Save(user, "http://example.com/" + TestData.Unique(), "old");
+            UserBookmark ub = Save(user, "http://example.com/" + TestData.Unique(), "old", comment: "收藏理由");
 
             UserBookmark edit = BookmarksApi.ConvertUserBookmarkForEdit(BookmarksApi.GetUserBookmark(ub.UserBookmarkID, false, false, true));
             edit.Title = "new & better";
@@ -75,6 +75,7 @@ namespace SpaceBuilder.Tests
             Assert.Equal(BookmarkCategory.Video, read.Category);
             Assert.True(read.IsPrivate);
             Assert.Equal(4, read.Rate);
+            Assert.Equal("收藏理由", read.Comment);
             Assert.Empty(read.Tags);
             Assert.Equal(1, read.Bookmark.UserCount);
             Assert.True(Shared(ub.BookmarkID).IsPrivate);

@@ -131,6 +131,30 @@ namespace SpaceBuilder.Tests
             Assert.Equal(SBExceptionType.ThreadClosed, Refusal(forum, Permission.Reply, owner, thread));
         }
 
+        [Fact]
+        public void TheConsolesEditKeepsTheModeratorsAndAThreadTakesItsUploads()
+        {
+            User owner = ClubTests.NewUser(), first = ClubTests.NewUser(), second = ClubTests.NewUser();
+            Club club = ClubTests.NewClub(owner, ClubSecrecyType.Public);
+            Forum forum = NewForum(club, 0, first.UserName, second.UserName);
+            Site site = ManageMemberTests.Admin();
+            site.Get("Manage/EditForumSection.aspx?ForumID=" + forum.SectionID);
+            site.PostBack("SaveButton");
+            forum = Forums.Components.Forums.GetForum(forum.SectionID, false);
+            Assert.True(forum.IsModerator(first.UserID) && forum.IsModerator(second.UserID));
+
+            Guid[] uploads = new[] { "a.txt", "b.txt" }.Select(name => PostAttachments.AddTemporary(new PostAttachment { SectionID = forum.SectionID, UserID = owner.UserID,
+                FileName = name, FriendlyFileName = name, ContentType = "text/plain", Length = 2, Content = new System.IO.MemoryStream(new byte[] { 1, 2 }) },
+                ApplicationType.ForumApplication)).ToArray();
+            ForumThread thread = Post(forum, owner, "附件", string.Concat(uploads.Select(g => "<a href=\"/ForumAttachment.ashx?AttachmentGuid=" + g + "\">附件</a>")), PostContentType.Html);
+            List<PostAttachment> attachments = PostAttachments.GetPostAttachtmentMetaDatas(thread.PostID, ApplicationType.ForumApplication, false, true);
+            Assert.Equal(2, attachments.Count);
+            string body = ForumPosts.GetThread(thread.ThreadID, false).Body;
+            Assert.DoesNotContain("AttachmentGuid", body);
+            Assert.Contains("AttachmentID=" + attachments[1].AttachmentID, body);
+            Assert.Empty(PostAttachments.GetTemporaryPostAttachments(forum.SectionID, owner.UserID));
+        }
+
         private static SBExceptionType Refusal(Forum forum, Permission permission, User user, Post post)
         {
             Assert.False(Permissions.ValidatePermissions(forum, permission, user, post));

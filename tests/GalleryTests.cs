@@ -11,6 +11,7 @@ using SpaceBuilder.Configuration;
 using SpaceBuilder.Galleries.Components;
 using SpaceBuilder.Galleries.Configuration;
 using SpaceBuilder.Posts.Components;
+using SpaceBuilder.Posts.Permissions;
 using TunyNet.Common;
 using TunyNet.Configuration;
 using TunyNet.Data.Utils;
@@ -308,6 +309,41 @@ namespace SpaceBuilder.Tests
             GalleryImageSettings thumbnail = new GalleryImageSettings(GalleryImageType.Thumbnail, 120, 90, 85);
             Assert.EndsWith("&Size=thumb", ImageHandling.GetPictureUrl(stored, thumbnail));
             Assert.False(File.Exists(GalleryConfiguration.Instance().CacheSettings.GetLocalThumbnailFileName(stored)));
+        }
+
+        [Fact]
+        public void AGallerysPermissionAnswersForTheUserAskedAbout()
+        {
+            Gallery gallery;
+            NewMember(out gallery);
+            User admin = Users.FindUserByUsername("admin"), stranger = ClubTests.NewUser();
+            SignIn("admin");
+            Assert.False(GalleryPermission.Validate(gallery, Permission.Post, stranger, null));
+            SignIn(stranger.UserName);
+            Assert.True(GalleryPermission.Validate(gallery, Permission.Post, admin, null));
+        }
+
+        [Fact]
+        public void TheConsolesListShowsAPicturesThumbnailOfTheThumbnailsSize()
+        {
+            Gallery gallery;
+            User user = NewMember(out gallery);
+            string subject = "缩略图" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            Picture picture = Upload(user, gallery, "wide.jpg", Image(640, 320, Color.Green, ImageFormat.Jpeg), subject);
+            // the site keeps its uploads under Web/, these tests theirs under tests/bin/
+            string stored = GalleryConfiguration.Instance().AttachmentSettings.GetLocalFileName(Pictures.GetPicture(picture.PostID, false, false, false)).Replace('\\', '/');
+            string onSite = Path.Combine(Site.Root, "Web") + stored.Substring(stored.IndexOf("/Uploads/"));
+            System.IO.Directory.CreateDirectory(Path.GetDirectoryName(onSite));
+            File.Copy(stored, onSite, true);
+
+            Site site = ManageMemberTests.Admin();
+            site.Get("Manage/ManageGalleryThreads.aspx");
+            site.PostBack("SearchButton", "SubjectKeywords", subject);
+            string thumbnail = System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Match(site.Html, "<img[^>]*src=\"([^\"]*Picture.ashx[^\"]*)\"").Groups[1].Value);
+            Assert.Contains("Size=thumb", thumbnail);
+            using (System.Net.Http.HttpClient client = new System.Net.Http.HttpClient())
+            using (Bitmap bitmap = Read(client.GetByteArrayAsync(new Uri(new Uri(Site.BaseUrl), thumbnail)).Result))
+                Assert.Equal(new[] { GalleryConfiguration.Instance().ThumbnailX, GalleryConfiguration.Instance().ThumbnailX }, new[] { bitmap.Width, bitmap.Height });
         }
     }
 }

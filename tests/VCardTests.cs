@@ -41,6 +41,18 @@ namespace SpaceBuilder.Tests
         }
 
         [Fact]
+        public void AWorkFaxIsTheFaxAndAValueIsReadInItsCharset()
+        {
+            foreach (string fax in new[] { "TEL;WORK;FAX:2", "TEL;TYPE=WORK,FAX:2" })
+            {
+                VCardWraper vCard = new VCardWraper(Read("BEGIN:VCARD\r\nTEL;WORK;VOICE:1\r\n" + fax + "\r\nEND:VCARD\r\n"));
+                Assert.Equal(new[] { "1", "2" }, new[] { vCard.WorkTel, vCard.CompanyFax });
+            }
+            byte[] gb2312 = Encoding.GetEncoding("GB2312").GetBytes("BEGIN:VCARD\r\nVERSION:2.1\r\nFN;CHARSET=GB2312:李四\r\nEND:VCARD\r\n");
+            Assert.Equal("李四", new VCardWraper(VCardHelper.ImportFromVCard(new MemoryStream(gb2312))).DisplayName);
+        }
+
+        [Fact]
         public void MalformedLinesAreHandledAsTheReadersSay()
         {
             Contact card = Read("garbage before\r\nBEGIN:VCARD\r\nno colon here\r\nBDAY:1980-13-45\r\nEMAIL:only@example.com\r\nFN:Kept\r\nEND:VCARD");

@@ -42,7 +42,9 @@ namespace SpaceBuilder.Contacts
         /// </summary>
         public static SpaceBuilder.VCards.Items.Contact ImportFromVCard(Stream inStream)
         {
-            VCardInputStream input = new VCardInputStream(inStream);
+            // 逐字节读入，各项的值按自己的 CHARSET 解码（VCardItem.DecodedValue）
+            // Read a byte a character: each value is decoded in its own CHARSET (VCardItem.DecodedValue).
+            VCardInputStream input = new VCardInputStream(inStream, "iso-8859-1");
             SpaceBuilder.VCards.Items.Contact contact = null;
             while (input.HasLine())
             {

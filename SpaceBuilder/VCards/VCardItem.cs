@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 
 using SpaceBuilder.VCards.Utils;
@@ -49,9 +50,12 @@ namespace SpaceBuilder.VCards
         }
 
         /// <summary>
-        /// 解码后的值：按 ENCODING 参数解 QUOTED-PRINTABLE 或 BASE64，按 CHARSET 参数（默认 UTF-8）转换成文本
+        /// 解码后的值：按 ENCODING 参数解 QUOTED-PRINTABLE 或 BASE64，按 CHARSET 参数（默认 UTF-8）转换成文本；
+        /// 没有编码的值是逐字节读入的（VCardHelper 按 ISO-8859-1 读取），同样按 CHARSET 转换
         /// The value decoded as its ENCODING parameter says (QUOTED-PRINTABLE or BASE64), read in
-        /// its CHARSET (UTF-8 by default).
+        /// its CHARSET (UTF-8 by default). A value without one was read a byte a character
+        /// (VCardHelper reads the file as ISO-8859-1) and is read in its CHARSET the same way; one
+        /// that is text already (a file with a byte order mark) is kept.
         /// </summary>
         public string DecodedValue
         {
@@ -59,17 +63,18 @@ namespace SpaceBuilder.VCards
             {
                 string value = itemValue ?? string.Empty;
                 string[] encoding = GetParameter(VCardToken.ENCODING);
-                if (encoding == null)
-                    return value;
+                Encoding latin1 = Encoding.GetEncoding("iso-8859-1");
 
                 byte[] data;
-                if (encoding[0].Equals(VCardToken.ENCODING_QUOTEDPRINTABLE, StringComparison.OrdinalIgnoreCase))
-                    data = Encoding.GetEncoding("iso-8859-1").GetBytes(EncodingUtility.DecodeQP(value));
-                else if (encoding[0].Equals(VCardToken.ENCODING_B, StringComparison.OrdinalIgnoreCase)
-                        || encoding[0].Equals(VCardToken.ENCODING_BASE64, StringComparison.OrdinalIgnoreCase))
+                if (encoding != null && encoding[0].Equals(VCardToken.ENCODING_QUOTEDPRINTABLE, StringComparison.OrdinalIgnoreCase))
+                    data = latin1.GetBytes(EncodingUtility.DecodeQP(value));
+                else if (encoding != null && (encoding[0].Equals(VCardToken.ENCODING_B, StringComparison.OrdinalIgnoreCase)
+                        || encoding[0].Equals(VCardToken.ENCODING_BASE64, StringComparison.OrdinalIgnoreCase)))
                     data = SupportClass.ToByteArray(EncodingUtility.DecodeBase64(value));
-                else
+                else if (value.Any(c => c > '\u00ff'))
                     return value;
+                else
+                    data = latin1.GetBytes(value);
 
                 string[] charset = GetParameter("CHARSET");
                 return Encoding.GetEncoding(charset == null ? "utf-8" : charset[0]).GetString(data);

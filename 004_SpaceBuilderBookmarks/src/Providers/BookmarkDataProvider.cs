@@ -139,6 +139,7 @@ namespace SpaceBuilder.Bookmarks.Providers
             ubm.Title = Convert.ToString(dr["Title"]);
             ubm.Thumbnail = Convert.ToString(dr["Thumbnail"]);
             ubm.Brief = Convert.ToString(dr["Brief"]);
+            ubm.Comment = Convert.ToString(dr["Comment"]);
             ubm.Category = (BookmarkCategory)Convert.ToInt32(dr["CategoryID"]);
             ubm.IsPrivate = Convert.ToBoolean(dr["IsPrivate"]);
             ubm.Rate = Convert.ToInt32(dr["Rate"]);

@@ -80,12 +80,13 @@ namespace SpaceBuilder.Contacts
 				for(int i=0;i<v.Count;i++)
 				{
 					PhoneNumber PN = (PhoneNumber)v[i];
-					// The else-if chain gives one kind per number: a number flagged both Home and
-					// Work is kept only as the home number.
-					if(PN.Home) { vHomeNumber = PN; }
+					// The else-if chain gives one kind per number: a fax is kept as the fax whatever
+					// else it is flagged, and a number flagged both Home and Work only as the home
+					// number.
+					if(PN.Fax) { vFaxNumber = PN; }
+					else if(PN.Home) { vHomeNumber = PN; }
 					else if(PN.Work) { vWorkNumber = PN; }
 					else if(PN.Pager) { vPagerNumber = PN; }
-					else if(PN.Fax) { vFaxNumber = PN; }
 					else if(PN.Cellular) { vMobileNumber = PN; }
 				}
 				// The preferred address wins; if none is marked, the first address in the list is

@@ -240,9 +240,9 @@ namespace SpaceBuilder.Galleries.Components
 			ref SBExceptionType exceptionType)
 		{
 			#region 根据系统最高权限对是否允许执行的操作进行验证
-			// Gallery administrators pass every check before any argument is looked at, including
-			// a null section or user.
-			if (SBContext.Current.User.IsGalleryAdministrator) return true;
+			// A gallery administrator (the user asked about) passes every check before the other
+			// arguments are looked at, even with a null section.
+			if (user != null && user.IsGalleryAdministrator) return true;
 			#endregion
 			// A null section, permission set or user fails without setting exceptionType.
 			if (section == null || section.PermissionSet == null || user == null) return false;

@@ -156,13 +156,13 @@ namespace SpaceBuilder.Web.Manage.Controls
                     {
                         string moderatorNames = string.Empty;
                         
-                        // Joins moderator display names with commas, e.g. "a,b". saveButton_Click
-                        // splits this same field on commas.
-                        moderatorNames = f.Moderators[0].DisplayName;
+                        // Joins the moderators' user names with commas, e.g. "a,b". saveButton_Click
+                        // splits this same field on commas and looks the names up.
+                        moderatorNames = f.Moderators[0].UserName;
 
                         for (int i = 1; i < f.Moderators.Count; i++)
                         {
-                            moderatorNames = moderatorNames + string.Format(",{0}", f.Moderators[i].DisplayName);
+                            moderatorNames = moderatorNames + string.Format(",{0}", f.Moderators[i].UserName);
                         }
 
                         forumSectionOwner.Text = moderatorNames;
