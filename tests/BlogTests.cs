@@ -80,13 +80,13 @@ namespace SpaceBuilder.Tests
             Assert.Equal("旅行", byTag.Records.Single().Tags.Single().TagName);
             Assert.Equal(1, Tags.GetUserTags(user.UserID, TagType.Weblog_Thread, false, true).Single().ItemCount);
 
-            BlogThreadQuery byMonth = new BlogThreadQuery { SectionID = weblog.SectionID, BlogThreadType = BlogThreadType.Month, DateFilter = DateTime.Now };
-            Assert.Equal(3, BlogPosts.GetBlogThreads(byMonth, false).TotalRecords);
-            byMonth.DateFilter = DateTime.Now.AddMonths(-1);
-            Assert.Equal(0, BlogPosts.GetBlogThreads(byMonth, false).TotalRecords);
             ArchiveDataItem month = BlogPosts.GetStatByMonths(weblog.SectionID).Single();
             Assert.Equal(3, month.Count);
             Assert.Equal(DateTime.Now.Month, month.Date.Month);
+            BlogThreadQuery byMonth = new BlogThreadQuery { SectionID = weblog.SectionID, BlogThreadType = BlogThreadType.Month, DateFilter = month.Date };
+            Assert.Equal(3, BlogPosts.GetBlogThreads(byMonth, false).TotalRecords);
+            byMonth.DateFilter = month.Date.AddMonths(-1);
+            Assert.Equal(0, BlogPosts.GetBlogThreads(byMonth, false).TotalRecords);
         }
 
         [Fact]
