@@ -446,6 +446,8 @@ namespace SpaceBuilder.Events.Controls
 			if (this.EventID > 0)
 			{
 				EventThread eventThread = SpaceBuilder.Events.Components.Events.GetEvent(EventID);
+				if (!(eventThread.UserID == wlContext.User.UserID || wlContext.User.IsEventAdministrator))
+					throw new SpaceBuilder.Components.SBException(SBExceptionType.AccessDenied);
 				eventThread = PopulateEventThread(eventThread);
 				
 				if (wlContext.User.IsEventAdministrator)
