@@ -86,7 +86,7 @@ namespace SpaceBuilder.Events.Controls
             // A missing event throws rather than rendering an empty header, which stops the page.
             if (eventThread == null)
                 throw new SBException(SBExceptionType.EventThreadNotExist);
-            eventHome.Text = eventThread.EventName;
+            eventHome.Text = System.Web.HttpUtility.HtmlEncode(eventThread.EventName);
             eventLogo.EventThread = eventThread;
             sponsor.Text = eventThread.Sponsor;
             sponsor.NavigateUrl = UserUrls.Instance().UserChannelHome(eventThread.UserID, UserDomainMenuType.Home);
