@@ -175,10 +175,9 @@ namespace SpaceBuilder.Events.Controls
 
                     if (eventsRepeater != null)
                     {
-                        // The MemberCount tab sorts the repeater by PublishDate ascending, not by
-                        // member count.
-                        eventsRepeater.SortBy = SortEventsBy.PublishDate;
-                        eventsRepeater.SortOrder = SortOrder.Ascending;
+                        // The MemberCount tab sorts the repeater by member count, largest first.
+                        eventsRepeater.SortBy = SortEventsBy.MemberCount;
+                        eventsRepeater.SortOrder = SortOrder.Descending;
                     }
 
                     break;
