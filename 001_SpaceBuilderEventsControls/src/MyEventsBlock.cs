@@ -87,7 +87,7 @@ namespace SpaceBuilder.Events.Controls
 
             // A member who may not create events sees no "started" block at all, unless an event
             // administrator; the "joined" block is unaffected.
-            if (this.IsEventOwner && !this.CurrentDomainUser.IsEventAdministrator && wlContext.User.Statistics.Rank < EventConfiguration.Instance().MinimumUserRankForCreateEvent)
+            if (this.IsEventOwner && !this.CurrentDomainUser.IsEventAdministrator && this.CurrentDomainUser.Statistics.Rank < EventConfiguration.Instance().MinimumUserRankForCreateEvent)
             {
                 this.Visible = false;
                 return;
