@@ -228,6 +228,8 @@ namespace SpaceBuilder.Tests
             sponsorSite.Get("Events/ShowEvent.aspx?EventID=" + open.EventID + "&ShowMode=13");
             sponsorSite.Click("SaveReplyEventButton", "UploadPhoto", "photo.txt", Gif, "ReplyBody", "合影");
             Assert.Contains("照片的格式不正确", sponsorSite.Html);
+            sponsorSite.Click("SaveReplyEventButton", "ReplyBody", "合影");
+            Assert.Contains("照片的格式不正确", sponsorSite.Html);
 
             EventThread secret = NewEvent(sponsor, "聚会", EventStatus.Published, SecrecyType.Private);
             strangerSite.Get("Events/ShowEvent.aspx?EventID=" + secret.EventID + "&ShowMode=1");

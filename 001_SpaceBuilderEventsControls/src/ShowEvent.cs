@@ -971,6 +971,11 @@ namespace SpaceBuilder.Events.Controls
 			}
 			if ( ShowMode == EventShowMode.UploadPhoto )
 			{
+				if ( uploadPhoto.PostedFile == null || uploadPhoto.PostedFile.ContentLength == 0 )
+				{
+					uploadPhotoCustomValidator.IsValid = false;
+					return;
+				}
 				EventPostAttachment attachment = new EventPostAttachment(uploadPhoto.PostedFile);
 				attachment.EventID = EventID;
 				attachment.UserID = wlContext.User.UserID;
