@@ -69,7 +69,7 @@ namespace SpaceBuilder.Files.Components
 
                 //设置主题为存储文件名
                 if (fileThread.Subject == null || fileThread.Subject == string.Empty)
-                    fileThread.Subject = attachmentMetdaData.FileName;
+                    fileThread.Subject = WebUtils.HtmlEncode(attachmentMetdaData.FileName);
 
                 // A missing attachment record makes these lines throw, so a thread always needs a
                 // valid postAttachmentID.
@@ -132,7 +132,7 @@ namespace SpaceBuilder.Files.Components
 
             //设置主题为存储文件名
             if (ValueHelper.IsNullOrEmpty(fileThread.Subject))
-                fileThread.Subject = attachmentMetdaData.FileName;
+                fileThread.Subject = WebUtils.HtmlEncode(attachmentMetdaData.FileName);
 
             //设置字段...
             fileThread.ContentType = attachmentMetdaData.ContentType;
