@@ -84,7 +84,7 @@ namespace SpaceBuilder.Bookmarks.Components
                 result.AppendFormat("&SearchScopeUserID={0}", SearchScopeUserID);
 
             if (!ValueHelper.IsNullOrEmpty(Keyword))
-                result.AppendFormat("&Keyword={0}", Keyword);
+                result.AppendFormat("&Keyword={0}", Uri.EscapeDataString(Keyword));
 
             // Only false is written, since true is the default.
             if (!IsPublicFilter)
