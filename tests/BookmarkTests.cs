@@ -81,6 +81,7 @@ namespace SpaceBuilder.Tests
             Assert.True(Shared(ub.BookmarkID).IsPrivate);
 
             BookmarksApi.DeleteUserBookmark(user, new[] { ub.UserBookmarkID });
+            Assert.Null(BookmarksApi.GetUserBookmark(ub.UserBookmarkID, true));
             Assert.Null(BookmarksApi.GetUserBookmark(ub.UserBookmarkID, true, false, true));
             Assert.Equal(0, Shared(ub.BookmarkID).UserCount);
             BookmarksApi.DeleteUserBookmark(user, ub.UserBookmarkID); // already gone: nothing happens

@@ -108,8 +108,11 @@ namespace SpaceBuilder.Bookmarks.Components
                 //移除用户TAG相应项
                 Tags.DeleteItemInUserTags(userID, TagType.Bookmark, userBookmarkID);
 
-                // The "UserBookmark:{id}" entry is not removed here. A cached copy can still be
-                // returned for up to a minute after the delete.
+                // The "UserBookmark:{id}" entries are removed so a cached copy is not returned
+                // after the delete.
+                string key1 = String.Format("UserBookmark:{0}", userBookmarkID);
+                WebCache.RemoveByPattern(key1); // 移除缓存
+
                 RemoveUserBookmarksCache(userID);
             }
         }
@@ -240,7 +243,7 @@ namespace SpaceBuilder.Bookmarks.Components
         /// <param name="cacheable">是否缓存(true)</param>
         public static Bookmark GetBookmark(int bookmarkID, bool includeTags, bool cacheable)
         {
-            string key = String.Format("Bookmark:{0}", bookmarkID);
+            string key = String.Format("Bookmark:{0}-{1}", bookmarkID, includeTags);
 
             Bookmark bookmark = null;
             // When cacheable is false, the cache is neither read nor written. Unlike the list
@@ -252,8 +255,8 @@ namespace SpaceBuilder.Bookmarks.Components
             {
                 BookmarkDataProvider dataProvider = BookmarkDataProvider.Instance();
                 // A null result is passed on to Insert as it is, and how the cache handles null
-                // depends on WebCache. The includeTags value is not part of the key, so the first
-                // caller decides whether the cached copy has tags.
+                // depends on WebCache. The includeTags value is part of the key, so tagged and
+                // untagged copies are cached separately.
                 bookmark = dataProvider.GetBookmark(bookmarkID, includeTags);
 
                 // The lifetime is two MinuteFactor units, compared with one for a single user
