@@ -186,7 +186,10 @@ namespace SpaceBuilder.Clubs.Controls
             query.SortOrder = SortOrder.Descending;
             // The page to load comes from the pager, so the requested page shown and the page
             // fetched stay in step.
-            query.PageIndex = pager.PageIndex;
+            if (pager != null)
+                query.PageIndex = pager.PageIndex;
+            else if (pager2 != null)
+                query.PageIndex = pager2.PageIndex;
             
             TunyNet.Data.Utils.PagingDataSet<Club> pds = SpaceBuilder.Clubs.Components.Clubs.GetClubs(query);
 
