@@ -178,6 +178,11 @@ namespace SpaceBuilder.Tests
             site.Click("CheckDomainNameButton", "DomainName", "坏 名字");
             Assert.Contains("个性网址须是2到25个字母", site.Html);
             Assert.Single(Clubs.Components.Clubs.GetClubs(new ClubQuery { SponsorUserID = member.UserID }).Records);
+            Site admin = ManageMemberTests.Admin();
+            admin.Get("Clubs/CreateClub.aspx");
+            admin.Click("SaveButton", "ClubName", name + "组", "ClubCategory", Category("摄影").ToString(), "DomainName", domain + "g",
+                "ClubTypeSet", ((int)ForumGroupOption.ClubForumSectionGroup).ToString());
+            Assert.Equal(ForumGroupOption.ClubForumSectionGroup, Clubs.Components.Clubs.GetClub(domain + "g").ForumGroupOption);
             Site visitor = new Site();
             visitor.Get("Clubs/CreateClub.aspx");
             Assert.EndsWith("/Manage/Login.aspx", visitor.Url.AbsolutePath);

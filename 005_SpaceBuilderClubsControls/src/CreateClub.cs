@@ -265,9 +265,9 @@ namespace SpaceBuilder.Clubs.Controls
             club.AboutUs = aboutUs.Text;
             club.JoinNotice = joinNotice.Text;
 
-            if ( wlContext.User.IsClubAdministrator )//如果是管理员创建的圈子
+            if ( !wlContext.User.IsClubAdministrator )//如果不是管理员创建的圈子
             {
-                // Administrator-created groups always start with forum grouping off, overriding
+                // Groups created by other users always start with forum grouping off, overriding
                 // the selection.
                 club.ForumGroupOption = ForumGroupOption.None;//默认关闭论坛分组
             }
