@@ -126,7 +126,7 @@ namespace SpaceBuilder.Clubs.Controls
 
                     Literal _author = e.Item.FindControl("Author") as Literal;
                     if (_author != null)
-                        _author.Text = threadItem.Author;
+                        _author.Text = HttpUtility.HtmlEncode(threadItem.Author);
 
                     Literal _pubDate = e.Item.FindControl("PubDate") as Literal;
                     if (_pubDate != null)
