@@ -159,7 +159,7 @@ namespace SpaceBuilder.Clubs.Controls
 					{
                         // Shows at most 25 characters; the full title stays available as the
                         // tooltip.
-                        title.Text = StringUtils.Trim(link.Title, 25);
+                        title.Text = System.Web.HttpUtility.HtmlEncode(StringUtils.Trim(link.Title, 25));
                         title.ToolTip = link.Title;
                         title.NavigateUrl = ClubUrls.Instance().EditClubLink(this.CurrentClubDomainName, link.LinkID);
 					}
@@ -167,7 +167,7 @@ namespace SpaceBuilder.Clubs.Controls
                     Literal categoryName = e.Item.FindControl("CategoryName") as Literal;
                     if (categoryName != null)
                     {
-                        categoryName.Text = StringUtils.Trim(link.CategoryName, 50);
+                        categoryName.Text = System.Web.HttpUtility.HtmlEncode(StringUtils.Trim(link.CategoryName, 50));
                     }
 
                     Literal _linkType = e.Item.FindControl("LinkType") as Literal;
