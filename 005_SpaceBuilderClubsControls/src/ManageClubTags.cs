@@ -86,7 +86,7 @@ namespace SpaceBuilder.Clubs.Controls
                     Literal ItemCount = (Literal)e.Item.FindControl( "ItemCount" );
                     Literal CreateDate = (Literal)e.Item.FindControl( "CreateDate" );
                     
-                    TagName.Text = clubTag.TagName ;
+                    TagName.Text = HttpUtility.HtmlEncode( clubTag.TagName ) ;
                     ItemCount.Text = clubTag.ItemCount.ToString() ;
                     CreateDate.Text = Formatter.FormatDate( clubTag.CreatedDate ).ToString() ;
 
