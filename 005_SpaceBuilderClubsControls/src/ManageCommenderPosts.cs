@@ -133,7 +133,7 @@ namespace SpaceBuilder.Clubs.Controls
                 pageTitleText = pageTitleText + ">>" + Tags.GetClubTag(TagID, CurrentClub.ClubID).TagName;
 
             SetPageTitle(pageTitleText);
-            if (pageTitle != null) pageTitle.Text = pageTitleText;
+            if (pageTitle != null) pageTitle.Text = HttpUtility.HtmlEncode(pageTitleText);
 
             IList<ClubTag> tags = null;
             if (showItemsInTag != null)
