@@ -226,12 +226,12 @@ namespace SpaceBuilder.Forums.Components
             #region Closed or Archived Threads
 
             // The lock check runs before every grant below, so even administrators and club owners
-            // cannot reply to a locked thread. It reads post.ThreadID, so a Reply check needs a
-            // non-null post here, ahead of the later null check.
-            if ( ( permission & Permission.Reply ) == Permission.Reply )
+            // cannot reply to a locked thread. It reads post.ThreadID only when a post is supplied;
+            // a missing post is left to the later null check.
+            if ( ( permission & Permission.Reply ) == Permission.Reply && post != null )
             {
                 ForumThread thread = ForumPosts.GetThread(post.ThreadID);
-                if ( thread.IsLocked )
+                if ( thread != null && thread.IsLocked )
                 {
                     exceptionType = SBExceptionType.ThreadClosed;
                     return false;
@@ -446,8 +446,8 @@ namespace SpaceBuilder.Forums.Components
                     exceptionType = SBExceptionType.Reply;
                     return false;
                 }
-                // This null check comes after the lock check at the top has already read
-                // post.ThreadID.
+                // This null check comes after the lock check at the top, which skips a missing
+                // post.
                 if ( post == null ) throw new System.Exception("Post parameter is required for Edit check");
             }
 
