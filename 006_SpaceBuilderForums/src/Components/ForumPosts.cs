@@ -397,13 +397,13 @@ namespace SpaceBuilder.Forums.Components
             List<TempPostAttachment> tempPostAttachments =
                 PostAttachments.GetTemporaryPostAttachments(forumPost.SectionID, forumPost.UserID);
 
-            if (tempPostAttachments != null && tempPostAttachments.Count > 0 && forumAttachmentSettings.EnableFileSystemStorage)
+            if (tempPostAttachments != null && tempPostAttachments.Count > 0)
             {
                 foreach (TempPostAttachment pa in tempPostAttachments)
                 {
                     // Remote attachments have no local content, so they are neither watermarked
                     // nor written to disk.
-                    if (pa != null && !pa.IsRemote)
+                    if (pa != null && !pa.IsRemote && forumAttachmentSettings.EnableFileSystemStorage)
                     {
                         if (pa.IsImage)
                         {
