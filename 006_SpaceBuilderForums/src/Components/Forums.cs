@@ -144,13 +144,13 @@ namespace SpaceBuilder.Forums.Components
 
                 foreach (Forum p in allForums)
                 {
-                    // Each forum's ancestor list is given a trailing comma so a plain substring
-                    // test can find this forum's ID in it.
-                    string parentIDWalkPath = p.ParentIDList + ",";
+                    // Each forum's ancestor list is given a leading and a trailing comma so a plain
+                    // substring test can find this forum's ID in it.
+                    string parentIDWalkPath = "," + p.ParentIDList + ",";
 
-                    // The match only needs the ID followed by a comma, so an ID such as 2 also
-                    // matches an entry such as 12.
-                    if (parentIDWalkPath.IndexOf(forum.SectionID + ",") >= 0)
+                    // The match needs the ID enclosed by commas, so an ID such as 2 does not
+                    // match an entry such as 12.
+                    if (parentIDWalkPath.IndexOf("," + forum.SectionID + ",") >= 0)
                         DeleteSingleForum(p);
                 }
 
@@ -490,7 +490,8 @@ namespace SpaceBuilder.Forums.Components
             }
 
             Forum forum;
-            forumLookupTable.TryGetValue(postID, out forum);
+            lock (forumLookupTable)
+                forumLookupTable.TryGetValue(postID, out forum);
 
             // A table hit skips loading the post.
             if (forum != null) return forum;
@@ -503,7 +504,8 @@ namespace SpaceBuilder.Forums.Components
             forum = Forums.GetForum(post.SectionID);
 
             // The mapping is recorded even when GetForum returned null.
-            forumLookupTable[postID] = forum;
+            lock (forumLookupTable)
+                forumLookupTable[postID] = forum;
 
             return forum;
         }
