@@ -145,6 +145,7 @@ namespace SpaceBuilder.Contacts
 			CompanyAddress = ct.CompanyAddress;
 			CompanyPostcode = ct.CompanyPostcode;
 			CompanyWebAddress = ct.CompanyWebAddress;
+			Remark = ct.Remark;
 		}
 		#region Properties
 		public string DisplayName
