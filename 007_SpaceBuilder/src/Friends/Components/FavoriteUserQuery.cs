@@ -29,7 +29,7 @@ namespace SpaceBuilder.Friends.Components
 		{
 			// Every filter and paging field is part of the key, so any new filter field must be
 			// added here too, or different queries would share a cache entry.
-			get { return string.Format("FavoriteUsers::U{0}-SB:{1}-SO:{2}-PI:{3}-PS:{4}-IC:{5}-Tag:{6}", UserID, SortBy, SortOrder, PageIndex, PageSize, IncludeTags, TagID); }
+			get { return string.Format("FavoriteUsers::U{0}-SB:{1}-SO:{2}-PI:{3}-PS:{4}-IC:{5}-Tag:{6}-IP:{7}", UserID, SortBy, SortOrder, PageIndex, PageSize, IncludeTags, TagID, IgnorePaging); }
 		}
 
 
