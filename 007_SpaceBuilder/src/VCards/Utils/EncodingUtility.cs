@@ -192,11 +192,16 @@ namespace SpaceBuilder.VCards.Utils
                 if (tmp == - 1)
                     break;
 
-                // After a CR one more byte is read to detect CR LF. If it is another CR it is
-                // written as a plain byte, not as an escape.
+                // After a CR one more byte is read to detect CR LF. Each further CR in a row
+                // writes the escape for the CR before it.
                 if (tmp == (sbyte) '\r')
                 {
                     tmp = data.ReadByte();
+                    while (tmp == (sbyte) '\r')
+                    {
+                        bOut.Write(SupportClass.ToByteArray(EncodingUtility.NEWLINE_ENC), 0, EncodingUtility.NEWLINE_ENC.Length);
+                        tmp = data.ReadByte();
+                    }
 
                     if (tmp == (sbyte) '\n')
                     {
