@@ -345,11 +345,10 @@ namespace SpaceBuilder.VCards.Utils
     {
         long res = 0;
 
-        // These shifts are done in int arithmetic, so bytes 4..7 overlap bytes 0..3 and the sum
-        // can be negative before widening; the result is not the 8 bytes laid out as a 64-bit
-        // value.
-        res = ((data[7] & 0xFF) << 24)+ ((data[6] & 0xFF) << 16)+ ((data[5] & 0xFF) << 8)+ (data[4] & 0xFF) + 
-            ((data[3] & 0xFF) << 24)+ ((data[2] & 0xFF) << 16)+ ((data[1] & 0xFF) << 8)+ (data[0] & 0xFF);
+        // These shifts are done in long arithmetic, so the 8 bytes are laid out as a 64-bit
+        // value with data[0] as the lowest byte.
+        res = ((long)(data[7] & 0xFF) << 56)+ ((long)(data[6] & 0xFF) << 48)+ ((long)(data[5] & 0xFF) << 40)+ ((long)(data[4] & 0xFF) << 32) + 
+            ((long)(data[3] & 0xFF) << 24)+ ((long)(data[2] & 0xFF) << 16)+ ((long)(data[1] & 0xFF) << 8)+ (long)(data[0] & 0xFF);
 
         return res;
     }
