@@ -153,6 +153,9 @@ namespace SpaceBuilder.VCards.Utils
                 // to the literal branch.
                 if ((c == EQUAL) && (i + 2 < size))
                 {
+                    if (whiteBuf.Length > 0)
+                        strBuf.Append(whiteBuf);
+                    whiteBuf.Length = 0;
                     char one = s[++i];
                     char two = s[++i];
                     if ((one == CR) && (two == LF))
