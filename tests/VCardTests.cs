@@ -62,7 +62,7 @@ namespace SpaceBuilder.Tests
             Assert.Equal("only@example.com", vCard.PersonEmail);
             Assert.Equal("INTERNET", ((EmailAddress)card.Communications.EmailAddresses[0]).EmailAddressType);
 
-            Assert.Equal("Linebreaks mangled.", Assert.Throws<IOException>(() => Read("BEGIN:VCARD\r\nFN:A\r\n\r\nEND:VCARD\r\n")).Message);
+            Assert.Equal("A", new VCardWraper(Read("BEGIN:VCARD\r\nFN:A\r\n\r\nEND:VCARD\r\n")).DisplayName);
             Assert.Null(Read("FN:no card\r\n"));
             Assert.Null(Read(""));
         }

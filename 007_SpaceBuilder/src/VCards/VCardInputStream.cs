@@ -86,7 +86,9 @@ namespace SpaceBuilder.VCards
 							}
 							else if (c == CR || c == LF)
 							{
-								throw new IOException("Linebreaks mangled.");
+								// An empty line; the break is put back and read again.
+								UnreadCharacter(c);
+								continue;
 							}
 							else
 							{
@@ -107,7 +109,14 @@ namespace SpaceBuilder.VCards
 						else
 						{
 							UnreadCharacter(c);
-							stop = true;
+							if (isQuotedPrintable)
+							{
+								isQuotedPrintable = false;
+							}
+							else
+							{
+								stop = true;
+							}
 						}
 					}
 					else
