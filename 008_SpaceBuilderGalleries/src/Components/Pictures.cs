@@ -88,8 +88,11 @@ namespace SpaceBuilder.Galleries.Components
                 // Ignore PostType here, so that we can change the post type
                 DeletePictureData(picture);
 
+                // Fireoff Global Events
+                PostEvents.BeforePostChange(picture, ObjectState.Create, ApplicationType.Gallery);
+
                 // Update Post
-                UpdatePicture(picture);
+                dataProvider.UpdatePicture(picture);
                 
                 isUpdate = true;
             }
