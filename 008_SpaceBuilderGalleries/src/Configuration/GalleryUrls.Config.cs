@@ -49,9 +49,12 @@ namespace SpaceBuilder.Galleries.Configuration
 		/// <param name="sectionID">The section ID.</param>
 		public  void CleanStorage(int sectionID)
 		{
-			// Only files whose names contain a dot after the first character match ".*", so the
-			// listing is the files directly under this section's folder.
-			FileInfo[] files = new DirectoryInfo(base.CalculateFileSystemStorageLocation() + sectionID.ToString()).GetFiles(".*");
+			// Every file name matches "*", so the listing is the files directly under this
+			// section's folder; with no folder there is nothing cached.
+			string path = base.CalculateFileSystemStorageLocation() + sectionID.ToString();
+			if (!Directory.Exists(path))
+				return;
+			FileInfo[] files = new DirectoryInfo(path).GetFiles("*");
 			foreach (FileInfo file in files)
 			{
 				// Removes the extension text wherever it occurs, so "12.photo.thumb.jpg" becomes
