@@ -112,7 +112,7 @@ namespace SpaceBuilder.Search.Controls
                     HyperLink title = e.Item.FindControl("Title") as HyperLink;
                     if (title != null)
                     {
-                        title.Text = bookmark.Title;
+                        title.Text = HttpUtility.HtmlEncode(bookmark.Title);
                         title.NavigateUrl = ChannelUrls.Instance().ShowBookmark(bookmark.BookmarkID);
                         title.Attributes["target"] = "_blank";
                     }
@@ -124,7 +124,7 @@ namespace SpaceBuilder.Search.Controls
                     HyperLink author = e.Item.FindControl("Author") as HyperLink;
                     if (author != null)
                     {
-                        author.Text = bookmark.Author;
+                        author.Text = HttpUtility.HtmlEncode(bookmark.Author);
                         author.NavigateUrl = UserUrls.Instance().UserChannelHome(bookmark.UserID, UserDomainMenuType.Bookmark);
                         author.Attributes["target"] = "_blank";
                     }
