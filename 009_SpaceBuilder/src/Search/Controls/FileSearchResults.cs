@@ -164,7 +164,7 @@ namespace SpaceBuilder.Search.Controls
                     HyperLink author = e.Item.FindControl("Author") as HyperLink;
                     if (author != null)
                     {
-                        author.Text = searchItem.Author;
+                        author.Text = HttpUtility.HtmlEncode(searchItem.Author);
 
                         if (!ValueHelper.IsNullOrEmpty(searchItem.UserProfileUrl))
                         {
