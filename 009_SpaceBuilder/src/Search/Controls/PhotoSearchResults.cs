@@ -181,7 +181,7 @@ namespace SpaceBuilder.Search.Controls
                     HyperLink author = e.Item.FindControl("Author") as HyperLink;
                     if (author != null)
                     {
-                        author.Text = post.Author;
+                        author.Text = System.Web.HttpUtility.HtmlEncode(post.Author);
 
                         if (!ValueHelper.IsNullOrEmpty(post.UserProfileUrl))
                         {
