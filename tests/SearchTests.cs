@@ -310,6 +310,8 @@ namespace SpaceBuilder.Tests
             site.Get(WebUtility.HtmlDecode(Regex.Match(site.Html, "href=\"([^\"]*ShowNews.aspx\\?NewsID=\\d+)\">" + c.News).Groups[1].Value));
             Assert.Contains("<h2>" + c.News + "</h2>", site.Html);
             Assert.Contains("帖子 " + c.Word + " 资讯", site.Html);
+            site.Get("News/ShowNews.aspx?NewsID=0");
+            Assert.Equal(HttpStatusCode.OK, site.Status);
 
             site.PostBack("SearchButton", "PostKeyword", c.Word);
             Assert.EndsWith("/Search/NewsSearchResults.aspx", site.Url.AbsolutePath);

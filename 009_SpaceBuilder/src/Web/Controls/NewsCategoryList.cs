@@ -84,7 +84,8 @@ namespace SpaceBuilder.Web.Controls
             }
             else if (wlContext.RawUrl.IndexOf("ShowNews.aspx") > 0)
             {
-                CrumbNodes.Enqueue(GetAnchor(GetNewsCategoryName(GetNewsThread(NewsID).SectionID), ChannelUrls.Instance().NewsList(GetNewsThread(NewsID).SectionID)));
+                if (GetNewsThread(NewsID) != null)
+                    CrumbNodes.Enqueue(GetAnchor(GetNewsCategoryName(GetNewsThread(NewsID).SectionID), ChannelUrls.Instance().NewsList(GetNewsThread(NewsID).SectionID)));
                 CrumbNodes.Enqueue(GetAnchor(GetNewsThreadName(NewsID), ChannelUrls.Instance().NewsShow(NewsID)));
             }
 
