@@ -72,6 +72,8 @@ namespace SpaceBuilder.Tests
 
             site.Get("Manage/EditAdvertising.aspx?AdvertisingID=" + image.AdvertisingID);
             Assert.Contains("src=\"/Uploads/Advertisings/" + image.ResourceURL + "\"", site.Html);
+            site.PostBack("SaveButton", "AdvertisingName", name + "i2");
+            Assert.Equal(image.ResourceURL, Ad(name + "i2").ResourceURL);
             site.Get("Manage/EditAdvertising.aspx?AdvertisingID=" + script.AdvertisingID);
             Assert.Contains("value=\"2030-02-01 00:00\"", site.Html);
             Assert.Contains("&lt;b&gt;ad&lt;/b&gt;</textarea>", site.Html);

@@ -368,12 +368,12 @@ namespace SpaceBuilder.Web.Manage.Controls
                 case "Script":
                     break;
                 case "Image":
-                    // Image and Flash saves require a file with a matching extension on every
-                    // save, including edits that keep the old file.
-                    isValidFile = IsImage();
+                    // Image and Flash saves require a file with a matching extension, except
+                    // edits with no new upload, which keep the old file.
+                    isValidFile = IsImage() || (wlContext.GetIntFromQueryString("AdvertisingID", 0) > 0 && (FileUploadImage == null || !FileUploadImage.HasFile));
                     break;
                 case "Flash":
-                    isValidFile = IsFlash();
+                    isValidFile = IsFlash() || (wlContext.GetIntFromQueryString("AdvertisingID", 0) > 0 && (FileUploadFlash == null || !FileUploadFlash.HasFile));
                     break;
                 default:
                     break;
