@@ -381,13 +381,18 @@ namespace SpaceBuilder.Web.Manage.Controls
 
                 if (groupTypeDropDownList.SelectedValue == Convert.ToString((int)ForumGroupOption.ForumSectionGroup))
                 {
-                    // Convert.ToInt32 throws on non-numeric sort order text; no validation happens
-                    // before it.
-                    club.DisplayOrder = Convert.ToInt32(sortOrder.Text);
+                    // Non-numeric sort order text is reported and nothing is saved.
+                    int displayOrder;
+                    if (!TryReadSortOrder(out displayOrder))
+                        return;
+                    club.DisplayOrder = displayOrder;
                 }
                 else if (groupTypeDropDownList.SelectedValue == Convert.ToString((int)ForumGroupOption.ClubForumSectionGroup))
                 {
-                    club.DisplayOrder = Convert.ToInt32(sortOrder.Text);
+                    int displayOrder;
+                    if (!TryReadSortOrder(out displayOrder))
+                        return;
+                    club.DisplayOrder = displayOrder;
                     club.CategoryID = Convert.ToInt32(clubCategory.SelectedValue);
                     club.DomainName = domainName.Text;
                 }
@@ -462,6 +467,19 @@ namespace SpaceBuilder.Web.Manage.Controls
             }
 
             
+        }
+
+        private bool TryReadSortOrder(out int displayOrder)
+        {
+            if (int.TryParse(sortOrder.Text.Trim(), out displayOrder))
+                return true;
+            if (statusMessage != null)
+            {
+                statusMessage.Visible = true;
+                statusMessage.MessageType = StatusMessageType.Error;
+                statusMessage.Text = "排序必须填写整数";
+            }
+            return false;
         }
 
         private void cancelButton_Click(object sender, EventArgs e)
