@@ -89,6 +89,7 @@ namespace SpaceBuilder.Web.Manage.Controls
 
         private void SearchButton_Click(object sender, EventArgs e)
         {
+            pager.PageIndex = 0;
             Bind();
         }
 
@@ -99,8 +100,8 @@ namespace SpaceBuilder.Web.Manage.Controls
             // 25 bookmarks per page, newest first; the pager receives the same page size below so
             // its page count matches.
             query.PageSize = 25;
-            // The pager's current index is used as it stands, so a new search does not return to
-            // the first page.
+            // The pager's current index is used as it stands; a new search resets it to the first
+            // page before binding.
             query.PageIndex = pager.PageIndex;
             query.IgnorePaging = false;
 
