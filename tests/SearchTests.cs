@@ -157,7 +157,7 @@ namespace SpaceBuilder.Tests
         private class Corpus
         {
             public readonly string Word = SearchTests.Word(), Many = SearchTests.Word();
-            public readonly string Blog, Photo, File, Bookmark, Thread, News, ClubName, EventName;
+            public readonly string Blog, Photo, File, Bookmark, Thread, MembersOnlyThread, News, ClubName, EventName;
             public readonly Forum NewsCategory = NewNewsCategory();
 
             public Corpus()
@@ -173,6 +173,7 @@ namespace SpaceBuilder.Tests
                 Bookmarks.Components.Bookmarks.CreateUserBookmark(new UserBookmark { BookmarkUrl = "http://example.com/" + Word, Title = Bookmark, Category = BookmarkCategory.Article, UserID = user.UserID, Author = user.DisplayName });
                 Club club = ClubTests.NewClub(user, ClubSecrecyType.Public);
                 Thread = PostInForum(NewForum(club.ClubID, ForumType.Normal), user, Word + " 帖子").Subject;
+                MembersOnlyThread = PostInForum(NewForum(ClubTests.NewClub(user, ClubSecrecyType.OnlyMembersShow).ClubID, ForumType.Normal), user, Word + " 成员帖").Subject;
                 News = PostInForum(NewsCategory, Users.FindUserByUsername("admin"), Word + " 资讯").Subject;
                 ClubName = NewClub(user, "圈子" + Word);
                 EventName = NewEvent(user, "活动" + Word).EventName;
@@ -216,6 +217,8 @@ namespace SpaceBuilder.Tests
                 Assert.EndsWith("/Search/" + kind.Item2 + "SearchResults.aspx", site.Url.AbsolutePath);
                 Assert.Contains(">" + kind.Item3 + "</a>", site.Html);
             }
+            site.Click("SearchForumButton", "PostKeyword", c.Word);
+            Assert.DoesNotContain(c.MembersOnlyThread, site.Html);
         }
 
         [Fact]

@@ -467,8 +467,8 @@ namespace SpaceBuilder.Web.Manage.Controls
             }
             else
             {
-                // In a club, this value is computed from the forum's group option and secrecy, but
-                // IsPublic below is taken from the post's own approval.
+                // In a club, this value is computed from the forum's group option and secrecy, and
+                // IsPublic below combines it with the post's own approval.
                 adjudged = true;
                 if ((thread.Forum.ForumGroupOption != ForumGroupOption.OnlyForPosting)
                     && (thread.Forum.ClubSecrecyType == ClubSecrecyType.OnlyMembersShow))
@@ -489,7 +489,7 @@ namespace SpaceBuilder.Web.Manage.Controls
                 postSearchItem.Subject = HtmlUtils.StripAllTags(post.Subject, false);
                 postSearchItem.Body = HtmlUtils.StripAllTags(post.Body, true);
                 postSearchItem.LastUpdatedDate = post.PostDate;
-                postSearchItem.IsPublic = post.IsApproved;
+                postSearchItem.IsPublic = adjudged && post.IsApproved;
 
                 if (post.Forum != null && post.Forum.ForumType == ForumType.Announcement)
                 {
