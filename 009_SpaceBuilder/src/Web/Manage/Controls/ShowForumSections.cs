@@ -41,7 +41,7 @@ namespace SpaceBuilder.Web.Manage.Controls
 
         private void BindData()
         {
-            if (ChildeForumSections == null || ChildeForumSections.Count <= 0) return;
+            if (ChildeForumSections == null) return;
 
             if (forumSectionListRepeater != null)
             {
