@@ -188,7 +188,7 @@ using System.ComponentModel;
 			// status's name for the log line. SetTradeStatus below does the stored change.
 			tradeRecord.TradeStatus = (TradeStatus)int.Parse(this.tradeStatusDropDownList.SelectedValue);
 			// 处理交易日志
-			string tradeLog = "<br />" + System.DateTime.Now.ToString() + " 设置交易状态为："+tradeRecord.TradeStatusName+"操作用户："+wlContext.User.DisplayName;
+			string tradeLog = "<br />" + System.DateTime.Now.ToString() + " 设置交易状态为："+tradeRecord.TradeStatusName+"操作用户："+HttpUtility.HtmlEncode(wlContext.User.DisplayName);
 			// SelectedValue is parsed a second time. A value that is not an integer makes
 			// int.Parse throw before anything is stored.
 			TradeRecords.SetTradeStatus(this.OrderNumber,(TradeStatus)int.Parse(this.tradeStatusDropDownList.SelectedValue),tradeLog);
