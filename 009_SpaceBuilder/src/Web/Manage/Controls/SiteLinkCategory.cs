@@ -193,7 +193,8 @@ namespace SpaceBuilder.Web.Manage.Controls
             }
             else
             {
-                category.SortOrder = Convert.ToInt32(this.sortorder.Text);
+                if (!String.IsNullOrEmpty(this.sortorder.Text))
+                    category.SortOrder = Convert.ToInt32(this.sortorder.Text);
 
                 SiteLinkCategories.CreateSiteLinkCategory(category);
 
