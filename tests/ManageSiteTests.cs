@@ -269,6 +269,7 @@ namespace SpaceBuilder.Tests
             Site site = ManageMemberTests.Admin();
             site.Get("Manage/SiteSettings.aspx");
             string oldName = Regex.Match(site.Html, "value=\"([^\"]*)\" name=\"[^\"]*\\$siteName\"").Groups[1].Value;
+            string quality = Regex.Match(site.Html, "value=\"([^\"]*)\" name=\"[^\"]*\\$WatermarkQuality\"").Groups[1].Value;
             try
             {
                 SaveSettings(site, "siteName", name, "VerifyCodeOptionSettings", "Anonymous", "emailThrottle", "5");
@@ -287,6 +288,10 @@ namespace SpaceBuilder.Tests
                     SaveSettings(site, "siteName", name + "x", wrong, "0");
                     ManageMemberTests.AssertShows(site, "发生错误，请检查是否所有必填项目（文本框旁边带有*的）都已经正确填写");
                 }
+                SaveSettings(site, "siteName", name + "x", "WatermarkQuality", "x");
+                ManageMemberTests.AssertShows(site, "发生错误，请检查是否所有必填项目（文本框旁边带有*的）都已经正确填写");
+                site.PostBack("Save", "siteName", name, "WatermarkQuality", quality);
+                ManageMemberTests.AssertShows(site, "设置保存成功");
                 SaveSettings(site, "siteName", name + "x", "smtpServerRequiredLogin", "True", "smtpServerUserName", "");
                 ManageMemberTests.AssertShows(site, "请填写 SMTP 用户名");
                 site.Get("Default.aspx");

@@ -413,6 +413,7 @@ namespace SpaceBuilder.Web.Manage.Controls
                 // remain for correction.
                 statusMessage.Text = "发生错误，请检查是否所有必填项目（文本框旁边带有*的）都已经正确填写";
                 statusMessage.Visible = true;
+                save.Enabled = true;
             }
         }
 
@@ -516,12 +517,21 @@ namespace SpaceBuilder.Web.Manage.Controls
             settings.WatermarkPosition = (SpaceBuilder.Utils.WatermarkPosition)Enum.Parse(typeof(SpaceBuilder.Utils.WatermarkPosition), WatermarkPosition.SelectedValue);
             settings.WatermarkText = WatermarkText.Text;
             settings.WatermarkImageName = WatermarkImageName.Text;
-            // These watermark fields are parsed without a try block, so they are not routed
-            // through a validator like the lengths and port above.
-            settings.WatermarkMinWidth = int.Parse(WatermarkMinWidth.Text);
-            settings.WatermarkMinHeight = int.Parse(WatermarkMinHeight.Text);
-            settings.WatermarkAlpha = float.Parse(WatermarkAlpha.Text);
-            settings.WatermarkQuality = int.Parse(WatermarkQuality.Text);
+            // These watermark fields have no validator in the skin, so a parse failure marks a
+            // validator added to the page instead.
+            try
+            {
+                settings.WatermarkMinWidth = int.Parse(WatermarkMinWidth.Text);
+                settings.WatermarkMinHeight = int.Parse(WatermarkMinHeight.Text);
+                settings.WatermarkAlpha = float.Parse(WatermarkAlpha.Text);
+                settings.WatermarkQuality = int.Parse(WatermarkQuality.Text);
+            }
+            catch
+            {
+                CustomValidator watermarkValidator = new CustomValidator();
+                watermarkValidator.IsValid = false;
+                Page.Validators.Add(watermarkValidator);
+            }
             settings.EnableWatermarkForForumAttachment = EnableWatermarkForForumAttachment.SelectedValue;
             settings.EnableWatermarkForBlogAttachment = EnableWatermarkForBlogAttachment.SelectedValue;
             settings.EnableWatermarkForGallery = EnableWatermarkForGallery.SelectedValue;
