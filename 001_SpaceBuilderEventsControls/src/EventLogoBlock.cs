@@ -88,7 +88,7 @@ namespace SpaceBuilder.Events.Controls
                 throw new SBException(SBExceptionType.EventThreadNotExist);
             eventHome.Text = System.Web.HttpUtility.HtmlEncode(eventThread.EventName);
             eventLogo.EventThread = eventThread;
-            sponsor.Text = eventThread.Sponsor;
+            sponsor.Text = System.Web.HttpUtility.HtmlEncode(eventThread.Sponsor);
             sponsor.NavigateUrl = UserUrls.Instance().UserChannelHome(eventThread.UserID, UserDomainMenuType.Home);
             // Opens the organizer's home in a new window.
             sponsor.Attributes["target"] = "_blank";

@@ -315,7 +315,7 @@ namespace SpaceBuilder.Events.Controls
                         }
                         else
                         {
-                            hlEventName.Text = StringUtils.Trim(info.EventName, DisplayLength);
+                            hlEventName.Text = HttpUtility.HtmlEncode(StringUtils.Trim(info.EventName, DisplayLength));
                             // The tooltip is the first 30 characters of the body with all HTML
                             // tags removed.
                             hlEventName.ToolTip = StringUtils.Trim(HtmlUtils.StripAllTags(info.ThreadPost.Body), 30);
@@ -333,7 +333,7 @@ namespace SpaceBuilder.Events.Controls
                     HyperLink hlSponsor = e.Item.FindControl("Sponsor") as HyperLink;
                     if (hlSponsor != null)
                     {
-                        hlSponsor.Text = info.Sponsor;
+                        hlSponsor.Text = HttpUtility.HtmlEncode(info.Sponsor);
                         hlSponsor.NavigateUrl = UserUrls.Instance().UserChannelHome(info.UserID, UserDomainMenuType.Home);
                         hlSponsor.Attributes["target"] = "_blank";
                     }

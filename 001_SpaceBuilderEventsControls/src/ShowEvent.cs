@@ -297,7 +297,7 @@ namespace SpaceBuilder.Events.Controls
 				maxLengthPerReply.Text = string.Format("请将字数控制在 {0} 以内",UserDomainConfiguration.Instance().MaxLengthPerReply);
 			}
 
-			eventHome.Text = StringUtils.Trim(eventThread.EventName, 10);
+			eventHome.Text = System.Web.HttpUtility.HtmlEncode(StringUtils.Trim(eventThread.EventName, 10));
 			eventHome.ToolTip = eventThread.EventName;
 
 			if ( InviteUserID > 0 )

@@ -133,7 +133,7 @@ namespace SpaceBuilder.Clubs.Controls
                     HyperLink author = e.Item.FindControl("Author") as HyperLink;
                     if (author != null)
                     {
-                        author.Text = threadItem.Author;
+                        author.Text = HttpUtility.HtmlEncode(threadItem.Author);
                         author.NavigateUrl = UserUrls.Instance().UserChannelHome(threadItem.UserID, UserDomainMenuType.Space);
                         author.Target = "_blank";
                     }

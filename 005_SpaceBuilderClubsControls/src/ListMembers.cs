@@ -196,7 +196,7 @@ namespace SpaceBuilder.Clubs.Controls
                     HyperLink displayName = e.Item.FindControl("DisplayName") as HyperLink;
                     if (displayName != null)
                     {
-                        displayName.Text = member.User.DisplayName;
+                        displayName.Text = System.Web.HttpUtility.HtmlEncode(member.User.DisplayName);
                         displayName.NavigateUrl = SpaceBuilder.Components.UserUrls.Instance().UserProfile(member.Username, member.UserType);
                         displayName.Attributes["target"] = "_blank";
                     }

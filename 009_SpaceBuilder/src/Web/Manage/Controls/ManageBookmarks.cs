@@ -165,7 +165,7 @@ namespace SpaceBuilder.Web.Manage.Controls
                 HyperLink bookmarkTitle = e.Item.FindControl("Title") as HyperLink;
                 if (bookmarkTitle != null)
                 {
-                    bookmarkTitle.Text = bookmark.Title;
+                    bookmarkTitle.Text = HttpUtility.HtmlEncode(bookmark.Title);
                     bookmarkTitle.ToolTip = bookmark.Title;
                     bookmarkTitle.NavigateUrl = ChannelUrls.Instance().ShowBookmark(bookmark.BookmarkID);
                     bookmarkTitle.Attributes["target"] = "_blank";
@@ -175,7 +175,7 @@ namespace SpaceBuilder.Web.Manage.Controls
                 HyperLink postedBy = e.Item.FindControl("PostedBy") as HyperLink;
                 if (postedBy != null)
                 {
-                    postedBy.Text = bookmark.Author;
+                    postedBy.Text = HttpUtility.HtmlEncode(bookmark.Author);
                     // The author link opens the author's channel home with the GalleryThreads menu
                     // selected.
                     postedBy.NavigateUrl = UserUrls.Instance().UserChannelHome(bookmark.UserID, UserDomainMenuType.GalleryThreads);

@@ -131,7 +131,7 @@ namespace SpaceBuilder.Web.Manage.Controls
                     HyperLink displayName = e.Item.FindControl( "DisplayName" ) as HyperLink;
                     if ( displayName != null )
                     {
-                        displayName.Text = item.DisplayName;
+                        displayName.Text = System.Web.HttpUtility.HtmlEncode(item.DisplayName);
                         // Builds a full main-site URL, because the link opens in a new window
                         // outside the admin area.
                         displayName.NavigateUrl = Globals.FullPathForMainSite( UserUrls.Instance().UserChannelHome( item.UserID, UserDomainMenuType.PrivateMessage ) );

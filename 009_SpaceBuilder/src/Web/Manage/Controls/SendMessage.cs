@@ -89,7 +89,7 @@ namespace SpaceBuilder.Web.Manage.Controls
 
                 if (user != null)
                 {
-                    receivers.Text = user.DisplayName;
+                    receivers.Text = HttpUtility.HtmlEncode(user.DisplayName);
                     receiverUserIDs.Value = user.UserID.ToString();
                 }
             }
