@@ -36,7 +36,7 @@ namespace SpaceBuilder.Components
             // The file must already have an urlset root element; the new url entries are added
             // under it.
             XmlNode list = xmlDoc.SelectSingleNode("urlset");
-            list.RemoveAll(); // mended: every run appended the same urls again
+            list.RemoveAll(); // each run writes the urls anew
 
             PersonUserQuery query = new PersonUserQuery();
             query.IgnorePaging = true;
@@ -72,19 +72,19 @@ namespace SpaceBuilder.Components
                 list.AppendChild(XEmt);
             }
 
-            xmlDoc.Save("users.xml"); // mended: the urls were appended and never saved
+            xmlDoc.Save("users.xml");
 
             // 沙龙Clubs
             xmlDoc.Load("clubs.xml");
             list = xmlDoc.SelectSingleNode("urlset");
-            list.RemoveAll(); // mended: every run appended the same urls again
+            list.RemoveAll(); // each run writes the urls anew
 
             query.IgnorePaging = true;
 
             ClubQuery clubQuery = new ClubQuery();
             clubQuery.IgnorePaging = true;
             clubQuery.MaxRecords = 35000;
-            clubQuery.PageSize = 35000; // mended: without paging the clubs' and blogs' lists read PageSize rows, 20 by default
+            clubQuery.PageSize = 35000; // without paging the clubs' and blogs' lists read PageSize rows, 20 by default
             clubQuery.SortBy = SortClubsBy.DateCreatedDesc;
             clubQuery.SortOrder = SortOrder.Descending;
 
@@ -113,17 +113,17 @@ namespace SpaceBuilder.Components
                 list.AppendChild(XEmt);
             }
 
-            xmlDoc.Save("clubs.xml"); // mended: the urls were appended and never saved
+            xmlDoc.Save("clubs.xml");
 
             // 日志Blogs
             xmlDoc.Load("blogThreads.xml");
             list = xmlDoc.SelectSingleNode("urlset");
-            list.RemoveAll(); // mended: every run appended the same urls again
+            list.RemoveAll(); // each run writes the urls anew
 
             BlogThreadQuery blogThreadQuery = new BlogThreadQuery();
             blogThreadQuery.IgnorePaging = true;
             blogThreadQuery.MaxRecords = 35000;
-            blogThreadQuery.PageSize = 35000; // mended: without paging the clubs' and blogs' lists read PageSize rows, 20 by default
+            blogThreadQuery.PageSize = 35000; // without paging the clubs' and blogs' lists read PageSize rows, 20 by default
             blogThreadQuery.SortBy = BlogThreadSortBy.LastRepliedDateDesc;
             blogThreadQuery.SortOrder = SortOrder.Descending;
 
@@ -152,7 +152,7 @@ namespace SpaceBuilder.Components
                 list.AppendChild(XEmt);
             }
 
-            xmlDoc.Save("blogThreads.xml"); // mended: the urls were appended and never saved
+            xmlDoc.Save("blogThreads.xml");
 
             // 图库Galleries
             xmlDoc.Load("galleryPictures.xml");

@@ -305,7 +305,7 @@ namespace SpaceBuilder.Bookmarks.SqlProviders
                 // The second result set holds this user's own tags for the bookmark. They are
                 // added without de-duplication. The Tags list is created if the populated object
                 // has none.
-                if (includeTags && userBookmark != null) // mended: a missing user bookmark gave a NullReferenceException here
+                if (includeTags && userBookmark != null)
                 {
                     reader.NextResult();
                     if (userBookmark.Tags == null)
@@ -688,7 +688,7 @@ namespace SpaceBuilder.Bookmarks.SqlProviders
                 // The VoteType value is cast to int and compared with the IsBacker bit. This
                 // relies on the non-All members mapping to 0 and 1.
                 if (query.VoteType != VoteType.All)
-                    sb4.AppendFormat(" and V.IsBacker = {0} ", query.VoteType == VoteType.Backer ? 1 : 0); // mended: Dissenter is 2, which matched no vote
+                    sb4.AppendFormat(" and V.IsBacker = {0} ", query.VoteType == VoteType.Backer ? 1 : 0); // IsBacker is 1 for a backer, 0 for a dissenter
 
                 StringBuilder sb5 = new StringBuilder(" ORDER BY ");
                 // Votes are ordered by CreateDate whatever SortBy holds.

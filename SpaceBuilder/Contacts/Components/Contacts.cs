@@ -259,7 +259,7 @@ namespace SpaceBuilder.Contacts.Components
                 contact.Nickname = vCard.Nickname;
                 // Birthday is stored as a short date string, so its format follows the server's
                 // current culture.
-                contact.Birthday = vCard.Birthday == DateTime.MinValue ? string.Empty : vCard.Birthday.ToShortDateString(); // mended: a card without a birthday stored 0001-01-01
+                contact.Birthday = vCard.Birthday == DateTime.MinValue ? string.Empty : vCard.Birthday.ToShortDateString(); // a card without a birthday stores none
                 contact.PersonEmail = vCard.PersonEmail;
                 contact.Mobile = vCard.Mobile;
                 contact.HomeTel = vCard.HomeTel;

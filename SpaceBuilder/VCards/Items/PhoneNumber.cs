@@ -111,7 +111,7 @@ namespace SpaceBuilder.VCards.Items
             }
             set
             {
-                m_Voice = value; // mended: the value given was ignored
+                m_Voice = value;
             }
         }
 

@@ -142,7 +142,7 @@ namespace SpaceBuilder.Web.Controls
             this.categoryTreeView.Nodes.Add(blogNode);
 
             TreeNode galleryNode = new TreeNode("我的相册<span class='italic'>(" + this.currentGallery.PostCount + ")</span>", "g:all");
-            List<PostCategory> galleryCategories = PostCategories.GetCategories(ApplicationType.Gallery, this.currentGallery.SectionID); // mended: the galleries keep their categories under Gallery, not Picture
+            List<PostCategory> galleryCategories = PostCategories.GetCategories(ApplicationType.Gallery, this.currentGallery.SectionID); // the galleries keep their categories under Gallery
             galleryNode.Expanded = true;
             this.categoryTreeView.Nodes.Add(galleryNode);
             foreach (PostCategory category  in  galleryCategories)
@@ -153,7 +153,7 @@ namespace SpaceBuilder.Web.Controls
             TreeNode fileNode = new TreeNode("我的文件<span class='italic'>(" + this.currentFileGallery.TotalThreads + ")</span>", "f:all");
             fileNode.Expanded = true;
             this.categoryTreeView.Nodes.Add(fileNode);
-            List<PostCategory> fileCategories = PostCategories.GetCategories(ApplicationType.FileManager, this.currentFileGallery.SectionID); // mended: the file galleries keep their categories under FileManager, not File
+            List<PostCategory> fileCategories = PostCategories.GetCategories(ApplicationType.FileManager, this.currentFileGallery.SectionID); // the file galleries keep their categories under FileManager
             foreach (PostCategory category in fileCategories)
             {
                 fileNode.ChildNodes.Add(new TreeNode(StringUtils.Trim(category.CategoryName, 8) + "<span class='italic'>(" + category.TotalThreads + ")</span>", "f:" + category.CategoryID));
@@ -406,7 +406,7 @@ namespace SpaceBuilder.Web.Controls
                 string script = "<script type=\"text/javascript\">\n// <![CDATA[\n if (window.parent.ContentSelectorCallbackFunction) window.parent.ContentSelectorCallbackFunction('{0}'); \n// ]]>\n</script>";
                 script = string.Format(script, renderHtml.Replace("'", "\\'"));
                 this.Page.ClientScript.RegisterStartupScript(this.GetType(), this.ClientID + "ContentSelectorCallbackFunction", script);
-                // mended: ModalHelper.ClosePage ended the response here and lost the script above; the page now renders it, and the form that holds the selector closes it
+                // the page renders the script above, and the form that holds the selector closes it
             }
         }
         void CancelButton_Click(object sender, EventArgs e)

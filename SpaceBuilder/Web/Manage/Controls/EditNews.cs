@@ -194,7 +194,7 @@ namespace SpaceBuilder.Web.Manage.Controls
                 thread.IsApproved = true;
                 thread.IsLocked = true;
                 thread.ParentID = 0;
-                // mended: the body comes from the HTML editor; as Normal the forum modules encoded it as text
+                // the body comes from the HTML editor; as Normal the forum modules would encode it as text
                 thread.PostType = PostContentType.Html;
                 thread.Status = ThreadStatus.Normal;
                 SpaceBuilder.Forums.Components.ForumPosts.CreateThread(thread, wlContext.User);

@@ -78,7 +78,6 @@ namespace SpaceBuilder.Web.Manage.Controls
 
                 status.Items.Add( new ListItem( "所有状态", ( -1 ).ToString() ) );
                 status.Items.Add( new ListItem( "进行中", ( (int)EventStatus.Ongoing ).ToString() ) );
-                // mended: "已结束" (finished) was EventStatus.Deleted, so it found no finished events
                 status.Items.Add( new ListItem( "已结束", ( (int)EventStatus.Finished ).ToString() ) );
                 status.Items.Add( new ListItem( "已取消", ( (int)EventStatus.Cancel ).ToString() ) );
 

@@ -76,7 +76,6 @@ namespace SpaceBuilder.Web.Manage.Controls
         private void BindData()
         {
 
-            // mended: the title named the club categories
             SetPageTitle("活动类别管理");
 
             categories = EventCategories.GetAllCategories();

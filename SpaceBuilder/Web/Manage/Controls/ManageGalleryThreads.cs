@@ -286,9 +286,8 @@ namespace SpaceBuilder.Web.Manage.Controls
 				CheckBox selector = item.FindControl("Selector") as CheckBox;
 				if ( selector != null && selector.Checked )
 				{
-					// Attribute keys are case-insensitive, so "Value" reads the id stored under
-					// "value" at bind time.
-					// mended: read as "value", the name it was stored under; under Mono the keys keep their case
+					// Read as "value", the name it was stored under at bind time; under Mono the
+					// attribute keys keep their case.
 					int pictureId = Convert.ToInt32(selector.Attributes["value"]);
 					Picture deletePicture = Pictures.GetPicture(pictureId, false, false, true);
 					if ( deletePicture != null )

@@ -84,7 +84,7 @@ namespace SpaceBuilder.Web.Manage.Controls
             //----------------------------------------------------
 
             PersonUserQuery query = new PersonUserQuery();
-            // mended: NoFilter was set after the query string was read and so dropped the status searched for
+            // NoFilter is set before the query string is read, which may name the status searched for
             query.AccountStatus = UserAccountStatus.NoFilter;
             query.ConvertFromQueryString();
             query.IncludeHiddenUsers = true;

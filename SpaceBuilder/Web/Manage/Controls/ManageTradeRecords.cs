@@ -225,7 +225,6 @@ namespace SpaceBuilder.Web.Manage.Controls
 
             query.PayType = PayType;
             query.TradeStatusGroup = TradeStatusGroup;
-            // mended: the page index was never passed on, so every page showed the first
             query.PageIndex = pager.PageIndex;
 
             #region 设置分页标题

@@ -285,7 +285,7 @@ namespace SpaceBuilder.Web.Manage.Controls
             // Forum content is not batched: all forum items are collected, then written in one
             // Insert.
             PagingDataSet<ForumThread> forumAllPosts = ForumPosts.GetThreads(threadQuery, false);
-            // mended: the query reads one forum type, so the news and placards (Announcement) that the code below indexes were never read
+            // the query reads one forum type, so the news and placards (Announcement) that the code below indexes are read apart
             threadQuery.ForumType = ForumType.Announcement;
             forumAllPosts.Records.AddRange(ForumPosts.GetThreads(threadQuery, false).Records);
             postSearchItems.Clear();

@@ -65,7 +65,7 @@ namespace SpaceBuilder.Web.Manage.Controls
             query.PageSize = displayItemCount;
             query.PageIndex = pager.PageIndex;
             
-            TunyNet.Data.Utils.PagingDataSet<SpaceBuilder.Components.SiteLinkCategory> records = SiteLinkCategories.GetSiteLinkCategories(query); // mended: SiteLinkCategory alone names this namespace's control
+            TunyNet.Data.Utils.PagingDataSet<SpaceBuilder.Components.SiteLinkCategory> records = SiteLinkCategories.GetSiteLinkCategories(query); // SiteLinkCategory alone names this namespace's control
             pager.TotalRecords = records.TotalRecords;
             pager.PageSize = query.PageSize;
 

@@ -122,7 +122,7 @@ namespace SpaceBuilder.Web.Manage.Controls
 			query.PageSize = this.displayItemCount;
 			query.PageIndex = this.pager.PageIndex;
 
-			PagingDataSet<SpaceBuilder.Components.SiteLink> PDS = SiteLinks.GetSiteLinks(query); // mended: SiteLink alone names this namespace's control
+			PagingDataSet<SpaceBuilder.Components.SiteLink> PDS = SiteLinks.GetSiteLinks(query); // SiteLink alone names this namespace's control
 
 			this.pager.TotalRecords = PDS.TotalRecords;
 			this.pager.PageSize = query.PageSize;
