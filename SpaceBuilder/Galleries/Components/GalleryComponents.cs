@@ -988,8 +988,7 @@ namespace SpaceBuilder.Galleries.Components
 			get
 			{
 				// Every filter and paging field is part of the key so that queries differing in
-				// any of them are cached apart; MaxRecords is
-				// not part of it.
+				// any of them are cached apart; MaxRecords is not part of it.
 				return string.Format("Pictures::SectionID:{0}-CategoryID:{1}-UserID:{2}-TagName:{3}-FilterKey:{4}-SubjectKeywords:{5}-IncludeTags:{6}-PI:{7}-PS:{8}-SB:{9}-SO:{10}-IgnorePaging:{11}-OA:{12}-GE:{13}",
 						SectionID, CategoryID, UserID, TagName, FilterKey, SubjectKeywords, IncludeTags,PageIndex, PageSize, (int)SortBy, (int)SortOrder, IgnorePaging, OnlyApproved, IsGalleryEnabled);
 
