@@ -45,6 +45,11 @@ namespace SpaceBuilder.Web.Manage.Controls
                 {
                     SBContext.Current.Context.Response.Redirect(ManagerUrls.Instance().ManageLogin() + "?ReturnUrl=" + SBContext.Current.RawUrl);
                 }
+                // 不是管理员（含各项内容的管理员）的不能进入后台 Only the administrators may enter
+                else if (!SBContext.Current.User.AllowViewControlPanel)
+                {
+                    SpaceBuilder.Posts.Permissions.PermissionBase.RedirectOrExcpetion(SBExceptionType.ManagementAccessDenied);
+                }
             }
         }
 
