@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -6,7 +7,9 @@ using System.Xml;
 using Xunit;
 using SpaceBuilder.Blogs.Components;
 using SpaceBuilder.Components;
+using SpaceBuilder.Posts.Components;
 using SpaceBuilder.Posts.Permissions;
+using TunyNet.Caching;
 using TunyNet.Data.Utils;
 
 namespace SpaceBuilder.Tests
@@ -85,8 +88,21 @@ namespace SpaceBuilder.Tests
             Assert.Equal(DateTime.Now.Month, month.Date.Month);
             BlogThreadQuery byMonth = new BlogThreadQuery { SectionID = weblog.SectionID, BlogThreadType = BlogThreadType.Month, DateFilter = month.Date };
             Assert.Equal(3, BlogPosts.GetBlogThreads(byMonth, false).TotalRecords);
+            // a day-first culture, with its own calendar, on the server lists the same month
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("th-TH");
+            try { Assert.Equal(3, BlogPosts.GetBlogThreads(byMonth, false).TotalRecords); }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
             byMonth.DateFilter = month.Date.AddMonths(-1);
             Assert.Equal(0, BlogPosts.GetBlogThreads(byMonth, false).TotalRecords);
+
+            // a handler that refuses the delete (by throwing) leaves the article and its tag count
+            PostEventManager events = (PostEventManager)WebCache.Get(typeof(PostEventManager).FullName);
+            SBPostEventHandler refuse = (post, e) => { if (post.PostID == tagged.PostID && e.ApplicationType == ApplicationType.Weblog) throw new SBException(SBExceptionType.AccessDenied); };
+            events.PrePostChange += refuse;
+            try { Assert.Throws<SBException>(() => BlogPosts.DeletePost(tagged.PostID)); }
+            finally { events.PrePostChange -= refuse; }
+            Assert.Equal(1, Tags.GetUserTags(user.UserID, TagType.Weblog_Thread, false, true).Single().ItemCount);
         }
 
         [Fact]

@@ -195,6 +195,12 @@ namespace SpaceBuilder.Blogs.Components
             BlogPost post = dataprovider.GetBlogPost(postID, false);
             if (post != null)
             {
+                // The pre and before events fire first, so a handler that refuses the delete
+                // leaves the article whole. Store deletion follows the cache clearing, and the
+                // after event runs last.
+                Posts.Components.PostEvents.PrePostChange(post, ObjectState.Delete, ApplicationType.Weblog);
+                Posts.Components.PostEvents.BeforePostChange(post, ObjectState.Delete, ApplicationType.Weblog);
+
                 //Clear post state cache
                 if (post.ParentID == 0)
                 {
@@ -231,11 +237,6 @@ namespace SpaceBuilder.Blogs.Components
                     WebCache.RemoveByPattern(string.Format("BlogPost:P{0}", post.PostID));
                 }
 
-                // Here the pre and before events fire after the caches are cleared, which is not
-                // the order used for create and update. Store deletion follows them, and the after
-                // event runs last.
-                Posts.Components.PostEvents.PrePostChange(post, ObjectState.Delete, ApplicationType.Weblog);
-                Posts.Components.PostEvents.BeforePostChange(post, ObjectState.Delete, ApplicationType.Weblog);
                 // The post was loaded earlier, so the after event still has its data once the row
                 // is gone.
                 dataprovider.DeletePost(postID);

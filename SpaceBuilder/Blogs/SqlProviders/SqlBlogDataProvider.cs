@@ -482,7 +482,8 @@ namespace SpaceBuilder.Blogs.SqlProviders
                         }
                         else if (query.BlogThreadType == BlogThreadType.Month)
                         {
-                            whereSqlPopulate.AppendFormat(" and (T.PostDate >= '{0}' and T.PostDate < '{1}') ", date, date.AddMonths(1));
+                            // ISO 8601 ("s"), which the database reads the same in every culture
+                            whereSqlPopulate.AppendFormat(" and (T.PostDate >= '{0}' and T.PostDate < '{1}') ", date.ToString("s"), date.AddMonths(1).ToString("s"));
                         }
                         else // BlogThreadType.Year
                         {
