@@ -38,8 +38,8 @@ namespace SpaceBuilder.Clubs.Controls
 
             base.OnInit(e);
 
-            // The block is rebuilt from data on each non-postback load and its state is not stored
-            // in view state.
+            // The block's state is not stored in view state, so it is rebuilt from data on every
+            // load, postbacks too.
             EnableViewState = false;
         }
 
@@ -87,7 +87,7 @@ namespace SpaceBuilder.Clubs.Controls
             {
                 Visible = false;
             }
-            else if (IsClubOwner && !CurrentDomainUser.IsClubAdministrator && wlContext.User.Statistics.Rank < ClubDomainConfiguration.Instance().MinimumUserRankForCreateClub)
+            else if (IsClubOwner && !CurrentDomainUser.IsClubAdministrator && CurrentDomainUser.Statistics.Rank < ClubDomainConfiguration.Instance().MinimumUserRankForCreateClub)
             {
                 Visible = false;
             }
@@ -99,8 +99,7 @@ namespace SpaceBuilder.Clubs.Controls
 
                 base.OnLoad(e);
 
-                if (!Page.IsPostBack)
-                    Bind();
+                Bind();
             }
         }
 

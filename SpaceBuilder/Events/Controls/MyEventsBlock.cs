@@ -51,8 +51,8 @@ namespace SpaceBuilder.Events.Controls
 
             base.OnInit(e);
 
-            // View state is off, so anything set in Bind exists only on the first request; Bind is
-            // skipped on postback.
+            // View state is off, so anything set in Bind exists only in its own request; Bind runs
+            // on every load, postbacks too.
             this.EnableViewState = false;
         }
 
@@ -99,8 +99,7 @@ namespace SpaceBuilder.Events.Controls
 
             this.EnsureChildControls();
 
-            if (!this.Page.IsPostBack)
-                this.Bind();
+            this.Bind();
         }
 
         private void Bind()
