@@ -103,8 +103,6 @@ namespace SpaceBuilder.VCards.Items
         /// </summary>
         public virtual bool Voice
         {
-            // The setter always stores true, whatever value is given, so Voice cannot be cleared
-            // through this property.
             get
             {
                 return m_Voice;
