@@ -155,6 +155,7 @@ namespace SpaceBuilder.Tests
             FilePosts.ApproveComment(section.SectionID, comment.PostID, false, true);
             FileCommentQuery query = new FileCommentQuery { SectionID = section.SectionID, ApproveStatus = ApprovalStatus.Approved };
             Assert.Equal("second", FilePosts.GetComments(query, false).Records.Single().Subject);
+            Assert.Equal("second", FilePosts.GetComments(thread, false).Single().Subject);
             Assert.Equal(1, FilePosts.GetThread(thread.PostID, false, false, false).ReplyCount);
 
             FilePosts.DeleteComments(section.SectionID, new[] { comment.PostID });

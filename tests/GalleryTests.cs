@@ -161,6 +161,8 @@ namespace SpaceBuilder.Tests
             GalleryPostCategory scenery = Pictures.GetPictureCategory(Pictures.GetPicture(c.PostID, false, false, false).CategoryID, false);
             Assert.Equal("风景", scenery.CategoryName);
             Assert.Equal(1, scenery.TotalThreads);
+            // a tag's slideshow link carries the tag encoded once
+            Assert.Equal("/Galleries/Slideshow.aspx?ApplicationKey=k&Tag=a+b", GalleryUrls.Instance().ViewTag("k", "a b", PictureBrowseType.Slideshow));
 
             query = new GalleryThreadQuery { SectionID = gallery.SectionID, SortBy = GalleryThreadSortBy.Subject, SortOrder = SortOrder.Descending, PageSize = 2, PageIndex = 1 };
             PagingDataSet<Picture> page = Pictures.GetPictures(query, false);
@@ -172,6 +174,7 @@ namespace SpaceBuilder.Tests
             GalleryComments.CreateComment(a.PostID, new GalleryComment { UserID = member.UserID, Body = "second", IsApproved = false });
             IList<GalleryComment> comments = GalleryComments.GetComments(Pictures.GetPicture(a.PostID, false, false, false), true);
             Assert.Equal(new[] { "漂亮", "second" }, comments.Select(x => x.Body));
+            Assert.Equal(new[] { "漂亮" }, GalleryComments.GetComments(Pictures.GetPicture(a.PostID, false, false, false), false).Select(x => x.Body));
             Assert.Equal("&lt;i&gt;赞&lt;/i&gt;", comments[0].Subject);
             Assert.Equal(1, Pictures.GetPicture(a.PostID, false, false, false).ReplyCount);
             GalleryCommentQuery approved = new GalleryCommentQuery { SectionID = gallery.SectionID, ApproveStatus = ApprovalStatus.Approved };

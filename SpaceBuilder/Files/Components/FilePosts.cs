@@ -461,6 +461,8 @@ namespace SpaceBuilder.Files.Components
             //设置筛选条件...
             if (allowUnApproved)
                 query.ApproveStatus = null;
+            else
+                query.ApproveStatus = ApprovalStatus.Approved;
 
             //设置获取属性...
             query.IgnorePaging = true;

@@ -436,8 +436,8 @@ namespace SpaceBuilder.Files.SqlProviders
                 cmd.Parameters.Add("@PropertyValues", SqlDbType.NText).Value = sdata.Values;
                 cmd.Parameters.Add("@UserHostAddress", SqlDbType.NVarChar, 64).Value = comment.UserHostAddress;
                 cmd.Parameters.Add("@IsApproved", SqlDbType.Bit).Value = comment.IsApproved;
-                cmd.Parameters.Add("@PostType", SqlDbType.Bit).Value = (int)comment.PostType;
-                cmd.Parameters.Add("@PostMediaType", SqlDbType.Bit).Value = (int)comment.PostMediaType;
+                cmd.Parameters.Add("@PostType", SqlDbType.Int).Value = (int)comment.PostType;
+                cmd.Parameters.Add("@PostMediaType", SqlDbType.Int).Value = (int)comment.PostMediaType;
 
                 conn.Open();
                 cmd.ExecuteNonQuery();

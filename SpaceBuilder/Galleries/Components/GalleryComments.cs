@@ -96,10 +96,12 @@ namespace SpaceBuilder.Galleries.Components
             GalleryCommentQuery query = new GalleryCommentQuery();
             // int.MaxValue page size together with IgnorePaging returns every comment in one set.
             query.PageSize = int.MaxValue;
-            // The query's default ApproveStatus is already null, so both values of this flag
-            // produce the same query.
+            // Without unapproved comments only the approved ones are asked for; the query's
+            // default ApproveStatus, null, asks for all.
             if (allowUnapproved)
                 query.ApproveStatus = null;
+            else
+                query.ApproveStatus = ApprovalStatus.Approved;
 
             query.IgnorePaging = true;
             query.SectionID = picture.SectionID;

@@ -143,16 +143,12 @@ namespace SpaceBuilder.Galleries.Components
 			switch (browseType)
 			{
 				case PictureBrowseType.Thumbnail:
-					// The Thumbnail case uses a route name that differs from the gallery_ pattern
-					// of the Details and Slideshow routes beside it.
-					// Mended: the weblog's URL "UserDomain_ShowBlogPostByTagName" was named here.
 					return base.FormatUrl("gallery_ViewTag", applicationKey, WebUtils.UrlEncode(tagName));
 				case PictureBrowseType.Details:
 					return base.FormatUrl("gallery_ViewTag_Details", applicationKey, WebUtils.UrlEncode(tagName));
 				case PictureBrowseType.Slideshow:
-					// The tag is encoded here, and ViewSlideshow(string, string) encodes it again
-					// before formatting.
-					return ViewSlideshow(applicationKey, WebUtils.UrlEncode(tagName));
+					// ViewSlideshow(string, string) encodes the tag before formatting.
+					return ViewSlideshow(applicationKey, tagName);
 				default:
 					return string.Empty;
 			}
