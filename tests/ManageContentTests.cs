@@ -52,6 +52,11 @@ namespace SpaceBuilder.Tests
             Assert.EndsWith("/Manage/ManageNewsCategory.aspx", site.Url.AbsolutePath);
             Assert.Contains(category + " 站内动态", site.Html);
             string categoryID = Regex.Match(site.Html, category + " 站内动态\\s*<a href='/Manage/EditNewsCategory.aspx\\?CategoryID=(\\d+)'").Groups[1].Value;
+            // a blank order keeps the stored one
+            site.Get("Manage/EditNewsCategory.aspx?CategoryID=" + categoryID);
+            site.PostBack("SaveButton", "SortOrder", "");
+            Assert.EndsWith("/Manage/ManageNewsCategory.aspx", site.Url.AbsolutePath);
+            Assert.Equal(2, Forums.Components.Forums.GetForum(int.Parse(categoryID), false).SortOrder);
 
             site.Get("Manage/EditNews.aspx?NewsID=0");
             Assert.Contains("发布站点资讯", site.Html);
@@ -124,6 +129,7 @@ namespace SpaceBuilder.Tests
             site.Get("Manage/ManageCommendedItems.aspx");
             site.PostBackEvent("CommendedItemTypeDropDownList", "", "CommendedItemTypeDropDownList", itemTypeID.ToString());
             Assert.Equal(new[] { "5 " + club.ClubName, "1 " + club.ClubName + "二" }, Rows(site).Where(r => r.Contains(club.ClubName)));
+            Assert.Contains("href=\"" + ClubUrls.Instance().ClubDomainHome(club.ClubID) + "\" target=\"_blank\">" + club.ClubName + "<", site.Html);
             site.PostBack(ManageMemberTests.RowControl(site, "5 ", "DeleteButton"));
             Assert.Equal(new[] { "1 " + club.ClubName + "二" }, Rows(site).Where(r => r.Contains(club.ClubName)));
             site.Get("Manage/ManageCommendedUsers.aspx");
@@ -168,6 +174,11 @@ namespace SpaceBuilder.Tests
             Assert.Contains(first + "\n管理员 说明", site.Html);
             site.PostBack(Control(site, group, "AddButton"));
             site.PostBack("SaveButton", "ForumSectionName", second, "SortOrder", "8");
+            // a blank order keeps the stored one; the RSS choice is kept
+            site.PostBack(Control(site, second, "EditButton"));
+            int secondID = int.Parse(Regex.Match(site.Url.Query, "ForumID=(\\d+)").Groups[1].Value);
+            site.PostBack("SaveButton", "SortOrder", "", "IsAllowRss", "True");
+            Assert.True(Forums.Components.Forums.GetForum(secondID, false).EnableRSS);
             site.PostBack(Control(site, first, "EditButton"));
             Assert.Contains("value=\"" + first + "\"", site.Html);
             site.PostBack("SaveButton", "ForumSectionName", first + "改", "SortOrder", "9");

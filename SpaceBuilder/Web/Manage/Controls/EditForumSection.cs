@@ -367,8 +367,10 @@ namespace SpaceBuilder.Web.Manage.Controls
 
             f.ForumType =ForumType.Normal;
 
-            // A blank or non-numeric sort order makes Convert.ToInt32 throw FormatException.
-            f.SortOrder=Convert .ToInt32(sortOrder.Text );
+            // A blank or non-numeric sort order keeps the stored order (0 for a new section).
+            int order;
+            if (int.TryParse(sortOrder.Text, out order))
+                f.SortOrder = order;
             f.IsActive =isActive.SelectedValue ;
             f.IsSearchable =isSearchable.SelectedValue ;
             f.InheriteModerator =isInherite.SelectedValue ;
@@ -376,8 +378,8 @@ namespace SpaceBuilder.Web.Manage.Controls
 
             // Empty entries are dropped, so "a,,b" gives two names and a blank box gives none.
             f.ImmediateModeratorUserNames = forumSectionOwner.Text.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-            // EnableRSS is loaded into isAllowRss but never written back here.
             f.EnableThreadStatus = enableSetStatus.SelectedValue;
+            f.EnableRSS = isAllowRss.SelectedValue;
             
             if (forumSectionID > 0)
                 SpaceBuilder.Forums.Components.Forums.Update(f);

@@ -112,9 +112,10 @@ namespace SpaceBuilder.Web.Manage.Controls
 
                 if (group != null)
                 {
-                    // Convert.ToInt32 throws on text that is not a number; an empty box gives a
-                    // FormatException rather than zero.
-                    group.SortOrder = Convert.ToInt32(sortOrder.Text);
+                    // Without the box, or with a blank or non-numeric order, the stored order stays.
+                    int order;
+                    if (sortOrder != null && int.TryParse(sortOrder.Text, out order))
+                        group.SortOrder = order;
                     group.Description = SectionDescription.Text;
                     group.SectionName = SectionName.Text;
                 }
@@ -129,7 +130,9 @@ namespace SpaceBuilder.Web.Manage.Controls
                 group = new Forum();
                 group.Description = SectionDescription.Text;
                 group.SectionName = SectionName.Text;
-                group.SortOrder = Convert.ToInt32(sortOrder.Text);
+                int order;
+                if (sortOrder != null && int.TryParse(sortOrder.Text, out order))
+                    group.SortOrder = order;
                 // New categories are top-level and not tied to any group or club, hence the zero
                 // IDs.
                 group.ParentID = 0;

@@ -145,6 +145,35 @@ namespace SpaceBuilder.Web.Manage.Controls
                     {
                         itemNameHyperLink.Text = commendedItem.ItemName;
                         itemNameHyperLink.Target = "_blank";
+
+                        // 链接到推荐的对象的页面 Links to the page of the commended thing
+                        switch (commendedItem.CommendType)
+                        {
+                            case CommendType.Club:
+                                itemNameHyperLink.NavigateUrl = SpaceBuilder.Clubs.Components.ClubUrls.Instance().ClubDomainHome(commendedItem.ItemID);
+                                break;
+                            case CommendType.Event:
+                                itemNameHyperLink.NavigateUrl = ChannelUrls.Instance().ShowEvent(commendedItem.ItemID);
+                                break;
+                            case CommendType.Blog:
+                                itemNameHyperLink.NavigateUrl = UserUrls.Instance().BlogHome(commendedItem.ApplicationKey);
+                                break;
+                            case CommendType.BlogPost:
+                                itemNameHyperLink.NavigateUrl = SpaceBuilder.Blogs.Components.BlogUrls.Instance().ShortLink(commendedItem.ItemID);
+                                break;
+                            case CommendType.Gallery:
+                                itemNameHyperLink.NavigateUrl = UserUrls.Instance().ViewGallery(commendedItem.ApplicationKey);
+                                break;
+                            case CommendType.Picture:
+                                itemNameHyperLink.NavigateUrl = SpaceBuilder.Galleries.Components.GalleryUrls.Instance().ViewPicture(commendedItem.ApplicationKey, commendedItem.ItemID);
+                                break;
+                            case CommendType.Bookmark:
+                                itemNameHyperLink.NavigateUrl = ChannelUrls.Instance().ShowBookmark(commendedItem.ItemID);
+                                break;
+                            case CommendType.FileSection:
+                                itemNameHyperLink.NavigateUrl = SpaceBuilder.Files.Components.FileUrls.Instance().ViewFile(commendedItem.ApplicationKey, commendedItem.ItemID);
+                                break;
+                        }
                     }
 
                     Literal typeNameLiteral = e.Item.FindControl("TypeName") as Literal;
