@@ -102,6 +102,10 @@ namespace SpaceBuilder.Tests
                 Assert.Contains(party[0].EventName, site.Html);
                 site.Click("Pager");
                 Assert.DoesNotContain(party[0].EventName, site.Html);
+
+                // a category that is not there lists nothing
+                site.Get("Events/EventList.aspx?CategoryID=" + int.MaxValue + "&EventStatus=1");
+                Assert.Equal(System.Net.HttpStatusCode.OK, site.Status);
             }
             finally
             {

@@ -263,21 +263,24 @@ namespace SpaceBuilder.Events.Controls
                 // matching the two tabs above.
                 finishedEventsButton.NavigateUrl = ChannelUrls.Instance().EventShowCategory(CategoryID, 9);
 
-                // category is dereferenced here without the null check used for childCategories,
-                // so an unknown CategoryID fails at this point.
-                parentCategory.Text = category.CategoryName;
+                // An unknown CategoryID (a deleted category, say) leaves the category's name and
+                // count empty, and the list empty.
+                if (category != null)
+                {
+                    parentCategory.Text = category.CategoryName;
 
-                if (EventStatus == EventStatus.Published)
-                {
-                    parentCategory.NavigateUrl = ChannelUrls.Instance().EventShowCategory(CategoryID, 1);
-                    eventCount.Text = category.CumulatePublishedCount.ToString();
-                }
-                else if (EventStatus == EventStatus.Finished)
-                {
-                    parentCategory.NavigateUrl = ChannelUrls.Instance().EventShowCategory(CategoryID, 9);
-                    // Finished count is derived as all events minus published ones, e.g. 30 total
-                    // with 12 published shows 18.
-                    eventCount.Text = Convert.ToString(category.CumulateCount - category.CumulatePublishedCount);
+                    if (EventStatus == EventStatus.Published)
+                    {
+                        parentCategory.NavigateUrl = ChannelUrls.Instance().EventShowCategory(CategoryID, 1);
+                        eventCount.Text = category.CumulatePublishedCount.ToString();
+                    }
+                    else if (EventStatus == EventStatus.Finished)
+                    {
+                        parentCategory.NavigateUrl = ChannelUrls.Instance().EventShowCategory(CategoryID, 9);
+                        // Finished count is derived as all events minus published ones, e.g. 30 total
+                        // with 12 published shows 18.
+                        eventCount.Text = Convert.ToString(category.CumulateCount - category.CumulatePublishedCount);
+                    }
                 }
             }
             else
