@@ -245,6 +245,12 @@ namespace SpaceBuilder.Tests
             Assert.EndsWith("/Clubs/Manage/ClubLinks.aspx", site.Url.AbsolutePath);
             Assert.Contains("示例网站", site.Html);
             Assert.Contains("启用", site.Html);
+            // the pager's page is listed: twenty links a page
+            int friends = ClubLinkCategories.GetClubLinkCategoriesByClubID(club.ClubID).Single().CategoryID;
+            for (int i = 0; i < 20; i++)
+                ClubLinks.CreateClubLink(new ClubLink { ClubID = club.ClubID, CategoryID = friends, Title = "链接" + i, LinkHref = "http://example.com/" + i });
+            site.Get(string.Format(manage, "ClubLinks") + "&PageIndex=2");
+            Assert.Single(Regex.Matches(site.Html, "EditClubLink.aspx").Cast<Match>());
 
             site.Get(Link(site, "广告"));
             site.Click("CreateMessageButton");

@@ -108,13 +108,15 @@ namespace SpaceBuilder.Clubs.Controls
 		#region private methods
 
 		/// <summary>
-		/// Only the club ID is set on the query, so paging uses the query's default page size; both
-		/// pagers get that same size and total.
+		/// The club ID and the pager's page are set on the query, so paging uses the query's
+		/// default page size; both pagers get that same size and total.
 		/// </summary>
 		private void BindData()
 		{
             ClubLinkQuery query = new ClubLinkQuery();
             query.ClubID = this.CurrentClub.ClubID;
+            if (pager != null)
+                query.PageIndex = pager.PageIndex;
             TunyNet.Data.Utils.PagingDataSet<ClubLink> data = ClubLinks.GetClubLinks(query);
 
             if (data != null)
