@@ -115,7 +115,7 @@ namespace SpaceBuilder.Tests
             User user = ClubTests.NewUser();
             List<UserBookmark> saved = Enumerable.Range(0, 3).Select(i =>
             {
-                UserBookmark ub = new UserBookmark { BookmarkUrl = "http://example.com/" + word + i, Title = word + i, Category = BookmarkCategory.Article, IsPrivate = i == 2, UserID = user.UserID, Author = user.UserName };
+                UserBookmark ub = new UserBookmark { BookmarkUrl = "http://example.com/" + word + i, Title = word + i + (i == 0 ? " & 链接" : ""), Category = BookmarkCategory.Article, IsPrivate = i == 2, UserID = user.UserID, Author = user.UserName };
                 Bookmarks.Components.Bookmarks.CreateUserBookmark(ub);
                 return ub;
             }).ToList();
@@ -129,6 +129,7 @@ namespace SpaceBuilder.Tests
             site.Get("Manage/ManageBookmarks.aspx");
             site.PostBack("SearchButton", "UserID", user.UserID.ToString());
             Assert.Equal(3, Count(site, ">" + word));
+            Assert.Contains(">" + word + "0 &amp; 链接<", site.Html);
             Assert.Contains("href=\"/Bookmarks/ShowBookmark.aspx?BookmarkID=" + saved[1].BookmarkID + "\"", site.Html);
             site.PostBack("BatchDeleteButton", Tick(site, ">" + word + "1<", ">" + word + "2<"));
             Assert.Equal(1, Count(site, ">" + word));

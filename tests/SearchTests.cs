@@ -169,7 +169,7 @@ namespace SpaceBuilder.Tests
                 BlogPosts.UpdateThread(hidden);
                 Photo = Upload(user, Word + " 图片").Subject;
                 File = ShareFile(user, Word + " 文件").Subject;
-                Bookmark = Word + " 网摘";
+                Bookmark = Word + " 网摘&链接";
                 Bookmarks.Components.Bookmarks.CreateUserBookmark(new UserBookmark { BookmarkUrl = "http://example.com/" + Word, Title = Bookmark, Category = BookmarkCategory.Article, UserID = user.UserID, Author = user.DisplayName });
                 Club club = ClubTests.NewClub(user, ClubSecrecyType.Public);
                 Thread = PostInForum(NewForum(club.ClubID, ForumType.Normal), user, Word + " 帖子").Subject;
@@ -209,7 +209,7 @@ namespace SpaceBuilder.Tests
             Assert.Contains(">搜索我的博客</label>", site.Html);
 
             foreach (var kind in new[] { Tuple.Create("SearchPhotoButton", "Photo", c.Photo), Tuple.Create("SearchFileButton", "File", c.File),
-                Tuple.Create("SearchBookmarkButton", "Bookmark", c.Bookmark), Tuple.Create("SearchForumButton", "Forum", c.Thread),
+                Tuple.Create("SearchBookmarkButton", "Bookmark", c.Bookmark.Replace("&", "&amp;")), Tuple.Create("SearchForumButton", "Forum", c.Thread),
                 Tuple.Create("SearchEventButton", "Event", c.EventName), Tuple.Create("SearchClubButton", "Club", c.ClubName),
                 Tuple.Create("SearchNewsButton", "News", c.News) })
             {
@@ -260,6 +260,11 @@ namespace SpaceBuilder.Tests
             site.Click("Save");
             Assert.Contains("window.opener.modalClosed(\"new Array(\\\"广东省深圳市\\\",\\\"440300\\\")\")", site.Html);
             ManageMemberTests.AssertClosed(site);
+
+            // an area chosen before is shown chosen, in its filled lists
+            site.Get("Utility/AreaPicker.aspx?AreaID=440300");
+            Assert.Contains("<option selected=\"selected\" value=\"440000\">广东省</option>", site.Html);
+            Assert.Matches("value=\"440300\" checked=\"checked\"[^>]*/><label[^>]*>深圳市</label>", site.Html);
         }
 
         [Fact]

@@ -112,7 +112,8 @@ namespace SpaceBuilder.Search.Controls
                     HyperLink title = e.Item.FindControl("Title") as HyperLink;
                     if (title != null)
                     {
-                        title.Text = HttpUtility.HtmlEncode(bookmark.Title);
+                        // The title is stored HTML encoded (Bookmarks.CreateUserBookmark)
+                        title.Text = bookmark.Title;
                         title.NavigateUrl = ChannelUrls.Instance().ShowBookmark(bookmark.BookmarkID);
                         title.Attributes["target"] = "_blank";
                     }

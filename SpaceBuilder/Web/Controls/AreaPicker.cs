@@ -218,7 +218,9 @@ namespace SpaceBuilder.Web.Controls
                 SpaceBuilder.Components.Area area = SpaceBuilder.Components.Areas.GetAreaStatistics(areaID);
                 if (area != null)
                 {
-                    childAreas.SelectedValue = Convert.ToString(area.AreaID);
+                    // 各级列表填上同级的地区并选中上级，单选列表填上这个地区的同级地区
+                    // Each list is filled with its level's areas and the upper area chosen in it;
+                    // the radio list holds the area's own level.
                     this.AreaDropDownListVisibleSet(Depth);
                     switch (Depth)
                     {
@@ -228,7 +230,7 @@ namespace SpaceBuilder.Web.Controls
                         case 2:
                             if (area.ParentID > 0)
                             {
-                                firstLevel.SelectedValue = Convert.ToString(area.ParentID);
+                                ShowAreas(SpaceBuilder.Components.Areas.GetAreaStatistics(area.ParentID), firstLevel);
                             }
 
                             break;
@@ -236,29 +238,32 @@ namespace SpaceBuilder.Web.Controls
                         case 3:
                             if (area.ParentID > 0)
                             {
-                                secondLevel.SelectedValue = Convert.ToString(area.ParentID);
+                                ShowAreas(SpaceBuilder.Components.Areas.GetAreaStatistics(area.ParentID), secondLevel);
                             }
                             SpaceBuilder.Components.Area parent = SpaceBuilder.Components.Areas.GetAreaStatistics(area.ParentID);
                             if (parent != null && parent.ParentID > 0)
                             {
-                                firstLevel.SelectedValue = Convert.ToString(parent.ParentID);
+                                ShowAreas(SpaceBuilder.Components.Areas.GetAreaStatistics(parent.ParentID), firstLevel);
                             }
                             break;
                         case 4:
                             if (area.ParentID > 0)
                             {
-                                thirdLevel.SelectedValue = Convert.ToString(area.ParentID);
+                                ShowAreas(SpaceBuilder.Components.Areas.GetAreaStatistics(area.ParentID), thirdLevel);
                             }
                             SpaceBuilder.Components.Area parent1 = SpaceBuilder.Components.Areas.GetAreaStatistics(area.ParentID);
                             if (parent1 != null && parent1.ParentID > 0)
                             {
-                                secondLevel.SelectedValue = Convert.ToString(parent1.ParentID);
+                                ShowAreas(SpaceBuilder.Components.Areas.GetAreaStatistics(parent1.ParentID), secondLevel);
                             }
                             SpaceBuilder.Components.Area parent2 = SpaceBuilder.Components.Areas.GetAreaStatistics(parent1.ParentID);
                             if (parent2 != null && parent2.ParentID > 0)
-                                firstLevel.SelectedValue = Convert.ToString(parent2.ParentID);
+                                ShowAreas(SpaceBuilder.Components.Areas.GetAreaStatistics(parent2.ParentID), firstLevel);
                             break;
                     }
+
+                    ShowChildAreas(area.ParentID);
+                    childAreas.SelectedValue = Convert.ToString(area.AreaID);
 
 
 

@@ -165,7 +165,8 @@ namespace SpaceBuilder.Web.Manage.Controls
                 HyperLink bookmarkTitle = e.Item.FindControl("Title") as HyperLink;
                 if (bookmarkTitle != null)
                 {
-                    bookmarkTitle.Text = HttpUtility.HtmlEncode(bookmark.Title);
+                    // The title is stored HTML encoded (Bookmarks.CreateUserBookmark)
+                    bookmarkTitle.Text = bookmark.Title;
                     bookmarkTitle.ToolTip = bookmark.Title;
                     bookmarkTitle.NavigateUrl = ChannelUrls.Instance().ShowBookmark(bookmark.BookmarkID);
                     bookmarkTitle.Attributes["target"] = "_blank";
